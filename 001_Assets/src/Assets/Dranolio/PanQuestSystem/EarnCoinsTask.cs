@@ -1,0 +1,36 @@
+namespace Assets.Dranolio.PanQuestSystem
+{
+    /// <summary>
+    /// Task counting coins won; SlotId -1 accepts wins from any slot.
+    /// </summary>
+    public class EarnCoinsTask : TaskBase
+    {
+        public EarnCoinsTask()
+        {
+        }
+
+        public EarnCoinsTask(int targetValue,
+            TaskDifficulty difficulty,
+            string description,
+            int minLevel,
+            int maxLevel,
+            SlotChoosingLogicType slotChoosingLogicType,
+            int slotId) : base(targetValue,
+            difficulty,
+            description,
+            minLevel,
+            maxLevel)
+        {
+            // The constructor sets SlotId here; the other task constructors leave it at zero.
+            SlotChoosingLogic = slotChoosingLogicType;
+            SlotId = slotId;
+        }
+
+        public override TaskType TaskType
+        {
+            get { return TaskType.EarnCoins; }
+        }
+
+        public SlotChoosingLogicType SlotChoosingLogic { get; set; }
+    }
+}

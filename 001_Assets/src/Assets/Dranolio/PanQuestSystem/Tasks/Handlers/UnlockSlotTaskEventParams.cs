@@ -1,0 +1,23 @@
+using System;
+
+using Assets.Scripts.Core.Requests;
+using Assets.Scripts.Model;
+using Newtonsoft.Json;
+
+using Assets.Scripts.UI.TaskUI;
+
+namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
+{
+    /// <summary>
+    /// Carries the unlocked slot and the time of unlocking for unlock-slot tasks.
+    /// </summary>
+    public class UnlockSlotTaskEventParams : TaskEventParams
+    {
+        public UnlockSlotTaskEventParams()
+        {
+        }
+
+        public SlotItemInfo UnlockedSlot;
+        public DateTime UnlockTime;
+    }
+}

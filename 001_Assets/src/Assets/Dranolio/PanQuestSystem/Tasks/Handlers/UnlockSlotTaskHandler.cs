@@ -1,0 +1,75 @@
+namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
+{
+    using System;
+
+    using Assets.Scripts.Controllers;
+    using Assets.Scripts.Model;
+
+    public class UnlockSlotTaskHandler : BaseTaskHandler
+    {
+        private GameController _gameController;
+
+        public UnlockSlotTaskHandler(GameController gc)
+        {
+            _gameController = gc;
+            _gameController.LevelController.SlotUnlocked += LevelControllerOnSlotUnlocked;
+            _gameController.RankChanged += this.GameControllerOnRankChanged;
+        }
+
+        public override TaskType AllowedTaskType
+        {
+            get
+            {
+                return TaskType.UnlockSlot;
+            }
+        }
+        
+        public event Action<UnlockSlotTaskEventParams> SlotUnlocked;
+
+        private void GameControllerOnRankChanged(RankBenefits obj)
+        {
+            // Captain or any higher rank completes every current unlock-slot task at once.
+            if (obj.Rank >= OtherDataHolder.RankData.Rank.Captain)
+            {
+                for (var i = _currentTasks.Count - 1; i >= 0; i--)
+                {
+                    var task = _currentTasks[i];
+                    var target = task.Task.TargetValue;
+                    // Adding target minus progress lands exactly on the target. With target 5 and
+                    // progress 2, it adds 3.
+                    long diff = target - task.Progress;
+                    task.IncrementProgress(diff);
+                }
+            }
+        }
+
+        private void LevelControllerOnSlotUnlocked(SlotItemInfo obj)
+        {
+            var param = new UnlockSlotTaskEventParams() {UnlockedSlot = obj, UnlockTime = DateTime.Now};
+            // Tasks update before SlotUnlocked fires, so listeners see the new progress.
+            this.UpdateTasks(param);
+            if (this.SlotUnlocked != null)
+            {
+                this.SlotUnlocked(param);
+            }
+        }
+
+        protected override void UpdateTasks(TaskEventParams eventParams)
+        {
+            base.UpdateTasks(eventParams);
+
+            UnlockSlotTaskEventParams param = eventParams as UnlockSlotTaskEventParams;
+            if (param != null)
+            {
+                for (var i = _currentTasks.Count - 1; i >= 0; i--)
+                {
+                    var task = _currentTasks[i];
+                    // Progress is the unlocked slot's 1-based position among the filtered slots,
+                    // not a count of unlocks. For example, index 2 sets progress 3, replacing the
+                    // old value.
+                    task.SetProgress(_gameController.GetFilteredSlotIndex(param.UnlockedSlot) + 1);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using Assets.Dranolio.PanNavigation.Models;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Helpers;
+using Assets.Scripts.Payments.Works;
+using Assets.Scripts.Model;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using View.Payments;
+
+namespace Assets.Scripts.View.Popups
+{
+    public class WelcomeOfferPopup : PopupView
+    {
+        public List<WelcomeOfferItem> OfferItems;
+
+        protected void OnEnabled()
+        {
+            foreach (var item in OfferItems)
+            {
+                item.BuyClicked += WelcomeOfferItemOnBuyClicked;
+            }
+        }
+
+        protected void OnDisabled()
+        {
+            foreach (var item in OfferItems)
+            {
+                item.BuyClicked -= WelcomeOfferItemOnBuyClicked;
+            }
+        }
+
+        protected override void Open(NavParams navParams)
+        {
+            // Reset per open; only a buy click sets it, so any other close reports no purchase.
+            IsSuccess = false;
+            var welcomeOfferParams = (WelcomeOfferParams)navParams;
+            // Products map to OfferItems by index; more products than items throws, fewer leaves
+            // extra items untouched.
+            InitializeVariables(welcomeOfferParams.AvailableProducts);
+            base.Open(navParams);
+        }
+
+        public void InitializeVariables(List<ProductType> storeProducts)
+        {
+            for (int i = 0; i < storeProducts.Count; i++)
+            {
+                OfferItems[i].InitializeOfferVariables(storeProducts[i]);
+            }
+        }
+
+        private void WelcomeOfferItemOnBuyClicked()
+        {
+            IsSuccess = true;
+            ClosePopup();
+        }
+    }
+}

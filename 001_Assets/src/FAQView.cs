@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Contains no behaviour.
+/// </summary>
+public class FAQView : MonoBehaviour {
+
+	void Start () 
+    {
+
+    }
+	
+	void Update () 
+    {
+	
+	}
+}

@@ -1,0 +1,175 @@
+using System;
+using Assets.Dranolio.PanNavigation.Models;
+using Assets.Scripts.Controllers;
+using BE;
+using UnityEngine;
+
+/// <summary>
+/// Lets the player pick one of four line-and-bet combinations that qualify for the jackpot on the
+/// current machine.
+/// </summary>
+public class JackpotPopup : PopupView
+{
+    #region Fields
+
+    public JackpotPopup_BetButton BetButton1;
+    public JackpotPopup_BetButton BetButton2;
+    public JackpotPopup_BetButton BetButton3;
+    public JackpotPopup_BetButton BetButton4;
+
+    private JackpotParams _parameters;
+
+    private int _minBet;
+    private int _jackpotMinTotalBet;
+    private int _jackpotMinBetFiveTimes;
+    private int _jackpotMinBet;
+
+    private int[] _chosen = new int[2];
+
+    #endregion
+
+    #region Getter
+
+    private GameController _gameController
+    {
+        get
+        {
+            return GameController.Instance;
+        }
+    }
+
+    #endregion
+
+    #region MonoBehaviour
+
+    // ReSharper disable once EmptyConstructor
+    public JackpotPopup() { }
+
+    #endregion
+
+    protected override void Open(NavParams args)
+    {
+        base.Open(args);
+
+        _parameters = (JackpotParams)args;
+        // The event is static and this popup never unsubscribes from it, so every open adds one
+        // more handler.
+        JackpotPopup_BetButton.BetButtonClickedEvent += BetButtonClickedEvent;
+
+        CloseCallback = args.CloseCallback;
+        OpenCallback = args.OpenCallback;
+
+        // The last entry in LineTable is used as the line count, which assumes the table is in
+        // ascending order with the largest count last.
+        var activeLineCount = _parameters.CurrentSlotMachine.LineTable[_parameters.CurrentSlotMachine.LineTable.Count - 1];
+        _jackpotMinBet = GameController.Instance.JackpotController.GetMinJackpotBet(_parameters.CurrentSlotMachine.Id);
+        // Per-line bet for the jackpot minimum, using integer division. For example, a minimum of
+        // 1000 over 20 lines gives 50, and any remainder is dropped.
+        _jackpotMinTotalBet = _jackpotMinBet / activeLineCount;
+
+        var tempBetList = SceneSlotGame.Instance.Slot.TempBetList;
+        // Both jackpot per-line bets are added to the shared bet list if missing, so the bet index
+        // lookups on buttons 1 and 2 can find them.
+        if (!tempBetList.Contains(_jackpotMinTotalBet))
+        {
+            SceneSlotGame.Instance.Slot.TempBetList.Add(_jackpotMinTotalBet);
+        }
+
+        _jackpotMinBetFiveTimes = _jackpotMinTotalBet * 5;
+
+        if (!tempBetList.Contains(_jackpotMinBetFiveTimes))
+        {
+            SceneSlotGame.Instance.Slot.TempBetList.Add(_jackpotMinBetFiveTimes);
+
+        }
+
+        BetButton1.SetBetAmount(_jackpotMinBet * 5);
+        BetButton2.SetBetAmount(_jackpotMinBet);
+
+        var i5L = 0L;
+        // A value of -1 for button 3 means no combination was found, and button 3 then falls back
+        // to the minimum line-by-bet amount.
+        if (SceneSlotGame.Instance.ChooseBestSuitableLineAndBet(5, true, out _chosen, _jackpotMinBet - 1))
+        {
+            i5L = _parameters.CurrentSlotMachine.LineTable[_chosen[0]] * (SceneSlotGame.Instance.Slot.TempBetList[_chosen[1]]);
+        }
+        else
+        {
+            i5L = -1;
+        }
+        BetButton3.SetBetAmount(i5L);
+
+        _minBet = SceneSlotGame.Instance.Slot.TempBetList[0];
+        var min1LMinBet = activeLineCount * _minBet;
+
+        if (i5L < 0)
+        {
+            BetButton3.SetBetAmount(min1LMinBet);
+            BetButton4.gameObject.SetActive(false);
+        }
+        else
+        {
+            BetButton4.SetBetAmount(min1LMinBet);
+            // Button 4 is hidden when it would show the same amount as button 3.
+            BetButton4.gameObject.SetActive(!(i5L == min1LMinBet));
+        }
+
+        // The list is sorted here, after index 0 has been read as the minimum bet, so the click
+        // handler looks up indices in the sorted list.
+        SceneSlotGame.Instance.Slot.TempBetList.Sort();
+
+        gameObject.SetActive(true);
+    }
+
+    private void BetButtonClickedEvent(int buttonId)
+    {
+        switch (buttonId)
+        {
+            case 1:
+
+                var bestButton1BestChoose = SceneSlotGame.Instance.Slot.TempBetList.FindIndex(b =>
+                {
+                    return b == _jackpotMinBetFiveTimes;
+                });
+
+                _gameController.CurrentSceneSlotGame.Slot.LineSet(_parameters.CurrentSlotMachine.LineTable.Count - 1);
+                _gameController.CurrentSceneSlotGame.Slot.BetSet(bestButton1BestChoose);
+                break;
+
+            case 2:
+                var bestButton1Choose = SceneSlotGame.Instance.Slot.TempBetList.FindIndex(b =>
+                {
+                    return b == _jackpotMinTotalBet;
+                });
+
+                _gameController.CurrentSceneSlotGame.Slot.LineSet(_parameters.CurrentSlotMachine.LineTable.Count - 1);
+                _gameController.CurrentSceneSlotGame.Slot.BetSet(bestButton1Choose);
+                break;
+
+            case 3:
+
+                // The _chosen indices refer to the bet list before the sort, so inserted values
+                // can shift which bet index 1 selects.
+                _gameController.CurrentSceneSlotGame.Slot.LineSet(_chosen[0]);
+                _gameController.CurrentSceneSlotGame.Slot.BetSet(_chosen[1]);
+                break;
+
+            case 4:
+
+                _gameController.CurrentSceneSlotGame.Slot.LineSet(_parameters.CurrentSlotMachine.LineTable.Count - 1);
+                _gameController.CurrentSceneSlotGame.Slot.BetSet(0);
+                break;
+        }
+
+        _gameController.CurrentSceneSlotGame.UpdateUI();
+
+        ClosePopup();
+    }
+
+    protected override void OnClosed()
+    {
+        base.OnClosed();
+
+        GameController.Instance.JackpotController.JackpotInGame.ShowJackpotPanel();
+    }
+}
