@@ -53,6 +53,9 @@ public class UnclaimedRewardsPopup : Assets.Dranolio.PanNavigation.Models.AsyncP
         if (_responseReceived && _gameController.ActiveUser.UnclaimedQuestRewards.Count > 0)
         {
             base.Open(navParams);
+            // Rows of an earlier opening go, so sibling indices match UnclaimedQuestRewards again.
+            for (var i = ScrollRect.content.childCount - 1; i >= 0; i--)
+                if (ScrollRect.content.GetChild(i).gameObject != UnclaimedRewardItem) Destroy(ScrollRect.content.GetChild(i).gameObject);
             foreach (QuestReward item in _gameController.ActiveUser.UnclaimedQuestRewards)
             {
                 if (item.IsEmpty())

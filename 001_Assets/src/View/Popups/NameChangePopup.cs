@@ -41,6 +41,7 @@ namespace View.Popups
         protected override void Close()
         {
             base.Close();
+            UserNameInputField.onEndEdit.RemoveListener(_gameController.NameChangeController.UserNameUpdateCompleted);
             NameChangeController.ClearActions();
             NameChangeController.UserNameInputField = null;
 

@@ -37,6 +37,7 @@ namespace View.Popups.Leaderboard
         [SerializeField] private GameObject _prefab;
         [SerializeField] private PanObjectPoolManager _panObjectPoolManager;
         [SerializeField] private int _minChildSize;
+        private int _serializedMinChildSize;
         [SerializeField] private int _place = 1;
 
         private Vector3[] _viewportAnchors = new Vector3[4];
@@ -97,6 +98,9 @@ namespace View.Popups.Leaderboard
                 ResetScroll();
                 SetCurrentElement();
 
+                // A short list lowers _minChildSize below; each opening starts from the set size.
+                if (_serializedMinChildSize == 0) _serializedMinChildSize = _minChildSize;
+                _minChildSize = _serializedMinChildSize;
                 PanObjectPoolManager.CreatePool(_prefab, _minChildSize);
 
                 // With fewer entries than the pool size, one row per entry is spawned and scroll

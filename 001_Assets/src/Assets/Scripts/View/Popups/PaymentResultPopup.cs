@@ -34,12 +34,12 @@ namespace Assets.Scripts.View.Popups
                 GameController.Instance.AudioController.PlayAudioClip(AudioClipType.Effect, PaymentFailedAudioClip);
             }
             CloseCallback = args.CloseCallback;
-            // Replaces any OpenCallback in args, so opening this popup always dismisses and hides
-            // the in-game loading popup.
-            OpenCallback = OpenCallBack;
             // Texts are set after base.Open, so they are filled in even if base.Open resets the
             // view.
             base.Open(args);
+            // Set after base.Open, which takes the callbacks from args: replaces any OpenCallback
+            // in args, so opening this popup always dismisses and hides the in-game loading popup.
+            OpenCallback = OpenCallBack;
             HeaderText.text = result.IsPaymentSuccessful ? "Payment Successful" : "Payment Failed";
             ButtonText.text = "Ok";
         }

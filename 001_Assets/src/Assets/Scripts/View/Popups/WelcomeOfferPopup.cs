@@ -14,7 +14,7 @@ namespace Assets.Scripts.View.Popups
     {
         public List<WelcomeOfferItem> OfferItems;
 
-        protected void OnEnabled()
+        protected void OnEnable()
         {
             foreach (var item in OfferItems)
             {
@@ -22,7 +22,7 @@ namespace Assets.Scripts.View.Popups
             }
         }
 
-        protected void OnDisabled()
+        protected void OnDisable()
         {
             foreach (var item in OfferItems)
             {
