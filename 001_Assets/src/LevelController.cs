@@ -257,8 +257,8 @@ public class LevelController
     public SlotItemInfo CheckSlotMachineUnlock()
     {
         SlotItemInfo slotItemInfo = null;
-        // Players at Master rank or above never get a slot-unlock popup.
-        if (_gameController.ActiveUser.Rank >= Ranks.Master)
+        // Players at Ruby rank or above never get a slot-unlock popup.
+        if (_gameController.ActiveUser.Rank >= Ranks.Ruby)
         {
             return null;
         }

@@ -66,13 +66,13 @@ public class User
 
     /// <summary>
     /// Reads the active user's subscription held by GameController, not this object's. Only
-    /// WeeklyVIP counts, and the end date is not compared.
+    /// the RenewableOffer1 subscription counts, and the end date is not compared.
     /// </summary>
     public bool IsVIP
     {
         get
         {
-            if (GameController.Instance.ActiveUser.SubscriptionData != null && GameController.Instance.ActiveUser.SubscriptionData.SubscriptionType == ProductType.WeeklyVIP)
+            if (GameController.Instance.ActiveUser.SubscriptionData != null && GameController.Instance.ActiveUser.SubscriptionData.SubscriptionType == ProductType.RenewableOffer1)
                 return true;
             else
                 return false;
@@ -80,7 +80,7 @@ public class User
     }
 
     /// <summary>
-    /// Needs a MonthlyBlue or MonthlyOrange type and an end date strictly after
+    /// Needs a MonthlyOffer1 or MonthlyOffer2 type and an end date strictly after
     /// GameController.SlotDateTimeNow. A default end date never passes.
     /// </summary>
     public bool HasActiveMonthlySubscription
@@ -88,8 +88,8 @@ public class User
         get
         {
             return this.SubscriptionData != null &&
-                (this.SubscriptionData.SubscriptionType == ProductType.MonthlyBlue ||
-                this.SubscriptionData.SubscriptionType == ProductType.MonthlyOrange) &&
+                (this.SubscriptionData.SubscriptionType == ProductType.MonthlyOffer1 ||
+                this.SubscriptionData.SubscriptionType == ProductType.MonthlyOffer2) &&
                 this.SubscriptionData.SubscriptionEndDate > GameController.SlotDateTimeNow;
         }
     }

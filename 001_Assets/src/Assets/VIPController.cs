@@ -68,7 +68,7 @@ namespace Assets
         /// </summary>
         private StoreProductExt _subscriptionProduct
         {
-            get { return new StoreProductExt(ProductType.Subscription); }
+            get { return new StoreProductExt(ProductType.RenewableOffer1); }
         }
 
         private GameController _gameController
@@ -189,7 +189,7 @@ namespace Assets
         /// </summary>
         private void SimulateStatusPoints()
         {
-            var goldRankPoints = CalculateTotalRankPoints(Ranks.GOLD);
+            var goldRankPoints = CalculateTotalRankPoints(Ranks.Gold);
             var currentRankPoints = CalculateTotalRankPoints(GameController.Instance.ActiveUser.Rank);
             var totalStatusPoint = currentRankPoints + goldRankPoints;
             var rankToCalculate = CalculateRankFromTotalPoints(totalStatusPoint);

@@ -122,8 +122,8 @@ namespace Assets.Scripts.Controllers
                     {
                         if( _availablePacks == null )
                         {
-                            // The in-game offer shows only ExtraCoins and DamnCoins packs.
-                            _availablePacks = StoreProducts.FindAll(( sp ) => sp.ProductType == ProductType.ExtraCoins || sp.ProductType == ProductType.DamnCoins);
+                            // The in-game offer shows only the Pack1 and Pack2 packs.
+                            _availablePacks = StoreProducts.FindAll(( sp ) => sp.ProductType == ProductType.Pack1 || sp.ProductType == ProductType.Pack2);
                         }
 
                         InGamePaymentView.CreateStoreProductItems(_availablePacks);

@@ -44,7 +44,7 @@ namespace Assets.Scripts.Controllers
         public FacebookShareTypes CurrentFacebookShareType { get; set; }
         public Dictionary<FacebookRequestTypes, FacebookRequestOpenGraph> FacebookRequestOpenGraphs = new Dictionary<FacebookRequestTypes, FacebookRequestOpenGraph>
         {
-            { FacebookRequestTypes.Invite, new FacebookRequestOpenGraph { RequestName = "Come to join me!", RequestDesc = "Spin and win BIG!"} }
+            { FacebookRequestTypes.SendInvitation, new FacebookRequestOpenGraph { RequestName = "Come to join me!", RequestDesc = "Spin and win BIG!"} }
         };
 
         #endregion
@@ -305,7 +305,7 @@ namespace Assets.Scripts.Controllers
             }
             // Relies on the Invite entry in FacebookRequestOpenGraphs; removing it makes the
             // lookup throw.
-            PanFB.AppRequest(FacebookRequestOpenGraphs[FacebookRequestTypes.Invite].RequestDesc, FacebookRequestOpenGraphs[FacebookRequestTypes.Invite].RequestName, callbackDelegate, filters: _filters);
+            PanFB.AppRequest(FacebookRequestOpenGraphs[FacebookRequestTypes.SendInvitation].RequestDesc, FacebookRequestOpenGraphs[FacebookRequestTypes.SendInvitation].RequestName, callbackDelegate, filters: _filters);
         }
 
         #endregion

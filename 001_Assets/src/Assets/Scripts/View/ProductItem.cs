@@ -42,7 +42,7 @@ namespace Assets.Scripts.View
         {
             StoreProduct = new StoreProductExt(productType);
 
-            if (StoreProduct.ProductType == ProductType.PackageMillion)
+            if (StoreProduct.ProductType == ProductType.Pack9)
             {
                 NormalBackground.gameObject.SetActive(false);
                 TextInfo.text = "Best\nValue";
@@ -52,7 +52,7 @@ namespace Assets.Scripts.View
                 // wired to the toggle.
                 IsSelected.isOn = true;
             }
-            else if (StoreProduct.ProductType == ProductType.Lucky)
+            else if (StoreProduct.ProductType == ProductType.Pack7)
             {
                 NormalBackground.gameObject.SetActive(false);
                 TextInfo.text = "Most\nPopular";

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Wof
         public void SetScroll(RectTransform target)
         {
             // The lowest rank needs no scrolling.
-            if (_gameController.ActiveUser.Rank == Ranks.Trainee)
+            if (_gameController.ActiveUser.Rank == Ranks.Bronze)
                 return;
 
 

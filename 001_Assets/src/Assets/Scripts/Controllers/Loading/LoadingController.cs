@@ -14,8 +14,8 @@ namespace Assets.Scripts.Controllers.Loading
 {
     /// <summary>
     /// Loading overlay for app start, slot entry and lobby return. The instance stays alive across
-    /// scene loads because Awake only starts the "Game" scene load asynchronously and keeps this
-    /// object.
+    /// scene loads because Awake marks this object DontDestroyOnLoad before it starts the "Game"
+    /// scene load.
     /// </summary>
     public class LoadingController : MonoBehaviour
     {
@@ -62,6 +62,7 @@ namespace Assets.Scripts.Controllers.Loading
             // Last instance to wake wins; other scripts reach the overlay only through this
             // static.
             Instance = this;
+            DontDestroyOnLoad(gameObject);
             CurrentLoadingType = LoadingType.Initial;
             SceneManager.LoadSceneAsync("Game");
         }

@@ -37,7 +37,7 @@ namespace Assets.Scripts.View.Popups
             var parameters = (ExtraSpinParams)args;
             // The product is rebuilt on every open, so the price text and the coin amount credited
             // on success come from the same product instance.
-            StoreProduct = new StoreProductExt(ProductType.Product07SingleSpinWof1Day);
+            StoreProduct = new StoreProductExt(ProductType.ExtraSpin);
             string price = StoreProduct.GetLocalizedPrice();
             CloseCallback = parameters.CloseCallback;
             OpenCallback = parameters.OpenCallback;
@@ -54,7 +54,7 @@ namespace Assets.Scripts.View.Popups
             StoreController.PurchaseItemSuccessful += StoreControllerOnPurchaseItemSuccessful;
             StoreController.PurchaseItemFailed += StoreControllerOnPurchaseItemFailed;
 
-            GameController.Instance.StoreController.BuyItem(ProductType.Product07SingleSpinWof1Day);
+            GameController.Instance.StoreController.BuyItem(ProductType.ExtraSpin);
 
             // The popup closes before the purchase result arrives; the result handlers still run
             // because they stay subscribed to the static events.

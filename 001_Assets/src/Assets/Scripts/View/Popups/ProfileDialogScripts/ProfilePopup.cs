@@ -33,17 +33,17 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
 
         public Dictionary<Ranks, Color> RankColorDict = new Dictionary<Ranks, Color>()
         {
-            {Ranks.FacePlant,new Color32(151,85,37,255)},
-            {Ranks.Jobless,new Color32(163,158,159,255) },
-            {Ranks.Starving,new Color32(185,139,14,255) },
-            {Ranks.Beginner,new Color32(0,200,179,255) },
-            {Ranks.Functional,new Color32(30,88,50,255) },
-            {Ranks.Steady,new Color32(9,113,165,255) },
-            {Ranks.Strong,new Color32(155,17,30,255) },
-            {Ranks.Seasoned,new Color32(180,176,156,255) },
-            {Ranks.Star,new Color32(122,4,246,255) },
-            {Ranks.Legendary,new Color32(224,46,135,255) },
-            {Ranks.MrBigSpender,new Color32(24,25,28,255) }
+            {Ranks.Bronze,new Color32(151,85,37,255)},
+            {Ranks.Silver,new Color32(163,158,159,255) },
+            {Ranks.Gold,new Color32(185,139,14,255) },
+            {Ranks.Platinum,new Color32(0,200,179,255) },
+            {Ranks.Emerald,new Color32(30,88,50,255) },
+            {Ranks.Sapphire,new Color32(9,113,165,255) },
+            {Ranks.Ruby,new Color32(155,17,30,255) },
+            {Ranks.Pearl,new Color32(180,176,156,255) },
+            {Ranks.Topaz,new Color32(122,4,246,255) },
+            {Ranks.Diamond,new Color32(224,46,135,255) },
+            {Ranks.RoyalDiamond,new Color32(24,25,28,255) }
         };
         public Profile CurrentProfile;
 

@@ -68,7 +68,7 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
             ExtraCoinsText.text = string.Format("+{0}%", (rankBenefits.ExtraCoins - 1) * 100);
             BonusPrizesText.text = string.Format("+{0}%", (rankBenefits.BonusPrizes - 1) * 100);
             VipRoomText.text = rankBenefits.IsVipRoomAvailable ? "+" : "-";
-            VipSupoortText.text = _rankBenefits.Rank >= Enums.Ranks.Major ? "+" : "-";
+            VipSupoortText.text = _rankBenefits.Rank >= Enums.Ranks.Platinum ? "+" : "-";
             AllSlotsText.text = _rankBenefits.Rank >= Enums.Ranks.Gold ? "+" : "-";
 
             MyRankBackgroundImage.gameObject.SetActive(rankBenefits.Rank == _gameController.ActiveUser.Rank);
