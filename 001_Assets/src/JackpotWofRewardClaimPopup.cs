@@ -116,12 +116,10 @@ public class JackpotWofRewardClaimPopup : PopupView
 
     public void CollectButtonClick()
     {
-        // Gold is credited before the close callback, and sharing is checked only after the popup
-        // has closed.
+        // Gold is credited before the popup closes; the close callback runs once, from OnClosed
+        // after the shrink.
         GameController.Instance.SetGold(GameController.Instance.GetGold() + _rewardAmount);
         ClosePopup();
-
-        CloseCallback(true);
 
         if (ShareToggle.isOn && GameController.Instance.SocialController.IsCorrectUser(GameController.Instance.ActiveUser.PlatformUserID))
         {

@@ -60,10 +60,10 @@ public class WofBaseView : MonoBehaviour
             FbProfileImage.gameObject.SetActive(true);
 
             // This is false until CheckIsWofActive has run once. A reopened screen can then reuse
-            // the texture already cached on the controller instead of waiting for a new fetch.
+            // the texture already cached on the top panel instead of waiting for a new fetch.
             if (ShouldCheckWofActive)
             {
-                SetFbProfileImage(GameController.Instance.WofController.FbProfileImageTexture);
+                SetFbProfileImage(GameController.Instance.TopPanelController.FbProfileImageTexture);
             }
 
             

@@ -164,7 +164,7 @@ namespace Assets.Dranolio.PanQuestSystem
 
                     // The Any jackpot type adds no word; other types are prefixed with a space so
                     // the template's "Win{0}" reads "Win Grand" rather than "WinGrand".
-                    if (winJackpot.JackpotType != Jackpot.JackpotTypes.Any)
+                    if (winJackpot.JackpotType != Scripts.Jackpot.JackpotTypes.Any)
                     {
                         jackpotTypeStr = " " + winJackpot.JackpotType;
                     }

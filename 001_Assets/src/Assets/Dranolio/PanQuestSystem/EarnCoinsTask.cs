@@ -21,7 +21,7 @@ namespace Assets.Dranolio.PanQuestSystem
             minLevel,
             maxLevel)
         {
-            // The constructor sets SlotId here; the other task constructors leave it at zero.
+            // Sets SlotId, as every task constructor that takes a slot id does.
             SlotChoosingLogic = slotChoosingLogicType;
             SlotId = slotId;
         }

@@ -674,6 +674,8 @@ namespace Assets.Scripts.Controllers
             // quest might be already completed at this point
             if (question.IsCompleted())
             {
+                foreach (var tp in question.TaskProgresses)
+                    tp.Task.Description = _descriptionGenerator.GetTaskDescription(tp.Task);
                 _log.Write("Special quest is already completed. (" + question.TaskProgresses[0].Task.Description + ")",string.Empty);
                 FinishQuest(question, chainRing, questChain);
             }

@@ -81,7 +81,7 @@ namespace Assets.Scripts.Jackpot.JackpotWof
 		{
 			// Resets the wheel to a zero angle so the rotation amount in SpinWof lands on the
 			// right slot.
-			WofWheel.transform.rotation = new Quaternion(0, 0, 0, 0);
+			WofWheel.transform.rotation = Quaternion.identity;
 		}
 
 		public void SpinWof()

@@ -45,6 +45,8 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
 
         private void OnRewardReceived(RewardRequestDTO rewardRequestDto)
         {
+            // A failed hourly request is reported with null: nothing was collected.
+            if (rewardRequestDto == null) return;
             var eventParams = new CollectHourlyRewardsTaskEventParams
             {
                 ConsecutiveRewards = _gameController.ActiveUser.ConsecutiveHourlyBonus,

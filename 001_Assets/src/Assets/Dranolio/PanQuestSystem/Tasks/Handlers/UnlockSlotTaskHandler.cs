@@ -4,6 +4,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
 
     using Assets.Scripts.Controllers;
     using Assets.Scripts.Model;
+    using SlotExtraLibrary.Helpers.Enums;
 
     public class UnlockSlotTaskHandler : BaseTaskHandler
     {
@@ -28,8 +29,8 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
 
         private void GameControllerOnRankChanged(RankBenefits obj)
         {
-            // Captain or any higher rank completes every current unlock-slot task at once.
-            if (obj.Rank >= OtherDataHolder.RankData.Rank.Captain)
+            // Ruby or any higher rank (SlotItem locks no slot from it on) completes every task.
+            if (obj.Rank >= Ranks.Ruby)
             {
                 for (var i = _currentTasks.Count - 1; i >= 0; i--)
                 {

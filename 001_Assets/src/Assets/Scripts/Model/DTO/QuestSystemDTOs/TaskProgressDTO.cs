@@ -1,4 +1,5 @@
 using Assets.Scripts.Model.DTO.QuestSystemDTOs.TaskDTOs;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Model.DTO.QuestSystemDTOs
 {
@@ -7,6 +8,7 @@ namespace Assets.Scripts.Model.DTO.QuestSystemDTOs
     /// </summary>
     public class TaskProgressDTO
     {
+        [JsonConverter(typeof(TaskBaseDTOConverter))]
         public TaskBaseDTO Task;
         public long Progress;
     }
