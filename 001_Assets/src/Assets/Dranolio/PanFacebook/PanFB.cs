@@ -64,7 +64,7 @@ namespace Assets.Dranolio.PanFacebook
                 OnInitComplete();
                 return;
             }
-            FB.Init(OnInitComplete, OnHideUnity);
+            FB.Init(OnInitComplete);
         }
 
         private void OnInitComplete()
@@ -74,16 +74,10 @@ namespace Assets.Dranolio.PanFacebook
                 _log.Error("Facebook SDK could not be initialized!", "OnInitComplete");
                 return;
             }
-            FB.ActivateApp();
             // A session kept from an earlier run gets its profile without a new log-in.
             if (FB.IsLoggedIn)
                 RequestProfile(null);
             if (InitializationCompleted != null) InitializationCompleted();
-        }
-
-        private void OnHideUnity(bool isGameShown)
-        {
-            _log.Write("OnHideUnity: isGameShown " + isGameShown);
         }
 
         #endregion

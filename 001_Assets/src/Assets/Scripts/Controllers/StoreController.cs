@@ -77,7 +77,8 @@ namespace Assets.Scripts.Controllers
         #region INITIALIZATION
 
         /// <summary>
-        /// Registers every product under its Google item key, the key StoreProductExt matches.
+        /// Registers every product under its Google item key, the key StoreProductExt matches, at
+        /// its euro price.
         /// Once initialized (or while initializing) a second call does nothing and raises nothing.
         /// </summary>
         public void InitializePurchasing()
@@ -85,14 +86,14 @@ namespace Assets.Scripts.Controllers
             if (IsInitialized() || _isInitializing)
                 return;
 
-            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+            var builder = ConfigurationBuilder.Instance();
             foreach (var storeProduct in StoreProducts)
             {
                 if (string.IsNullOrEmpty(storeProduct.ItemKeyGoogle))
                     continue;
                 builder.AddProduct(storeProduct.ItemKeyGoogle, storeProduct.IsAutoRenewSubscription
                     ? UnityEngine.Purchasing.ProductType.Subscription
-                    : UnityEngine.Purchasing.ProductType.Consumable);
+                    : UnityEngine.Purchasing.ProductType.Consumable, storeProduct.PriceInEUR);
             }
             _isInitializing = true;
             UnityPurchasing.Initialize(this, builder);
@@ -103,7 +104,7 @@ namespace Assets.Scripts.Controllers
             return _storeController != null;
         }
 
-        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+        public void OnInitialized(IStoreController controller)
         {
             _isInitializing = false;
             _storeController = controller;
@@ -150,7 +151,7 @@ namespace Assets.Scripts.Controllers
             }
 
             _log.Write("Purchase started: " + productId);
-            _storeController.InitiatePurchase(product);
+            _storeController.InitiatePurchase(product.definition.id);
         }
 
         /// <summary>
@@ -210,7 +211,7 @@ namespace Assets.Scripts.Controllers
                 if (verifyResponse == null || string.IsNullOrEmpty(verifyResponse.transcationID) || verifyResponse.transcationID != product.transactionID)
                 {
                     _log.Error("Purchase is not verified: " + productId, "VerifyPurchase");
-                    FirePurchaseItemFailed(productId, PurchaseFailureReason.SignatureInvalid, AdditionalNote.VerificationFailed);
+                    FirePurchaseItemFailed(productId, PurchaseFailureReason.Unknown, AdditionalNote.VerificationFailed);
                     return;
                 }
 
