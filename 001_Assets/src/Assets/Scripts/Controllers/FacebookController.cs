@@ -96,16 +96,15 @@ namespace Assets.Scripts.Controllers
 
         private void ConvertAccountToFacebook(string platformUserId)
         {
-            SendFacebookRequest(ConnectionController.ConvertAccountToFacebookUrl, platformUserId, userDto =>
+            SendFacebookRequest(ConnectionController.ConvertAccountToFacebookUrl, platformUserId, (isSuccess, userDto) =>
             {
                 // The Facebook user already owns another account: the player picks which one stays.
-                if (userDto != null && userDto.ServerReturnCode == ErrorCodes.AlreadyConnectedWithFacebook)
+                if (!isSuccess && userDto != null && userDto.ServerReturnCode == ErrorCodes.AlreadyConnectedWithFacebook)
                 {
                     Nav.Popup.Register(new FacebookOverrideParams { PlatformUserID = platformUserId });
                     return;
                 }
 
-                var isSuccess = userDto != null && userDto.ServerReturnCode == ErrorCodes.Done;
                 if (isSuccess)
                     ApplyLinkedUser(userDto);
                 if (ConvertAccountToFacebookCompleted != null) ConvertAccountToFacebookCompleted(isSuccess);
@@ -118,9 +117,8 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         public void OverrideAccountToFacebook(string platformUserId)
         {
-            SendFacebookRequest(ConnectionController.OverrideAccountToFacebookUrl, platformUserId, userDto =>
+            SendFacebookRequest(ConnectionController.OverrideAccountToFacebookUrl, platformUserId, (isSuccess, userDto) =>
             {
-                var isSuccess = userDto != null && userDto.ServerReturnCode == ErrorCodes.Done;
                 if (isSuccess)
                 {
                     _gameController.ActiveUser.SetUserData(userDto);
@@ -139,9 +137,8 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         public void OverrideFacebookToAccount(string platformUserId)
         {
-            SendFacebookRequest(ConnectionController.OverrideFacebookToAccountUrl, platformUserId, userDto =>
+            SendFacebookRequest(ConnectionController.OverrideFacebookToAccountUrl, platformUserId, (isSuccess, userDto) =>
             {
-                var isSuccess = userDto != null && userDto.ServerReturnCode == ErrorCodes.Done;
                 if (isSuccess)
                     ApplyLinkedUser(userDto);
                 LoadingController.Instance.HideInGameLoading();
@@ -218,18 +215,21 @@ namespace Assets.Scripts.Controllers
         #region HELPER METHODS
 
         /// <summary>
-        /// Posts the Facebook user, token, name and email; the reply is the account's UserDTO or
-        /// just its ServerReturnCode. A failed request gives null.
+        /// Posts the Facebook user, token, name and email. Success is a 200 carrying the account's
+        /// UserDTO; a refusal carries just its ServerReturnCode, and a reply without a JSON body
+        /// gives a null UserDTO.
         /// </summary>
-        private void SendFacebookRequest(string url, string platformUserId, Action<UserDTO> onResponse)
+        private void SendFacebookRequest(string url, string platformUserId, Action<bool, UserDTO> onResponse)
         {
             var socialController = _gameController.SocialController;
             var request = new PanHTTPRequest(new Uri(url), HTTPMethods.Post, (originalRequest, response) =>
             {
                 _log.Write(url + " StatusCode: " + (response == null ? 0 : response.StatusCode));
-                onResponse(response != null && response.StatusCode == 200
-                    ? _gameController.UserController.DeserializeUserDTO(response.DataAsText)
-                    : null);
+                var body = response == null ? null : response.DataAsText;
+                var userDto = body != null && body.TrimStart().StartsWith("{")
+                    ? _gameController.UserController.DeserializeUserDTO(body)
+                    : null;
+                onResponse(userDto != null && response.StatusCode == 200 && userDto.ServerReturnCode == ErrorCodes.Done, userDto);
             });
             request.AddField("platformUserId", platformUserId ?? string.Empty);
             request.AddField("accessToken", socialController.AccessToken == null ? string.Empty : socialController.AccessToken.TokenString);
