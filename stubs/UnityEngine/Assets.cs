@@ -1,0 +1,192 @@
+// Stand-in for Unity's Resources, asset bundles and the download cache (the engine can't be had here): loads
+// answer the prefab the host registered under the asset's name (UnityHost.RegisterPrefab), else a blank
+// placeholder of the asked type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    internal static class AssetLoader
+    {
+        /// <summary>The registered prefab (or its component of that type), else a blank placeholder.</summary>
+        internal static Object Load(string name, Type type)
+        {
+            var prefab = Engine.Prefab(name);
+            if (prefab != null)
+            {
+                if (type.IsInstanceOfType(prefab))
+                    return prefab;
+                if (typeof(Component).IsAssignableFrom(type))
+                    return prefab.GetComponent(type);
+            }
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+                return null;
+            var blank = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Serialized.NewInstance(type);
+            blank.name = Path.GetFileName(name);
+            return blank;
+        }
+    }
+
+    public static class Resources
+    {
+        public static Object Load(string path) => AssetLoader.Load(path, typeof(Object));
+
+        public static T Load<T>(string path) where T : Object => (T)AssetLoader.Load(path, typeof(T));
+
+        public static Object Load(string path, Type systemTypeInstance) => AssetLoader.Load(path, systemTypeInstance);
+
+        /// <summary>The registered prefab under that folder path, if any; there are no other assets.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object =>
+            Engine.Prefab(path) is GameObject prefab && AssetLoader.Load(path, typeof(T)) is T found ? new[] { found } : new T[0];
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var operation = new AsyncOperation();
+            operation.Complete();
+            return operation;
+        }
+    }
+
+    public sealed class AssetBundle : Object
+    {
+        public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileName(path) };
+
+        public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle();
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest(LoadFromFile(path));
+
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => new AssetBundleCreateRequest(LoadFromMemory(binary));
+
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+
+        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+
+        public Object LoadAsset(string name, Type type) => AssetLoader.Load(name, type == typeof(Object) ? typeof(GameObject) : type);
+
+        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
+
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
+
+        /// <summary>Completes on a later frame.</summary>
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            var request = new AssetBundleRequest { asset = LoadAsset(name, type) };
+            int frame = Time.frameCount;
+            void Check()
+            {
+                if (Time.frameCount > frame)
+                {
+                    Engine.Tick -= Check;
+                    request.Complete();
+                }
+            }
+            Engine.Tick += Check;
+            return request;
+        }
+
+        public string[] GetAllAssetNames() => new string[0];
+
+        public void Unload(bool unloadAllLoadedObjects) => m_Destroyed = true;
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+
+        public Object[] allAssets => asset != null ? new[] { asset } : new Object[0];
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundleCreateRequest(AssetBundle bundle)
+        {
+            assetBundle = bundle;
+            Complete();
+        }
+
+        public AssetBundle assetBundle { get; }
+    }
+
+    /// <summary>A manifest of no bundles: each bundle's hash is worked out from its name.</summary>
+    public sealed class AssetBundleManifest : Object
+    {
+        public Hash128 GetAssetBundleHash(string assetBundleName) => Hash128.Compute(assetBundleName ?? "");
+
+        public string[] GetAllAssetBundles() => new string[0];
+
+        public string[] GetAllDependencies(string assetBundleName) => new string[0];
+    }
+
+    [Serializable]
+    public struct Hash128
+    {
+        readonly ulong m_U64_0;
+        readonly ulong m_U64_1;
+
+        public Hash128(ulong u64_0, ulong u64_1)
+        {
+            m_U64_0 = u64_0;
+            m_U64_1 = u64_1;
+        }
+
+        public bool isValid => m_U64_0 != 0 || m_U64_1 != 0;
+
+        public static Hash128 Compute(string data)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            {
+                var bytes = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(data));
+                return new Hash128(BitConverter.ToUInt64(bytes, 0), BitConverter.ToUInt64(bytes, 8));
+            }
+        }
+
+        public static Hash128 Parse(string hashString) =>
+            new Hash128(Convert.ToUInt64(hashString.PadRight(32, '0').Substring(0, 16), 16), Convert.ToUInt64(hashString.PadRight(32, '0').Substring(16, 16), 16));
+
+        public override string ToString() => m_U64_0.ToString("x16") + m_U64_1.ToString("x16");
+
+        public static bool operator ==(Hash128 a, Hash128 b) => a.m_U64_0 == b.m_U64_0 && a.m_U64_1 == b.m_U64_1;
+
+        public static bool operator !=(Hash128 a, Hash128 b) => !(a == b);
+
+        public override bool Equals(object other) => other is Hash128 h && h == this;
+
+        public override int GetHashCode() => m_U64_0.GetHashCode() ^ m_U64_1.GetHashCode();
+    }
+
+    /// <summary>The download cache: nothing is ever cached here, so every bundle counts as not downloaded.</summary>
+    public static class Caching
+    {
+        public static bool ClearCache() => true;
+
+        public static bool IsVersionCached(string url, Hash128 hash) => false;
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult
+    {
+        Ok,
+        NotInitialized,
+        AnalyticsDisabled
+    }
+
+    /// <summary>Logs the events; there is no analytics service.</summary>
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            Debug.Log("Analytics " + customEventName + (eventData == null ? "" : " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value))));
+            return AnalyticsResult.Ok;
+        }
+
+        public static AnalyticsResult SetUserId(string userId)
+        {
+            Debug.Log("Analytics user " + userId);
+            return AnalyticsResult.Ok;
+        }
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for Unity's device and platform APIs (the engine can't be had here): no touch screen, no vibration,
+// no Android; calls are logged where a person would notice them.
+using System;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 deltaPosition { get; set; }
+
+        public TouchPhase phase { get; set; }
+
+        public int tapCount { get; set; }
+    }
+
+    /// <summary>No touch screen and no mouse: no touches, the pointer rests at the origin.</summary>
+    public static class Input
+    {
+        public static int touchCount => 0;
+
+        public static Vector3 mousePosition => Vector3.zero;
+
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+
+        public static bool GetMouseButton(int button) => false;
+
+        public static bool GetMouseButtonDown(int button) => false;
+
+        public static bool GetMouseButtonUp(int button) => false;
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() => Debug.Log("Handheld.Vibrate");
+    }
+
+    /// <summary>There is no Java VM: objects are inert, calls do nothing and answer default values (an inert
+    /// object where an object is asked for).</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args)
+        {
+        }
+
+        protected AndroidJavaObject()
+        {
+        }
+
+        static T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
+
+        public T GetStatic<T>(string fieldName) => Default<T>();
+
+        public void Call(string methodName, params object[] args)
+        {
+        }
+
+        public T Call<T>(string methodName, params object[] args) => Default<T>();
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className)
+        {
+        }
+    }
+
+    public class WWW
+    {
+        [Obsolete("Use UnityWebRequest.EscapeURL instead.")]
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+    }
+}
