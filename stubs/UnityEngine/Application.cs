@@ -66,15 +66,12 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
+        /// <summary>Logs the call; the host decides when the program ends.</summary>
         public static void Quit()
         {
             Debug.Log("Application.Quit");
-            Engine.SendApplicationMessage("OnApplicationQuit", false);
-            isQuitting = true;
+            Engine.SendApplicationMessage("OnApplicationQuit", null);
         }
-
-        /// <summary>Set once Quit has been called; the host's loop stops then.</summary>
-        public static bool isQuitting { get; internal set; }
     }
 
     public static class PlayerPrefs
@@ -92,7 +89,7 @@ namespace UnityEngine
                 {
                     s_Path = value;
                     s_Values.Clear();
-                    if (value != null && File.Exists(value))
+                    if (value != null && File.Exists(value) && new FileInfo(value).Length > 0)
                         foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(value)))
                             s_Values[pair.Key] = pair.Value;
                 }

@@ -247,6 +247,8 @@ namespace UnityEngine
 
         // ---- lifecycle ----
 
+        /// <summary>The method of that name that Unity would call: the lifecycle ones without parameters (the
+        /// application messages with one), the others (Invoke, StartCoroutine, SendMessage) with at most one.</summary>
         internal static MethodInfo FindMethod(Type type, string name)
         {
             var key = (type, name);
@@ -255,7 +257,7 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 var candidates = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition).ToList();
+                    .Where(m => m.Name == name && m.GetParameters().Length <= MaxParameters(name) && !m.IsGenericMethodDefinition).ToList();
                 found = candidates.FirstOrDefault(m => m.GetParameters().Length == 0) ?? candidates.FirstOrDefault();
                 if (found != null)
                     break;
@@ -263,6 +265,13 @@ namespace UnityEngine
             s_Methods[key] = found;
             return found;
         }
+
+        static readonly HashSet<string> s_Lifecycle = new HashSet<string>
+        {
+            "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy", "OnApplicationQuit"
+        };
+
+        static int MaxParameters(string name) => s_Lifecycle.Contains(name) ? 0 : 1;
 
         static object Invoke(MonoBehaviour mb, MethodInfo method, object arg)
         {
@@ -384,7 +393,7 @@ namespace UnityEngine
                 Disable(mb);
         }
 
-        internal static void SendApplicationMessage(string name, bool value)
+        internal static void SendApplicationMessage(string name, object value)
         {
             foreach (var mb in s_Behaviours.ToList())
                 if (!mb.m_Destroyed && mb.m_OnEnabled)
@@ -586,7 +595,7 @@ namespace UnityEngine
         {
             foreach (var i in s_Invokes.ToList())
             {
-                if (i.cancelled || Time.time < i.due)
+                if (i.cancelled || Time.time < i.due - 1E-05f)
                     continue;
                 if (i.rate > 0f)
                     i.due += i.rate;
@@ -624,7 +633,7 @@ namespace UnityEngine
                 Call(mb, "Update");
             ResumeCoroutines(c =>
                 c.m_WaitFrame < Time.frameCount && (c.m_Wait == Wait.NextFrame
-                    || c.m_Wait == Wait.Seconds && Time.time >= c.m_WaitUntil
+                    || c.m_Wait == Wait.Seconds && Time.time >= c.m_WaitUntil - 1E-05f
                     || c.m_Wait == Wait.Operation && c.m_WaitOperation.isDone));
             RunInvokes();
             foreach (var mb in Runnable())

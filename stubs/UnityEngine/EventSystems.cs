@@ -82,6 +82,11 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
     public interface IInitializePotentialDragHandler : IEventSystemHandler
     {
         void OnInitializePotentialDrag(PointerEventData eventData);

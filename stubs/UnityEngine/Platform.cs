@@ -42,6 +42,19 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => false;
     }
 
+    public static class SystemInfo
+    {
+        /// <summary>A stable id of this machine and user.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                using (var sha = System.Security.Cryptography.SHA1.Create())
+                    return BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).Replace("-", "").ToLowerInvariant();
+            }
+        }
+    }
+
     public static class Handheld
     {
         public static void Vibrate() => Debug.Log("Handheld.Vibrate");

@@ -61,6 +61,14 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to the enabled scripts, as
+        /// the device does when the app goes to the background and back.</summary>
+        public static void Pause(bool paused)
+        {
+            Engine.SendApplicationMessage("OnApplicationPause", paused);
+            Engine.SendApplicationMessage("OnApplicationFocus", !paused);
+        }
+
         /// <summary>The active object with that name, or the path A/B (a repeated name told apart by its
         /// parent's), across the loaded scenes and DontDestroyOnLoad.</summary>
         public static GameObject Find(string nameOrPath) => Engine.Find(nameOrPath);
