@@ -18,19 +18,19 @@ namespace UnityEngine
 
     internal static class Serialized
     {
-        static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
+        static readonly Dictionary<(Type, bool), FieldInfo[]> s_Fields = new Dictionary<(Type, bool), FieldInfo[]>();
         static readonly Assembly s_Own = typeof(Object).Assembly;
 
         internal static bool IsStandIn(Type t) => t.Assembly == s_Own;
 
         /// <summary>The serialized fields: public or [SerializeField] instance fields, not readonly or
-        /// [NonSerialized]; for the stand-in's own components every data field (they keep their state in
-        /// auto-properties).</summary>
-        internal static FieldInfo[] Fields(Type type)
+        /// [NonSerialized]. With all set, every data field of the stand-in's own objects too (they keep their
+        /// state in auto-properties), as Instantiate copies them.</summary>
+        internal static FieldInfo[] Fields(Type type, bool all = false)
         {
             lock (s_Fields)
             {
-                if (s_Fields.TryGetValue(type, out var fields))
+                if (s_Fields.TryGetValue((type, all), out var fields))
                     return fields;
                 var list = new List<FieldInfo>();
                 for (var t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
@@ -40,15 +40,19 @@ namespace UnityEngine
                     {
                         if (f.IsInitOnly || f.IsNotSerialized)
                             continue;
-                        if (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || IsStandIn(t) && typeof(Object).IsAssignableFrom(type))
+                        if (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || all && IsStandIn(t) && typeof(Object).IsAssignableFrom(type))
                             list.Add(f);
                     }
                 }
                 fields = list.ToArray();
-                s_Fields[type] = fields;
+                s_Fields[(type, all)] = fields;
                 return fields;
             }
         }
+
+        /// <summary>The field's name, or for an auto-property's backing field the property's.</summary>
+        internal static string Name(FieldInfo f) =>
+            f.Name.StartsWith("<") && f.Name.Contains(">") ? f.Name.Substring(1, f.Name.IndexOf('>') - 1) : f.Name;
 
         static bool IsListType(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
@@ -162,7 +166,7 @@ namespace UnityEngine
         static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)
         {
             (source as ISerializationCallbackReceiver)?.OnBeforeSerialize();
-            foreach (var f in Serialized.Fields(source.GetType()))
+            foreach (var f in Serialized.Fields(source.GetType(), true))
                 if (Serialized.IsSerializable(f.FieldType))
                     f.SetValue(target, CopyValue(f.GetValue(source), map, depth));
             (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
@@ -209,14 +213,14 @@ namespace UnityEngine
             for (int i = 0; i < created.Count; i++)
             {
                 var c = created[i];
-                if (c.m_Destroyed || Serialized.IsStandIn(c.GetType()) || !done.Add(c))
+                if (c.m_Destroyed || !done.Add(c))
                     continue;
                 foreach (var f in Serialized.Fields(c.GetType()))
                 {
                     if (f.GetValue(c) != null || !Serialized.IsSerializable(f.FieldType))
                         continue;
                     var value = typeof(Object).IsAssignableFrom(f.FieldType)
-                        ? f.IsDefined(typeof(HideInInspector), false) ? null : Reference(c, f.Name, f.FieldType, scene)
+                        ? f.IsDefined(typeof(HideInInspector), false) ? null : Reference(c, Serialized.Name(f), f.FieldType, scene)
                         : Blank(f.FieldType, 0);
                     if (value != null)
                         f.SetValue(c, value);

@@ -253,6 +253,7 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
+        [field: SerializeField]
         public Text textComponent { get; set; }
 
         public Graphic placeholder { get; set; }
@@ -311,6 +312,7 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
+        [field: SerializeField]
         public RectTransform fillRect { get; set; }
 
         public RectTransform handleRect { get; set; }
@@ -354,6 +356,7 @@ namespace UnityEngine.UI
 
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
+        [field: SerializeField]
         public RectTransform content { get; set; }
 
         public RectTransform viewport { get; set; }
