@@ -64,6 +64,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The StreamingAssets folder beside the program (nothing is shipped in it here).</summary>
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
         /// <summary>Logs the call; the host decides when the program ends.</summary>
