@@ -8,7 +8,6 @@ using Facebook.MiniJSON;
 using Facebook.Unity;
 using SlotExtraLibrary.Models.OpenGraph;
 using UnityEngine;
-using Constants = SlotExtraLibrary.Constants;
 
 namespace Assets.Scripts.Controllers
 {
@@ -164,7 +163,7 @@ namespace Assets.Scripts.Controllers
             
             // The share waits until no window action is engaged. The delegate unregisters itself
             // after running, so a queued share fires once.
-            var windowSemaphore = (int)WindowSemaphore.WindowSemaphores.NotEngagedWithAnyAction;
+            var windowSemaphore = (int)WindowSemaphoreFlags.NotEngagedWithAnyAction;
             var windowFlowController = GameController.Instance.WindowFlowController;
             Action shareActionDelegate = null;
             shareActionDelegate = () => {

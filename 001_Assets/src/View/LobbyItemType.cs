@@ -1,0 +1,13 @@
+namespace View
+{
+    /// <summary>
+    /// What a lobby list entry shows.
+    /// </summary>
+    public enum LobbyItemType
+    {
+        Slot,
+        Wof,
+        Welcome,
+        SpecialDeal
+    }
+}
