@@ -1,6 +1,5 @@
 using Assets.Dranolio.PanLog;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.GamePlay;
 using BE;
 using System.Collections;
 using System.Linq;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.GamePlay;
 
 public class BonusSplashSoundController : MonoBehaviour
 {

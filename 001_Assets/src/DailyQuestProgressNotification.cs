@@ -1,7 +1,7 @@
 using Assets.Dranolio.PanQuestSystem;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
-using Assets.Scripts.SlotExtraUtils;
+using static Assets.Scripts.SlotExtraUtils;
 using Assets.SlotPerfectKit.Scripts;
 using BE;
 using CodeStage.AntiCheat.ObscuredTypes;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Writer;
 using Hellmade.Sound;
 using ParticlePlayground;
 using Spine.Unity.Modules;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Dranolio.PanQuestSystem;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.Nav.Popups;
-using Assets.Scripts.GameFlow;
 using UnityEngine;
 using UnityEngine.UI;
 using View.Popups.UnclaimedRewards;

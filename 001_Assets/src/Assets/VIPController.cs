@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Assets.Dranolio.PanAnalytics;
-using Assets.Dranolio.PanAnalytics.Adapters;
 using Assets.Dranolio.PanFacebook;
 using Assets.Dranolio.PanLog;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using Assets.Scripts.Model;
-using Assets.Scripts.SlotExtraUtils;
+using static Assets.Scripts.SlotExtraUtils;
 using Facebook.Unity;
 using SlotExtraLibrary.Helpers;
 using UnityEngine;

@@ -3,7 +3,7 @@ using Assets.Dranolio.PanLog;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.SlotExtraUtils;
+using static Assets.Scripts.SlotExtraUtils;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;

@@ -11,7 +11,6 @@ namespace Assets.Scripts.Controllers {
 	using Firebase.Analytics;
 	using Scripts.Jackpot;
 	using Scripts.Managers;
-	using Scripts.Model.Database;
 	using UnityEngine;
 	public class AnalyticsController : MonoBehaviour {
 		private readonly Dranolio.PanLog.PanLog _log = new Dranolio.PanLog.PanLog("AnaylticsController", Dranolio.PanLog.DebugLevels.Log);

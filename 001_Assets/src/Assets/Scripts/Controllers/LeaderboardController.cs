@@ -10,7 +10,7 @@ using Assets.Scripts.Model.DTO;
 using BestHTTP;
 using JetBrains.Annotations;
 using LitJson;
-using SlotExtraUtils;
+using static Assets.Scripts.SlotExtraUtils;
 using UnityEngine;
 
 namespace Assets.Scripts.Controllers

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Dranolio.PanLog;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.View.Bonuses;
-using Assets.Scripts.View.Shop;
 using BestHTTP;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DeepLinkNS;

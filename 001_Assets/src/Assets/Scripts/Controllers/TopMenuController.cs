@@ -59,7 +59,7 @@ namespace Assets.Scripts.Controllers
             }
  
             // Sound
-            AudioController.Instance.PlayAudioClip(AudioClipType.Effect, SettingsAudioClip, false, audioVolume: 1);
+            AudioController.Instance.PlayAudioClip(AudioClipType.Effect, SettingsAudioClip, false, volume: 1);
         }  
 
         public void LobbyButtonClick()

@@ -3,7 +3,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Model;
 using BestHTTP;
-using SlotExtraUtils;
+using static Assets.Scripts.SlotExtraUtils;
 using System;
 using UnityEngine;
 

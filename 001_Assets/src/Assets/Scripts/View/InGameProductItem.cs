@@ -1,7 +1,7 @@
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using Assets.Scripts.Model;
 using SlotExtraLibrary.Models.Deal;
 using UnityEngine;

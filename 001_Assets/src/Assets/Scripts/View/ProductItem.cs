@@ -1,5 +1,4 @@
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.Payments;
 using Assets.Scripts.Model;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
-using Assets.Scripts.Controllers.Nav.Popups;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Jackpot;
 using Assets.Scripts.Managers;
@@ -16,7 +15,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Assets.Dranolio.PanNavigation.Models;
-using Event = Assets.Scripts.Model.Event;
 
 namespace Assets.Scripts.View
 {
@@ -182,9 +180,9 @@ namespace Assets.Scripts.View
             {
                 // Make item clickable if slot is ready.
                 var colors = SlotUI.ItemButton.colors;
-                // Pressed tint per lock state: locked tiles get a clear tint and unlocked ones the
-                // dark tint.
-                colors.pressedColor = IsLocked ? _unlockedPressedColor : _lockedPressedColor;
+                // Pressed tint per lock state: locked tiles get the dark tint and unlocked ones a
+                // clear tint.
+                colors.pressedColor = IsLocked ? _lockedPressedColor : _unlockedPressedColor;
                 SlotUI.ItemButton.colors = colors;
             }
             else

@@ -4,7 +4,7 @@ using Assets.Dranolio.PanNumber;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using SlotExtraLibrary.Models.Deal;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using Assets.Scripts.Model;
 using Assets.Scripts.View.Popups.ProfileDialogScripts;
 using UnityEngine;

@@ -1,8 +1,7 @@
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Dranolio.PanQuestSystem;
-using Assets.Dranolio.PanQuestSystem.QuestReward;
+using static Assets.Dranolio.PanQuestSystem.QuestReward;
 using Assets.Scripts.Controllers;
-using SlotExtra;
 using UnityEngine;
 using UnityEngine.UI;
 using View;

@@ -221,6 +221,7 @@ namespace Assets.Scripts.Controllers.Loading
         public void StartConnectionCheckAtLoadingCoroutine()
         {
             // Runs on CoroutineController, so disabling this object does not stop the loop.
+            CoroutineController.Instance.StopChildCoroutine(_checkConnectionCheckAtLoadingCoroutine);
             _checkConnectionCheckAtLoadingCoroutine = CoroutineController.Instance.StartChildCoroutine(Instance.ConnectionCheckAtLoadingCoroutine());
         }
 
@@ -232,9 +233,7 @@ namespace Assets.Scripts.Controllers.Loading
             }
             else if(Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
             {
-                // Stopped through this MonoBehaviour although it was started on
-                // CoroutineController.
-                StopCoroutine(_checkConnectionCheckAtLoadingCoroutine);
+                CoroutineController.Instance.StopChildCoroutine(_checkConnectionCheckAtLoadingCoroutine);
                 GameController.Instance.NoInternetOverlay.gameObject.SetActive(false);
             }
         }

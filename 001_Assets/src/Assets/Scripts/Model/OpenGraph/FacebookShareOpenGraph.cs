@@ -1,6 +1,5 @@
 using System.Security.AccessControl;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.UI.Helper;
 using SlotExtraLibrary.Models.OpenGraph;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
 using Assets.Scripts.Model;
 using SlotExtraLibrary.Models.Deal;
-using SlotExtraLibrary.Resources.Storage;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using Assets.Dranolio.PanNavigation.Models;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;

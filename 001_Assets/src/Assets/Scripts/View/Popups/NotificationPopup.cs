@@ -2,7 +2,6 @@ using System;
 using Assets.Dranolio.PanLog;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.SlotExtraLibrary.Runtime;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using Spine.Unity;
 using System;
 using System.Collections;
 using UnityEngine.UI;
-using SlotExtra;
 using SlotExtraLibrary.Helpers;
 using UnityEngine;
 using View;
@@ -47,7 +46,7 @@ namespace Assets.Scripts.View.Popups
             if (ShareToggle.isOn && GameController.Instance.SocialController.IsCorrectUser(GameController.Instance.ActiveUser.PlatformUserID))
             {
                 // The lookup throws if no game item in the non-VIP lobby list has this SlotId.
-                var slotName = _gameController.LobbyScroll.LobbyNonVipItemList.Find(item => item.Type == SlotItemType.Game && item.ItemInfo.Id == parameters.SlotId).ItemInfo.Name;
+                var slotName = _gameController.LobbyScroll.LobbyNonVipItemList.Find(item => item.Type == LobbyItemType.Slot && item.ItemInfo.Id == parameters.SlotId).ItemInfo.Name;
                 GameController.Instance.SocialController.StartFacebookShareAction(OpenGraphTypes.UnlockedSlot, new string[] { slotName.Replace("Slot", string.Empty) });
             }
 

@@ -1,12 +1,10 @@
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Payments.Works;
 using Assets.Scripts.Model;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using View.Payments;
 
 namespace Assets.Scripts.View.Popups
 {

@@ -1,10 +1,7 @@
 using System;
 using Assets.Scripts;
-using Assets.Scripts.Components.SpecialBonusSystem;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Core.ServiceResponseParsers;
 using Assets.Scripts.Model;
-using Assets.Scripts.UI.Panels;
 using Assets.SlotPerfectKit.Scripts;
 using BE;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
-using Assets.Scripts.UI.Panels;
 
 namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
 {

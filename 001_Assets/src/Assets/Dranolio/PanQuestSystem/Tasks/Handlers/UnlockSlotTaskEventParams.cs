@@ -1,10 +1,8 @@
 using System;
 
-using Assets.Scripts.Core.Requests;
 using Assets.Scripts.Model;
 using Newtonsoft.Json;
 
-using Assets.Scripts.UI.TaskUI;
 
 namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
 {

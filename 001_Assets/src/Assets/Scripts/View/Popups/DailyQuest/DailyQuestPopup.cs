@@ -5,7 +5,7 @@ using Assets.Dranolio.PanLog;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Dranolio.PanQuestSystem;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using Assets.Scripts.Controllers.Quest;
 using UnityEngine;
 using UnityEngine.UI;
