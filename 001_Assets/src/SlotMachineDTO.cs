@@ -30,4 +30,9 @@ public class SlotMachineDTO
     public int[] freeSpinWins { get; set; }
 
     public int minBet { get; set; }
+
+    /// <summary>
+    /// Paylines in order, each a row per reel and a colour; a spin on N lines plays the first N.
+    /// </summary>
+    public LineDTO[] lines { get; set; }
 }
