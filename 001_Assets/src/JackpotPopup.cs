@@ -52,8 +52,7 @@ public class JackpotPopup : PopupView
         base.Open(args);
 
         _parameters = (JackpotParams)args;
-        // The event is static and this popup never unsubscribes from it, so every open adds one
-        // more handler.
+        // The event is static; OnClosed takes the handler off again, so each open adds one.
         JackpotPopup_BetButton.BetButtonClickedEvent += BetButtonClickedEvent;
 
         CloseCallback = args.CloseCallback;
@@ -83,13 +82,17 @@ public class JackpotPopup : PopupView
 
         }
 
+        // The list is sorted before any index is taken from it, so the click handler finds the
+        // same bets in it.
+        SceneSlotGame.Instance.Slot.TempBetList.Sort();
+
         BetButton1.SetBetAmount(_jackpotMinBet * 5);
         BetButton2.SetBetAmount(_jackpotMinBet);
 
         var i5L = 0L;
         // A value of -1 for button 3 means no combination was found, and button 3 then falls back
-        // to the minimum line-by-bet amount.
-        if (SceneSlotGame.Instance.ChooseBestSuitableLineAndBet(5, true, out _chosen, _jackpotMinBet - 1))
+        // to the minimum line-by-bet amount. Line and bet are only chosen here; button 3 sets them.
+        if (SceneSlotGame.Instance.ChooseBestSuitableLineAndBet(5, false, out _chosen, _jackpotMinBet - 1))
         {
             i5L = _parameters.CurrentSlotMachine.LineTable[_chosen[0]] * (SceneSlotGame.Instance.Slot.TempBetList[_chosen[1]]);
         }
@@ -113,10 +116,6 @@ public class JackpotPopup : PopupView
             // Button 4 is hidden when it would show the same amount as button 3.
             BetButton4.gameObject.SetActive(!(i5L == min1LMinBet));
         }
-
-        // The list is sorted here, after index 0 has been read as the minimum bet, so the click
-        // handler looks up indices in the sorted list.
-        SceneSlotGame.Instance.Slot.TempBetList.Sort();
 
         gameObject.SetActive(true);
     }
@@ -148,8 +147,6 @@ public class JackpotPopup : PopupView
 
             case 3:
 
-                // The _chosen indices refer to the bet list before the sort, so inserted values
-                // can shift which bet index 1 selects.
                 _gameController.CurrentSceneSlotGame.Slot.LineSet(_chosen[0]);
                 _gameController.CurrentSceneSlotGame.Slot.BetSet(_chosen[1]);
                 break;
@@ -169,6 +166,7 @@ public class JackpotPopup : PopupView
     protected override void OnClosed()
     {
         base.OnClosed();
+        JackpotPopup_BetButton.BetButtonClickedEvent -= BetButtonClickedEvent;
 
         GameController.Instance.JackpotController.JackpotInGame.ShowJackpotPanel();
     }

@@ -119,8 +119,6 @@ public class JackpotWinnerPopup : PopupView
         GameController.Instance.SetGold(GameController.Instance.GetGold() + _rewardAmount);
         ClosePopup();
 
-        CloseCallback(true);
-
         // Whether to share is checked again at collect time, not only when the toggle was shown.
         if (ShareToggle.isOn && GameController.Instance.SocialController.IsCorrectUser(GameController.Instance.ActiveUser.PlatformUserID))
         {

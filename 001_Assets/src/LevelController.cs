@@ -222,13 +222,14 @@ public class LevelController
         for (var i = _userOldLevel + 1; i <= _gameController.ActiveUser.Level; i++)
         {
             CoinAmount += GameInfo.LevelCaps[i - 2].giftCoinAmount;
-            // A higher maxBetIndex means a new top bet, which is added to the temporary bet list.
-            // The list is kept sorted.
+            // A higher maxBetIndex means new bets up to a new top bet, which are added to the
+            // temporary bet list from the machine's minimum on. The list is kept sorted.
             if (GameInfo.LevelCaps[i - 1].maxBetIndex > GameInfo.LevelCaps[i - 2].maxBetIndex)
             {
                 _maxBetUnlocked = true;
                 _maxBet = _gameController.BetTableInfo[GameInfo.LevelCaps[i - 1].maxBetIndex];
-                SceneSlotGame.Instance.Slot.TempBetList.Add(_maxBet);
+                for (var b = Math.Max(GameInfo.LevelCaps[i - 2].maxBetIndex + 1, _gameController.CurrentSlotMachineDTO.minBet); b <= GameInfo.LevelCaps[i - 1].maxBetIndex; b++)
+                    SceneSlotGame.Instance.Slot.TempBetList.Add(_gameController.BetTableInfo[b]);
                 SceneSlotGame.Instance.Slot.TempBetList.Sort();
             }
         }

@@ -307,12 +307,14 @@ public class SpinController
                 _spinWin += win;
             }
         }
-        if (_slotGame.InFreeSpin)
+        // The last free spin has already used up the count, so it is known by FreeSpinEnd; its win
+        // counts in the free-spin total and its budget comes from the server as on a paid spin.
+        if (_slotGame.InFreeSpin || _spinResult.FreeSpinEnd)
         {
             _slotGame.FreeSpinTotalWins += _spinWin;
             FireFreeSpinRewardChanged(_slotGame.FreeSpinTotalWins);
         }
-        else
+        if (!_slotGame.InFreeSpin)
         {
             _log.Write($"Old Budget: {_slotGame.Budget}, Budget [Server]: {_gameController.CurrentBudget}, SpinWin [Client]: {_spinWin}, NewBudget [Client]: {_slotGame.Budget + _spinWin}");
 
@@ -358,11 +360,13 @@ public class SpinController
 
     private void OnGetDeckRequestFinished(HTTPRequest originalrequest, HTTPResponse response)
     {
-        // With no response, the reels are still stopped and scored against the previous deck.
+        // With no response, the reels are still stopped, but not scored: there is no new deck.
         // _spinDate is left set, so the watchdog keeps running.
         if (response == null)
         {
             _log.Error("Response is NULL");
+            InSpin = false;
+            _slotGame.Wins.Clear();
             _spinStopperCoroutine = CoroutineController.Instance.StartChildCoroutine(SpinStopper());
             if (StopEnabled != null) StopEnabled();
             return;
@@ -406,6 +410,9 @@ public class SpinController
         else
         {
             _log.Error($"Bad Spin Request -> StatusCode: {response.StatusCode}, Response: {response.DataAsText}");
+            // As with no response, the reels stop without a score.
+            InSpin = false;
+            _slotGame.Wins.Clear();
             StopSpin();
 
             GameController.Instance.NoInternetOverlay.Show();

@@ -363,9 +363,9 @@ public class SplashController : MonoBehaviour
                 _coinFountainAnimator.SetTrigger("SkipSplash");
                 AudioController.Instance.StopAudioClip(AudioClipType.Effect);
                 GameController.Instance.TopPanelController.CancelCoinTextAnimation();
-                // This hide runs in addition to the one ControlSplash starts when the animator
-                // reaches "End" after the skip trigger.
-                HideCurrentSplash(() =>
+                // ControlSplash hides the splash when the animator reaches "End" after the skip
+                // trigger; the coin is reset once the panel's shrink time has passed.
+                LeanTween.scale(WinSplash.gameObject, Vector3.zero, 0.3f).setOnComplete(() =>
                 {
                     _splashCoinNumber.ClearAllAnimations();
                     _splashCoinNumber.Current = 0;

@@ -180,9 +180,9 @@ namespace BE
 
             if (budget < machineBetTable[0] * machineLineTable[0])
             {
-                // When even the cheapest spin is too costly, the machine's minBet value is
-                // returned in the bet slot while the line slot is index 0.
-                chosenLineAndBet = new int[] { 0, slotMachineMinBet };
+                // When even the cheapest spin is too costly, the lowest line and bet are
+                // returned.
+                chosenLineAndBet = new int[] { 0, 0 };
                 return false;
             }
 
@@ -758,30 +758,31 @@ namespace BE
                 Win.ChangeTo(Slot.TotalSpinWin);
             }
 
-            // Held-back splashes, the MiniGameHidden event and hiding the mini-game happen only
-            // when the bonus paid something.
+            // The bonus-end splash and the gamble button come only when the bonus paid
+            // something; the held-back splashes, the MiniGameHidden event and hiding the
+            // mini-game always follow.
             if (realBonusGameWin > 0)
             {
                 _splashController.Show(SplashType.BonusGameEnd, realBonusGameWin);
                 _bottomPanelController.GambleButton.gameObject.SetActive(true);
-
-                if (_showFreeSpinAfterBonus)
-                {
-                    _showFreeSpinAfterBonus = false;
-                    _splashController.Show(SplashType.FreeSpinEnd, Slot.FreeSpinTotalWins);
-                }
-
-                if (_showJackpotAfterBonus)
-                {
-                    _showJackpotAfterBonus = false;
-                    _splashController.Show(SplashType.Jackpot);
-                }
-
-                if (MiniGameHidden != null)
-                    MiniGameHidden(realBonusGameWin, Slot.SlotMachine.Id);
-
-                MiniGame.HideMiniGame();
             }
+
+            if (_showFreeSpinAfterBonus)
+            {
+                _showFreeSpinAfterBonus = false;
+                _splashController.Show(SplashType.FreeSpinEnd, Slot.FreeSpinTotalWins);
+            }
+
+            if (_showJackpotAfterBonus)
+            {
+                _showJackpotAfterBonus = false;
+                _splashController.Show(SplashType.Jackpot);
+            }
+
+            if (MiniGameHidden != null)
+                MiniGameHidden(realBonusGameWin, Slot.SlotMachine.Id);
+
+            MiniGame.HideMiniGame();
 
             if (_isLinesHidedByMiniGame)
             {

@@ -258,8 +258,9 @@ namespace BE
         }
 
         /// <summary>
-        /// Never ends by itself. It runs until StopCoroutine("ShowWins"), which is why it is always
-        /// started by name. Wins must not shrink while it runs, because size is read only once.
+        /// Never ends by itself outside a bonus game. It runs until StopCoroutine("ShowWins"), which
+        /// is why it is always started by name. Wins must not shrink while it runs, because size is
+        /// read only once.
         /// </summary>
         public IEnumerator ShowWins()
         {
@@ -275,7 +276,7 @@ namespace BE
 
             if (InBonusGame)
             {
-                yield return null;
+                yield break;
             }
 
             var size = Wins.Count;
@@ -378,10 +379,12 @@ namespace BE
 
         public void StartShowWinsCoroutine(bool force = false)
         {
-            // Skipped when there are no wins, since ShowWins indexes Wins[0] without a check.
+            // Skipped when there are no wins, since ShowWins indexes Wins[0] without a check. A
+            // cycle already running is stopped first, so only one runs.
             if (Wins.Count > 0)
             {
                 _isShowWinsCoroutineWorking = true;
+                StopCoroutine("ShowWins");
                 StartCoroutine("ShowWins");
             }
         }

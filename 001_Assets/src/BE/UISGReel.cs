@@ -41,13 +41,14 @@ namespace BE
 
             _symbolPool = BEObjectPool.instance.RegisterReel(this);
             tr = transform;
+            // Taken here, as SlotGame.Start fills the reels before the reels' own Start.
+            _game = tr.parent.GetComponent<SlotGame>();
         }
 
         private void Start()
         {
             // Tuning from the parent SlotGame overrides the inspector values, so the parent must
             // have a SlotGame.
-            _game = tr.parent.GetComponent<SlotGame>();
             BreakAcceleration = _game.BreakAcceleration;
             _acceleration = _game.Acceleration;
             SpeedMax = _game.SpeedMax;

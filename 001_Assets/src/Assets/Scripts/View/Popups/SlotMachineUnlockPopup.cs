@@ -77,8 +77,8 @@ namespace Assets.Scripts.View.Popups
                 BackButtonText.text = string.Format("OK ({0})", Mathf.RoundToInt((float)_popupWillBeClosedOn.Subtract(DateTime.Now).TotalSeconds));
                 yield return new WaitForSeconds(1);
             }
-            // Reaching the deadline closes the popup without a click.
-            CloseButtonClick();
+            // Reaching the deadline closes the popup without a click, unless it was closed already.
+            if (gameObject.activeSelf) CloseButtonClick();
         }
 
         public void GotoLobbyButtonClick()
