@@ -2,7 +2,6 @@ using Assets.Dranolio.PanNavigation.Models;
 using Assets.Dranolio.PanQuestSystem;
 using static Assets.Dranolio.PanQuestSystem.QuestReward;
 using Assets.Scripts.Controllers;
-using SlotExtra;
 using UnityEngine;
 using UnityEngine.UI;
 using View;
