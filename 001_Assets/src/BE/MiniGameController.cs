@@ -90,7 +90,7 @@ namespace BE
             for (var i = 0; i < PickButtons.Length; i++)
             {
                 PickButtons[i].gameObject.SetActive(i < rewards.Length);
-                PickButtons[i].GetComponentInChildren<Text>().text = string.Empty;
+                PickButtons[i].GetComponentInChildren<Text>(true).text = string.Empty;
             }
             StepText.text = string.Format("Pick {0}/{1}", _step + 1, _slot.SlotMachine.BonusSteps);
         }
