@@ -10,8 +10,9 @@ using UnityEngine;
 namespace Assets.Dranolio.PanDownloadManager
 {
     /// <summary>
-    /// Downloads files over HTTP one at a time, in the order asked. Each file is kept under
-    /// DownloadFolder, named after its escaped address; progress goes to the request's callback
+    /// Downloads files over HTTP one at a time, in the order asked. Each file is kept in the
+    /// engine's download cache folder, named after its escaped address, so that the cache knows
+    /// the address from then on (Caching.IsVersionCached); progress goes to the request's callback
     /// every frame and DownloadCompleted is raised when the file is stored. A failed download is
     /// logged and raises nothing.
     /// </summary>
@@ -29,7 +30,7 @@ namespace Assets.Dranolio.PanDownloadManager
 
         public static string DownloadFolder
         {
-            get { return Path.Combine(Application.persistentDataPath, "Downloads"); }
+            get { return Caching.currentCacheForWriting.path; }
         }
 
         /// <summary>
