@@ -1,12 +1,10 @@
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Payments.Works;
 using Assets.Scripts.Model;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using View.Payments;
 
 namespace Assets.Scripts.View.Popups
 {
@@ -14,7 +12,7 @@ namespace Assets.Scripts.View.Popups
     {
         public List<WelcomeOfferItem> OfferItems;
 
-        protected void OnEnabled()
+        protected void OnEnable()
         {
             foreach (var item in OfferItems)
             {
@@ -22,7 +20,7 @@ namespace Assets.Scripts.View.Popups
             }
         }
 
-        protected void OnDisabled()
+        protected void OnDisable()
         {
             foreach (var item in OfferItems)
             {
