@@ -121,6 +121,8 @@ namespace GameServer
         /// </summary>
         private List<int> Deal(SlotMachineDTO slot)
         {
+            if (Decks.Count > 0)
+                return Decks.Dequeue().ToList();
             var deck = new List<int>();
             for (var i = 0; i < slot.deckChooser.reelCount * slot.deckChooser.rowCount; i++)
                 deck.Add(_random.Next(slot.deckChooser.deckSymbols.Length));

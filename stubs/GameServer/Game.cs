@@ -15,7 +15,7 @@ namespace GameServer
         private readonly GameData _data;
         private readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
         private readonly Dictionary<string, Func<Request, Reply>> _routes;
-        private readonly Random _random = new Random();
+        private Random _random = new Random();
 
         public Game(GameData data)
         {
@@ -71,6 +71,21 @@ namespace GameServer
                 { "/account/claimSubscriptionReward", WithPlayer(ClaimSubscriptionReward) },
             };
         }
+
+        /// <summary>
+        /// The draws of every route (decks, wheels, picks); a test may set a seeded one.
+        /// </summary>
+        public Random Random
+        {
+            get { return _random; }
+            set { _random = value; }
+        }
+
+        /// <summary>
+        /// Decks that the next spins deal, in order, before random ones (a test's way to play a
+        /// given deck: symbol indexes, reel-major).
+        /// </summary>
+        public Queue<int[]> Decks { get; } = new Queue<int[]>();
 
         public Reply Handle(Request request)
         {

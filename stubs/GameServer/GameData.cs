@@ -52,6 +52,14 @@ namespace GameServer
             get { return new JsonSerializerSettings { Converters = { new TaskWireConverter() } }; }
         }
 
+        /// <summary>
+        /// The game.json shipped beside the program.
+        /// </summary>
+        public static GameData Load()
+        {
+            return Load(Path.Combine(System.AppContext.BaseDirectory, "game.json"));
+        }
+
         public static GameData Load(string path)
         {
             return JsonConvert.DeserializeObject<GameData>(File.ReadAllText(path), Settings);

@@ -19,7 +19,7 @@ namespace GameServer
                     port = q;
             }
 
-            var server = new Server();
+            var server = new Server { Log = Console.WriteLine };
             var bound = server.Start(port);
             Console.WriteLine("Game server stand-in listening on http://127.0.0.1:" + bound);
 

@@ -18,7 +18,7 @@ namespace GameServer
         private HttpListener _listener;
         private Thread _thread;
 
-        public Server() : this(GameData.Load(Path.Combine(AppContext.BaseDirectory, "game.json")))
+        public Server() : this(GameData.Load())
         {
         }
 
@@ -32,6 +32,11 @@ namespace GameServer
         public int Port { get; private set; }
 
         public string Url { get { return "http://127.0.0.1:" + Port; } }
+
+        /// <summary>
+        /// Where each request is told ("POST /spin -> 200"); none when null.
+        /// </summary>
+        public Action<string> Log { get; set; }
 
         public int Start(int port)
         {
@@ -116,7 +121,9 @@ namespace GameServer
                 reply = Reply.Error(500, SlotExtraLibrary.Helpers.ErrorCodes.ErrorCodes.InternalServerError);
             }
 
-            Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " -> " + reply.Status);
+            var log = Log;
+            if (log != null)
+                log(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " -> " + reply.Status);
             try
             {
                 var bytes = Encoding.UTF8.GetBytes(reply.Body);
