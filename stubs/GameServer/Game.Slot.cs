@@ -21,7 +21,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// JSON body {"machineId":N}. The player plays that slot from now on.
+        /// JSON body {"machineId":N}. The player plays that slot from now on; the client starts
+        /// every slot afresh, so free spins and a bonus game left unplayed are dropped.
         /// </summary>
         private Reply EnterSlot(Request r, Player p)
         {
@@ -32,18 +33,10 @@ namespace GameServer
                 return Reply.Error(400, ErrorCodes.InvalidSlotMachineId);
             if (p.Level < info.RequiredLevel)
                 return Reply.Error(403, ErrorCodes.InvalidSlotMachineId);
-            if (p.SlotId != slot.id)
-            {
-                p.FreeSpinsLeft = 0;
-                p.BonusGameBet = 0;
-            }
             p.SlotId = slot.id;
-            return Reply.Lit(new EnterSlotResponseDTO
-            {
-                slotMachine = slot,
-                miniGameRight = p.BonusGameBet > 0 ? 1 : 0,
-                freeSpinRight = p.FreeSpinsLeft
-            });
+            p.FreeSpinsLeft = 0;
+            p.BonusGameBet = 0;
+            return Reply.Lit(new EnterSlotResponseDTO { slotMachine = slot });
         }
 
         /// <summary>
