@@ -33,10 +33,6 @@ namespace UnityEngine
     {
         public static Object Load(string path) => AssetLoader.Load(path, typeof(Object));
 
-        public static T Load<T>(string path) where T : Object => (T)AssetLoader.Load(path, typeof(T));
-
-        public static Object Load(string path, Type systemTypeInstance) => AssetLoader.Load(path, systemTypeInstance);
-
         /// <summary>The registered prefab under that folder path, if any; there are no other assets.</summary>
         public static T[] LoadAll<T>(string path) where T : Object =>
             Engine.Prefab(path) is GameObject prefab && AssetLoader.Load(path, typeof(T)) is T found ? new[] { found } : new T[0];
@@ -53,21 +49,9 @@ namespace UnityEngine
     {
         public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileName(path) };
 
-        public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle();
-
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest(LoadFromFile(path));
 
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => new AssetBundleCreateRequest(LoadFromMemory(binary));
-
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-
         public Object LoadAsset(string name, Type type) => AssetLoader.Load(name, type == typeof(Object) ? typeof(GameObject) : type);
-
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
 
         /// <summary>Completes on a later frame.</summary>
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
@@ -86,16 +70,12 @@ namespace UnityEngine
             return request;
         }
 
-        public string[] GetAllAssetNames() => new string[0];
-
         public void Unload(bool unloadAllLoadedObjects) => m_Destroyed = true;
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-
-        public Object[] allAssets => asset != null ? new[] { asset } : new Object[0];
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -113,10 +93,6 @@ namespace UnityEngine
     public sealed class AssetBundleManifest : Object
     {
         public Hash128 GetAssetBundleHash(string assetBundleName) => Hash128.Compute(assetBundleName ?? "");
-
-        public string[] GetAllAssetBundles() => new string[0];
-
-        public string[] GetAllDependencies(string assetBundleName) => new string[0];
     }
 
     [Serializable]
@@ -131,8 +107,6 @@ namespace UnityEngine
             m_U64_1 = u64_1;
         }
 
-        public bool isValid => m_U64_0 != 0 || m_U64_1 != 0;
-
         public static Hash128 Compute(string data)
         {
             using (var md5 = System.Security.Cryptography.MD5.Create())
@@ -142,18 +116,7 @@ namespace UnityEngine
             }
         }
 
-        public static Hash128 Parse(string hashString) =>
-            new Hash128(Convert.ToUInt64(hashString.PadRight(32, '0').Substring(0, 16), 16), Convert.ToUInt64(hashString.PadRight(32, '0').Substring(16, 16), 16));
-
         public override string ToString() => m_U64_0.ToString("x16") + m_U64_1.ToString("x16");
-
-        public static bool operator ==(Hash128 a, Hash128 b) => a.m_U64_0 == b.m_U64_0 && a.m_U64_1 == b.m_U64_1;
-
-        public static bool operator !=(Hash128 a, Hash128 b) => !(a == b);
-
-        public override bool Equals(object other) => other is Hash128 h && h == this;
-
-        public override int GetHashCode() => m_U64_0.GetHashCode() ^ m_U64_1.GetHashCode();
     }
 
     /// <summary>The download cache: nothing is ever cached here, so every bundle counts as not downloaded.</summary>
@@ -169,9 +132,7 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult
     {
-        Ok,
-        NotInitialized,
-        AnalyticsDisabled
+        Ok
     }
 
     /// <summary>Logs the events; there is no analytics service.</summary>

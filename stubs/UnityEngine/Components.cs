@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio, animation, particle, renderer and camera components as plain data (the engine
-// can't be had here): nothing is heard or drawn; playing state is kept so the scripts can read it back.
+// can't be had here): nothing is heard or drawn, and the clips are blank, so they last no time.
 using System;
 using System.Collections.Generic;
 
@@ -7,21 +7,20 @@ namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
+        bool m_Playing;
+
         public AudioClip clip { get; set; }
 
         public float volume { get; set; } = 1f;
-
-        public float pitch { get; set; } = 1f;
 
         public bool mute { get; set; }
 
         public bool loop { get; set; }
 
-        public bool playOnAwake { get; set; } = true;
+        /// <summary>A blank clip lasts no time, so only a looping one goes on playing.</summary>
+        public bool isPlaying => m_Playing && loop && clip != null;
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = clip != null;
+        public void Play() => m_Playing = true;
 
         public void PlayDelayed(float delay) => Play();
 
@@ -29,13 +28,7 @@ namespace UnityEngine
         {
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
-
-        public void Stop() => isPlaying = false;
-
-        public void Pause() => isPlaying = false;
+        public void Stop() => m_Playing = false;
     }
 
     public class RuntimeAnimatorController : Object
@@ -44,108 +37,74 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string m_Tag;
-        internal string m_Name;
+        internal bool m_Finished;
 
-        public bool IsTag(string tag) => m_Tag == tag;
-
-        public bool IsName(string name) => m_Name == name;
+        /// <summary>The state the animator rests in once its (blank) animation has run matches the tag the
+        /// scripts gave it; before that, none.</summary>
+        public bool IsTag(string tag) => m_Finished;
     }
 
-    /// <summary>Keeps the parameters the scripts set; plays no animation.</summary>
+    /// <summary>Keeps the parameters the scripts set. Its clips are blank: whatever a trigger, bool or Play
+    /// starts has run to its end by the next frame.</summary>
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-        string m_State = "";
+        int m_ChangedFrame = -1;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public float speed { get; set; } = 1f;
+        void Changed() => m_ChangedFrame = Time.frameCount;
 
-        public void SetTrigger(string name) => m_Parameters[name] = true;
+        public void SetTrigger(string name)
+        {
+            m_Parameters[name] = true;
+            Changed();
+        }
 
         public void ResetTrigger(string name) => m_Parameters.Remove(name);
 
-        public void SetBool(string name, bool value) => m_Parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+            m_Parameters[name] = value;
+            Changed();
+        }
 
-        public bool GetBool(string name) => m_Parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void Play(string stateName) => Changed();
 
-        public void SetFloat(string name, float value) => m_Parameters[name] = value;
-
-        public float GetFloat(string name) => m_Parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-
-        public void SetInteger(string name, int value) => m_Parameters[name] = value;
-
-        public int GetInteger(string name) => m_Parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-
-        public void Play(string stateName) => m_State = stateName;
-
-        public void Play(string stateName, int layer) => m_State = stateName;
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_Name = m_State, m_Tag = "" };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { m_Finished = isActiveAndEnabled && Time.frameCount > m_ChangedFrame };
     }
 
     public enum ParticleSystemSimulationSpace
     {
-        Local,
-        World,
-        Custom
+        Local
     }
 
-    public enum ParticleSystemCurveMode
-    {
-        Constant,
-        Curve,
-        TwoCurves,
-        TwoConstants
-    }
-
-    /// <summary>Keeps whether it plays; emits nothing.</summary>
+    /// <summary>Emits nothing; the settings the scripts make are kept.</summary>
     public sealed class ParticleSystem : Component
     {
         public struct MinMaxCurve
         {
-            public MinMaxCurve(float constant)
-            {
-                mode = ParticleSystemCurveMode.Constant;
-                this.constant = constant;
-                constantMin = constant;
-                curveMultiplier = 1f;
-                curve = null;
-            }
+            readonly float m_Multiplier;
+            readonly float m_Constant;
+            readonly AnimationCurve m_Curve;
 
             public MinMaxCurve(float min, float max)
             {
-                mode = ParticleSystemCurveMode.TwoConstants;
-                constant = max;
-                constantMin = min;
-                curveMultiplier = 1f;
-                curve = null;
+                m_Multiplier = min;
+                m_Constant = max;
+                m_Curve = null;
             }
 
             public MinMaxCurve(float multiplier, AnimationCurve curve)
             {
-                mode = ParticleSystemCurveMode.Curve;
-                constant = 0f;
-                constantMin = 0f;
-                curveMultiplier = multiplier;
-                this.curve = curve;
+                m_Multiplier = multiplier;
+                m_Constant = 0f;
+                m_Curve = curve;
             }
-
-            public ParticleSystemCurveMode mode { get; set; }
-
-            public float constant { get; set; }
-
-            public float constantMin { get; set; }
-
-            public float curveMultiplier { get; set; }
-
-            public AnimationCurve curve { get; set; }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
-        /// <summary>A view onto the particle system's data, as Unity's modules are.</summary>
+        /// <summary>A view onto the particle system's settings, as Unity's modules are.</summary>
         public struct VelocityOverLifetimeModule
         {
             internal ParticleSystem m_System;
@@ -192,45 +151,27 @@ namespace UnityEngine
 
         internal VelocityData m_Velocity = new VelocityData();
 
-        public bool isPlaying { get; private set; }
-
-        public bool isStopped => !isPlaying;
-
         [Obsolete("startSpeed property is deprecated. Use main.startSpeed or main.startSpeedMultiplier instead.")]
         public float startSpeed { get; set; } = 5f;
 
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule { m_System = this };
 
-        public void Play() => Play(true);
-
-        public void Play(bool withChildren) => SetPlaying(withChildren, true);
-
-        public void Stop() => Stop(true);
-
-        public void Stop(bool withChildren) => SetPlaying(withChildren, false);
-
-        public void Clear()
+        public void Play()
         {
         }
 
-        void SetPlaying(bool withChildren, bool playing)
+        public void Play(bool withChildren)
         {
-            isPlaying = playing;
-            if (withChildren)
-                foreach (var ps in GetComponentsInChildren<ParticleSystem>(true))
-                    ps.isPlaying = playing;
+        }
+
+        public void Stop(bool withChildren)
+        {
         }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-
-        public Color color { get; set; } = Color.white;
-
-        public bool flipX { get; set; }
-
-        public bool flipY { get; set; }
     }
 
     public sealed class MeshRenderer : Renderer
@@ -239,11 +180,6 @@ namespace UnityEngine
 
     public sealed class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-
-        public void Clear()
-        {
-        }
     }
 
     public sealed class LineRenderer : Renderer
@@ -262,13 +198,7 @@ namespace UnityEngine
 
         public float widthMultiplier { get; set; } = 1f;
 
-        public bool useWorldSpace { get; set; } = true;
-
         public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
-
-        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
     public static class SortingLayer
@@ -289,48 +219,32 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        /// <summary>The enabled camera tagged MainCamera, or any camera the scenes have, or a blank one.</summary>
+        const float OrthographicSize = 5f;
+
+        /// <summary>The first enabled camera the scenes have, or a new blank one.</summary>
         public static Camera main
         {
             get
             {
-                var cameras = FindObjectsOfType<Camera>();
-                foreach (var c in cameras)
-                    if (c.enabled && c.CompareTag("MainCamera"))
-                        return c;
-                foreach (var c in cameras)
+                foreach (var c in FindObjectsOfType<Camera>())
                     if (c.enabled)
                         return c;
-                var go = new GameObject("Main Camera") { tag = "MainCamera" };
-                return go.AddComponent<Camera>();
+                return new GameObject("Main Camera").AddComponent<Camera>();
             }
         }
 
         public RenderTexture targetTexture { get; set; }
 
-        public float orthographicSize { get; set; } = 5f;
-
-        public int cullingMask { get; set; } = -1;
-
-        public float depth { get; set; }
-
         public void Render()
         {
         }
 
-        /// <summary>Orthographic, centred on the camera, orthographicSize world units to half the screen height.</summary>
+        /// <summary>Orthographic, centred on the camera, five world units to half the screen's height.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float unitsPerPixel = 2f * orthographicSize / Screen.height;
+            float unitsPerPixel = 2f * OrthographicSize / Screen.height;
             var p = transform.position;
             return new Vector3(p.x + (position.x - Screen.width / 2f) * unitsPerPixel, p.y + (position.y - Screen.height / 2f) * unitsPerPixel, p.z + position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            float pixelsPerUnit = Screen.height / (2f * orthographicSize);
-            var p = transform.position;
-            return new Vector3((position.x - p.x) * pixelsPerUnit + Screen.width / 2f, (position.y - p.y) * pixelsPerUnit + Screen.height / 2f, position.z - p.z);
         }
     }
 
@@ -340,72 +254,25 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-        }
-
-        public int depth { get; set; }
-
-        public void Release()
-        {
         }
     }
 
-    [Serializable]
-    public struct Keyframe
-    {
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
-
-        public float time { get; set; }
-
-        public float value { get; set; }
-    }
-
-    /// <summary>A curve through its keys, linear between them.</summary>
+    /// <summary>The keys the scripts add, kept in time order.</summary>
     [Serializable]
     public class AnimationCurve
     {
         [SerializeField]
-        List<Keyframe> m_Keys = new List<Keyframe>();
+        List<Vector2> m_Keys = new List<Vector2>();
 
-        public AnimationCurve(params Keyframe[] keys)
+        public int AddKey(float time, float value)
         {
-            m_Keys.AddRange(keys);
-            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-        }
-
-        public Keyframe[] keys => m_Keys.ToArray();
-
-        public int length => m_Keys.Count;
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            if (m_Keys.Exists(k => k.time == key.time))
+            if (m_Keys.Exists(k => k.x == time))
                 return -1;
-            m_Keys.Add(key);
-            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-            return m_Keys.IndexOf(key);
-        }
-
-        public float Evaluate(float time)
-        {
-            if (m_Keys.Count == 0)
-                return 0f;
-            if (time <= m_Keys[0].time)
-                return m_Keys[0].value;
-            for (int i = 1; i < m_Keys.Count; i++)
-                if (time <= m_Keys[i].time)
-                {
-                    var a = m_Keys[i - 1];
-                    var b = m_Keys[i];
-                    return Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
-                }
-            return m_Keys[m_Keys.Count - 1].value;
+            int index = m_Keys.FindIndex(k => k.x > time);
+            if (index < 0)
+                index = m_Keys.Count;
+            m_Keys.Insert(index, new Vector2(time, value));
+            return index;
         }
     }
 }

@@ -67,11 +67,8 @@ namespace UnityEngine
 
         public WaitForSecondsRealtime(float time)
         {
-            waitTime = time;
             m_Until = Time.realtimeSinceStartup + time;
         }
-
-        public float waitTime { get; set; }
 
         public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
     }
@@ -111,15 +108,11 @@ namespace UnityEngine
 
         public float progress => m_IsDone ? 1f : m_Progress;
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation
         {
             get => m_AllowSceneActivation;
             set => m_AllowSceneActivation = value;
         }
-
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
@@ -127,7 +120,6 @@ namespace UnityEngine
                 return;
             m_IsDone = true;
             m_Progress = 1f;
-            completed?.Invoke(this);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> s_PendingDestroy = new List<Object>();
         static readonly List<SceneLoad> s_SceneLoads = new List<SceneLoad>();
         static readonly Stack<BuildContext> s_Builds = new Stack<BuildContext>();
         static readonly Dictionary<string, Action> s_SceneBuilders = new Dictionary<string, Action>();
@@ -149,10 +149,10 @@ namespace UnityEngine
                     yield return c;
         }
 
-        internal static IEnumerable<Component> ComponentsInParent(GameObject go, Type type, bool includeInactive)
+        internal static IEnumerable<Component> ComponentsInParent(GameObject go, Type type)
         {
             for (var t = go.transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
+                if (t.m_GameObject.activeInHierarchy)
                     foreach (var c in t.m_GameObject.m_Components)
                         if (!c.m_Destroyed && type.IsInstanceOfType(c))
                             yield return c;
@@ -248,7 +248,7 @@ namespace UnityEngine
         // ---- lifecycle ----
 
         /// <summary>The method of that name that Unity would call: the lifecycle ones without parameters (the
-        /// application messages with one), the others (Invoke, StartCoroutine, SendMessage) with at most one.</summary>
+        /// application messages with one), the others (Invoke, StartCoroutine) with at most one.</summary>
         internal static MethodInfo FindMethod(Type type, string name)
         {
             var key = (type, name);
@@ -294,7 +294,7 @@ namespace UnityEngine
             return method == null ? null : Invoke(mb, method, arg);
         }
 
-        /// <summary>Calls the named method (any visibility) for Invoke, StartCoroutine(string) and SendMessage.</summary>
+        /// <summary>Calls the named method (any visibility) for Invoke and StartCoroutine(string).</summary>
         internal static object CallByName(MonoBehaviour mb, string name, object arg)
         {
             var method = FindMethod(mb.GetType(), name);
@@ -304,15 +304,6 @@ namespace UnityEngine
                 return null;
             }
             return Invoke(mb, method, arg);
-        }
-
-        internal static bool CallMessage(MonoBehaviour mb, string name, object arg)
-        {
-            var method = FindMethod(mb.GetType(), name);
-            if (method == null)
-                return false;
-            Invoke(mb, method, arg);
-            return true;
         }
 
         static void AwakeAndEnable(MonoBehaviour mb)
@@ -402,8 +393,7 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void ScheduleDestroy(Object obj, float t) =>
-            s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+        internal static void ScheduleDestroy(Object obj) => s_PendingDestroy.Add(obj);
 
         internal static void DestroyNow(Object obj)
         {
@@ -684,12 +674,10 @@ namespace UnityEngine
         {
             for (int round = 0; round < 100 && s_PendingDestroy.Count > 0; round++)
             {
-                var due = s_PendingDestroy.Where(p => p.Value <= Time.time).ToList();
-                if (due.Count == 0)
-                    return;
-                s_PendingDestroy.RemoveAll(p => p.Value <= Time.time);
-                foreach (var p in due)
-                    DestroyNow(p.Key);
+                var due = s_PendingDestroy.ToList();
+                s_PendingDestroy.Clear();
+                foreach (var obj in due)
+                    DestroyNow(obj);
             }
         }
 

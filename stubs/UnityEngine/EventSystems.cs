@@ -26,27 +26,21 @@ namespace UnityEngine.EventSystems
             set => s_Current = value;
         }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
         void OnEnable() => s_Current = this;
 
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, null);
 
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
+        /// <summary>There is no keyboard navigation to steer: the selection is not kept.</summary>
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+        }
     }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem)
         {
-            this.eventSystem = eventSystem;
         }
-
-        public EventSystem eventSystem { get; }
-
-        public bool used { get; private set; }
-
-        public void Use() => used = true;
     }
 
     public struct RaycastResult
@@ -64,13 +58,8 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
 
-        public Vector2 delta { get; set; }
-
         public RaycastResult pointerCurrentRaycast { get; set; }
 
-        public GameObject pointerPress { get; set; }
-
-        public bool useDragThreshold { get; set; } = true;
     }
 
     public interface IEventSystemHandler
@@ -113,7 +102,6 @@ namespace UnityEngine.EventSystems
                 m_PointerData[input.fingerId] = data = new PointerEventData(EventSystem.current) { pointerId = input.fingerId };
             pressed = input.phase == TouchPhase.Began;
             released = input.phase == TouchPhase.Canceled || input.phase == TouchPhase.Ended;
-            data.delta = pressed ? Vector2.zero : input.position - data.position;
             data.position = input.position;
             return data;
         }

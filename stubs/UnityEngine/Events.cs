@@ -16,13 +16,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => m_Listeners.Clear();
 
-        public int GetPersistentEventCount() => 0;
-
-        internal void Raise(params object[] args)
-        {
-            foreach (var listener in m_Listeners.ToArray())
-                listener.DynamicInvoke(args);
-        }
     }
 
     [Serializable]
@@ -50,20 +43,6 @@ namespace UnityEngine.Events
         {
             foreach (var listener in m_Listeners.ToArray())
                 ((UnityAction<T0>)listener)(arg0);
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_Listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0, T1> call) => m_Listeners.Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (var listener in m_Listeners.ToArray())
-                ((UnityAction<T0, T1>)listener)(arg0, arg1);
         }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
         internal bool m_Started;
         internal bool m_OnEnabled;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -45,7 +43,5 @@ namespace UnityEngine
         public bool IsInvoking() => Engine.IsInvoking(this, null);
 
         public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -13,34 +13,9 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 1;
+        public int width { get; set; } = 1;
 
-        public virtual int height { get; set; } = 1;
-
-        public FilterMode filterMode { get; set; }
-
-        public TextureWrapMode wrapMode { get; set; }
-    }
-
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp
-    }
-
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        public int height { get; set; } = 1;
     }
 
     public sealed class Texture2D : Texture
@@ -53,16 +28,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
-        {
-        }
-
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-
-        public void Apply()
-        {
         }
     }
 
@@ -80,36 +45,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material()
-        {
-        }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-        }
-
-        public Shader shader { get; set; }
-
-        public Color color { get; set; } = Color.white;
-
-        public Texture mainTexture { get; set; }
-    }
-
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
     }
 }

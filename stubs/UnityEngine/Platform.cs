@@ -7,9 +7,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
+        Ended = 3,
         Canceled
     }
 
@@ -19,11 +17,7 @@ namespace UnityEngine
 
         public Vector2 position { get; set; }
 
-        public Vector2 deltaPosition { get; set; }
-
         public TouchPhase phase { get; set; }
-
-        public int tapCount { get; set; }
     }
 
     /// <summary>No touch screen and no mouse: no touches, the pointer rests at the origin.</summary>
@@ -34,12 +28,6 @@ namespace UnityEngine
         public static Vector3 mousePosition => Vector3.zero;
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-
-        public static bool GetMouseButton(int button) => false;
-
-        public static bool GetMouseButtonDown(int button) => false;
-
-        public static bool GetMouseButtonUp(int button) => false;
     }
 
     public static class SystemInfo
@@ -62,12 +50,8 @@ namespace UnityEngine
 
     /// <summary>There is no Java VM: objects are inert, calls do nothing and answer default values (an inert
     /// object where an object is asked for).</summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
-        public AndroidJavaObject(string className, params object[] args)
-        {
-        }
-
         protected AndroidJavaObject()
         {
         }
@@ -81,10 +65,6 @@ namespace UnityEngine
         }
 
         public T Call<T>(string methodName, params object[] args) => Default<T>();
-
-        public void Dispose()
-        {
-        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -38,7 +38,7 @@ namespace UnityEngine
                 {
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsInitOnly || f.IsNotSerialized)
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
                             continue;
                         if (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || all && IsStandIn(t) && typeof(Object).IsAssignableFrom(type))
                             list.Add(f);
@@ -90,7 +90,7 @@ namespace UnityEngine
     /// and pointing references inside the cloned hierarchy at the clone.</summary>
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (ReferenceEquals(original, null) || original.m_Destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -119,11 +119,6 @@ namespace UnityEngine
                     t.position = position.Value;
                     t.rotation = rotation.Value;
                 }
-                else if (worldSpace && parent != null)
-                {
-                    t.position = source.transform.position;
-                    t.rotation = source.transform.rotation;
-                }
                 return map[original];
             });
         }
@@ -134,7 +129,6 @@ namespace UnityEngine
             map[source] = go;
             go.m_ActiveSelf = source.m_ActiveSelf;
             go.layer = source.layer;
-            go.tag = source.tag;
             var st = (RectTransform)source.transform;
             var t = (RectTransform)go.transform;
             map[st] = t;

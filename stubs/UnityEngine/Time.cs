@@ -8,15 +8,11 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
 
-        public static float unscaledTime { get; private set; }
-
         public static float unscaledDeltaTime { get; private set; }
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float realtimeSinceStartup { get; private set; }
-
-        public static float timeSinceLevelLoad => time;
 
         public static float timeScale { get; set; } = 1f;
 
@@ -26,7 +22,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = delta;
-            unscaledTime += delta;
             realtimeSinceStartup += delta;
             deltaTime = delta * timeScale;
             time += deltaTime;
@@ -34,7 +29,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;
