@@ -235,6 +235,9 @@ namespace UnityEngine
 
         public RenderTexture targetTexture { get; set; }
 
+        /// <summary>The layers it draws, one bit a layer (all to begin with).</summary>
+        public int cullingMask { get; set; } = -1;
+
         public void Render()
         {
         }

@@ -210,6 +210,10 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition { get; set; }
     }
 
+    public class ContentSizeFitter : UIBehaviour
+    {
+    }
+
     public class VerticalLayoutGroup : UIBehaviour
     {
     }
