@@ -14,12 +14,8 @@ namespace UnityEngine
     /// <summary>One scene's bookkeeping: a loaded scene, the DontDestroyOnLoad scene, or a prefab asset.</summary>
     internal sealed class SceneData
     {
-        static int s_nextHandle;
-
         internal readonly string name;
-        internal readonly int handle = ++s_nextHandle;
         internal readonly bool isAsset;
-        internal bool isLoaded = true;
 
         internal SceneData(string name, bool isAsset)
         {
@@ -77,25 +73,14 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
-        static readonly List<SceneData> s_LoadedScenes = new List<SceneData>();
         static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad", false);
-        static SceneData s_ActiveScene;
+        static SceneData s_ActiveScene = new SceneData("", false);
         static int s_Stamp;
         static float s_FixedAccumulator;
 
         internal static event Action Tick;
 
-        static Engine()
-        {
-            s_ActiveScene = new SceneData("", false);
-            s_LoadedScenes.Add(s_ActiveScene);
-        }
-
-        internal static bool Building => s_Builds.Count > 0;
-
         internal static SceneData ActiveScene => s_ActiveScene;
-
-        internal static IEnumerable<SceneData> LoadedScenes => s_LoadedScenes;
 
         // ---- objects and components ----
 
@@ -147,15 +132,6 @@ namespace UnityEngine
             foreach (var child in go.transform.m_Children.ToList())
                 foreach (var c in ComponentsInChildren(child.m_GameObject, type, includeInactive))
                     yield return c;
-        }
-
-        internal static IEnumerable<Component> ComponentsInParent(GameObject go, Type type)
-        {
-            for (var t = go.transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components)
-                        if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                            yield return c;
         }
 
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
@@ -691,8 +667,6 @@ namespace UnityEngine
             s_Prefabs.Remove(name);
         }
 
-        internal static bool HasScene(string name) => s_SceneBuilders.ContainsKey(name);
-
         internal static void QueueSceneLoad(string name, LoadSceneMode mode, AsyncOperation operation) =>
             s_SceneLoads.Add(new SceneLoad { name = name, mode = mode, operation = operation, frame = Time.frameCount });
 
@@ -724,15 +698,9 @@ namespace UnityEngine
                 return;
             }
             if (mode == LoadSceneMode.Single)
-            {
                 foreach (var root in RootObjects().Where(g => g.m_Scene != s_DontDestroy).ToList())
                     DestroyNow(root);
-                foreach (var s in s_LoadedScenes)
-                    s.isLoaded = false;
-                s_LoadedScenes.Clear();
-            }
             var scene = new SceneData(name, false);
-            s_LoadedScenes.Add(scene);
             if (mode == LoadSceneMode.Single)
                 s_ActiveScene = scene;
             Build(scene, () =>
@@ -742,8 +710,6 @@ namespace UnityEngine
             });
             SceneManager.RaiseSceneLoaded(new Scene(scene), mode);
         }
-
-        internal static void SetActiveScene(SceneData scene) => s_ActiveScene = scene;
 
         /// <summary>The prefab registered under that name, built once as an inactive asset; null when none.</summary>
         internal static GameObject Prefab(string name)
@@ -838,10 +804,8 @@ namespace UnityEngine
             {
             }
             Tick = null;
-            s_LoadedScenes.Clear();
             s_DontDestroy = new SceneData("DontDestroyOnLoad", false);
             s_ActiveScene = new SceneData("", false);
-            s_LoadedScenes.Add(s_ActiveScene);
             s_FixedAccumulator = 0f;
             Time.Reset();
         }

@@ -62,18 +62,12 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) =>
             Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public T GetComponentInParent<T>() => Engine.ComponentsInParent(this, typeof(T)).Cast<T>().FirstOrDefault();
 
         public static GameObject Find(string name) => Engine.Find(name);
     }
