@@ -33,9 +33,12 @@ namespace UnityEngine
     {
         public static Object Load(string path) => AssetLoader.Load(path, typeof(Object));
 
-        /// <summary>The registered prefab under that folder path, if any; there are no other assets.</summary>
+        /// <summary>The registered prefabs in that folder (named "folder/..."), or their components, of that
+        /// type; there are no other assets.</summary>
         public static T[] LoadAll<T>(string path) where T : Object =>
-            Engine.Prefab(path) is GameObject prefab && AssetLoader.Load(path, typeof(T)) is T found ? new[] { found } : new T[0];
+            Engine.PrefabNames.Where(n => n.StartsWith(path.TrimEnd('/') + "/")).Select(n => Engine.Prefab(n))
+                .Select(p => p is T found ? found : typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(object)p.GetComponent(typeof(T)) : null)
+                .Where(x => x != null).ToArray();
 
         public static AsyncOperation UnloadUnusedAssets()
         {

@@ -667,6 +667,8 @@ namespace UnityEngine
             s_Prefabs.Remove(name);
         }
 
+        internal static IEnumerable<string> PrefabNames => s_PrefabBuilders.Keys.ToList();
+
         internal static void QueueSceneLoad(string name, LoadSceneMode mode, AsyncOperation operation) =>
             s_SceneLoads.Add(new SceneLoad { name = name, mode = mode, operation = operation, frame = Time.frameCount });
 
