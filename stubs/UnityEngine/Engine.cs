@@ -40,7 +40,6 @@ namespace UnityEngine
         sealed class BuildContext
         {
             internal SceneData scene;
-            internal bool fill;
             internal readonly List<Component> created = new List<Component>();
         }
 
@@ -731,7 +730,7 @@ namespace UnityEngine
         /// then (for a scene) runs Awake and OnEnable in order of creation.</summary>
         static GameObject Build(SceneData scene, Func<GameObject> build)
         {
-            var context = new BuildContext { scene = scene, fill = true };
+            var context = new BuildContext { scene = scene };
             s_Builds.Push(context);
             GameObject result;
             try
@@ -743,7 +742,8 @@ namespace UnityEngine
             {
                 s_Builds.Pop();
             }
-            Activate(context.created);
+            if (!scene.isAsset)
+                Activate(context.created);
             return result;
         }
 
