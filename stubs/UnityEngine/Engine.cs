@@ -581,7 +581,8 @@ namespace UnityEngine
             Time.BeginFrame(deltaTime);
             while (s_Posted.TryDequeue(out var action))
                 Guard(action);
-            Tick?.Invoke();
+            foreach (var handler in Tick?.GetInvocationList() ?? new Delegate[0])
+                Guard((Action)handler);
             RunStarts();
             s_FixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
@@ -608,7 +609,7 @@ namespace UnityEngine
             RunSceneLoads();
         }
 
-        static void Guard(Action action)
+        internal static void Guard(Action action)
         {
             try
             {
@@ -709,7 +710,8 @@ namespace UnityEngine
                 build();
                 return null;
             });
-            SceneManager.RaiseSceneLoaded(new Scene(scene), mode);
+            foreach (var handler in SceneManager.SceneLoadedHandlers)
+                Guard(() => handler(new Scene(scene), mode));
         }
 
         /// <summary>The prefab registered under that name, built once as an inactive asset; null when none.</summary>

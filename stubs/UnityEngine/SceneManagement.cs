@@ -28,7 +28,9 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
+        internal static UnityEngine.Events.UnityAction<Scene, LoadSceneMode>[] SceneLoadedHandlers =>
+            sceneLoaded?.GetInvocationList().Cast<UnityEngine.Events.UnityAction<Scene, LoadSceneMode>>().ToArray()
+            ?? new UnityEngine.Events.UnityAction<Scene, LoadSceneMode>[0];
 
         internal static void ClearEvents() => sceneLoaded = null;
 
