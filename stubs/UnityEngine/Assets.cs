@@ -122,12 +122,40 @@ namespace UnityEngine
         public override string ToString() => m_U64_0.ToString("x16") + m_U64_1.ToString("x16");
     }
 
-    /// <summary>The download cache: nothing is ever cached here, so every bundle counts as not downloaded.</summary>
+    public struct Cache
+    {
+        internal Cache(string path)
+        {
+            this.path = path;
+        }
+
+        public string path { get; }
+    }
+
+    /// <summary>The download cache: a folder of this run's own, where a file named after its escaped address
+    /// counts as that address downloaded (whatever the version).</summary>
     public static class Caching
     {
-        public static bool ClearCache() => true;
+        static readonly string s_Folder = Path.Combine(Path.GetTempPath(), "unity-standin-cache-" + Environment.ProcessId);
 
-        public static bool IsVersionCached(string url, Hash128 hash) => false;
+        public static Cache currentCacheForWriting
+        {
+            get
+            {
+                Directory.CreateDirectory(s_Folder);
+                return new Cache(s_Folder);
+            }
+        }
+
+        public static bool ClearCache()
+        {
+            if (Directory.Exists(s_Folder))
+                Directory.Delete(s_Folder, true);
+            return true;
+        }
+
+        public static bool IsVersionCached(string url, Hash128 hash) =>
+            File.Exists(Path.Combine(s_Folder, Uri.EscapeDataString(Uri.TryCreate(url, UriKind.Absolute, out var uri) ? uri.AbsoluteUri : url)));
     }
 }
 

@@ -77,10 +77,11 @@ namespace UnityEngine
         public static IEnumerable<GameObject> AllObjects => Engine.RootObjects();
 
         /// <summary>Destroys every object and forgets scenes, builders, coroutines, Tick subscribers,
-        /// PlayerPrefs in memory and time, so a test starts fresh.</summary>
+        /// PlayerPrefs in memory, the download cache and time, so a test starts fresh.</summary>
         public static void Reset()
         {
             Engine.Reset();
+            Caching.ClearCache();
             SceneManagement.SceneManager.ClearEvents();
             PlayerPrefs.Path = null;
         }
