@@ -8,10 +8,13 @@ using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers.Loading;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Jackpot;
+using Assets.Scripts.Managers;
 using Assets.Scripts.Model;
 using Assets.Scripts.Model.DTO;
 using Assets.Scripts.View.Popups;
+using Assets.Scripts.View.SlotGameUI;
 using Assets.Scripts.Wof;
+using Assets.SlotPerfectKit.Scripts;
 using BE;
 using BestHTTP;
 using LitJson;
@@ -82,7 +85,7 @@ namespace Assets.Scripts.Controllers
 
         #endregion
 
-        #region Tables
+        #region Bet table
 
         /// <summary>
         /// Per-line bet amounts in ascending order. A slot's minBet and a level cap's maxBetIndex
@@ -92,36 +95,6 @@ namespace Assets.Scripts.Controllers
         {
             1, 2, 5, 10, 20, 50, 100, 200, 500, 1000,
             2000, 5000, 10000, 20000, 50000, 100000
-        };
-
-        /// <summary>
-        /// Paylines of the five reels: the row (0 to 2) the line takes on each reel, and its
-        /// colour. The slot data carries no lines, so every machine uses these; a machine's
-        /// line count picks the first ones, and the server scores with the same table.
-        /// </summary>
-        [SerializeField]
-        private LineDTO[] _lines =
-        {
-            new LineDTO { location = new[] { 1, 1, 1, 1, 1 }, colorString = "#FF0000" },
-            new LineDTO { location = new[] { 0, 0, 0, 0, 0 }, colorString = "#00FF00" },
-            new LineDTO { location = new[] { 2, 2, 2, 2, 2 }, colorString = "#0000FF" },
-            new LineDTO { location = new[] { 0, 1, 2, 1, 0 }, colorString = "#FFFF00" },
-            new LineDTO { location = new[] { 2, 1, 0, 1, 2 }, colorString = "#FF00FF" },
-            new LineDTO { location = new[] { 1, 0, 0, 0, 1 }, colorString = "#00FFFF" },
-            new LineDTO { location = new[] { 1, 2, 2, 2, 1 }, colorString = "#FF8000" },
-            new LineDTO { location = new[] { 0, 0, 1, 2, 2 }, colorString = "#8000FF" },
-            new LineDTO { location = new[] { 2, 2, 1, 0, 0 }, colorString = "#0080FF" },
-            new LineDTO { location = new[] { 1, 2, 1, 0, 1 }, colorString = "#80FF00" },
-            new LineDTO { location = new[] { 1, 0, 1, 2, 1 }, colorString = "#FF0080" },
-            new LineDTO { location = new[] { 0, 1, 1, 1, 0 }, colorString = "#00FF80" },
-            new LineDTO { location = new[] { 2, 1, 1, 1, 2 }, colorString = "#804000" },
-            new LineDTO { location = new[] { 0, 1, 0, 1, 0 }, colorString = "#408000" },
-            new LineDTO { location = new[] { 2, 1, 2, 1, 2 }, colorString = "#004080" },
-            new LineDTO { location = new[] { 1, 1, 0, 1, 1 }, colorString = "#800040" },
-            new LineDTO { location = new[] { 1, 1, 2, 1, 1 }, colorString = "#FFFFFF" },
-            new LineDTO { location = new[] { 0, 0, 2, 0, 0 }, colorString = "#808080" },
-            new LineDTO { location = new[] { 2, 2, 0, 2, 2 }, colorString = "#FF8080" },
-            new LineDTO { location = new[] { 0, 2, 2, 2, 0 }, colorString = "#8080FF" }
         };
 
         #endregion
@@ -490,12 +463,7 @@ namespace Assets.Scripts.Controllers
         {
             _log.Write("Change slot machine to " + slotItemInfo.Name, "ChangeSlotMachine");
             CurrentSlotMachineDTO = slotMachineDto;
-            CurrentSlotMachine = new SlotMachine
-            {
-                Name = slotItemInfo.Name,
-                LineList = _lines.Select(l => new Line(l.location[0], l.location[1], l.location[2],
-                    l.location[3], l.location[4], l.colorString)).ToList()
-            };
+            CurrentSlotMachine = new SlotMachine { Name = slotItemInfo.Name };
             FillSlotMachine(CurrentSlotMachine, slotMachineDto);
             ScenePrefab = scenePrefab;
 
@@ -535,6 +503,8 @@ namespace Assets.Scripts.Controllers
             slotMachine.RowCount = slotMachineDto.deckChooser.rowCount;
             slotMachine.LineTable = new List<int>(slotMachineDto.lineTable);
             slotMachine.MinBet = slotMachineDto.minBet;
+            slotMachine.LineList = slotMachineDto.lines.Select(l => new Line(l.location[0], l.location[1],
+                l.location[2], l.location[3], l.location[4], l.colorString)).ToList();
 
             if (slotMachine.SymbolList == null)
                 slotMachine.SymbolList = new List<Symbol>();
