@@ -480,6 +480,8 @@ namespace Assets.Scripts.Controllers
 
         private void OnSlotSceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
         {
+            if (scene.name != SlotSceneName)
+                return;
             SceneManager.sceneLoaded -= OnSlotSceneLoaded;
             LoadingController.Instance.HideLoading(false);
         }
