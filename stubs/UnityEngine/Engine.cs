@@ -14,12 +14,8 @@ namespace UnityEngine
     /// <summary>One scene's bookkeeping: a loaded scene, the DontDestroyOnLoad scene, or a prefab asset.</summary>
     internal sealed class SceneData
     {
-        static int s_nextHandle;
-
         internal readonly string name;
-        internal readonly int handle = ++s_nextHandle;
         internal readonly bool isAsset;
-        internal bool isLoaded = true;
 
         internal SceneData(string name, bool isAsset)
         {
@@ -44,7 +40,6 @@ namespace UnityEngine
         sealed class BuildContext
         {
             internal SceneData scene;
-            internal bool fill;
             internal readonly List<Component> created = new List<Component>();
         }
 
@@ -69,7 +64,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> s_PendingDestroy = new List<Object>();
         static readonly List<SceneLoad> s_SceneLoads = new List<SceneLoad>();
         static readonly Stack<BuildContext> s_Builds = new Stack<BuildContext>();
         static readonly Dictionary<string, Action> s_SceneBuilders = new Dictionary<string, Action>();
@@ -77,25 +72,14 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
-        static readonly List<SceneData> s_LoadedScenes = new List<SceneData>();
         static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad", false);
-        static SceneData s_ActiveScene;
+        static SceneData s_ActiveScene = new SceneData("", false);
         static int s_Stamp;
         static float s_FixedAccumulator;
 
         internal static event Action Tick;
 
-        static Engine()
-        {
-            s_ActiveScene = new SceneData("", false);
-            s_LoadedScenes.Add(s_ActiveScene);
-        }
-
-        internal static bool Building => s_Builds.Count > 0;
-
         internal static SceneData ActiveScene => s_ActiveScene;
-
-        internal static IEnumerable<SceneData> LoadedScenes => s_LoadedScenes;
 
         // ---- objects and components ----
 
@@ -147,15 +131,6 @@ namespace UnityEngine
             foreach (var child in go.transform.m_Children.ToList())
                 foreach (var c in ComponentsInChildren(child.m_GameObject, type, includeInactive))
                     yield return c;
-        }
-
-        internal static IEnumerable<Component> ComponentsInParent(GameObject go, Type type, bool includeInactive)
-        {
-            for (var t = go.transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components)
-                        if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                            yield return c;
         }
 
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
@@ -248,7 +223,7 @@ namespace UnityEngine
         // ---- lifecycle ----
 
         /// <summary>The method of that name that Unity would call: the lifecycle ones without parameters (the
-        /// application messages with one), the others (Invoke, StartCoroutine, SendMessage) with at most one.</summary>
+        /// application messages with one), the others (Invoke, StartCoroutine) with at most one.</summary>
         internal static MethodInfo FindMethod(Type type, string name)
         {
             var key = (type, name);
@@ -294,7 +269,7 @@ namespace UnityEngine
             return method == null ? null : Invoke(mb, method, arg);
         }
 
-        /// <summary>Calls the named method (any visibility) for Invoke, StartCoroutine(string) and SendMessage.</summary>
+        /// <summary>Calls the named method (any visibility) for Invoke and StartCoroutine(string).</summary>
         internal static object CallByName(MonoBehaviour mb, string name, object arg)
         {
             var method = FindMethod(mb.GetType(), name);
@@ -304,15 +279,6 @@ namespace UnityEngine
                 return null;
             }
             return Invoke(mb, method, arg);
-        }
-
-        internal static bool CallMessage(MonoBehaviour mb, string name, object arg)
-        {
-            var method = FindMethod(mb.GetType(), name);
-            if (method == null)
-                return false;
-            Invoke(mb, method, arg);
-            return true;
         }
 
         static void AwakeAndEnable(MonoBehaviour mb)
@@ -402,8 +368,7 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void ScheduleDestroy(Object obj, float t) =>
-            s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+        internal static void ScheduleDestroy(Object obj) => s_PendingDestroy.Add(obj);
 
         internal static void DestroyNow(Object obj)
         {
@@ -616,7 +581,8 @@ namespace UnityEngine
             Time.BeginFrame(deltaTime);
             while (s_Posted.TryDequeue(out var action))
                 Guard(action);
-            Tick?.Invoke();
+            foreach (var handler in Tick?.GetInvocationList() ?? new Delegate[0])
+                Guard((Action)handler);
             RunStarts();
             s_FixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
@@ -643,7 +609,7 @@ namespace UnityEngine
             RunSceneLoads();
         }
 
-        static void Guard(Action action)
+        internal static void Guard(Action action)
         {
             try
             {
@@ -684,12 +650,10 @@ namespace UnityEngine
         {
             for (int round = 0; round < 100 && s_PendingDestroy.Count > 0; round++)
             {
-                var due = s_PendingDestroy.Where(p => p.Value <= Time.time).ToList();
-                if (due.Count == 0)
-                    return;
-                s_PendingDestroy.RemoveAll(p => p.Value <= Time.time);
-                foreach (var p in due)
-                    DestroyNow(p.Key);
+                var due = s_PendingDestroy.ToList();
+                s_PendingDestroy.Clear();
+                foreach (var obj in due)
+                    DestroyNow(obj);
             }
         }
 
@@ -703,7 +667,7 @@ namespace UnityEngine
             s_Prefabs.Remove(name);
         }
 
-        internal static bool HasScene(string name) => s_SceneBuilders.ContainsKey(name);
+        internal static IEnumerable<string> PrefabNames => s_PrefabBuilders.Keys.ToList();
 
         internal static void QueueSceneLoad(string name, LoadSceneMode mode, AsyncOperation operation) =>
             s_SceneLoads.Add(new SceneLoad { name = name, mode = mode, operation = operation, frame = Time.frameCount });
@@ -736,15 +700,9 @@ namespace UnityEngine
                 return;
             }
             if (mode == LoadSceneMode.Single)
-            {
                 foreach (var root in RootObjects().Where(g => g.m_Scene != s_DontDestroy).ToList())
                     DestroyNow(root);
-                foreach (var s in s_LoadedScenes)
-                    s.isLoaded = false;
-                s_LoadedScenes.Clear();
-            }
             var scene = new SceneData(name, false);
-            s_LoadedScenes.Add(scene);
             if (mode == LoadSceneMode.Single)
                 s_ActiveScene = scene;
             Build(scene, () =>
@@ -752,10 +710,9 @@ namespace UnityEngine
                 build();
                 return null;
             });
-            SceneManager.RaiseSceneLoaded(new Scene(scene), mode);
+            foreach (var handler in SceneManager.SceneLoadedHandlers)
+                Guard(() => handler(new Scene(scene), mode));
         }
-
-        internal static void SetActiveScene(SceneData scene) => s_ActiveScene = scene;
 
         /// <summary>The prefab registered under that name, built once as an inactive asset; null when none.</summary>
         internal static GameObject Prefab(string name)
@@ -775,7 +732,7 @@ namespace UnityEngine
         /// then (for a scene) runs Awake and OnEnable in order of creation.</summary>
         static GameObject Build(SceneData scene, Func<GameObject> build)
         {
-            var context = new BuildContext { scene = scene, fill = true };
+            var context = new BuildContext { scene = scene };
             s_Builds.Push(context);
             GameObject result;
             try
@@ -787,7 +744,8 @@ namespace UnityEngine
             {
                 s_Builds.Pop();
             }
-            Activate(context.created);
+            if (!scene.isAsset)
+                Activate(context.created);
             return result;
         }
 
@@ -850,10 +808,8 @@ namespace UnityEngine
             {
             }
             Tick = null;
-            s_LoadedScenes.Clear();
             s_DontDestroy = new SceneData("DontDestroyOnLoad", false);
             s_ActiveScene = new SceneData("", false);
-            s_LoadedScenes.Add(s_ActiveScene);
             s_FixedAccumulator = 0f;
             Time.Reset();
         }
