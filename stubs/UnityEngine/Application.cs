@@ -64,17 +64,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The StreamingAssets folder beside the program (nothing is shipped in it here).</summary>
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
+        /// <summary>Logs the call; the host decides when the program ends.</summary>
         public static void Quit()
         {
             Debug.Log("Application.Quit");
-            Engine.SendApplicationMessage("OnApplicationQuit", false);
-            isQuitting = true;
+            Engine.SendApplicationMessage("OnApplicationQuit", null);
         }
-
-        /// <summary>Set once Quit has been called; the host's loop stops then.</summary>
-        public static bool isQuitting { get; internal set; }
     }
 
     public static class PlayerPrefs
@@ -92,7 +92,7 @@ namespace UnityEngine
                 {
                     s_Path = value;
                     s_Values.Clear();
-                    if (value != null && File.Exists(value))
+                    if (value != null && File.Exists(value) && new FileInfo(value).Length > 0)
                         foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(value)))
                             s_Values[pair.Key] = pair.Value;
                 }
