@@ -5,6 +5,7 @@ using Assets.Scripts.Model;
 using BE;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Dranolio.PanNavigation.Models;
+using SlotExtraLibrary.Helpers.Enums;
 using Random = UnityEngine.Random;
 
 
