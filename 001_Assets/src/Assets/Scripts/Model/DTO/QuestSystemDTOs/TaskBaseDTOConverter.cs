@@ -8,7 +8,8 @@ namespace Assets.Scripts.Model.DTO.QuestSystemDTOs
 {
     /// <summary>
     /// Reads a task object as the DTO class of its "TaskType" value (a name or a number), so that
-    /// each task converts to its own task class.
+    /// each task converts to its own task class. SlotExtraUtils.JsonDeserializer passes it in its
+    /// settings; it takes only members declared as TaskBaseDTO (TaskProgressDTO.Task).
     /// </summary>
     public class TaskBaseDTOConverter : JsonConverter
     {
