@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Assets.Scripts.Controllers;
+using Assets.Scripts.Model.DTO.QuestSystemDTOs;
 using Newtonsoft.Json;
 using Spine.Unity;
 using UnityEngine;
@@ -171,7 +172,9 @@ namespace Assets.Scripts
         {
             private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
             {
-                DateTimeZoneHandling = DateTimeZoneHandling.Local
+                DateTimeZoneHandling = DateTimeZoneHandling.Local,
+                // Each quest task is read as the DTO class of its TaskType.
+                Converters = { new TaskBaseDTOConverter() }
             };
 
             public static T DeserializeWithLocalTime(string json)

@@ -1,5 +1,4 @@
 using Assets.Scripts.Model.DTO.QuestSystemDTOs.TaskDTOs;
-using Newtonsoft.Json;
 
 namespace Assets.Scripts.Model.DTO.QuestSystemDTOs
 {
@@ -8,7 +7,6 @@ namespace Assets.Scripts.Model.DTO.QuestSystemDTOs
     /// </summary>
     public class TaskProgressDTO
     {
-        [JsonConverter(typeof(TaskBaseDTOConverter))]
         public TaskBaseDTO Task;
         public long Progress;
     }
