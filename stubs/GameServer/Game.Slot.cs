@@ -221,9 +221,17 @@ namespace GameServer
         /// No request fields: random is the drawn colour (0..1) for 2x, the drawn suit (0..3) for
         /// 4x. The stake and the guess stay on the client.
         /// </summary>
-        private Reply Gamble(int multiplier)
+        /// <summary>
+        /// Draws a colour (2x) or suit (4x) and settles the stake the client sends ("amount")
+        /// against its pick ("choice"): a match pays amount × (multiplier − 1), a miss takes it.
+        /// </summary>
+        private Reply Gamble(Request r, Player p, int multiplier)
         {
-            return Reply.Lit(new GambleResponseDTO { random = _random.Next(multiplier) });
+            long amount;
+            long.TryParse(r.Field("amount"), out amount);
+            var random = _random.Next(multiplier);
+            p.Budget += random == r.IntField("choice", -1) ? amount * (multiplier - 1) : -amount;
+            return Reply.Lit(new GambleResponseDTO { random = random });
         }
 
         /// <summary>

@@ -46,8 +46,8 @@ namespace GameServer
                 { "/spin", WithPlayer(Spin) },
                 { "/minigame", WithPlayer(MiniGame) },
                 { "/minigameEnd", WithPlayer((r, p) => Reply.Ok()) },
-                { "/gamble2x", WithPlayer((r, p) => Gamble(2)) },
-                { "/gamble4x", WithPlayer((r, p) => Gamble(4)) },
+                { "/gamble2x", WithPlayer((r, p) => Gamble(r, p, 2)) },
+                { "/gamble4x", WithPlayer((r, p) => Gamble(r, p, 4)) },
 
                 { "/getWofPrizes", WithPlayer(GetWofPrizes) },
                 { "/claimWofPrize", WithPlayer(ClaimWofPrize) },
