@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Assets.Dranolio.PanAnalytics;
-using Assets.Dranolio.PanAnalytics.Adapters;
 using Assets.Dranolio.PanFacebook;
 using Assets.Dranolio.PanLog;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
-using Assets.Scripts.Controllers.Nav;
+using static Assets.Scripts.Controllers.Nav;
 using Assets.Scripts.Model;
-using Assets.Scripts.SlotExtraUtils;
+using static Assets.Scripts.SlotExtraUtils;
 using Facebook.Unity;
 using SlotExtraLibrary.Helpers;
 using UnityEngine;
@@ -68,7 +66,7 @@ namespace Assets
         /// </summary>
         private StoreProductExt _subscriptionProduct
         {
-            get { return new StoreProductExt(ProductType.Subscription); }
+            get { return new StoreProductExt(ProductType.RenewableOffer1); }
         }
 
         private GameController _gameController
@@ -189,7 +187,7 @@ namespace Assets
         /// </summary>
         private void SimulateStatusPoints()
         {
-            var goldRankPoints = CalculateTotalRankPoints(Ranks.GOLD);
+            var goldRankPoints = CalculateTotalRankPoints(Ranks.Gold);
             var currentRankPoints = CalculateTotalRankPoints(GameController.Instance.ActiveUser.Rank);
             var totalStatusPoint = currentRankPoints + goldRankPoints;
             var rankToCalculate = CalculateRankFromTotalPoints(totalStatusPoint);

@@ -8,7 +8,6 @@ using Facebook.MiniJSON;
 using Facebook.Unity;
 using SlotExtraLibrary.Models.OpenGraph;
 using UnityEngine;
-using Constants = SlotExtraLibrary.Constants;
 
 namespace Assets.Scripts.Controllers
 {
@@ -44,7 +43,7 @@ namespace Assets.Scripts.Controllers
         public FacebookShareTypes CurrentFacebookShareType { get; set; }
         public Dictionary<FacebookRequestTypes, FacebookRequestOpenGraph> FacebookRequestOpenGraphs = new Dictionary<FacebookRequestTypes, FacebookRequestOpenGraph>
         {
-            { FacebookRequestTypes.Invite, new FacebookRequestOpenGraph { RequestName = "Come to join me!", RequestDesc = "Spin and win BIG!"} }
+            { FacebookRequestTypes.SendInvitation, new FacebookRequestOpenGraph { RequestName = "Come to join me!", RequestDesc = "Spin and win BIG!"} }
         };
 
         #endregion
@@ -164,7 +163,7 @@ namespace Assets.Scripts.Controllers
             
             // The share waits until no window action is engaged. The delegate unregisters itself
             // after running, so a queued share fires once.
-            var windowSemaphore = (int)WindowSemaphore.WindowSemaphores.NotEngagedWithAnyAction;
+            var windowSemaphore = (int)WindowSemaphoreFlags.NotEngagedWithAnyAction;
             var windowFlowController = GameController.Instance.WindowFlowController;
             Action shareActionDelegate = null;
             shareActionDelegate = () => {
@@ -305,7 +304,7 @@ namespace Assets.Scripts.Controllers
             }
             // Relies on the Invite entry in FacebookRequestOpenGraphs; removing it makes the
             // lookup throw.
-            PanFB.AppRequest(FacebookRequestOpenGraphs[FacebookRequestTypes.Invite].RequestDesc, FacebookRequestOpenGraphs[FacebookRequestTypes.Invite].RequestName, callbackDelegate, filters: _filters);
+            PanFB.AppRequest(FacebookRequestOpenGraphs[FacebookRequestTypes.SendInvitation].RequestDesc, FacebookRequestOpenGraphs[FacebookRequestTypes.SendInvitation].RequestName, callbackDelegate, filters: _filters);
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.Payments;
 using Assets.Scripts.Model;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,7 +41,7 @@ namespace Assets.Scripts.View
         {
             StoreProduct = new StoreProductExt(productType);
 
-            if (StoreProduct.ProductType == ProductType.PackageMillion)
+            if (StoreProduct.ProductType == ProductType.Pack9)
             {
                 NormalBackground.gameObject.SetActive(false);
                 TextInfo.text = "Best\nValue";
@@ -52,7 +51,7 @@ namespace Assets.Scripts.View
                 // wired to the toggle.
                 IsSelected.isOn = true;
             }
-            else if (StoreProduct.ProductType == ProductType.Lucky)
+            else if (StoreProduct.ProductType == ProductType.Pack7)
             {
                 NormalBackground.gameObject.SetActive(false);
                 TextInfo.text = "Most\nPopular";
