@@ -1,0 +1,342 @@
+// The "Game" scene: GameController and everything it and the scripts reach through it. The whole scene
+// hangs under GameController's object, which it keeps across scene loads. Screens the scripts show
+// themselves (wheels, store, splashes, popups, overlays) start hidden, as they were saved in the editor.
+using System;
+using System.Linq;
+using Assets;
+using Assets.Dranolio.PanNavigation;
+using Assets.Dranolio.PanNavigation.Models;
+using Assets.Scripts;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Jackpot;
+using Assets.Scripts.Jackpot.JackpotWof;
+using Assets.Scripts.View.Payment;
+using Assets.Scripts.View.Popups;
+using Assets.Scripts.View.SlotGameUI;
+using Assets.Scripts.Wof;
+using Assets.SlotPerfectKit.Scripts;
+using SlotExtraLibrary.Helpers.Enums;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using View;
+
+namespace Player
+{
+    public static class GameScene
+    {
+        /// <summary>The popup view of each content type the scripts open, by the view's class name.</summary>
+        static readonly (ContentType type, string view)[] Popups =
+        {
+            (ContentType.DailyQuest, "DailyQuestPopup"),
+            (ContentType.DownloadRequired, "DownloadRequiredPopup"),
+            (ContentType.ExtraSpin, "ExtraSpinPopup"),
+            (ContentType.FacebookOverride, "FacebookOverridePopup"),
+            (ContentType.GeneralInfo, "GeneralInfoPopup"),
+            (ContentType.HTMLScreen, "HTMLScreenPopup"),
+            (ContentType.InGameLoading, "InGameLoadingPopup"),
+            (ContentType.Jackpot, "JackpotPopup"),
+            (ContentType.JackpotWinner, "JackpotWinnerPopup"),
+            (ContentType.JackpotWofClaim, "JackpotWofRewardClaimPopup"),
+            (ContentType.LeaderboardOverride, "LeaderboardPopup"),
+            (ContentType.LevelUp, "LevelUpPopup"),
+            (ContentType.PayTable, "PayTablePopup"),
+            (ContentType.PaymentResult, "PaymentResultPopup"),
+            (ContentType.PiggyBank, "PiggyPopup"),
+            (ContentType.Profile, "ProfilePopup"),
+            (ContentType.RateUs, "RateUsPopup"),
+            (ContentType.ScrollInfo, "ScrollInfoPopup"),
+            (ContentType.SendEmailForm, "SupportRegistrationPopup"),
+            (ContentType.SlotMachineUnlock, "SlotMachineUnlockPopup"),
+            (ContentType.SpecialDeal, "SpecialDealPopup"),
+            (ContentType.SubscriptionCollect, "SubscriptionCollectPopup"),
+            (ContentType.SubscriptionPromotion, "SubscriptionPromotionPopup"),
+            (ContentType.UnclaimedRewards, "UnclaimedRewardsPopup"),
+            (ContentType.VIP, "VIPPopup"),
+            (ContentType.WelcomeOffer, "WelcomeOfferPopup"),
+            (ContentType.Wof, "NextWheelPopup")
+        };
+
+        /// <summary>Slots on each daily wheel (as many as its values in the server's data) and on each jackpot wheel.</summary>
+        static readonly int[] WheelSlots = { 16, 12, 8 };
+
+        const int JackpotWheelSlots = 16;
+
+        /// <summary>Letters of the daily wheel's letter round.</summary>
+        const int Letters = 12;
+
+        internal static void BuildScene()
+        {
+            // Woken first: the other scripts read GameController.Instance in their Awake.
+            var game = Build.Add<GameController>("GameController");
+            var root = game.transform;
+
+            var camera = Build.Add<Camera>("Main Camera", root);
+            camera.gameObject.AddComponent<Blur>().enabled = false;
+            Build.Add<EventSystem>("EventSystem", root);
+
+            game.AudioController = Build.Add<AudioController>("AudioController", root);
+            game.AudioController.EffectAudioSources = Enumerable.Range(1, 3)
+                .Select(i => Build.Add<AudioSource>("EffectAudioSource" + i, game.AudioController.transform)).ToList();
+
+            BuildNavigation(game);
+            BuildLobby(game);
+
+            // Shown by the scripts when needed.
+            game.TopMenuController = Build.Add<TopMenuController>("TopMenuController", root, false);
+            game.BottomPanelController = Build.Add<BottomPanelController>("BottomPanelController", root, false);
+            game.FreeSpinUiController = Build.Add<FreeSpinUIController>("FreeSpinUiController", root, false);
+            game.NoInternetOverlay = Build.Add<NoInternetOverlay>("NoInternetOverlay", root, false);
+            game.BadConnectionOverlay = Build.Add<BadConnectionOverlay>("BadConnectionOverlay", root, false);
+            game.DoubleGame = Build.Add<UIDoubleGame>("DoubleGame", root, false);
+            game.HtmlScreen = Build.Add<HTMLScreen>("HtmlScreen", root, false);
+
+            // The level bar's two diamond particles take turns.
+            game.TopPanelController = Build.Add<TopPanelController>("TopPanelController", root);
+            game.TopPanelController.DiamodParticles = Enumerable.Range(1, 2)
+                .Select(i => Build.Add<ParticlePlayground.PlaygroundParticlesC>("DiamodParticle" + i, game.TopPanelController.transform)).ToArray();
+
+            BuildSplashes(game);
+            BuildJackpots(game);
+            BuildWheel(game);
+            BuildStore(game);
+
+            // Kept by its own Init across scene loads, so it is a root of its own.
+            Build.Add<AssetBundleController>("AssetBundleController");
+        }
+
+        static void BuildNavigation(GameController game)
+        {
+            var navigation = Build.Add<PanNavigation>("PanNavigation", game.transform);
+            navigation.PanelManager = Build.Add<PanelManager>("PanelManager", navigation.transform);
+            navigation.PopupManager = Build.Add<PopupManager>("PopupManager", navigation.transform);
+            game.PopupManager = navigation.PopupManager;
+
+            foreach (var panel in new[] { ContentType.Lobby, ContentType.Game })
+            {
+                var view = Build.Add<PanelView>(panel + "Panel", navigation.PanelManager.transform, false);
+                view.ContentType = panel;
+                navigation.PanelManager.Definitions[panel] = view;
+            }
+
+            var popups = navigation.PopupManager;
+            popups.PopupRaycastBlocker = Build.Go("PopupRaycastBlocker", popups.transform, false);
+            popups.BackgroundImage = Build.Add<RawImage>("BackgroundImage", popups.transform, false);
+            var types = typeof(PopupView).Assembly.GetTypes();
+            foreach (var (type, name) in Popups)
+            {
+                var viewType = types.FirstOrDefault(t => t.Name == name && typeof(PopupView).IsAssignableFrom(t));
+                if (viewType == null)
+                    continue;
+                var view = (PopupView)Build.Go(name, popups.transform, false).AddComponent(viewType);
+                view.ContentType = type;
+                popups.Definitions[type] = view;
+            }
+
+            BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
+
+            // The shared VIP window waits in the VIP popup until a popup or the store moves it into its container.
+            var vip = (View.Popups.VIPPopup)popups.Definitions[ContentType.VIP];
+            vip.VIPContainer = Build.Go("VIPContainer", vip.transform).GetComponent<RectTransform>();
+            game.VipController = Build.Add<VIPController>("VipController", vip.VIPContainer);
+        }
+
+        /// <summary>The pay table's pages, in its popup: the symbols' pays, the special symbols, the lines.</summary>
+        static void BuildPayTable(GameController game, Transform popup)
+        {
+            var table = Build.Add<PayTableController>("PayTableController", popup);
+            table.Pages = Enumerable.Range(1, 3).Select(i => Build.Go("Page" + i, table.transform, false).transform).ToArray();
+            table.SymbolDescriptionViews = Enumerable.Range(0, SlotPrefab.NormalSymbols).Select(i =>
+            {
+                var view = Build.Add<Assets.Scripts.View.SymbolDescriptionView>("Symbol" + i, table.Pages[0]);
+                view.PayInfoTexts = Enumerable.Range(2, 4).Select(n => Build.Add<Text>("Pays" + n, view.transform)).ToArray();
+                return view;
+            }).ToArray();
+            table.Bonus = Build.Add<Spine.Unity.SkeletonAnimation>("Bonus", table.Pages[1]);
+            table.Scatter = Build.Add<Spine.Unity.SkeletonAnimation>("Scatter", table.Pages[1]);
+            table.Wild = Build.Add<Spine.Unity.SkeletonAnimation>("Wild", table.Pages[1]);
+            game.PayTableController = table;
+        }
+
+        static void BuildLobby(GameController game)
+        {
+            // The lobby shows once LobbyController has the general info; until then it stays hidden.
+            game.LobbyTransform = Build.Go("LobbyTransform", game.transform, false).transform;
+            var lobby = Build.Add<LobbyController>("LobbyController", game.LobbyTransform);
+            game.LobbyController = lobby;
+            game.LobbyScroll = lobby.gameObject.AddComponent<LobbyScroll>();
+            var scrollRect = lobby.gameObject.AddComponent<ScrollRect>();
+            var viewport = Build.Go("Viewport", lobby.transform).GetComponent<RectTransform>();
+            var container = Build.Go("SlotPackageContainer", viewport);
+            container.AddComponent<GridLayoutGroup>();
+            container.AddComponent<ContentSizeFitter>();
+            scrollRect.content = container.GetComponent<RectTransform>();
+            lobby.Viewport = game.LobbyScroll.Viewport = viewport;
+            lobby.SlotPackageContainer = game.LobbyScroll.SlotPackageContainer = container.transform;
+
+            // The lobby list's first tile, the banner of the daily wheel and the Facebook offer; the pool
+            // clones this hidden one.
+            lobby.HorizontalScrollSnap = Build.Go("HorizontalScrollSnap", lobby.transform, false);
+            var banner = lobby.HorizontalScrollSnap.AddComponent<Lobby_AnnouncementController>();
+            banner.HorizontalScrollSnap = lobby.HorizontalScrollSnap.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            banner.DailyRewardObject = Build.Add<Button>("DailyRewardObject", banner.transform).gameObject;
+            banner.FbLoginSlideObject = Build.Add<Button>("FbLoginSlideObject", banner.transform).gameObject;
+            banner.PageCircles = Enumerable.Range(1, 2).Select(i => Build.Add<Image>("PageCircle" + i, banner.transform)).ToList();
+
+            // The offer tiles the campaigns put in the lobby list.
+            lobby.SpecialDealAd = Build.Go("SpecialDealAd", lobby.transform, false);
+            lobby.SpecialDealAd.AddComponent<Assets.Scripts.View.SpecialDealLobbyItem>();
+            PersistentCall.Add(lobby.SpecialDealAd, lobby, nameof(lobby.OnSpecialDealClicked));
+            lobby.WelcomeOfferAd = Build.Go("WelcomeOfferAd", lobby.transform, false);
+            PersistentCall.Add(lobby.WelcomeOfferAd, lobby, nameof(lobby.OnWelcomeOfferClicked));
+        }
+
+        static void BuildSplashes(GameController game)
+        {
+            var splash = Build.Add<SplashController>("SplashController", game.transform);
+            Transform Splash(string name)
+            {
+                var go = Build.Go(name, splash.transform, false);
+                go.AddComponent<Animator>();
+                return go.transform;
+            }
+            splash.WinSplash = Splash("WinSplash");
+            splash.CoinFountain = Splash("CoinFountain");
+            splash.FiveInRowSplash = Splash("FiveInRowSplash");
+            splash.FreeSpinEndSplash = Splash("FreeSpinEndSplash");
+            splash.BonusGameSplash = Splash("BonusGameSplash");
+            splash.BonusGameEndSplash = Splash("BonusGameEndSplash");
+            splash.FreeSpinSplash = Splash("FreeSpinSplash");
+            splash.JackpotSplash = Splash("JackpotSplash");
+            splash.WinSplashCoin = Build.Go("WinSplashCoin", splash.transform, false).transform;
+            splash.SplashBackground = Build.Go("SplashBackground", splash.transform, false).transform;
+            splash.SkipButton = Build.Go("SkipButton", splash.transform, false);
+            splash.CoreSkipButton = Build.Go("CoreSkipButton", splash.transform, false);
+            game.SplashController = splash;
+        }
+
+        static void BuildJackpots(GameController game)
+        {
+            var jackpots = Build.Add<JackpotController>("JackpotController", game.transform);
+            JackpotBarController Bar(string name)
+            {
+                var bar = Build.Add<JackpotBarController>(name, jackpots.transform, false);
+                JackpotView View(string view, JackpotTypes type)
+                {
+                    var v = Build.Add<JackpotView>(view, bar.transform);
+                    v.JackpotType = type;
+                    return v;
+                }
+                bar.MinorJackpot = View("MinorJackpot", JackpotTypes.Minor);
+                bar.MajorJackpot = View("MajorJackpot", JackpotTypes.Major);
+                bar.GrandJackpot = View("GrandJackpot", JackpotTypes.Grand);
+                return bar;
+            }
+            jackpots.JackpotInGame = Bar("JackpotInGame");
+            jackpots.JackpotLobbyBar = Bar("JackpotLobbyBar");
+            jackpots.JackpotWofBar = Bar("JackpotWofBar");
+            jackpots.JackpotWinnerNotification = Build.Add<JackpotWinnerNotification>("JackpotWinnerNotification", jackpots.transform, false);
+            game.JackpotController = jackpots;
+
+            var wheels = Build.Add<Jackpot_WofController>("JackpotWofController", game.transform, false);
+            Jackpot_WofView Wheel(string name, JackpotWofTypes type)
+            {
+                var view = Build.Add<Jackpot_WofView>(name, wheels.transform);
+                view.JackpotWofType = type;
+                view.WofPositionAnimator = view.gameObject.AddComponent<Animator>();
+                view.WofRewards = Enumerable.Range(1, JackpotWheelSlots)
+                    .Select(i => Build.Add<Jackpot_WofReward>("Reward" + i, view.transform)).ToList();
+                view.WinParticleTransforms = Enumerable.Range(1, 2).Select(i => Build.Go("WinParticle" + i, view.transform).transform).ToList();
+                return view;
+            }
+            wheels.MinorWofView = Wheel("MinorWofView", JackpotWofTypes.MinorWof);
+            wheels.MajorWofView = Wheel("MajorWofView", JackpotWofTypes.MajorWof);
+            wheels.GrandWofView = Wheel("GrandWofView", JackpotWofTypes.GrandWof);
+            game.JackpotWofController = wheels;
+        }
+
+        static void BuildWheel(GameController game)
+        {
+            var wof = Build.Add<WofController>("WofController", game.transform, false);
+            wof.WofViews = Enumerable.Range(0, WheelSlots.Length).Select(i =>
+            {
+                var view = Build.Add<WofView>("Wof" + (i + 1), wof.transform);
+                view.WofType = (WofTypes)i;
+                view.RewardsTexts = Enumerable.Range(1, WheelSlots[i]).Select(s => Build.Add<Text>("Reward" + s, view.transform)).ToList();
+                return view;
+            }).ToList();
+
+            wof.WofLettersController = Build.Add<Wof_LettersController>("WofLettersController", wof.transform);
+            wof.WofLettersController.LetterItems = Enumerable.Range(1, Letters).Select(i =>
+            {
+                var letter = Build.Add<LetterItem>("Letter" + i, wof.WofLettersController.transform);
+                letter.LetterAttractAnimator = letter.gameObject.AddComponent<Animator>();
+                Build.Click(letter.gameObject, letter.LetterItemClick);
+                return letter;
+            }).ToList();
+
+            // Shown by OpenWof once SetTapsFeatures has run (its Awake needs that).
+            wof.TapsController = Build.Add<Wof_TapsController>("TapsController", wof.transform, false);
+            wof.CollectRewardsController = Build.Add<Wof_CollectRewardsController>("CollectRewardsController", wof.transform);
+            wof.CollectRewardsController.CollectButton = Build.Click(Build.Go("CollectButton", wof.CollectRewardsController.transform), wof.CollectRewardsController.CollectButtonClick);
+            wof.RankBenefitsController = Build.Add<Wof_RankBenefitsController>("RankBenefitsController", wof.transform, false);
+            wof.RankBenefitsController.ContentPanel = Build.Go("ContentPanel", wof.RankBenefitsController.transform).GetComponent<RectTransform>();
+            wof.RankBenefitsController.ContentPanel.gameObject.AddComponent<GridLayoutGroup>();
+            wof.RankBenefitsController.RankItemsList = Enum.GetValues(typeof(Ranks)).Cast<Ranks>()
+                .Select(r => Build.Add<Wof_RankBenefitsItem>(r.ToString(), wof.RankBenefitsController.ContentPanel)).ToList();
+            wof.SkipButton = Build.Click(Build.Go("SkipButton", wof.transform), wof.SkipButtonClick).gameObject;
+            game.WofController = wof;
+        }
+
+        static void BuildStore(GameController game)
+        {
+            var store = Build.Add<PaymentSceneController>("PaymentSceneController", game.transform, false);
+            store.StorePaymentView = Build.Add<View_Payment_Store>("StorePaymentView", store.transform, false);
+            store.InGamePaymentView = Build.Add<View_Payment_InGame>("InGamePaymentView", store.transform, false);
+            game.PaymentSceneController = store;
+        }
+
+        /// <summary>The inspector's listeners, once the scene has woken and its references are filled.</summary>
+        internal static void Wire()
+        {
+            var game = GameController.Instance;
+
+            // A UI button is drawn by its Image.
+            foreach (var button in game.GetComponentsInChildren<Button>(true))
+                Build.Get<Image>(button.gameObject);
+
+            var top = game.TopPanelController;
+            Build.Click(top.MenuButton, top.OnMenuClicked);
+            Build.Click(top.StoreButtonGameObject, top.BuyButtonClick);
+            Build.Click(top.PiggyBankButtonGameObject, top.PiggyButtonClick);
+            Build.Click(top.PiggyBankXpBarGameObject, top.PiggyButtonClick);
+            Build.Click(top.AvatarHolder, top.ShowProfilePopup);
+            Build.Get<Button>(top.LevelBar);
+
+            var menu = game.TopMenuController;
+            Build.Click(menu.LobbyButton.gameObject, menu.LobbyButtonClick);
+            Build.Click(menu.PayTableButton.gameObject, menu.PayTableButtonClick);
+            Build.Click(menu.RateUsButton.gameObject, menu.RateUsButtonClick);
+            Build.Click(menu.ContactUsButton.gameObject, menu.ContactButtonClick);
+            Build.Click(menu.InputBlocker.gameObject, menu.OnInputBlockerClicked);
+            menu.SoundToggle.onValueChanged.AddListener(_ => menu.SoundToggleButtonClick());
+            menu.MusicToggle.onValueChanged.AddListener(_ => menu.MusicToggleButtonClick());
+            menu.NotificationToggle.onValueChanged.AddListener(_ => menu.NotificationToggleButtonClick());
+
+            var noInternet = game.NoInternetOverlay;
+            Build.Click(noInternet, "TryAgainButton", noInternet.TryAgainButtonClick);
+
+            var table = game.PayTableController;
+            Build.Click(table.LeftButton.gameObject, table.OnLeftButtonClicked);
+            Build.Click(table.RightButton.gameObject, table.OnRightButtonClicked);
+
+            var splash = game.SplashController;
+            Build.Click(splash.SkipButton, splash.SkipButtonOnClick);
+            Build.Click(splash.CoreSkipButton, splash.SkipButtonOnClick);
+
+            foreach (var bar in new[] { game.JackpotController.JackpotInGame, game.JackpotController.JackpotLobbyBar, game.JackpotController.JackpotWofBar })
+                Build.Click(bar.JackpotPanelToggleButton.gameObject, bar.JackpotPanelToggle);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// A listener set in the inspector (a persistent call) on a Button or Toggle: the target and the method's
+// name are serialized with the object, so a copy made by Instantiate calls its own copy of the target (or
+// the same scene object), as Unity's persistent calls do. The engine stand-in's events keep only listeners
+// added at run time, which copies don't get.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public class PersistentCall : MonoBehaviour
+    {
+        public Component Target;
+
+        public string Method;
+
+        /// <summary>Adds the persistent call of target's parameterless method to go's Button (or Toggle).</summary>
+        public static void Add(GameObject go, Component target, string method)
+        {
+            var call = go.AddComponent<PersistentCall>();
+            call.Target = target;
+            call.Method = method;
+            if (go.GetComponent<Toggle>() == null)
+                Build.Get<Button>(go);
+        }
+
+        void Awake()
+        {
+            var button = GetComponent<Button>();
+            if (button != null)
+                button.onClick.AddListener(Invoke);
+            var toggle = GetComponent<Toggle>();
+            if (toggle != null)
+                toggle.onValueChanged.AddListener(_ => Invoke());
+        }
+
+        void Invoke()
+        {
+            var method = Target.GetType().GetMethod(Method, Type.EmptyTypes);
+            if (method == null)
+                Debug.LogError(Target.GetType().Name + " has no method " + Method);
+            else
+                method.Invoke(Target, null);
+        }
+    }
+}
