@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using Assets.Scripts.Controllers;
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The engine stand-in is one static world, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// A game as the Player starts it: the server stand-in in-process on a free loopback port, the
+    /// Player's scenes and prefabs, PlayerPrefs in memory, the first scene loaded. The tests play it
+    /// with the Player's own commands and run frames until what they wait for happens.
+    /// </summary>
+    public sealed class TestGame : IDisposable
+    {
+        public GameServer.Server Server { get; } = new GameServer.Server();
+
+        public TestGame(int seed = 1)
+        {
+            UnityHost.Reset();
+            Server.Game.Random = new System.Random(seed);
+            Server.Start(0);
+            Scenes.Register(Server.Url);
+            Scenes.Start();
+        }
+
+        public static GameController Controller => GameController.Instance;
+
+        /// <summary>The server's record of the player logged in.</summary>
+        public GameServer.Player ServerPlayer => Server.Game.Find(Controller.ActiveUser.UserID);
+
+        /// <summary>Runs frames until the condition holds; fails the test when it doesn't within the timeout.</summary>
+        public void RunUntil(Func<bool> condition, string what, float timeoutSeconds = 30f)
+        {
+            if (!UnityHost.RunUntil(() => Safe(condition), timeoutSeconds))
+                throw new TimeoutException("Timed out waiting for " + what + ". Screen:\n" + Commands.Screen());
+        }
+
+        static bool Safe(Func<bool> condition)
+        {
+            try
+            {
+                return condition();
+            }
+            catch (NullReferenceException)
+            {
+                return false;
+            }
+        }
+
+        public void Run(float seconds) => UnityHost.RunFor(seconds);
+
+        public bool IsShown(string name) => Commands.Find(name) != null;
+
+        /// <summary>Waits for the button (or other tappable object) to be there and usable, then taps it.</summary>
+        public void Tap(string name)
+        {
+            RunUntil(() => Commands.Find(name) is GameObject go && (go.GetComponent<Button>() == null || go.GetComponent<Button>().interactable), name + " to tap");
+            var answer = Commands.Tap(name);
+            if (!answer.StartsWith("tapped " + name) || answer.Contains("threw"))
+                throw new InvalidOperationException(answer);
+        }
+
+        /// <summary>Closes the popups that open by themselves (offers, jackpot info) until none is left.</summary>
+        public void CloseAllPopups()
+        {
+            Run(1f);
+            while (Nav.Popup.ActivePopupView != null)
+            {
+                Tap("PopupCloseButton");
+                RunUntil(() => Nav.Popup.ActivePopupView == null || Nav.Popup.ActivePopupView.gameObject.activeSelf, "the next popup");
+                Run(1f);
+            }
+        }
+
+        /// <summary>A fresh player: the daily wheel first, then (skipped) the first slot.</summary>
+        public void SkipWheelIntoFirstSlot()
+        {
+            Tap("WofController/SkipButton");
+            RunUntil(() => Controller.IsInGame && Controller.CurrentSceneSlotGame != null, "the first slot");
+            CloseAllPopups();
+        }
+
+        /// <summary>Back from a slot to the lobby through the top menu.</summary>
+        public void GoToLobby()
+        {
+            Tap("MenuButton");
+            Tap("LobbyButton");
+            RunUntil(() => Controller.LobbyTransform.gameObject.activeInHierarchy && LobbyController.Instance.IsLobbyReady, "the lobby");
+            CloseAllPopups();
+        }
+
+        public string Screen() => Commands.Screen();
+
+        public void Dispose()
+        {
+            UnityHost.Reset();
+            Server.Stop();
+        }
+    }
+}
