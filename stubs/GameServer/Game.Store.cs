@@ -1,21 +1,40 @@
-// Stand-in for the game server (it can't be had here): purchases. This server has no billing,
-// so no payment is ever verified: every purchase and subscription check answers failure, and the
-// piggy bank (bought with a purchase) is never broken.
+// Stand-in for the game server (it can't be had here): purchases. A purchase counts only with a
+// receipt the billing stand-in issued for that very transaction, which it does only when a test
+// approves it; subscription checks always answer failure, and the piggy bank is never broken.
+using System;
+using System.Linq;
 using Assets.Scripts.Model;
 using Assets.Scripts.Model.DTO;
 using SlotExtraLibrary.Helpers.Enums;
 using SlotExtraLibrary.Helpers.ErrorCodes;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
     public partial class Game
     {
         /// <summary>
-        /// Any fields (receipt, product): refused, 402 with the unverified VerifyResponseDTO.
+        /// Fields productType, transactionId, receipt: verified when the receipt is the billing
+        /// stand-in's for that transaction; credits the product's coins (with its and the rank's
+        /// bonus percents, as the client counts them) and status points. Else 402, unverified.
         /// </summary>
         private Reply Purchase(Request r, Player p)
         {
-            return Reply.Lit(new VerifyResponseDTO(), 402);
+            var transactionId = r.Field("transactionId");
+            JObject receipt;
+            try { receipt = JObject.Parse(r.Field("receipt") ?? string.Empty); }
+            catch (Exception) { return Reply.Lit(new VerifyResponseDTO(), 402); }
+            var product = Config.storeProducts.FirstOrDefault(s => s.ProductType == r.IntField("productType", -1));
+            if (product == null || string.IsNullOrEmpty(transactionId) || (string)receipt["Store"] != "TestStore" ||
+                (string)receipt["TransactionID"] != transactionId)
+                return Reply.Lit(new VerifyResponseDTO(), 402);
+
+            var rankBonus = (int)Math.Floor((RankBenefits(p).extraCoins - 1) * 100);
+            p.Budget += (long)Math.Floor(product.Coins * (100 + product.BonusCoinPercent + rankBonus) / 100d);
+            p.StatusPoints += product.StatusPoints;
+            UpdateRank(p);
+            p.BoughtProducts.Add(new BoughtProductDTO { productType = product.ProductType, purchaseDate = Now });
+            return Reply.Lit(new VerifyResponseDTO { transcationID = transactionId, paymentID = Guid.NewGuid().ToString("N") });
         }
 
         /// <summary>
