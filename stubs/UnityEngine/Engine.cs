@@ -121,15 +121,16 @@ namespace UnityEngine
             return c;
         }
 
-        internal static IEnumerable<Component> ComponentsInChildren(GameObject go, Type type, bool includeInactive)
+        // The object asked is always searched; its children only while active, unless includeInactive.
+        internal static IEnumerable<Component> ComponentsInChildren(GameObject go, Type type, bool includeInactive, bool isChild = false)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (isChild && !includeInactive && !go.activeInHierarchy)
                 yield break;
             foreach (var c in go.m_Components.ToList())
                 if (!c.m_Destroyed && type.IsInstanceOfType(c))
                     yield return c;
             foreach (var child in go.transform.m_Children.ToList())
-                foreach (var c in ComponentsInChildren(child.m_GameObject, type, includeInactive))
+                foreach (var c in ComponentsInChildren(child.m_GameObject, type, includeInactive, true))
                     yield return c;
         }
 

@@ -67,6 +67,10 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) =>
             Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().FirstOrDefault();
 
+        public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
+
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().ToArray();
 
         public static GameObject Find(string name) => Engine.Find(name);
