@@ -53,6 +53,19 @@ namespace Player
             return label;
         }
 
+        /// <summary>Spine art: a SkeletonAnimation drawn by its MeshRenderer, named after its data asset.</summary>
+        public static Spine.Unity.SkeletonAnimation Art(string name, Transform parent, string asset = null)
+        {
+            var art = Add<Spine.Unity.SkeletonAnimation>(name, parent);
+            art.gameObject.AddComponent<MeshRenderer>();
+            if (asset != null)
+            {
+                art.skeletonDataAsset = ScriptableObject.CreateInstance<Spine.Unity.SkeletonDataAsset>();
+                art.skeletonDataAsset.name = asset;
+            }
+            return art;
+        }
+
         /// <summary>Calls an inspector handler by name on a component whose type may not be there yet.</summary>
         public static UnityAction Call(Component target, string method) => () =>
         {

@@ -153,9 +153,9 @@ namespace Player
                 view.PayInfoTexts = Enumerable.Range(2, 4).Select(n => Build.Add<Text>("Pays" + n, view.transform)).ToArray();
                 return view;
             }).ToArray();
-            table.Bonus = Build.Add<Spine.Unity.SkeletonAnimation>("Bonus", table.Pages[1]);
-            table.Scatter = Build.Add<Spine.Unity.SkeletonAnimation>("Scatter", table.Pages[1]);
-            table.Wild = Build.Add<Spine.Unity.SkeletonAnimation>("Wild", table.Pages[1]);
+            table.Bonus = Build.Art("Bonus", table.Pages[1]);
+            table.Scatter = Build.Art("Scatter", table.Pages[1]);
+            table.Wild = Build.Art("Wild", table.Pages[1]);
             game.PayTableController = table;
         }
 

@@ -90,7 +90,7 @@ namespace Player
             var ui = Build.Add<SlotItemUI>("SlotItem");
             ui.enabled = false;
             ui.ItemButton = ui.gameObject.AddComponent<Button>();
-            ui.SlotAnimSkeletonAnimation = Build.Add<Spine.Unity.SkeletonAnimation>("SlotAnimSkeletonAnimation", ui.transform);
+            ui.SlotAnimSkeletonAnimation = Build.Art("SlotAnimSkeletonAnimation", ui.transform);
             ui.PointerDownTrigger = ui.gameObject.AddComponent<Assets.Scripts.Helpers.PointerDownTrigger>();
             // The tile's states, each drawn over the art.
             ui.LockedLayer = Build.Go("LockedLayer", ui.transform, false);

@@ -76,9 +76,7 @@ namespace Player
         static GameObject BuildSymbol(int index, Transform parent)
         {
             var symbol = Build.Add<SymbolManager>("Symbol" + index, parent);
-            symbol.SymbolAnimation = Build.Add<Spine.Unity.SkeletonAnimation>("SymbolAnimation", symbol.transform);
-            symbol.SymbolAnimation.skeletonDataAsset = ScriptableObject.CreateInstance<Spine.Unity.SkeletonDataAsset>();
-            symbol.SymbolAnimation.skeletonDataAsset.name = "Symbol" + index;
+            symbol.SymbolAnimation = Build.Art("SymbolAnimation", symbol.transform, "Symbol" + index);
             return symbol.gameObject;
         }
     }
