@@ -359,7 +359,7 @@ namespace Assets.Scripts.Controllers
         }
 
         /// <summary>
-        /// Fills the active user and counts the session. The rank is compared with the one this
+        /// Fills the active user, counts the session and shows the budget. The rank is compared with the one this
         /// device stored at its last log-in; a first log-in counts as unchanged.
         /// </summary>
         private void SetUserData(string userData)
@@ -372,6 +372,9 @@ namespace Assets.Scripts.Controllers
 
             IsRankChangedOnLogin = PlayerPrefs.GetInt(LastRankKey, (int)ActiveUser.Rank) != (int)ActiveUser.Rank;
             PlayerPrefs.SetInt(LastRankKey, (int)ActiveUser.Rank);
+
+            // Raises GoldChanged, so the top panel shows the server's budget.
+            SetGold(ActiveUser.Budget);
         }
 
         /// <summary>
