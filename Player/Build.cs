@@ -66,14 +66,16 @@ namespace Player
             return art;
         }
 
-        /// <summary>Calls an inspector handler by name on a component whose type may not be there yet.</summary>
-        public static UnityAction Call(Component target, string method) => () =>
+        /// <summary>Sets a serialized private field, as the inspector does.</summary>
+        public static void SetField(object target, string field, object value) =>
+            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                .SetValue(target, value);
+
+        /// <summary>Adds the script of that class name (null when the build has no such class).</summary>
+        public static Component AddNamed(GameObject go, string typeName)
         {
-            var m = target.GetType().GetMethod(method, Type.EmptyTypes);
-            if (m == null)
-                Debug.LogError(target.GetType().Name + " has no handler " + method);
-            else
-                m.Invoke(target, null);
-        };
+            var type = typeof(Assets.Scripts.Controllers.GameController).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+            return type == null ? null : go.AddComponent(type);
+        }
     }
 }

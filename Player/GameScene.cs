@@ -66,6 +66,9 @@ namespace Player
         /// <summary>Letters of the daily wheel's letter round.</summary>
         const int Letters = 12;
 
+        /// <summary>The welcome offer's products side by side.</summary>
+        const int WelcomeOffers = 3;
+
         internal static void BuildScene()
         {
             // Woken first: the other scripts read GameController.Instance in their Awake.
@@ -74,7 +77,11 @@ namespace Player
 
             var camera = Build.Add<Camera>("Main Camera", root);
             camera.gameObject.AddComponent<Blur>().enabled = false;
-            Build.Add<EventSystem>("EventSystem", root);
+            var events = Build.Add<EventSystem>("EventSystem", root);
+            events.gameObject.AddComponent<StandaloneInputModuleExtended>();
+            events.gameObject.AddComponent<ButtonAudioPlayer>();
+            Build.Add<AnalyticsController>("AnalyticsController", root);
+            Build.Add<AdjustController>("AdjustController", root);
 
             game.AudioController = Build.Add<AudioController>("AudioController", root);
             game.AudioController.EffectAudioSources = Enumerable.Range(1, 3)
@@ -97,6 +104,12 @@ namespace Player
             game.TopPanelController.DiamodParticles = Enumerable.Range(1, 2)
                 .Select(i => Build.Add<ParticlePlayground.PlaygroundParticlesC>("DiamodParticle" + i, game.TopPanelController.transform)).ToArray();
 
+            // The lobby's menu, with its Facebook button.
+            game.MainMenuController = Build.Add<MainMenuController>("MainMenuController", root);
+            var facebook = Build.Add<Assets.Scripts.ButtonHelpers.MainMenu.Button_MainMenu_Facebook>("FacebookButton", game.MainMenuController.transform);
+            facebook.FacebookButton = Build.Click(facebook.gameObject, facebook.OnButtonClicked);
+
+            BuildQuestNotifications(game);
             BuildSplashes(game);
             BuildJackpots(game);
             BuildWheel(game);
@@ -135,11 +148,37 @@ namespace Player
             }
 
             BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
+            BuildRateUs((Assets.Scripts.View.Popups.RateUs.RateUsPopup)popups.Definitions[ContentType.RateUs]);
+            var welcome = (WelcomeOfferPopup)popups.Definitions[ContentType.WelcomeOffer];
+            welcome.OfferItems = Enumerable.Range(1, WelcomeOffers).Select(i =>
+            {
+                var item = Build.Add<Assets.Scripts.View.WelcomeOfferItem>("Offer" + i, welcome.transform);
+                Build.Click(Build.Go("BuyButton", item.transform), item.OnBuyButtonClicked);
+                return item;
+            }).ToList();
 
             // The shared VIP window waits in the VIP popup until a popup or the store moves it into its container.
             var vip = (View.Popups.VIPPopup)popups.Definitions[ContentType.VIP];
             vip.VIPContainer = Build.Go("VIPContainer", vip.transform).GetComponent<RectTransform>();
             game.VipController = Build.Add<VIPController>("VipController", vip.VIPContainer);
+        }
+
+        /// <summary>The rate-us prompt's three screens and their answers.</summary>
+        static void BuildRateUs(Assets.Scripts.View.Popups.RateUs.RateUsPopup rateUs)
+        {
+            GameObject Screen(string name, params Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes[] answers)
+            {
+                var screen = Build.Go(name, rateUs.transform, false);
+                foreach (var answer in answers)
+                {
+                    var button = Build.Add<Button>(answer + "Button", screen.transform);
+                    button.gameObject.AddComponent<RateUsButtonsClick>().ButtonType = answer;
+                }
+                return screen;
+            }
+            rateUs.FirstScreen = Screen("FirstScreen", Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.Yes, Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.No);
+            rateUs.SecondScreen = Screen("SecondScreen", Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.Rate, Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.NotNow, Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.Never);
+            rateUs.ThirdScreen = Screen("ThirdScreen", Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.SendMail, Assets.Scripts.View.Popups.RateUs.RateUsButtonTypes.Close);
         }
 
         /// <summary>The pay table's pages, in its popup: the symbols' pays, the special symbols, the lines.</summary>
@@ -183,6 +222,7 @@ namespace Player
             banner.DailyRewardObject = Build.Add<Button>("DailyRewardObject", banner.transform).gameObject;
             banner.FbLoginSlideObject = Build.Add<Button>("FbLoginSlideObject", banner.transform).gameObject;
             banner.PageCircles = Enumerable.Range(1, 2).Select(i => Build.Add<Image>("PageCircle" + i, banner.transform)).ToList();
+            lobby.HorizontalScrollSnap.AddComponent<Lobby_Anonuncement_ObjectClick>();
 
             // The offer tiles the campaigns put in the lobby list.
             lobby.SpecialDealAd = Build.Go("SpecialDealAd", lobby.transform, false);
@@ -190,6 +230,31 @@ namespace Player
             PersistentCall.Add(lobby.SpecialDealAd, lobby, nameof(lobby.OnSpecialDealClicked));
             lobby.WelcomeOfferAd = Build.Go("WelcomeOfferAd", lobby.transform, false);
             PersistentCall.Add(lobby.WelcomeOfferAd, lobby, nameof(lobby.OnWelcomeOfferClicked));
+        }
+
+        /// <summary>The daily quests' progress notification, with the places it moves to (lobby, slot, side
+        /// game), and the quest badge on the bottom bar's quest button.</summary>
+        static void BuildQuestNotifications(GameController game)
+        {
+            DailyQuestProgressNotification.NotificationParentage Parent(string name, Transform parent)
+            {
+                var place = Build.Add<NotificationParent>(name, parent);
+                place.UpPosition = Build.Go("UpPosition", place.transform).transform;
+                place.DownPosition = Build.Go("DownPosition", place.transform).transform;
+                return new DailyQuestProgressNotification.NotificationParentage { Parent = place.GetComponent<RectTransform>() };
+            }
+            var notification = Build.Add<DailyQuestProgressNotification>("DailyQuestProgressNotification", game.transform);
+            Build.SetField(notification, "_notificationParents", new[]
+            {
+                Parent("LobbyNotificationParent", game.LobbyTransform),
+                Parent("GameNotificationParent", game.BottomPanelController.transform),
+                Parent("SideGameNotificationParent", game.transform)
+            });
+
+            game.BottomPanelController.DailyQuestPopupButton = Build.Add<Button>("DailyQuestPopupButton", game.BottomPanelController.transform);
+            var badge = Build.Go("NotificationBadge", game.BottomPanelController.DailyQuestPopupButton.transform);
+            if (Build.AddNamed(badge, "NotificationBadgeItem") is Component item)
+                Build.SetField(item, "_questNotificationBadgeText", Build.Add<Text>("BadgeText", badge.transform));
         }
 
         static void BuildSplashes(GameController game)
@@ -289,12 +354,53 @@ namespace Player
             game.WofController = wof;
         }
 
+        /// <summary>The store: a coins tab with the product cards and a VIP tab (the shared VIP window comes
+        /// into its container), and the in-game offer shown when a spin can't be paid.</summary>
         static void BuildStore(GameController game)
         {
             var store = Build.Add<PaymentSceneController>("PaymentSceneController", game.transform, false);
-            store.StorePaymentView = Build.Add<View_Payment_Store>("StorePaymentView", store.transform, false);
-            store.InGamePaymentView = Build.Add<View_Payment_InGame>("InGamePaymentView", store.transform, false);
+            Build.Click(store, "CloseButton", store.CloseStore);
+            store.AboutSubs = Build.Go("AboutSubs", store.transform, false);
+
+            store.TabControl = Build.Add<Assets.Scripts.View.TabControl>("TabControl", store.transform);
+            var coinsPage = Build.Go("CoinsPage", store.transform);
+            store.VIPTab = Build.Go("VIPTab", store.transform, false).GetComponent<RectTransform>();
+            store.VIPContainer = Build.Go("VIPContainer", store.VIPTab).GetComponent<RectTransform>();
+            store.TabControl.TabButtons.Add(Build.Add<Button>("CoinsTabButton", store.TabControl.transform));
+            store.TabControl.TabButtons.Add(Build.Add<Button>("VIPTabButton", store.TabControl.transform));
+            store.TabControl.TabPages.Add(coinsPage);
+            store.TabControl.TabPages.Add(store.VIPTab.gameObject);
+
+            var coins = Build.Add<View_Payment_Store>("StorePaymentView", coinsPage.transform, false);
+            coins.ScrollRect = Scroll("ScrollRect", coins.transform);
+            coins.ToggleGroup = Build.Add<ToggleGroup>("ToggleGroup", coins.transform);
+            PersistentCall.Add(Build.Go("BuyButton", coins.transform), coins, nameof(coins.OnBuyButtonClicked));
+            var card = Build.Add<Assets.Scripts.View.ProductItem>("ProductItem", coins.transform, false);
+            card.IsSelected = Build.Add<Toggle>("IsSelected", card.transform);
+            PersistentCall.Add(card.IsSelected.gameObject, card, nameof(card.ToggleValueOnChanged));
+            coins.ProductItemPrefab = card.gameObject;
+            store.StorePaymentView = coins;
+
+            var inGame = Build.Add<View_Payment_InGame>("InGamePaymentView", store.transform, false);
+            inGame.ScrollRect = Scroll("ScrollRect", inGame.transform);
+            inGame.LowerBetButtonGo = Build.Go("LowerBetButtonGo", inGame.transform);
+            PersistentCall.Add(inGame.LowerBetButtonGo, inGame, nameof(inGame.LowerBetButtonClicked));
+            inGame.MainMenuButtonGo = Build.Go("MainMenuButtonGo", inGame.transform);
+            PersistentCall.Add(inGame.MainMenuButtonGo, inGame, nameof(inGame.MainMenuButtonClick));
+            PersistentCall.Add(Build.Go("StoreButton", inGame.transform), inGame, nameof(inGame.StoreButtonClick));
+            var offer = Build.Add<Assets.Scripts.View.InGameProductItem>("InGameProductItem", inGame.transform, false);
+            PersistentCall.Add(Build.Go("BuyButton", offer.transform), offer, nameof(offer.BuyButtonClick));
+            inGame.ProductItemPrefab = offer.gameObject;
+            store.InGamePaymentView = inGame;
             game.PaymentSceneController = store;
+        }
+
+        /// <summary>A scroll view whose content holds the items.</summary>
+        static ScrollRect Scroll(string name, Transform parent)
+        {
+            var scroll = Build.Add<ScrollRect>(name, parent);
+            scroll.content = Build.Go("Content", scroll.transform).GetComponent<RectTransform>();
+            return scroll;
         }
 
         /// <summary>The inspector's listeners, once the scene has woken and its references are filled.</summary>
@@ -335,8 +441,49 @@ namespace Player
             Build.Click(splash.SkipButton, splash.SkipButtonOnClick);
             Build.Click(splash.CoreSkipButton, splash.SkipButtonOnClick);
 
+            WirePopups(Nav.Popup);
+
             foreach (var bar in new[] { game.JackpotController.JackpotInGame, game.JackpotController.JackpotLobbyBar, game.JackpotController.JackpotWofBar })
                 Build.Click(bar.JackpotPanelToggleButton.gameObject, bar.JackpotPanelToggle);
+        }
+
+        /// <summary>The popups' buttons that their views don't wire themselves.</summary>
+        static void WirePopups(PopupManager popups)
+        {
+            T View<T>(ContentType type) where T : PopupView => popups.Definitions.TryGetValue(type, out var view) ? view as T : null;
+
+            var download = View<DownloadRequiredPopup>(ContentType.DownloadRequired);
+            Build.Click(download, "DownloadNowButton", download.OnDownloadNowButton);
+            var extraSpin = View<ExtraSpinPopup>(ContentType.ExtraSpin);
+            Build.Click(extraSpin, "BuyButton", extraSpin.BuyExtraSpinButton);
+            var facebook = View<Assets.Scripts.View.Popups.FacebookOverride.FacebookOverridePopup>(ContentType.FacebookOverride);
+            Build.Click(facebook, "OverrideAccountToFacebookButton", facebook.OnOverrideAccountToFacebookButtonClicked);
+            Build.Click(facebook, "OverrideFacebookToAccountButton", facebook.OnOverrideFacebookToAccountButtonClicked);
+            var levelUp = View<LevelUpPopup>(ContentType.LevelUp);
+            Build.Click(levelUp, "CollectButton", levelUp.CollectButtonClick);
+            var result = View<PaymentResultPopup>(ContentType.PaymentResult);
+            Build.Click(result, "OkButton", result.OkButtonClick);
+            var piggy = View<PiggyPopup>(ContentType.PiggyBank);
+            Build.Click(piggy.BuyButton.gameObject, piggy.BreakPiggy);
+            var unlock = View<SlotMachineUnlockPopup>(ContentType.SlotMachineUnlock);
+            Build.Click(unlock, "GotoLobbyButton", unlock.GotoLobbyButtonClick);
+            Build.Click(unlock, "CloseButton", unlock.CloseButtonClick);
+            var deal = View<SpecialDealPopup>(ContentType.SpecialDeal);
+            Build.Click(deal, "BuyButton", deal.BuyButtonClick);
+            var support = View<SupportRegistrationPopup>(ContentType.SendEmailForm);
+            support.Name.onValueChanged.AddListener(support.OnValueChanged);
+            support.Email.onValueChanged.AddListener(support.OnValueChanged);
+            support.Name.onEndEdit.AddListener(support.OnEndEdit);
+            support.Email.onEndEdit.AddListener(support.OnEndEdit);
+            Build.Click(support.UpdateButton.gameObject, support.OkButtonClick);
+            var html = View<HTMLScreenPopup>(ContentType.HTMLScreen);
+            Build.Click(html, "CloseButton", html.CloseHtmlScreenDialog);
+            var winner = View<JackpotWinnerPopup>(ContentType.JackpotWinner);
+            Build.Click(winner, "CollectButton", winner.CollectButtonClick);
+            winner.ShareToggle.onValueChanged.AddListener(winner.ShareToggleChanged);
+            var claim = View<JackpotWofRewardClaimPopup>(ContentType.JackpotWofClaim);
+            Build.Click(claim, "CollectButton", claim.CollectButtonClick);
+            claim.ShareToggle.onValueChanged.AddListener(claim.ShareToggleChanged);
         }
     }
 }

@@ -14,7 +14,8 @@ namespace Player
 
         public string Method;
 
-        /// <summary>Adds the persistent call of target's parameterless method to go's Button (or Toggle).</summary>
+        /// <summary>Adds the persistent call of target's method to go's Button (or Toggle, whose method may
+        /// take the new value).</summary>
         public static void Add(GameObject go, Component target, string method)
         {
             var call = go.AddComponent<PersistentCall>();
@@ -31,16 +32,18 @@ namespace Player
                 button.onClick.AddListener(Invoke);
             var toggle = GetComponent<Toggle>();
             if (toggle != null)
-                toggle.onValueChanged.AddListener(_ => Invoke());
+                toggle.onValueChanged.AddListener(Invoke);
         }
 
-        void Invoke()
+        void Invoke() => Invoke(true);
+
+        void Invoke(bool value)
         {
-            var method = Target.GetType().GetMethod(Method, Type.EmptyTypes);
+            var method = Target.GetType().GetMethod(Method, new[] { typeof(bool) }) ?? Target.GetType().GetMethod(Method, Type.EmptyTypes);
             if (method == null)
                 Debug.LogError(Target.GetType().Name + " has no method " + Method);
             else
-                method.Invoke(Target, null);
+                method.Invoke(Target, method.GetParameters().Length == 1 ? new object[] { value } : null);
         }
     }
 }
