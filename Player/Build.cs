@@ -71,6 +71,16 @@ namespace Player
             target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
                 .SetValue(target, value);
 
+        /// <summary>Sets a serialized list field to those items (for scripts whose class the build may lack).</summary>
+        public static void SetList(object target, string field, System.Collections.Generic.IEnumerable<Component> items)
+        {
+            var info = target.GetType().GetField(field);
+            var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
+            foreach (var item in items)
+                list.Add(item);
+            info.SetValue(target, list);
+        }
+
         /// <summary>Adds the script of that class name (null when the build has no such class).</summary>
         public static Component AddNamed(GameObject go, string typeName)
         {

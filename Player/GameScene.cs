@@ -66,6 +66,9 @@ namespace Player
         /// <summary>Letters of the daily wheel's letter round.</summary>
         const int Letters = 12;
 
+        /// <summary>Days shown on the daily quests' streak.</summary>
+        const int QuestDays = 7;
+
         /// <summary>The welcome offer's products side by side.</summary>
         const int WelcomeOffers = 3;
 
@@ -149,6 +152,9 @@ namespace Player
 
             BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
             BuildRateUs((Assets.Scripts.View.Popups.RateUs.RateUsPopup)popups.Definitions[ContentType.RateUs]);
+            BuildProfile((Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup)popups.Definitions[ContentType.Profile]);
+            if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
+                BuildDailyQuest((PopupView)dailyQuest);
             var welcome = (WelcomeOfferPopup)popups.Definitions[ContentType.WelcomeOffer];
             welcome.OfferItems = Enumerable.Range(1, WelcomeOffers).Select(i =>
             {
@@ -161,6 +167,49 @@ namespace Player
             var vip = (View.Popups.VIPPopup)popups.Definitions[ContentType.VIP];
             vip.VIPContainer = Build.Go("VIPContainer", vip.transform).GetComponent<RectTransform>();
             game.VipController = Build.Add<VIPController>("VipController", vip.VIPContainer);
+        }
+
+        /// <summary>The profile's tabs (profile, benefits with a card per rank spawned from the hidden one,
+        /// FAQ), each shown when its tab is picked.</summary>
+        static void BuildProfile(Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup profile)
+        {
+            profile.TabControl = Build.Add<Assets.Scripts.View.TabControl>("TabControl", profile.transform);
+            profile.ProfileView = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.ProfileView>("ProfileView", profile.transform, false);
+            var benefits = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.BenefitsView>("BenefitsView", profile.transform, false);
+            benefits.RankItemContainer = Build.Go("RankItemContainer", benefits.transform).transform;
+            benefits.RankItemPrefab = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.RankItem>("RankItem", benefits.transform, false).gameObject;
+            profile.BenefitsView = benefits;
+            profile.FAQView = Build.Add<FAQView>("FAQView", profile.transform, false);
+            foreach (var page in new Component[] { profile.ProfileView, profile.BenefitsView, profile.FAQView })
+            {
+                profile.TabControl.TabButtons.Add(Build.Add<Button>(page.name + "TabButton", profile.TabControl.transform));
+                profile.TabControl.TabPages.Add(page.gameObject);
+            }
+        }
+
+        /// <summary>The daily quests: the days of the streak with a chest every second day, and the quest
+        /// card the list is filled with.</summary>
+        static void BuildDailyQuest(PopupView popup)
+        {
+            var days = Enumerable.Range(1, QuestDays).Select(i =>
+            {
+                var day = Build.AddNamed(Build.Go("Day" + i, popup.transform), "QuestDayController");
+                // The day's texts are drawn with an outline.
+                foreach (var text in new[] { "NumberText", "DayText" })
+                    if (day != null)
+                        Build.SetField(day, text, Build.Add<BetterOutline>(text, day.transform).gameObject.AddComponent<Text>());
+                return day;
+            }).ToList();
+            if (days.All(d => d != null))
+                Build.SetList(popup, "DayList", days);
+            Build.SetList(popup, "ChestList", Enumerable.Range(1, QuestDays / 2).Select(i => Build.Add<QuestChestController>("Chest" + i, popup.transform)));
+            // A quest card; its claim button sits in a holder in the progress group (an unfinished quest
+            // moves the holder out of the group).
+            var card = Build.AddNamed(Build.Go("QuestItem", popup.transform, false), "QuestItem");
+            var group = Build.Add<VerticalLayoutGroup>("InProgressGroup", card.transform);
+            Build.SetField(card, "InProgressGroup", group);
+            Build.SetField(card, "ClaimButton", Build.Add<Button>("ClaimButton", Build.Go("ClaimButtonHolder", group.transform).transform));
+            Build.SetField(popup, "QuestItemPrefab", card.gameObject);
         }
 
         /// <summary>The rate-us prompt's three screens and their answers.</summary>
@@ -429,6 +478,10 @@ namespace Player
             menu.SoundToggle.onValueChanged.AddListener(_ => menu.SoundToggleButtonClick());
             menu.MusicToggle.onValueChanged.AddListener(_ => menu.MusicToggleButtonClick());
             menu.NotificationToggle.onValueChanged.AddListener(_ => menu.NotificationToggleButtonClick());
+
+            var lobby = game.LobbyController;
+            Build.Click(lobby.VipRoomButton.gameObject, lobby.ToggleVip);
+            Build.Click(lobby.LobbyRoomButton.gameObject, lobby.ToggleVip);
 
             var noInternet = game.NoInternetOverlay;
             Build.Click(noInternet, "TryAgainButton", noInternet.TryAgainButtonClick);
