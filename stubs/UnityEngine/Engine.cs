@@ -14,12 +14,8 @@ namespace UnityEngine
     /// <summary>One scene's bookkeeping: a loaded scene, the DontDestroyOnLoad scene, or a prefab asset.</summary>
     internal sealed class SceneData
     {
-        static int s_nextHandle;
-
         internal readonly string name;
-        internal readonly int handle = ++s_nextHandle;
         internal readonly bool isAsset;
-        internal bool isLoaded = true;
 
         internal SceneData(string name, bool isAsset)
         {
@@ -44,7 +40,6 @@ namespace UnityEngine
         sealed class BuildContext
         {
             internal SceneData scene;
-            internal bool fill;
             internal readonly List<Component> created = new List<Component>();
         }
 
@@ -77,25 +72,14 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
-        static readonly List<SceneData> s_LoadedScenes = new List<SceneData>();
         static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad", false);
-        static SceneData s_ActiveScene;
+        static SceneData s_ActiveScene = new SceneData("", false);
         static int s_Stamp;
         static float s_FixedAccumulator;
 
         internal static event Action Tick;
 
-        static Engine()
-        {
-            s_ActiveScene = new SceneData("", false);
-            s_LoadedScenes.Add(s_ActiveScene);
-        }
-
-        internal static bool Building => s_Builds.Count > 0;
-
         internal static SceneData ActiveScene => s_ActiveScene;
-
-        internal static IEnumerable<SceneData> LoadedScenes => s_LoadedScenes;
 
         // ---- objects and components ----
 
@@ -137,25 +121,17 @@ namespace UnityEngine
             return c;
         }
 
-        internal static IEnumerable<Component> ComponentsInChildren(GameObject go, Type type, bool includeInactive)
+        // The object asked is always searched; its children only while active, unless includeInactive.
+        internal static IEnumerable<Component> ComponentsInChildren(GameObject go, Type type, bool includeInactive, bool isChild = false)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (isChild && !includeInactive && !go.activeInHierarchy)
                 yield break;
             foreach (var c in go.m_Components.ToList())
                 if (!c.m_Destroyed && type.IsInstanceOfType(c))
                     yield return c;
             foreach (var child in go.transform.m_Children.ToList())
-                foreach (var c in ComponentsInChildren(child.m_GameObject, type, includeInactive))
+                foreach (var c in ComponentsInChildren(child.m_GameObject, type, includeInactive, true))
                     yield return c;
-        }
-
-        internal static IEnumerable<Component> ComponentsInParent(GameObject go, Type type)
-        {
-            for (var t = go.transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components)
-                        if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                            yield return c;
         }
 
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
@@ -606,7 +582,8 @@ namespace UnityEngine
             Time.BeginFrame(deltaTime);
             while (s_Posted.TryDequeue(out var action))
                 Guard(action);
-            Tick?.Invoke();
+            foreach (var handler in Tick?.GetInvocationList() ?? new Delegate[0])
+                Guard((Action)handler);
             RunStarts();
             s_FixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
@@ -633,7 +610,7 @@ namespace UnityEngine
             RunSceneLoads();
         }
 
-        static void Guard(Action action)
+        internal static void Guard(Action action)
         {
             try
             {
@@ -691,7 +668,7 @@ namespace UnityEngine
             s_Prefabs.Remove(name);
         }
 
-        internal static bool HasScene(string name) => s_SceneBuilders.ContainsKey(name);
+        internal static IEnumerable<string> PrefabNames => s_PrefabBuilders.Keys.ToList();
 
         internal static void QueueSceneLoad(string name, LoadSceneMode mode, AsyncOperation operation) =>
             s_SceneLoads.Add(new SceneLoad { name = name, mode = mode, operation = operation, frame = Time.frameCount });
@@ -724,15 +701,9 @@ namespace UnityEngine
                 return;
             }
             if (mode == LoadSceneMode.Single)
-            {
                 foreach (var root in RootObjects().Where(g => g.m_Scene != s_DontDestroy).ToList())
                     DestroyNow(root);
-                foreach (var s in s_LoadedScenes)
-                    s.isLoaded = false;
-                s_LoadedScenes.Clear();
-            }
             var scene = new SceneData(name, false);
-            s_LoadedScenes.Add(scene);
             if (mode == LoadSceneMode.Single)
                 s_ActiveScene = scene;
             Build(scene, () =>
@@ -740,10 +711,9 @@ namespace UnityEngine
                 build();
                 return null;
             });
-            SceneManager.RaiseSceneLoaded(new Scene(scene), mode);
+            foreach (var handler in SceneManager.SceneLoadedHandlers)
+                Guard(() => handler(new Scene(scene), mode));
         }
-
-        internal static void SetActiveScene(SceneData scene) => s_ActiveScene = scene;
 
         /// <summary>The prefab registered under that name, built once as an inactive asset; null when none.</summary>
         internal static GameObject Prefab(string name)
@@ -763,7 +733,7 @@ namespace UnityEngine
         /// then (for a scene) runs Awake and OnEnable in order of creation.</summary>
         static GameObject Build(SceneData scene, Func<GameObject> build)
         {
-            var context = new BuildContext { scene = scene, fill = true };
+            var context = new BuildContext { scene = scene };
             s_Builds.Push(context);
             GameObject result;
             try
@@ -775,7 +745,8 @@ namespace UnityEngine
             {
                 s_Builds.Pop();
             }
-            Activate(context.created);
+            if (!scene.isAsset)
+                Activate(context.created);
             return result;
         }
 
@@ -838,10 +809,8 @@ namespace UnityEngine
             {
             }
             Tick = null;
-            s_LoadedScenes.Clear();
             s_DontDestroy = new SceneData("DontDestroyOnLoad", false);
             s_ActiveScene = new SceneData("", false);
-            s_LoadedScenes.Add(s_ActiveScene);
             s_FixedAccumulator = 0f;
             Time.Reset();
         }
