@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Controllers;
 using Player;
 using UnityEngine;
@@ -22,6 +23,7 @@ namespace Tests
         public TestGame(int seed = 1)
         {
             UnityHost.Reset();
+            ForgetStatics();
             Server.Game.Random = new System.Random(seed);
             Server.Start(0);
             Scenes.Register(Server.Url);
@@ -29,6 +31,25 @@ namespace Tests
         }
 
         public static GameController Controller => GameController.Instance;
+
+        /// <summary>
+        /// As a fresh launch of the app: the scripts' static events lose their listeners and their
+        /// static singletons (scene objects, and the plain ones they create on first use) are gone,
+        /// so nothing of an earlier test's game answers in this one.
+        /// </summary>
+        static void ForgetStatics()
+        {
+            var scripts = typeof(GameController).Assembly;
+            foreach (var type in scripts.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsLiteral || field.IsInitOnly)
+                        continue;
+                    var t = field.FieldType;
+                    if (typeof(Delegate).IsAssignableFrom(t) || typeof(UnityEngine.Object).IsAssignableFrom(t) || t.Assembly == scripts && t.IsClass)
+                        field.SetValue(null, null);
+                }
+        }
 
         /// <summary>The server's record of the player logged in.</summary>
         public GameServer.Player ServerPlayer => Server.Game.Find(Controller.ActiveUser.UserID);
