@@ -27,7 +27,7 @@ namespace GameServer
 
             _routes = new Dictionary<string, Func<Request, Reply>>
             {
-                { "/getServerVersionInfo", r => Reply.Lit(_data.serverVersion) },
+                { "/getServerVersionInfo", ServerVersion },
                 { "/account/registerUser", Register },
                 { "/loginUser", Login },
                 { "/getGeneralInfo", GeneralInfo },
@@ -90,9 +90,26 @@ namespace GameServer
         public Reply Handle(Request request)
         {
             Func<Request, Reply> route;
+            if (request.Path.StartsWith("/bundles/"))
+                return new Reply(200, request.Path.Substring("/bundles/".Length));
             if (!_routes.TryGetValue(request.Path, out route))
                 return Reply.Error(404, ErrorCodes.NotImplemented);
             return route(request);
+        }
+
+        /// <summary>
+        /// Where this server hands out the asset bundles ("…/bundles/"); set when it starts.
+        /// </summary>
+        public string BundleUrl { get; set; }
+
+        /// <summary>
+        /// The versions of the data file, and this server as the place of the asset bundles. A
+        /// bundle's bytes are its name: the client loads its prefabs by name from the host.
+        /// </summary>
+        private Reply ServerVersion(Request r)
+        {
+            _data.serverVersion.assetBundleUrl = BundleUrl;
+            return Reply.Lit(_data.serverVersion);
         }
 
         /// <summary>

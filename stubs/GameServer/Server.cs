@@ -61,6 +61,7 @@ namespace GameServer
                 break;
             }
 
+            _game.BundleUrl = Url + "/bundles/";
             _thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
             _thread.Start();
             return Port;
