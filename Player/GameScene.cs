@@ -69,6 +69,9 @@ namespace Player
         /// <summary>Days shown on the daily quests' streak.</summary>
         const int QuestDays = 7;
 
+        /// <summary>Leaderboard rows alive at once (recycled while scrolling).</summary>
+        const int LeaderboardRows = 10;
+
         /// <summary>The welcome offer's products side by side.</summary>
         const int WelcomeOffers = 3;
 
@@ -153,6 +156,7 @@ namespace Player
             BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
             BuildRateUs((Assets.Scripts.View.Popups.RateUs.RateUsPopup)popups.Definitions[ContentType.RateUs]);
             BuildProfile((Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup)popups.Definitions[ContentType.Profile]);
+            BuildLeaderboard((View.Popups.Leaderboard.LeaderboardPopup)popups.Definitions[ContentType.LeaderboardOverride]);
             if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
                 BuildDailyQuest((PopupView)dailyQuest);
             var welcome = (WelcomeOfferPopup)popups.Definitions[ContentType.WelcomeOffer];
@@ -175,6 +179,7 @@ namespace Player
         {
             profile.TabControl = Build.Add<Assets.Scripts.View.TabControl>("TabControl", profile.transform);
             profile.ProfileView = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.ProfileView>("ProfileView", profile.transform, false);
+            profile.ProfileView.EditUserNameButton = Build.Click(Build.Go("EditUserNameButton", profile.ProfileView.transform), profile.ProfileView.ActivateUserNameEdit);
             var benefits = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.BenefitsView>("BenefitsView", profile.transform, false);
             benefits.RankItemContainer = Build.Go("RankItemContainer", benefits.transform).transform;
             benefits.RankItemPrefab = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.RankItem>("RankItem", benefits.transform, false).gameObject;
@@ -185,6 +190,17 @@ namespace Player
                 profile.TabControl.TabButtons.Add(Build.Add<Button>(page.name + "TabButton", profile.TabControl.transform));
                 profile.TabControl.TabPages.Add(page.gameObject);
             }
+        }
+
+        /// <summary>The leaderboard: the player's own row, and the rows spawned into the grid from the hidden one.</summary>
+        static void BuildLeaderboard(View.Popups.Leaderboard.LeaderboardPopup leaderboard)
+        {
+            View.Popups.Leaderboard.LeaderboardElement Row(string name, bool active) =>
+                Build.Add<View.Popups.Leaderboard.LeaderboardElement>(name, leaderboard.transform, active);
+            leaderboard.CurrentElement = Row("CurrentElement", true);
+            Build.SetField(leaderboard, "_prefab", Row("LeaderboardElement", false).gameObject);
+            Build.SetField(leaderboard, "_content", Build.Add<GridLayoutGroup>("Content", leaderboard.transform).gameObject);
+            Build.SetField(leaderboard, "_minChildSize", LeaderboardRows);
         }
 
         /// <summary>The daily quests: the days of the streak with a chest every second day, and the quest
@@ -267,6 +283,7 @@ namespace Player
             // clones this hidden one.
             lobby.HorizontalScrollSnap = Build.Go("HorizontalScrollSnap", lobby.transform, false);
             var banner = lobby.HorizontalScrollSnap.AddComponent<Lobby_AnnouncementController>();
+            lobby.HorizontalScrollSnap.AddComponent<ScrollRect>();
             banner.HorizontalScrollSnap = lobby.HorizontalScrollSnap.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
             banner.DailyRewardObject = Build.Add<Button>("DailyRewardObject", banner.transform).gameObject;
             banner.FbLoginSlideObject = Build.Add<Button>("FbLoginSlideObject", banner.transform).gameObject;
@@ -482,6 +499,8 @@ namespace Player
             var lobby = game.LobbyController;
             Build.Click(lobby.VipRoomButton.gameObject, lobby.ToggleVip);
             Build.Click(lobby.LobbyRoomButton.gameObject, lobby.ToggleVip);
+            Build.Click(lobby, "LeaderboardButton", game.LeaderboardController.ToggleLeaderboard);
+            Build.Click(lobby, "HourlyBonusButton", game.BonusRewardController.GetHourlyReward);
 
             var noInternet = game.NoInternetOverlay;
             Build.Click(noInternet, "TryAgainButton", noInternet.TryAgainButtonClick);

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace Player
 {
-    public class PersistentCall : MonoBehaviour
+    public class PersistentCall : MonoBehaviour, ISerializationCallbackReceiver
     {
         public Component Target;
 
@@ -23,9 +23,17 @@ namespace Player
             call.Method = method;
             if (go.GetComponent<Toggle>() == null)
                 Build.Get<Button>(go);
+            call.Listen();
         }
 
-        void Awake()
+        /// <summary>A copy listens as soon as it is made, active or not, as Unity's serialized calls do.</summary>
+        public void OnAfterDeserialize() => Listen();
+
+        public void OnBeforeSerialize()
+        {
+        }
+
+        void Listen()
         {
             var button = GetComponent<Button>();
             if (button != null)

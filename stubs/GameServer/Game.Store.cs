@@ -1,6 +1,6 @@
 // Stand-in for the game server (it can't be had here): purchases. A purchase counts only with a
 // receipt the billing stand-in issued for that very transaction, which it does only when a test
-// approves it; subscription checks always answer failure, and the piggy bank is never broken.
+// approves it (the piggy bank breaks only by such a purchase); subscription checks always fail.
 using System;
 using System.Linq;
 using Assets.Scripts.Model;
@@ -16,7 +16,8 @@ namespace GameServer
         /// <summary>
         /// Fields productType, transactionId, receipt: verified when the receipt is the billing
         /// stand-in's for that transaction; credits the product's coins (with its and the rank's
-        /// bonus percents, as the client counts them) and status points. Else 402, unverified.
+        /// bonus percents, as the client counts them) and status points, and for the piggy bank
+        /// breaks it into the budget (as PiggyPopup does). Else 402, unverified.
         /// </summary>
         private Reply Purchase(Request r, Player p)
         {
@@ -31,6 +32,11 @@ namespace GameServer
 
             var rankBonus = (int)Math.Floor((RankBenefits(p).extraCoins - 1) * 100);
             p.Budget += (long)Math.Floor(product.Coins * (100 + product.BonusCoinPercent + rankBonus) / 100d);
+            if (product.ProductType == (int)ProductType.PiggyBank)
+            {
+                p.Budget += p.PiggyBank;
+                p.PiggyBank = 0;
+            }
             p.StatusPoints += product.StatusPoints;
             UpdateRank(p);
             p.BoughtProducts.Add(new BoughtProductDTO { productType = product.ProductType, purchaseDate = Now });
@@ -59,9 +65,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// No request fields. Breaking the piggy bank needs a verified purchase, which this server
-        /// never has: 402 with the unchanged budget and piggy bank (the client reads the body
-        /// whatever the status).
+        /// No request fields. Breaking the piggy bank needs a verified purchase, which a request
+        /// without a receipt is not: 402 with the unchanged budget and piggy bank (the client
+        /// reads the body whatever the status).
         /// </summary>
         private Reply PurchasePiggyBank(Request r, Player p)
         {

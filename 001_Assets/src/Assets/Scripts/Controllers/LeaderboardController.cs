@@ -237,9 +237,9 @@ namespace Assets.Scripts.Controllers
             {
                 ActiveLeaderboardUserData.UserName = GameController.Instance.ActiveUser.UserName;
                 // This relies on a duplicate of the active user ending up as the last entry. Only
-                // that tail entry is removed.
+                // that tail entry is removed, never the user's own (first) entry.
                 var lastSimilar = LeaderboardUserDataList.LastOrDefault();
-                if (lastSimilar != null && lastSimilar.UserID == ActiveLeaderboardUserData.UserID)
+                if (lastSimilar != null && lastSimilar != ActiveLeaderboardUserData && lastSimilar.UserID == ActiveLeaderboardUserData.UserID)
                 {
                     LeaderboardUserDataList.Remove(lastSimilar);
                 }
