@@ -12,16 +12,11 @@ namespace Tests
     {
         static GameController Game => TestGame.Controller;
 
-        /// <summary>From the slot to the lobby, past the offers that come up one after another on its
-        /// first opening.</summary>
+        /// <summary>From the slot to the lobby, past the offers of its first opening.</summary>
         static void LobbyWithoutOffers(TestGame game)
         {
             game.GoToLobby();
-            foreach (var offer in new[] { "WelcomeOfferPopup", "SubscriptionPromotionPopup" })
-            {
-                game.RunUntil(() => game.IsShown(offer), offer);
-                game.CloseAllPopups();
-            }
+            game.CloseLobbyOffers();
         }
 
         /// <summary>Opens the profile and types a new name after tapping the name's edit button.</summary>
@@ -32,7 +27,6 @@ namespace Tests
             game.Run(0.5f);
             game.Tap("EditUserNameButton");
             Assert.Equal("typed into UserNameInputField", Commands.Type("UserNameInputField", name));
-            game.Run(1f);
         }
 
         [Fact]
@@ -43,7 +37,7 @@ namespace Tests
                 game.SkipWheelIntoFirstSlot();
                 Rename(game, "Neo");
 
-                Assert.Equal("Neo", Game.ActiveUser.UserName);
+                game.RunUntil(() => Game.ActiveUser.UserName == "Neo", "the new name");
                 Assert.Equal("Neo", game.ServerPlayer.UserName);
                 Assert.Contains("UserNameInputField [input] \"Neo\"", game.Screen());
                 Assert.False(game.IsShown("ProfileView/ErrorText"));
@@ -64,7 +58,7 @@ namespace Tests
                 var before = Game.ActiveUser.UserName;
                 Rename(game, name);
 
-                Assert.Contains("ErrorText: " + error, game.Screen());
+                game.RunUntil(() => game.Screen().Contains("ErrorText: " + error), "the error");
                 Assert.Equal(before, Game.ActiveUser.UserName);
                 Assert.Equal(before, game.ServerPlayer.UserName);
             }
@@ -116,7 +110,12 @@ namespace Tests
                 PlayerPrefs.SetString("UserID", id);
 
                 game.Tap("WofController/SkipButton");
-                game.RunUntil(() => game.Screen().Contains("You have won 25,000 coins from leaderboard."), "the prize");
+                // The lobby's first offer may come up before the prize: the player closes it.
+                const string prize = "You have won 25,000 coins from leaderboard.";
+                game.RunUntil(() => game.IsShown("SpecialDealPopup") || game.Screen().Contains(prize), "the lobby's popups");
+                if (game.IsShown("SpecialDealPopup"))
+                    game.Tap("SpecialDealPopup/PopupCloseButton");
+                game.RunUntil(() => game.Screen().Contains(prize), "the prize");
                 var budget = player.Budget;
                 game.Tap("GeneralInfoPopup/Button1");
 
@@ -151,6 +150,36 @@ namespace Tests
             }
         }
 
+        /// <summary>The Facebook user already owns another account: the player picks in the override
+        /// popup either that account (played on from here) or this one (the link moves to it).</summary>
+        [Theory]
+        [InlineData("OverrideAccountToFacebookButton", true)]
+        [InlineData("OverrideFacebookToAccountButton", false)]
+        public void FacebookConnectToAnOwnedAccountLetsThePlayerPickTheAccount(string choice, bool playsTheOther)
+        {
+            using (var game = new TestGame())
+            {
+                var other = game.Server.Game.Find(Register(game));
+                other.PlatformUserId = Facebook.Unity.FB.TestUserId;
+                other.Budget = 777777;
+                game.SkipWheelIntoFirstSlot();
+                LobbyWithoutOffers(game);
+                var guest = game.ServerPlayer;
+
+                game.Tap("FacebookButton");
+                game.RunUntil(() => game.Screen().Contains("HeaderText: CONVERT ACCOUNT"), "the override popup");
+                game.Tap(choice);
+                game.RunUntil(() => Game.ActiveUser.PlatformUserID == Facebook.Unity.FB.TestUserId, "the linked account");
+
+                var played = playsTheOther ? other : guest;
+                Assert.Equal(played.Id, Game.ActiveUser.UserID);
+                Assert.Equal(played.Id, PlayerPrefs.GetString("UserID"));
+                Assert.Equal(played.Budget, Game.GetGold());
+                Assert.Equal(Facebook.Unity.FB.TestUserId, played.PlatformUserId);
+                Assert.Null((playsTheOther ? guest : other).PlatformUserId);
+            }
+        }
+
         /// <summary>The hourly bonus pays the streak's first reward; asked again within the hour it
         /// pays nothing.</summary>
         [Fact]
@@ -167,7 +196,10 @@ namespace Tests
                 Assert.Equal(Game.GetGold(), game.ServerPlayer.Budget);
                 Assert.Equal(1, Game.ActiveUser.ConsecutiveHourlyBonus);
 
+                var refused = false;
+                BonusRewardController.RewardReceived += reward => refused = reward == null;
                 game.Tap("HourlyBonusButton");
+                game.RunUntil(() => refused, "the refusal");
                 game.Run(2f);
                 Assert.Equal(budget + 1000, Game.GetGold());
                 Assert.Equal(budget + 1000, game.ServerPlayer.Budget);

@@ -64,16 +64,17 @@ namespace Tests
             }
         }
 
-        /// <summary>The special deal comes up in the lobby by itself; bought, it pays its coins and
-        /// the next deal is offered in its place.</summary>
+        /// <summary>The lobby's special deal tile opens the deal; bought, it pays its coins and the
+        /// next deal is offered in its place.</summary>
         [Fact]
         public void TheLobbysSpecialDealIsBoughtAndCredited()
         {
             using (var game = new TestGame())
             {
                 game.SkipWheelIntoFirstSlot();
-                game.Tap("MenuButton");
-                game.Tap("LobbyButton");
+                game.GoToLobby();
+                game.CloseLobbyOffers();
+                game.Tap("SpecialDealAd(Clone)");
                 game.RunUntil(() => game.IsShown("SpecialDealPopup"), "the special deal");
                 var deal = game.Screen();
                 Assert.Contains("CoinAmountText: 800,000", deal);

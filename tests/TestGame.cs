@@ -24,6 +24,8 @@ namespace Tests
         {
             UnityHost.Reset();
             ForgetStatics();
+            // A device no one has signed in to Facebook on.
+            Facebook.Unity.FB.LogOut();
             Server.Game.Random = new System.Random(seed);
             Server.Start(0);
             Scenes.Register(Server.Url);
@@ -113,6 +115,17 @@ namespace Tests
             Tap("LobbyButton");
             RunUntil(() => Controller.LobbyTransform.gameObject.activeInHierarchy && LobbyController.Instance.IsLobbyReady, "the lobby");
             CloseAllPopups();
+        }
+
+        /// <summary>On the lobby's first opening the welcome offer and the subscription offer follow the
+        /// special deal (closed by GoToLobby), each a moment after the last one closed: closes them.</summary>
+        public void CloseLobbyOffers()
+        {
+            foreach (var offer in new[] { "WelcomeOfferPopup", "SubscriptionPromotionPopup" })
+            {
+                RunUntil(() => IsShown(offer), offer);
+                CloseAllPopups();
+            }
         }
 
         public string Screen() => Commands.Screen();

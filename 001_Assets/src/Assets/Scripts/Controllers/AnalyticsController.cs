@@ -344,6 +344,8 @@ namespace Assets.Scripts.Controllers {
 		}
 
 		private void BonusRewardControllerOnRewardReceived(RewardRequestDTO rewardData) {
+			// A refused hourly bonus is reported with null: nothing was collected.
+			if (rewardData == null) return;
 			FirebaseAnalytics.LogEvent("HourlyRewardCollected", "Amount", rewardData.reward);
 		}
 
