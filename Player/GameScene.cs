@@ -167,6 +167,15 @@ namespace Player
                 return item;
             }).ToList();
 
+            // The subscription offer and its daily collect each show the subscription's card.
+            foreach (var type in new[] { ContentType.SubscriptionPromotion, ContentType.SubscriptionCollect })
+            {
+                var item = Build.Add<Assets.Scripts.View.SubscriptionItem>("SubscriptionItem", popups.Definitions[type].transform);
+                item.ActionButton = Build.Click(Build.Go("ActionButton", item.transform, false), item.ActionButtonClick);
+                item.ActionButtonText = Build.Add<Text>("ActionButtonText", item.ActionButton.transform);
+                Build.SetField(popups.Definitions[type], "SubscriptionItem", item);
+            }
+
             // The shared VIP window waits in the VIP popup until a popup or the store moves it into its container.
             var vip = (View.Popups.VIPPopup)popups.Definitions[ContentType.VIP];
             vip.VIPContainer = Build.Go("VIPContainer", vip.transform).GetComponent<RectTransform>();
