@@ -12,13 +12,15 @@ namespace Tests
         static string PaymentResult(TestGame game)
         {
             game.RunUntil(() => game.IsShown("PaymentResultPopup/HeaderText"), "the payment result");
+            game.Run(1f);
             var header = game.Screen();
             game.Tap("PaymentResultPopup/OkButton");
             return header;
         }
 
         /// <summary>The store's pack is bought as a person does, but billing answers unpaid: the
-        /// result says so and neither the client nor the server counts a coin.</summary>
+        /// result says so, the purchase's loading is gone, and neither the client nor the server
+        /// counts a coin.</summary>
         [Fact]
         public void APackThatBillingDeclinesShowsPaymentFailedAndCreditsNothing()
         {
@@ -33,6 +35,7 @@ namespace Tests
 
                 Assert.Contains("HeaderText: Payment Failed", PaymentResult(game));
                 game.Run(1f);
+                Assert.False(game.IsShown("InGameLoadingPopup"));
                 Assert.Equal(budget, Game.GetGold());
                 Assert.Equal(budget, game.ServerPlayer.Budget);
                 Assert.Empty(game.ServerPlayer.BoughtProducts);

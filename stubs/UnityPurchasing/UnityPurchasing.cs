@@ -8,6 +8,8 @@ namespace UnityEngine.Purchasing
 {
     public static class UnityPurchasing
     {
+        private const float PaymentSheetSeconds = 0.5f;
+
         private static int _approvedPurchases;
         private static int _lastTransaction;
 
@@ -52,7 +54,7 @@ namespace UnityEngine.Purchasing
                 if (product == null)
                 {
                     Debug.Log("UnityPurchasing: no product " + productId);
-                    UnityHost.Post(() => _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable), null), PurchaseFailureReason.ProductUnavailable));
+                    AfterPaymentSheet(() => _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable), null), PurchaseFailureReason.ProductUnavailable));
                     return;
                 }
 
@@ -60,7 +62,7 @@ namespace UnityEngine.Purchasing
                 {
                     Interlocked.Increment(ref _approvedPurchases);
                     Debug.Log("UnityPurchasing: payment for " + productId + " declined");
-                    UnityHost.Post(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+                    AfterPaymentSheet(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
                     return;
                 }
 
@@ -68,7 +70,25 @@ namespace UnityEngine.Purchasing
                 product.transactionID = transactionId;
                 product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + transactionId + "\",\"Payload\":\"test approval\"}";
                 Debug.Log("UnityPurchasing: test purchase of " + productId + " approved");
-                UnityHost.Post(() => _listener.ProcessPurchase(new PurchaseEventArgs(product)));
+                AfterPaymentSheet(() => _listener.ProcessPurchase(new PurchaseEventArgs(product)));
+            }
+
+            /// <summary>
+            /// The store's payment sheet is up a moment (PaymentSheetSeconds of game time) before it
+            /// answers, as a store does; the game shows its loading meanwhile.
+            /// </summary>
+            private static void AfterPaymentSheet(System.Action answer)
+            {
+                var due = Time.time + PaymentSheetSeconds;
+                System.Action check = null;
+                check = () =>
+                {
+                    if (Time.time < due)
+                        return;
+                    UnityHost.Tick -= check;
+                    answer();
+                };
+                UnityHost.Tick += check;
             }
 
             public void ConfirmPendingPurchase(Product product)
