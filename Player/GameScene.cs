@@ -197,19 +197,39 @@ namespace Player
                 // The day's texts are drawn with an outline.
                 foreach (var text in new[] { "NumberText", "DayText" })
                     if (day != null)
-                        Build.SetField(day, text, Build.Add<BetterOutline>(text, day.transform).gameObject.AddComponent<Text>());
+                    {
+                        var label = Build.Add<BetterOutline>(text, day.transform).gameObject.AddComponent<Text>();
+                        label.text = text == "DayText" ? "DAY" : i.ToString();
+                        Build.SetField(day, text, label);
+                    }
                 return day;
             }).ToList();
             if (days.All(d => d != null))
                 Build.SetList(popup, "DayList", days);
-            Build.SetList(popup, "ChestList", Enumerable.Range(1, QuestDays / 2).Select(i => Build.Add<QuestChestController>("Chest" + i, popup.transform)));
-            // A quest card; its claim button sits in a holder in the progress group (an unfinished quest
-            // moves the holder out of the group).
-            var card = Build.AddNamed(Build.Go("QuestItem", popup.transform, false), "QuestItem");
+            // A chest's closed and open art fade by their Images.
+            Build.SetList(popup, "ChestList", Enumerable.Range(1, QuestDays / 2).Select(i =>
+            {
+                var chest = Build.Add<QuestChestController>("Chest" + i, popup.transform);
+                chest.ChestClosed = Build.Add<Image>("ChestClosed", chest.transform).gameObject;
+                chest.ChestOpen = Build.Add<Image>("ChestOpen", chest.transform).gameObject;
+                return chest;
+            }));
+            // The three marks of today's quests, filled as each is completed.
+            Build.SetList(popup, "QuestCompletedButtonList", Enumerable.Range(1, 3).Select(i => Build.Add<Image>("QuestCompletedButton" + i, popup.transform)));
+            // The quest card is a prefab asset the list is filled with.
+            UnityHost.RegisterPrefab("QuestItem", BuildQuestItem);
+            Build.SetField(popup, "QuestItemPrefab", Resources.Load("QuestItem"));
+        }
+
+        /// <summary>A quest card; its claim button sits in a holder in the progress group (an unfinished quest
+        /// moves the holder out of the group).</summary>
+        static GameObject BuildQuestItem()
+        {
+            var card = Build.AddNamed(Build.Go("QuestItem"), "QuestItem");
             var group = Build.Add<VerticalLayoutGroup>("InProgressGroup", card.transform);
             Build.SetField(card, "InProgressGroup", group);
             Build.SetField(card, "ClaimButton", Build.Add<Button>("ClaimButton", Build.Go("ClaimButtonHolder", group.transform).transform));
-            Build.SetField(popup, "QuestItemPrefab", card.gameObject);
+            return card.gameObject;
         }
 
         /// <summary>The rate-us prompt's three screens and their answers.</summary>
@@ -293,6 +313,13 @@ namespace Player
                 return new DailyQuestProgressNotification.NotificationParentage { Parent = place.GetComponent<RectTransform>() };
             }
             var notification = Build.Add<DailyQuestProgressNotification>("DailyQuestProgressNotification", game.transform);
+            // A progress notice and a completed one, each with its own texts.
+            notification.InProgress = Build.Go("InProgress", notification.transform);
+            notification.ProgressDesc = Build.Add<Text>("ProgressDesc", notification.InProgress.transform);
+            notification.ProgressCount = Build.Add<Text>("ProgressCount", notification.InProgress.transform);
+            notification.ProgressSlider = Build.Add<Slider>("ProgressSlider", notification.InProgress.transform);
+            notification.Completed = Build.Go("Completed", notification.transform, false);
+            notification.CompletedDesc = Build.Add<Text>("CompletedDesc", notification.Completed.transform);
             Build.SetField(notification, "_notificationParents", new[]
             {
                 Parent("LobbyNotificationParent", game.LobbyTransform),
@@ -496,6 +523,11 @@ namespace Player
 
             WirePopups(Nav.Popup);
 
+            // The daily quests' bonus row is made by the popup when a day has no bonus quest.
+            var quests = (Assets.Scripts.View.Popups.DailyQuest.DailyQuestPopup)Nav.Popup.Definitions[ContentType.DailyQuest];
+            UnityEngine.Object.Destroy(quests.BonusQuestItem.gameObject);
+            quests.BonusQuestItem = null;
+
             foreach (var bar in new[] { game.JackpotController.JackpotInGame, game.JackpotController.JackpotLobbyBar, game.JackpotController.JackpotWofBar })
                 Build.Click(bar.JackpotPanelToggleButton.gameObject, bar.JackpotPanelToggle);
         }
@@ -507,6 +539,8 @@ namespace Player
 
             var download = View<DownloadRequiredPopup>(ContentType.DownloadRequired);
             Build.Click(download, "DownloadNowButton", download.OnDownloadNowButton);
+            // The slot's art is drawn by its MeshRenderer.
+            Build.Get<MeshRenderer>(download.SlotUnlockedSkeletonAnimation.gameObject);
             var extraSpin = View<ExtraSpinPopup>(ContentType.ExtraSpin);
             Build.Click(extraSpin, "BuyButton", extraSpin.BuyExtraSpinButton);
             var facebook = View<Assets.Scripts.View.Popups.FacebookOverride.FacebookOverridePopup>(ContentType.FacebookOverride);

@@ -115,6 +115,54 @@ namespace Tests
             CloseAllPopups();
         }
 
+        /// <summary>A player the server knows before the game starts, set up by the test; the game logs it in
+        /// (its daily wheel first, then the lobby).</summary>
+        public GameServer.Player KnownPlayer(Action<GameServer.Player> setUp)
+        {
+            string id;
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "deviceId", "earlier-device" }, { "platformUserId", "" } });
+                var reply = http.PostAsync(Server.Url + "/account/registerUser", form).Result;
+                id = (string)Newtonsoft.Json.Linq.JObject.Parse(reply.Content.ReadAsStringAsync().Result)["id"];
+            }
+            var player = Server.Game.Find(id);
+            setUp(player);
+            PlayerPrefs.SetString("UserID", id);
+            return player;
+        }
+
+        /// <summary>A known player past the daily wheel (skipped) into the lobby, then into its first slot.</summary>
+        public void SkipWheelIntoLobbyAndFirstSlot()
+        {
+            Tap("WofController/SkipButton");
+            RunUntil(() => Controller.LobbyTransform.gameObject.activeInHierarchy && LobbyController.Instance.IsLobbyReady, "the lobby");
+            // The lobby's offers come one after another, a little apart: close them until none follows.
+            do
+            {
+                CloseAllPopups();
+                Run(3f);
+            }
+            while (Nav.Popup.ActivePopupView != null);
+            // Its slot isn't on this device yet: download it, then open it.
+            Tap("SlotItem(Clone)");
+            Tap("DownloadNowButton");
+            var tile = Commands.Find("SlotItem(Clone)").GetComponent<Assets.Scripts.View.SlotItemUI>().SlotItem;
+            RunUntil(() => Nav.Popup.ActivePopupView == null && tile.IsDownloaded && !tile.IsDownloading, "the download");
+            Tap("SlotItem(Clone)");
+            RunUntil(() => Controller.IsInGame && Controller.CurrentSceneSlotGame != null, "the slot");
+            CloseAllPopups();
+        }
+
+        /// <summary>A spin in the slot open now that deals that deck (symbol indexes, reel-major).</summary>
+        public void Spin(params int[] deck)
+        {
+            var slot = Controller.CurrentSlotGame;
+            Server.Game.Decks.Enqueue(deck);
+            Tap("SpinButton");
+            RunUntil(() => slot.InResult && !slot.SpinController.InSpin, "the spin's result");
+        }
+
         public string Screen() => Commands.Screen();
 
         public void Dispose()

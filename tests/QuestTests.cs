@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Assets.Scripts.Controllers;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class QuestTests
+    {
+        readonly ITestOutputHelper _out;
+        public QuestTests(ITestOutputHelper o) { _out = o; }
+
+        /// <summary>A deck that pays nothing: no line starts with two of a kind, no bonus or scatter.</summary>
+        static readonly int[] Losing = { 0, 0, 0, 1, 1, 1, 2, 2, 2, 3, 3, 3, 4, 4, 4 };
+
+        static void OpenDailyQuests(TestGame game)
+        {
+            game.Tap("DailyQuestPopupButton");
+            game.RunUntil(() => game.IsShown("QuestItem(Clone)"), "the daily quests");
+            game.Run(1f);
+        }
+
+        /// <summary>The daily quests show today's quests as the log-in reply has them: each task's text and
+        /// progress, the reward, the bonus quest's reward and the time left of the day.</summary>
+        [Fact]
+        public void TheDailyQuestsShowTheQuestsOfTheLogInReply()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    var day = p.QuestChain.ChainProgresses[0];
+                    day.QuestProgresses[0].TaskProgresses[0].Progress = 3;
+                    day.QuestProgresses[1].TaskProgresses[0].Progress = 5000;
+                    p.Level = 2;
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                OpenDailyQuests(game);
+
+                var screen = game.Screen();
+                _out.WriteLine(screen);
+                Assert.Matches(@"QuestText: Spin 10 times in Egypt Slot\.\s+QuestProgressCount: 3 / 10\s+QuestRewardAmountText: 2K", screen);
+                Assert.Matches(@"QuestText: Spend 20,000 coins in Any Slot\.\s+QuestProgressCount: 5,000 / 20,000\s+QuestRewardAmountText: 2K", screen);
+                Assert.Matches(@"QuestText: Reach 3rd level\.\s+QuestProgressCount: 2 / 3\s+QuestRewardAmountText: 50", screen);
+                Assert.Matches(@"TimerText: 23:5\d:\d\d", screen);
+            }
+        }
+
+        /// <summary>Spins in the task's slot count one each: the notice shows the progress, then the task
+        /// completed; the server counts the same.</summary>
+        [Fact]
+        public void SpinsMakeASpinTaskProgressAndComplete()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p => p.QuestChain.ChainProgresses[0].QuestProgresses[0].TaskProgresses[0].Progress = 8);
+                game.SkipWheelIntoLobbyAndFirstSlot();
+
+                game.Spin(Losing);
+                game.RunUntil(() => Regex.IsMatch(game.Screen(), @"ProgressDesc: Spin 10 times in Egypt Slot\.\s+ProgressCount: 9 / 10"), "the spin task's progress");
+                game.Spin(Losing);
+                game.RunUntil(() => game.Screen().Contains("CompletedDesc: Spin 10 times in Egypt Slot."), "the spin task completed");
+
+                Assert.Equal(10, player.QuestChain.ChainProgresses[0].QuestProgresses[0].TaskProgresses[0].Progress);
+                OpenDailyQuests(game);
+                Assert.Matches(@"ClaimButton \[button\]\s+QuestText: Spin 10 times in Egypt Slot\.\s+QuestProgressCount: 10 / 10", game.Screen());
+            }
+        }
+
+        [Fact]
+        public void ClaimAQuestRewardAndAChest()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    var day = p.QuestChain.ChainProgresses[0];
+                    var quests = day.QuestProgresses.Concat(new[] { day.SpecialQuestProgress });
+                    foreach (var task in quests.SelectMany(q => q.TaskProgresses))
+                        task.Progress = task.Task.TargetValue;
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                OpenDailyQuests(game);
+                var budget = TestGame.Controller.GetGold();
+
+                // The first quest (2,000 coins): its claim button goes, the coins come.
+                game.Tap("ClaimButtonHolder/ClaimButton");
+                game.RunUntil(() => TestGame.Controller.GetGold() == budget + 2000, "the quest's coins");
+                game.RunUntil(() => !Regex.IsMatch(game.Screen(), @"ClaimButton \[button\]\s+QuestText: Spin 10 times"), "the claimed quest");
+
+                // The first day's chest (10,000 coins): it opens, says what it gave, and the quests come back.
+                game.Tap("Chest1/ClaimButton");
+                game.RunUntil(() => game.Screen().Contains("MainText: You have won 10K coins"), "the chest's message");
+                game.Tap("Button1");
+                game.RunUntil(() => game.IsShown("QuestItem(Clone)"), "the daily quests again");
+                game.Run(1f);
+                _out.WriteLine(game.Screen());
+
+                Assert.Equal(budget + 12000, TestGame.Controller.GetGold());
+                Assert.Equal(player.Budget, TestGame.Controller.GetGold());
+                Assert.False(UnityEngine.GameObject.Find("Chest1").GetComponent<QuestChestController>().ClaimButton.isActiveAndEnabled);
+            }
+        }
+    }
+}
