@@ -460,6 +460,9 @@ namespace Player
             // A UI button is drawn by its Image.
             foreach (var button in game.GetComponentsInChildren<Button>(true))
                 Build.Get<Image>(button.gameObject);
+            // Spine art is drawn by its MeshRenderer (the hidden popups' art too, set before they show).
+            foreach (var art in game.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(true))
+                Build.Get<MeshRenderer>(art.gameObject);
 
             var top = game.TopPanelController;
             Build.Click(top.MenuButton, top.OnMenuClicked);

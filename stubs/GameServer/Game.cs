@@ -73,6 +73,14 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The game it serves (a test may change it before the client asks).
+        /// </summary>
+        public GameData Data
+        {
+            get { return _data; }
+        }
+
+        /// <summary>
         /// The draws of every route (decks, wheels, picks); a test may set a seeded one.
         /// </summary>
         public Random Random

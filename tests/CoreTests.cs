@@ -1,0 +1,215 @@
+using System;
+using System.Linq;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Controllers.Loading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The start-up, log-in and lobby jobs, played through the Player's scenes.</summary>
+    public class CoreTests
+    {
+        /// <summary>A required version above the client's leaves only the update: no log-in follows.</summary>
+        [Fact]
+        public void ARequiredUpdateStopsTheStartAtTheUpdateDialog()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.Data.serverVersion.requiredVersion = 1;
+                game.RunUntil(() => game.IsShown("UpdateAvailableDialog"), "the update dialog");
+                game.Run(3);
+
+                var screen = game.Screen();
+                Assert.Contains("DescriptionText: Please update SlotExtra to continue playing!", screen);
+                Assert.DoesNotContain("LaterButton", screen);
+                Assert.Null(TestGame.Controller.ActiveUser.UserID);
+            }
+        }
+
+        /// <summary>An optional update can be put off: Later closes the dialog and the player is registered.</summary>
+        [Fact]
+        public void AnOptionalUpdateCanBePutOffAndTheStartGoesOn()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.Data.serverVersion.optionalVersion = 1;
+                game.RunUntil(() => game.IsShown("UpdateAvailableDialog"), "the update dialog");
+                Assert.Contains("DescriptionText: Please update SlotExtra to discover latest features!", game.Screen());
+
+                game.Tap("LaterButton");
+                game.RunUntil(() => game.IsShown("WofController/SkipButton"), "the daily wheel");
+
+                Assert.False(game.IsShown("UpdateAvailableDialog"));
+                Assert.NotNull(game.ServerPlayer);
+            }
+        }
+
+        /// <summary>With the server away the start shows the no-internet overlay; once it is back, Try
+        /// Again asks again and the player is registered.</summary>
+        [Fact]
+        public void AFailedRequestShowsNoInternetAndTryAgainRecovers()
+        {
+            using (var game = new TestGame())
+            {
+                var port = game.Server.Port;
+                game.Server.Stop();
+                game.RunUntil(() => game.IsShown("NoInternetOverlay"), "the no-internet overlay");
+                // The loading overlay's own connection check (2 s after start) hides it and retries once.
+                game.Run(3);
+                game.RunUntil(() => game.IsShown("NoInternetOverlay"), "the retry to fail");
+                var screen = game.Screen();
+                Assert.Contains("ContentText: There is no internet connection. / Please check your device settings.", screen);
+                Assert.Contains("ButtonText: Try Again", screen);
+
+                game.Server.Start(port);
+                game.Tap("TryAgainButton");
+                game.RunUntil(() => game.IsShown("WofController/SkipButton"), "the daily wheel");
+
+                Assert.False(game.IsShown("NoInternetOverlay"));
+                Assert.NotNull(game.ServerPlayer);
+            }
+        }
+
+        /// <summary>A player the server has (registered from another device), stored as this device's.</summary>
+        static GameServer.Player KnownPlayer(TestGame game)
+        {
+            var reply = game.Server.Game.Handle(new GameServer.Request("/account/registerUser", null, null, "deviceId=earlier-device", null));
+            var player = game.Server.Game.Find((string)JObject.Parse(reply.Body)["id"]);
+            PlayerPrefs.SetString("UserID", player.Id);
+            return player;
+        }
+
+        /// <summary>The known player's start: past the daily wheel into the lobby, the offers closed.</summary>
+        static void IntoLobby(TestGame game)
+        {
+            game.Tap("WofController/SkipButton");
+            game.RunUntil(() => TestGame.Controller.LobbyTransform.gameObject.activeInHierarchy && LobbyController.Instance.IsLobbyReady, "the lobby");
+            game.CloseAllPopups();
+        }
+
+        /// <summary>At the log-in count the config names, the first loading ends with the Facebook offer;
+        /// Later tells the server and closes the loading.</summary>
+        [Fact]
+        public void TheFacebookOfferAtTheFirstLoadingCanBePutOff()
+        {
+            using (var game = new TestGame())
+            {
+                var player = KnownPlayer(game);
+                PlayerPrefs.SetInt("SessionCount", game.Server.Game.Data.generalInfo.clientConfigData.minLoginCountForFb - 1);
+                game.RunUntil(() => game.IsShown("FacebookLoginView"), "the Facebook offer");
+                Assert.Contains("TextCoinAmount: 2,000", game.Screen());
+
+                game.Tap("ButtonLater");
+                game.RunUntil(() => !LoadingController.Instance.IsActive, "the loading to close");
+
+                Assert.False(game.IsShown("FacebookLoginView"));
+                Assert.True(DateTime.UtcNow - player.LastFbPostponeDate < TimeSpan.FromMinutes(1));
+            }
+        }
+
+        /// <summary>A tile above the player's level shows the level it needs; a tap slides its level
+        /// info out instead of opening the slot.</summary>
+        [Fact]
+        public void ALockedTileShowsItsLevel()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                Assert.Contains("LockText: Level 3", game.Screen());
+
+                game.Tap("SlotItem(Clone)#2");
+                game.Run(1);
+                var levelInfo = (RectTransform)Player.Commands.Find("SlotItem(Clone)#2").GetComponent<Assets.Scripts.View.SlotItemUI>().LevelInfo.transform;
+                Assert.Equal(-27f, levelInfo.anchoredPosition.x);
+                Assert.False(TestGame.Controller.IsInGame);
+            }
+        }
+
+        /// <summary>A slot not on the device asks for its download; Download Now fetches it, and the
+        /// tile then opens the slot.</summary>
+        [Fact]
+        public void ATileNotDownloadedAsksForTheDownloadAndThenOpens()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                game.Tap("SlotItem(Clone)");
+                game.RunUntil(() => game.IsShown("DownloadRequiredPopup"), "the download popup");
+                var screen = game.Screen();
+                Assert.Contains("HeaderText: Download Required", screen);
+                Assert.Contains("ButtonText: Download Now", screen);
+
+                var tile = Player.Commands.Find("SlotItem(Clone)").GetComponent<Assets.Scripts.View.SlotItemUI>();
+                game.Tap("DownloadNowButton");
+                game.RunUntil(() => tile.SlotItem.IsDownloaded && !tile.DownloadableLayer.activeSelf && !tile.DownloadingLayer.activeSelf, "the download");
+                game.CloseAllPopups();
+                game.Tap("SlotItem(Clone)");
+                game.RunUntil(() => TestGame.Controller.IsInGame && TestGame.Controller.CurrentSceneSlotGame != null, "the slot");
+                Assert.Equal("EgyptSlot", TestGame.Controller.CurrentSlotMachine.Name);
+            }
+        }
+
+        /// <summary>The top bar shows the player's budget and level; the avatar opens the profile.</summary>
+        [Fact]
+        public void TheTopBarShowsLevelAndBudgetAndOpensTheProfile()
+        {
+            using (var game = new TestGame())
+            {
+                var player = KnownPlayer(game);
+                player.Level = 4;
+                player.Budget = 7654321;
+                IntoLobby(game);
+                var screen = game.Screen();
+                Assert.Contains("LevelSummaryText: Lv. 4", screen);
+                Assert.Contains("BudgetText: 7,654,321", screen);
+
+                game.Tap("AvatarHolder");
+                game.RunUntil(() => game.Screen().Contains("UserNameInputField [input] \"" + player.UserName + "\""), "the profile");
+                Assert.Contains("StatCoinsValue: 7,654,321", game.Screen());
+            }
+        }
+
+        /// <summary>The VIP room button: a rank without the VIP room is offered VIP; a rank with it
+        /// switches the lobby to the VIP room (its slots from the server), and the lobby button back.</summary>
+        [Theory]
+        [InlineData(0)]
+        [InlineData(5)]
+        public void TheVipRoomButtonOpensTheVipRoomOrOffersVip(int rank)
+        {
+            using (var game = new TestGame())
+            {
+                // Four slots of the VIP room (copies of the first slot's entry), so that it fills the lobby.
+                T[] WithVipSlots<T>(T[] infos) => infos.Concat(Enumerable.Range(infos.Length + 1, 4)
+                    .Select(id => { var info = JObject.FromObject(infos[0]); info["Id"] = id; info["IsVip"] = true; return info.ToObject<T>(); })).ToArray();
+                var package = game.Server.Game.Data.generalInfo.lobbyInfo.SlotPackageInfos[0];
+                package.SlotItemInfos = WithVipSlots(package.SlotItemInfos);
+                var player = KnownPlayer(game);
+                player.Rank = rank;
+                IntoLobby(game);
+                game.Tap("VipRoomButton");
+                game.Run(1);
+
+                var screen = game.Screen();
+                if (game.Server.Game.Data.generalInfo.clientConfigData.rankBenefits[rank].isVipRoomAvailable)
+                {
+                    // The VIP room: its slots instead of the locked one, and the way back.
+                    Assert.Contains("LobbyRoomButton [button]", screen);
+                    Assert.DoesNotContain("LockText", screen);
+                    game.Tap("LobbyRoomButton");
+                    game.Run(1);
+                    Assert.Contains("LockText: Level 3", game.Screen());
+                }
+                else
+                {
+                    Assert.Contains("ExtraSpinPercentText: +50%", screen);
+                    game.Tap("PopupCloseButton");
+                    game.RunUntil(() => game.Screen().Contains("VipRoomButton [button]"), "the VIP room button back");
+                }
+            }
+        }
+    }
+}
