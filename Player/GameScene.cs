@@ -151,6 +151,25 @@ namespace Player
             }
 
             BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
+            // The slot's lobby art on the download and unlock popups (its material is set on the renderer beside it).
+            var downloadRequired = (DownloadRequiredPopup)popups.Definitions[ContentType.DownloadRequired];
+            downloadRequired.SlotUnlockedSkeletonAnimation = Build.Art("SlotUnlockedSkeletonAnimation", downloadRequired.transform);
+            var slotUnlock = (SlotMachineUnlockPopup)popups.Definitions[ContentType.SlotMachineUnlock];
+            slotUnlock.SlotUnlockedSkeletonAnimation = Build.Art("SlotUnlockedSkeletonAnimation", slotUnlock.transform);
+            // The jackpot popup's four bet choices, each with its amount, told apart by their ids.
+            var jackpot = (JackpotPopup)popups.Definitions[ContentType.Jackpot];
+            var betButtons = Enumerable.Range(1, 4).Select(i =>
+            {
+                var bet = Build.Add<JackpotPopup_BetButton>("BetButton" + i, jackpot.transform);
+                bet.ButtonID = i;
+                bet.BetText = Build.Add<Text>("BetText", bet.transform);
+                Build.Click(bet.gameObject, bet.BetButtonClick);
+                return bet;
+            }).ToArray();
+            jackpot.BetButton1 = betButtons[0];
+            jackpot.BetButton2 = betButtons[1];
+            jackpot.BetButton3 = betButtons[2];
+            jackpot.BetButton4 = betButtons[3];
             BuildRateUs((Assets.Scripts.View.Popups.RateUs.RateUsPopup)popups.Definitions[ContentType.RateUs]);
             BuildProfile((Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup)popups.Definitions[ContentType.Profile]);
             if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
@@ -519,8 +538,10 @@ namespace Player
             var piggy = View<PiggyPopup>(ContentType.PiggyBank);
             Build.Click(piggy.BuyButton.gameObject, piggy.BreakPiggy);
             var unlock = View<SlotMachineUnlockPopup>(ContentType.SlotMachineUnlock);
-            Build.Click(unlock, "GotoLobbyButton", unlock.GotoLobbyButtonClick);
-            Build.Click(unlock, "CloseButton", unlock.CloseButtonClick);
+            // In a slot: OK goes to the lobby, Later closes; in the lobby the back button closes.
+            Build.Click(unlock, "OKButton", unlock.GotoLobbyButtonClick);
+            Build.Click(unlock, "LaterButton", unlock.CloseButtonClick);
+            Build.Click(unlock, "BackButton", unlock.CloseButtonClick);
             var deal = View<SpecialDealPopup>(ContentType.SpecialDeal);
             Build.Click(deal, "BuyButton", deal.BuyButtonClick);
             var support = View<SupportRegistrationPopup>(ContentType.SendEmailForm);

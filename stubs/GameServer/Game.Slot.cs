@@ -15,6 +15,16 @@ namespace GameServer
     {
         private readonly Dictionary<string, DateTime> _jackpotStart = new Dictionary<string, DateTime>();
 
+        /// <summary>
+        /// Chance that a qualifying paid spin starts the jackpot wheels (the data file's); a test
+        /// may set 1 to play a jackpot.
+        /// </summary>
+        public double JackpotChance
+        {
+            get { return _data.jackpotChance; }
+            set { _data.jackpotChance = value; }
+        }
+
         private static string Key(int slotId, int jackpotType)
         {
             return slotId + ":" + jackpotType;

@@ -55,7 +55,7 @@ namespace BE
             _result = null;
             _step = 0;
             _win = 0;
-            _canPick = false;
+            SetCanPick(false);
 
             MiniGamePanel.SetActive(true);
             ShowStep();
@@ -78,7 +78,7 @@ namespace BE
             }
 
             _result = JsonMapper.ToObject<MiniGameResponseDTO>(response.DataAsText).result;
-            _canPick = true;
+            SetCanPick(true);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace BE
         private void OnPick(int pick)
         {
             if (!_canPick) return;
-            _canPick = false;
+            SetCanPick(false);
 
             var rewards = _slot.SlotMachine.BonusRewards[_step];
             var prize = _result[_step];
@@ -130,12 +130,23 @@ namespace BE
             if (_step < _slot.SlotMachine.BonusSteps)
             {
                 ShowStep();
-                _canPick = true;
+                SetCanPick(true);
             }
             else
             {
                 Finish();
             }
+        }
+
+        /// <summary>
+        /// The boxes can be tapped only while a pick is awaited (the prizes are in, no box is
+        /// being revealed).
+        /// </summary>
+        private void SetCanPick(bool canPick)
+        {
+            _canPick = canPick;
+            foreach (var pickButton in PickButtons)
+                pickButton.interactable = canPick;
         }
 
         /// <summary>

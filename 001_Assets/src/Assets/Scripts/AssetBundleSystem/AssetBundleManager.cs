@@ -60,17 +60,15 @@ namespace Assets.Scripts.AssetBundleSystem
         }
 
         /// <summary>
-        /// Reads the manifest out of the manifest bundle at the source address.
+        /// Reads the manifest out of the manifest bundle at the source address. It is read at once,
+        /// before the first step returns, so a bundle asked for right after Init (a fast log-in
+        /// opens the first slot within frames) finds it.
         /// </summary>
         public static IEnumerator Initialize()
         {
-            var bundleRequest = AssetBundle.LoadFromFileAsync(GetBundleLocation(ManifestBundleName));
-            yield return bundleRequest;
-
-            var manifestRequest = bundleRequest.assetBundle.LoadAssetAsync("AssetBundleManifest", typeof(AssetBundleManifest));
-            yield return manifestRequest;
-
-            AssetBundleManifestObject = manifestRequest.asset as AssetBundleManifest;
+            var bundle = AssetBundle.LoadFromFile(GetBundleLocation(ManifestBundleName));
+            AssetBundleManifestObject = bundle.LoadAsset("AssetBundleManifest", typeof(AssetBundleManifest)) as AssetBundleManifest;
+            yield break;
         }
 
         /// <summary>

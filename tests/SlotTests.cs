@@ -1,0 +1,375 @@
+using System;
+using Assets.Dranolio.PanNavigation.Models;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Model;
+using BE;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The slot game (EgyptSlot: 20 lines, symbols 0-6 pay, 7 Bonus, 8 Scatter, 9 Wild) played as a
+    /// person plays it. Decks are reel-major: cell (reel r, row k) is deck[3 r + k], row 1 is the
+    /// middle row, line 1.
+    /// </summary>
+    public class SlotTests
+    {
+        /// <summary>No two first reels share a symbol and no Wild follows reel 0: no line pays.</summary>
+        static readonly int[] NoWin = { 0, 1, 2, 3, 4, 5, 6, 0, 1, 2, 3, 4, 5, 6, 0 };
+
+        /// <summary>Three 0s on the middle row: 3 × the line bet.</summary>
+        static readonly int[] ThreeZeros = { 1, 0, 2, 2, 0, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1 };
+
+        static GameController Controller => TestGame.Controller;
+
+        static SlotGame Slot => Controller.CurrentSlotGame;
+
+        /// <summary>A new player's first slot, the jackpot popup's bet choice taken (1: 5,000, 2: 1,000).</summary>
+        static void IntoFirstSlotBetting(TestGame game, int jackpotBetButton)
+        {
+            game.Tap("WofController/SkipButton");
+            game.Tap("BetButton" + jackpotBetButton);
+            game.CloseAllPopups();
+        }
+
+        /// <summary>Taps Spin with the deck the server will deal and runs until the reels have stopped.</summary>
+        static SpinResult Spin(TestGame game, int[] deck)
+        {
+            SpinResult result = null;
+            Action<SpinResult> ended = r => result = r;
+            SpinController.SpinEnd += ended;
+            game.Server.Game.Decks.Enqueue(deck);
+            game.Tap("SpinButton");
+            game.RunUntil(() => result != null, "the spin's result");
+            SpinController.SpinEnd -= ended;
+            return result;
+        }
+
+        static void WaitForText(TestGame game, string line) => game.RunUntil(() => game.Screen().Contains(line), "\"" + line + "\"");
+
+        /// <summary>The first slot opens with the most lines and bet that five spins of the budget afford,
+        /// and its jackpot popup offers the bets that qualify for the jackpot; a choice sets them.</summary>
+        [Fact]
+        public void EnteringASlotPicksTheBetTheBudgetAffordsAndOffersTheJackpotBets()
+        {
+            using (var game = new TestGame())
+            {
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => game.IsShown("BetButton1"), "the jackpot popup");
+                var screen = game.Screen();
+                foreach (var line in new[] { "LineText: 20", "BetText: 5", "TotalBetText: 100", "BetText: 5,000", "BetText: 1,000", "BetText: 20" })
+                    Assert.Contains(line, screen);
+
+                game.Tap("BetButton2");
+
+                screen = game.Screen();
+                Assert.Contains("LineText: 20", screen);
+                Assert.Contains("BetText: 50", screen);
+                Assert.Contains("TotalBetText: 1K", screen);
+                Assert.Equal(1000, Slot.TotalBet);
+            }
+        }
+
+        /// <summary>A spin charges lines × bet and pays each line's run from reel 0: a Wild stands in
+        /// for the symbol that leads, a Wild-led run goes on only on Wilds, Scatter- and Bonus-led runs
+        /// pay nothing. Client and server end on the same budget.</summary>
+        [Theory]
+        [InlineData(new[] { 1, 0, 2, 2, 0, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1 }, 15)]      // 0 0 0 on the middle line: 3 × 5
+        [InlineData(new[] { 1, 0, 2, 2, 9, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1 }, 15)]      // 0 Wild 0: still three 0s
+        [InlineData(new[] { 1, 9, 2, 2, 0, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1 }, 0)]       // Wild 0 0: the Wild's run stops at the 0
+        [InlineData(new[] { 1, 8, 2, 2, 8, 3, 3, 8, 4, 4, 5, 6, 5, 6, 1 }, 0)]       // three Scatters lead: free spins, no line pay
+        [InlineData(new[] { 1, 0, 2, 2, 0, 3, 3, 0, 4, 4, 0, 6, 5, 0, 1 }, 125)]     // five 0s: 25 × 5
+        public void ASpinChargesTheBetAndPaysTheLinesTheDeckShows(int[] deck, long win)
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                var budget = Controller.GetGold();
+
+                var result = Spin(game, deck);
+
+                Assert.Equal(win, result.Win);
+                Assert.Equal(budget - 100 + win, Controller.GetGold());
+                Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
+                if (win > 0)
+                {
+                    WaitForText(game, "WinText: " + win.ToString("n0"));
+                    WaitForText(game, "LineRewardText: Line reward: " + win);
+                }
+            }
+        }
+
+        /// <summary>The line and bet buttons step through the machine's tables and wrap at the ends;
+        /// Max bet takes the top of both; the choice is kept for the slot's next opening.</summary>
+        [Fact]
+        public void LinesAndBetChangeWrapAndAreKeptForTheSlot()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+
+                game.Tap("RedLineButton");
+                WaitForText(game, "LineText: 15");
+                game.Tap("IncLineButton");
+                game.Tap("IncLineButton");
+                WaitForText(game, "LineText: 1");
+                game.Tap("RedBetButton");
+                WaitForText(game, "BetText: 2");
+                Assert.Contains("TotalBetText: 2", game.Screen());
+
+                game.Tap("MaxBetButton");
+                WaitForText(game, "TotalBetText: 5K");
+                Assert.Equal(20 * 250, Slot.TotalBet);
+
+                game.Tap("RedBetButton");
+                game.Tap("RedBetButton");
+                game.Tap("RedBetButton");
+                WaitForText(game, "BetText: 2");
+                game.GoToLobby();
+                game.Tap("SlotItem(Clone)");
+                game.RunUntil(() => Controller.CurrentSceneSlotGame != null && Slot != null && Slot.RealLine > 0, "the slot again");
+                game.CloseAllPopups();
+
+                var screen = game.Screen();
+                Assert.Contains("LineText: 20", screen);
+                Assert.Contains("BetText: 2", screen);
+                Assert.Contains("TotalBetText: 40", screen);
+            }
+        }
+
+        /// <summary>Three Scatters on a line give the Scatter's free spins: the free-spin bar replaces the
+        /// bottom bar and counts them down, they play by themselves without a charge, and the last one's
+        /// win is in the total the end shows.</summary>
+        [Fact]
+        public void ThreeScattersGiveFreeSpinsThatPlayByThemselvesUncharged()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                var budget = Controller.GetGold();
+
+                var result = Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
+                for (var i = 0; i < 4; i++)
+                    game.Server.Game.Decks.Enqueue(NoWin);
+                game.Server.Game.Decks.Enqueue(ThreeZeros);
+
+                Assert.Equal(5, result.FreeSpin);
+                WaitForText(game, "FreeSpinLeftText: 4");
+                Assert.False(Controller.BottomPanelController.gameObject.activeSelf);
+                game.RunUntil(() => Controller.BottomPanelController.gameObject.activeSelf, "the free spins' end", 60f);
+
+                Assert.Equal(0, game.ServerPlayer.FreeSpinsLeft);
+                Assert.Equal(15, Slot.FreeSpinTotalWins);
+                Assert.Equal(budget - 100 + 15, Controller.GetGold());
+                Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
+                WaitForText(game, "WinText: 15");
+            }
+        }
+
+        /// <summary>Scatters and Bonuses count anywhere on an active line, not only in a run: the most
+        /// Scatters on one line give Scatter.reward[count - 1] free spins, three Bonuses the bonus game.</summary>
+        [Theory]
+        [InlineData(new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 }, 5, false)]    // Scatters on reels 1, 3, 5 of the middle line
+        [InlineData(new[] { 1, 8, 2, 2, 8, 3, 3, 0, 4, 4, 8, 5, 5, 8, 1 }, 10, false)]   // four on it
+        [InlineData(new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // two
+        [InlineData(new[] { 8, 0, 2, 2, 3, 8, 8, 0, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // three Scatters, but on no one line
+        [InlineData(new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 }, 0, true)]     // Bonuses on reels 1, 3, 5
+        public void ScattersAndBonusesCountAnywhereOnALine(int[] deck, int freeSpins, bool bonusGame)
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+
+                var result = Spin(game, deck);
+
+                Assert.Equal(freeSpins, result.FreeSpin);
+                Assert.Equal(freeSpins, Slot.FreeSpinTotalCount);
+                Assert.Equal(bonusGame, result.BonusGame);
+                Assert.Equal(freeSpins, game.ServerPlayer.FreeSpinsLeft);
+                Assert.Equal(bonusGame, game.ServerPlayer.BonusGameBet > 0);
+            }
+        }
+
+        /// <summary>Three Bonuses start the bonus game: one pick a step, each box showing its prize in
+        /// line bets; the sum is paid and the slot goes on with the server's budget.</summary>
+        [Fact]
+        public void TheBonusGamePaysItsPicksInLineBets()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                var budget = Controller.GetGold();
+
+                Spin(game, new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 });
+                for (var step = 1; step <= 3; step++)
+                {
+                    WaitForText(game, "StepText: Pick " + step + "/3");
+                    game.Tap("Pick" + step);
+                }
+                game.RunUntil(() => !Slot.InBonusGame && Controller.BottomPanelController.gameObject.activeSelf, "the bonus game's end");
+
+                var won = Slot.BonusGameWin * 5;
+                Assert.InRange(Slot.BonusGameWin, 2 + 5 + 10, 10 + 20 + 50);
+                Assert.Equal(budget - 100 + won, Controller.GetGold());
+                Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
+                WaitForText(game, "WinText: " + won.ToString("n0"));
+            }
+        }
+
+        /// <summary>The gamble on a win: the right colour doubles the stake, the wrong one loses it and
+        /// ends the gamble; the budget follows, as on the server.</summary>
+        [Fact]
+        public void TheGambleDoublesOnTheRightColourAndLosesOnTheWrong()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                Spin(game, ThreeZeros);
+                var budget = Controller.GetGold();
+
+                game.Tap("GambleButton");
+                WaitForText(game, "DoubleWinText: 30");
+                game.Server.Game.Random = new System.Random(5);
+                var draws = new System.Random(5);
+                game.Tap(draws.Next(2) == 0 ? "RedButton" : "BlackButton");
+                WaitForText(game, "DoubleWinText: 60");
+                game.Tap(draws.Next(2) == 0 ? "BlackButton" : "RedButton");
+                game.RunUntil(() => !Controller.DoubleGame.gameObject.activeSelf, "the gamble's end");
+
+                Assert.Equal(0, Slot.TotalSpinWin);
+                Assert.Equal(budget - 15, Controller.GetGold());
+                Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
+                WaitForText(game, "WinText: 0");
+            }
+        }
+
+        /// <summary>Spins that fill the level's experience level the player up: the popup shows the new
+        /// level, its gift and the bet it unlocks; Collect adds the gift.</summary>
+        [Fact]
+        public void LevelUpPaysTheGiftAndUnlocksTheNextBet()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.JackpotChance = 0;
+                IntoFirstSlotBetting(game, 1);
+
+                Spin(game, NoWin);
+                Spin(game, NoWin);
+                game.RunUntil(() => game.IsShown("LevelUpPopup/CollectButton"), "the level-up popup");
+                var screen = game.Screen();
+                Assert.Contains("LevelUpText: 2", screen);
+                Assert.Contains("CoinAmountText: 1,000", screen);
+                Assert.Contains("MaxBetText: 10", screen);
+                Assert.Contains("LevelSummaryText: Lv. 2", screen);
+
+                game.Tap("LevelUpPopup/CollectButton");
+
+                Assert.Equal(100000 - 2 * 5000 + 1000, Controller.GetGold());
+                Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
+                Assert.Contains(10, Slot.TempBetList);
+            }
+        }
+
+        /// <summary>A jackpot spin turns the jackpot wheels: a key on the first moves to the second, whose
+        /// Major pays the Major jackpot on Collect, as the server paid it.</summary>
+        [Fact]
+        public void AJackpotSpinTurnsTheWheelsAndPaysTheJackpot()
+        {
+            using (var game = new TestGame())
+            {
+                IntoFirstSlotBetting(game, 2);
+                game.Server.Game.JackpotChance = 1;
+                // Seeded so the first wheel stops on its key and the second on Major.
+                game.Server.Game.Random = new System.Random(62);
+
+                var result = Spin(game, NoWin);
+
+                Assert.True(result.Jackpot);
+                Assert.Equal(2, result.JackpotResponseData.winJackpotType); // Major
+                game.RunUntil(() => game.IsShown("JackpotWinnerPopup/CollectButton"), "the jackpot winner popup", 60f);
+                game.Tap("JackpotWinnerPopup/CollectButton");
+
+                Assert.True(result.JackpotResponseData.totalJackpotPrize >= 500000);
+                Assert.Equal(100000 - 1000 + result.JackpotResponseData.totalJackpotPrize, Controller.GetGold());
+                Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
+            }
+        }
+
+        /// <summary>A win of 10, 20, 35 or 50 total bets is a big, mega, huge or extra win.</summary>
+        [Theory]
+        [InlineData(new[] { 1, 6, 2, 2, 6, 3, 3, 6, 4, 4, 6, 5, 5, 0, 1 }, 300, false, false, false, false)]
+        [InlineData(new[] { 1, 6, 2, 2, 6, 3, 3, 6, 4, 4, 6, 5, 5, 6, 1 }, 1250, true, false, false, false)]
+        [InlineData(new[] { 1, 9, 2, 2, 9, 3, 3, 9, 4, 4, 9, 5, 5, 9, 1 }, 3090, true, true, false, false)]
+        [InlineData(new[] { 1, 9, 9, 2, 9, 3, 3, 9, 4, 4, 9, 5, 5, 9, 1 }, 3655, true, true, true, false)]
+        [InlineData(new[] { 6, 6, 2, 6, 6, 3, 6, 6, 4, 6, 6, 5, 6, 6, 1 }, 7700, true, true, true, true)]
+        public void WinTiersGoByTotalBets(int[] deck, long win, bool big, bool mega, bool huge, bool extra)
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+
+                var result = Spin(game, deck);
+
+                Assert.Equal(win, result.Win);
+                Assert.Equal(new[] { big, mega, huge, extra }, new[] { result.BigWin, result.MegaWin, result.HugeWin, result.ExtraWin });
+                if (big)
+                    game.RunUntil(() => Controller.SplashController.WinSplash.gameObject.activeSelf, "the win splash");
+            }
+        }
+
+        /// <summary>A spin the budget can't pay isn't made: the store opens and nothing is charged.</summary>
+        [Fact]
+        public void WithoutTheGoldForTheBetASpinOpensTheStore()
+        {
+            using (var game = new TestGame())
+            {
+                var reply = game.Server.Game.Handle(new GameServer.Request("/account/registerUser", null, null, "deviceId=earlier-device&platformUserId=", null));
+                var id = (string)JObject.Parse(reply.Body)["id"];
+                game.Server.Game.Find(id).Budget = 150;
+                PlayerPrefs.SetString("UserID", id);
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => Controller.LobbyTransform.gameObject.activeInHierarchy && LobbyController.Instance.IsLobbyReady, "the lobby");
+                game.CloseAllPopups();
+                game.Tap("SlotItem(Clone)");
+                game.Tap("DownloadNowButton");
+                game.RunUntil(() => !game.IsShown("DownloadableLayer") && !game.IsShown("DownloadingLayer"), "the slot's download");
+                game.CloseAllPopups();
+                game.Tap("SlotItem(Clone)");
+                game.Tap("BetButton1");
+                game.CloseAllPopups();
+
+                game.Tap("SpinButton");
+                game.RunUntil(() => Controller.PaymentSceneController.IsOpened, "the store");
+
+                Assert.False(Slot.SpinController.InSpin);
+                Assert.Equal(150, Controller.GetGold());
+                Assert.Equal(150, game.ServerPlayer.Budget);
+            }
+        }
+
+        /// <summary>A spin the server refuses stops the reels without a win: the last spin's win is not
+        /// shown or paid again, and the no-internet overlay offers to try again.</summary>
+        [Fact]
+        public void ARefusedSpinPaysNothingAndShowsTheOverlay()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                Spin(game, ThreeZeros);
+                game.ServerPlayer.Budget = 0;
+
+                var result = Spin(game, ThreeZeros);
+
+                Assert.Equal(0, result.Win);
+                Assert.Equal(0, Slot.TotalSpinWin);
+                Assert.Empty(Slot.Wins);
+                game.RunUntil(() => game.IsShown("TryAgainButton"), "the no-internet overlay");
+                game.Run(2f);
+                Assert.DoesNotContain("WinText", game.Screen());
+                Assert.DoesNotContain("Line reward", game.Screen());
+            }
+        }
+    }
+}
