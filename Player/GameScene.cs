@@ -155,6 +155,7 @@ namespace Player
             BuildProfile((Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup)popups.Definitions[ContentType.Profile]);
             if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
                 BuildDailyQuest((PopupView)dailyQuest);
+            BuildUnclaimedRewards((UnclaimedRewardsPopup)popups.Definitions[ContentType.UnclaimedRewards]);
             var welcome = (WelcomeOfferPopup)popups.Definitions[ContentType.WelcomeOffer];
             welcome.OfferItems = Enumerable.Range(1, WelcomeOffers).Select(i =>
             {
@@ -230,6 +231,14 @@ namespace Player
             Build.SetField(card, "InProgressGroup", group);
             Build.SetField(card, "ClaimButton", Build.Add<Button>("ClaimButton", Build.Go("ClaimButtonHolder", group.transform).transform));
             return card.gameObject;
+        }
+
+        /// <summary>The unclaimed quest rewards: a list filled with copies of the hidden row (kept out of the
+        /// list, whose rows are told apart by their place in it).</summary>
+        static void BuildUnclaimedRewards(UnclaimedRewardsPopup popup)
+        {
+            popup.ScrollRect = Scroll("ScrollRect", popup.transform);
+            popup.UnclaimedRewardItem = Build.Add<View.Popups.UnclaimedRewards.UnclaimedRewardItem>("UnclaimedRewardItem", popup.transform, false).gameObject;
         }
 
         /// <summary>The rate-us prompt's three screens and their answers.</summary>

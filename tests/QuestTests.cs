@@ -69,6 +69,70 @@ namespace Tests
             }
         }
 
+        /// <summary>The day ends with the daily quests open: they close, the chain is refreshed from the
+        /// server (the day's completed quest left unclaimed goes to the unclaimed rewards), and they open
+        /// again on the new day's quests.</summary>
+        [Fact]
+        public void ARingThatExpiresRefreshes()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    var day = p.QuestChain.ChainProgresses[0];
+                    day.ExpiresOn = DateTime.UtcNow.AddSeconds(60);
+                    day.QuestProgresses[0].TaskProgresses[0].Progress = 10;
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                OpenDailyQuests(game);
+                Assert.Matches(@"QuestText: Spin 10 times in Egypt Slot\.\s+QuestProgressCount: 10 / 10", game.Screen());
+                Assert.Matches(@"TimerText: 00:00:\d\d", game.Screen());
+
+                // The day is over on the server too when the game's count reaches it.
+                player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the daily quests to close", 120);
+                game.RunUntil(() => TestGame.Controller.ActiveUser.UnclaimedQuestRewards.Count == 1, "the refreshed chain");
+                Assert.Equal(2000, TestGame.Controller.ActiveUser.UnclaimedQuestRewards[0].Rewards[0].Amount);
+                Assert.Single(player.UnclaimedRewards);
+
+                game.Run(3f);
+                OpenDailyQuests(game);
+                Assert.Matches(@"QuestText: Spin 10 times in Egypt Slot\.\s+QuestProgressCount: 0 / 10", game.Screen());
+                Assert.Matches(@"TimerText: 23:5\d:\d\d", game.Screen());
+            }
+        }
+
+        /// <summary>The day ends with unclaimed rewards from earlier days: they are offered, and claiming one
+        /// pays it (on the server too) and takes it off the list.</summary>
+        [Fact]
+        public void ClaimAnUnclaimedReward()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    var day = p.QuestChain.ChainProgresses[0];
+                    day.ExpiresOn = DateTime.UtcNow.AddSeconds(60);
+                    p.UnclaimedRewards.Add(day.QuestProgresses[0].Reward);
+                    p.UnclaimedRewards.Add(day.QuestProgresses[2].Reward);
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                OpenDailyQuests(game);
+                player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
+                game.RunUntil(() => game.IsShown("UnclaimedRewardItem(Clone)"), "the unclaimed rewards", 120);
+                game.Run(1f);
+                Assert.Matches(@"AmountText: 2,000 Coins\s+ClaimButton \[button\]\s+UnclaimedRewardItem\(Clone\)\s+AmountText: 50 Status Points", game.Screen());
+
+                game.Tap("UnclaimedRewardItem(Clone)/ClaimButton");
+                game.RunUntil(() => TestGame.Controller.GetGold() == 102000, "the reward's coins");
+                game.Run(1f);
+                Assert.DoesNotContain("2,000 Coins", game.Screen());
+                Assert.Contains("AmountText: 50 Status Points", game.Screen());
+                Assert.Equal(102000, player.Budget);
+                Assert.Single(player.UnclaimedRewards);
+            }
+        }
+
         [Fact]
         public void ClaimAQuestRewardAndAChest()
         {

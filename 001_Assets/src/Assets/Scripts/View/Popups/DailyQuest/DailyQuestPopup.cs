@@ -257,9 +257,11 @@ namespace Assets.Scripts.View.Popups.DailyQuest
 
         /// <summary>
         /// Closes the popup when any chain expires; no check is made against the current chain.
+        /// The close stops the countdown, so the day's end is told here too.
         /// </summary>
         private void OnChainExpired(ChainProgress chainProgress)
         {
+            TimeEnded();
             ClosePopup();
             IsSuccess = true;
         }
