@@ -222,6 +222,10 @@ namespace Assets.Dranolio.PanNavigation
     }
     #region Blur
 
+    private Camera _blurredCamera;
+
+    private int _blurredCameraCullingMask;
+
     /// <summary>
     /// Captures one blurred frame into BackgroundImage. Needs a Blur component on the chosen camera
     /// and an active panel.
@@ -243,6 +247,13 @@ namespace Assets.Dranolio.PanNavigation
       else
       {
         currentCamera = UiCamera;
+      }
+      // Kept with its mask, so HideBlur can give back what the popup took (a disabled camera is no
+      // longer Camera.main).
+      if (_blurredCamera == null)
+      {
+        _blurredCamera = currentCamera;
+        _blurredCameraCullingMask = currentCamera.cullingMask;
       }
       // Blur is on only for this single manual Render, then turned off so normal rendering is not
       // blurred.
@@ -275,6 +286,14 @@ namespace Assets.Dranolio.PanNavigation
     public void HideBlur()
     {
       Log.Write("Hide Blur");
+      if (_blurredCamera == null)
+      {
+        return;
+      }
+
+      _blurredCamera.enabled = true;
+      _blurredCamera.cullingMask = _blurredCameraCullingMask;
+      _blurredCamera = null;
     }
 
     #endregion

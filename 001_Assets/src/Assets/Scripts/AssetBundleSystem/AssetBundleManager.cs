@@ -60,17 +60,15 @@ namespace Assets.Scripts.AssetBundleSystem
         }
 
         /// <summary>
-        /// Reads the manifest out of the manifest bundle at the source address.
+        /// Reads the manifest out of the manifest bundle at the source address. It is read at once,
+        /// not over frames: the server's next answers (log-in, general info) can ask for a bundle's
+        /// hash before a frame has passed.
         /// </summary>
         public static IEnumerator Initialize()
         {
-            var bundleRequest = AssetBundle.LoadFromFileAsync(GetBundleLocation(ManifestBundleName));
-            yield return bundleRequest;
-
-            var manifestRequest = bundleRequest.assetBundle.LoadAssetAsync("AssetBundleManifest", typeof(AssetBundleManifest));
-            yield return manifestRequest;
-
-            AssetBundleManifestObject = manifestRequest.asset as AssetBundleManifest;
+            var bundle = AssetBundle.LoadFromFile(GetBundleLocation(ManifestBundleName));
+            AssetBundleManifestObject = bundle.LoadAsset("AssetBundleManifest", typeof(AssetBundleManifest)) as AssetBundleManifest;
+            yield break;
         }
 
         /// <summary>
