@@ -492,6 +492,10 @@ namespace Player
             var table = game.PayTableController;
             Build.Click(table.LeftButton.gameObject, table.OnLeftButtonClicked);
             Build.Click(table.RightButton.gameObject, table.OnRightButtonClicked);
+            // The pay table's close button closes it through its controller (so it opens again, on page 1).
+            var payTable = (PopupView)Nav.Popup.Definitions[ContentType.PayTable];
+            Build.Click(payTable.PopupCloseButton.gameObject, table.HidePayTable);
+            payTable.PopupCloseButton = null;
 
             var splash = game.SplashController;
             Build.Click(splash.SkipButton, splash.SkipButtonOnClick);

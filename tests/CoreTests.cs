@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Loading;
 using Newtonsoft.Json.Linq;
@@ -209,6 +211,101 @@ namespace Tests
                     game.Tap("PopupCloseButton");
                     game.RunUntil(() => game.Screen().Contains("VipRoomButton [button]"), "the VIP room button back");
                 }
+            }
+        }
+
+        /// <summary>The settings menu: sound and music switched off are kept in PlayerPrefs, so the next
+        /// start has them off (toggles and sources).</summary>
+        [Fact]
+        public void SoundAndMusicSwitchedOffStayOffAtTheNextStart()
+        {
+            var prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
+            try
+            {
+                foreach (var start in new[] { 1, 2 })
+                    using (var game = new TestGame())
+                    {
+                        UnityHost.PrefsPath = prefs;
+                        KnownPlayer(game);
+                        IntoLobby(game);
+                        game.Tap("MenuButton");
+                        if (start == 1)
+                        {
+                            Assert.Contains("SoundToggle [toggle on]", game.Screen());
+                            game.Tap("SoundToggle");
+                            game.Tap("MusicToggle");
+                            continue;
+                        }
+                        var screen = game.Screen();
+                        Assert.Contains("SoundToggle [toggle off]", screen);
+                        Assert.Contains("MusicToggle [toggle off]", screen);
+                        Assert.True(AudioController.Instance.LobbyBackgroundAudioSource.mute);
+                        Assert.True(AudioController.Instance.GeneralButtonAudioSource.mute);
+                    }
+            }
+            finally
+            {
+                File.Delete(prefs);
+            }
+        }
+
+        /// <summary>The pay table from the slot's menu pages through the symbols' pays, the special
+        /// symbols and the last page; closed, it opens again on its first page.</summary>
+        [Fact]
+        public void ThePayTablePagesThroughAndOpensAgainOnItsFirstPage()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.Tap("MenuButton");
+                game.Tap("PayTableButton");
+                game.RunUntil(() => game.IsShown("PayTableController/Page1"), "the pay table");
+                // The deck's symbol 6 pays 20, 60 and 250 for three, four and five.
+                Assert.Contains("Pays5: 5. 250", game.Screen());
+
+                game.Tap("RightButton");
+                Assert.Contains("Wild (art Symbol9)", game.Screen());
+                game.Tap("RightButton");
+                Assert.True(game.IsShown("PayTableController/Page3"));
+                Assert.DoesNotContain("RightButton [button]", game.Screen());
+
+                game.Tap("PopupCloseButton");
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the pay table to close");
+                game.Tap("MenuButton");
+                game.Tap("PayTableButton");
+                game.RunUntil(() => game.IsShown("PayTableController/Page1"), "the pay table again");
+            }
+        }
+
+        /// <summary>Popups registered together open one at a time, stacked ones before queued ones, each
+        /// after the one before has closed; one closed under its other name (VogoRapor) closes. While a
+        /// popup shows, its blur hides layer 10 from the camera; once they are all closed the camera
+        /// draws every layer again.</summary>
+        [Fact]
+        public void PopupsOpenOneAtATimeInOrderAndTheBlurGoesWithThem()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                var opened = new System.Collections.Generic.List<ContentType>();
+                Nav.Popup.Opened += opened.Add;
+                Nav.Popup.Register(new NavParams(ContentType.VIP, NavigationType.Queue));
+                Nav.Popup.Register(new NavParams(ContentType.PiggyBank, NavigationType.Queue));
+                Nav.Popup.Register(new NavParams(ContentType.VogoRapor, NavigationType.Page));
+
+                game.RunUntil(() => opened.Count == 1, "the first popup");
+                Assert.Equal(ContentType.RateUs, opened[0]);
+                Assert.False(game.IsShown("VIPPopup") || game.IsShown("PiggyPopup"));
+                Assert.Equal(0, Camera.main.cullingMask & 1 << 10);
+                Nav.Popup.Close(ContentType.VogoRapor);
+                game.RunUntil(() => opened.Count == 2, "the next popup");
+                // (The lobby's own offers may come in between.)
+                game.CloseAllPopups();
+
+                Assert.Equal(new[] { ContentType.RateUs, ContentType.VIP, ContentType.PiggyBank },
+                    opened.Where(t => t == ContentType.RateUs || t == ContentType.VIP || t == ContentType.PiggyBank));
+                Assert.Equal(-1, Camera.main.cullingMask);
             }
         }
     }
