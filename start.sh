@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the game server stand-in and the Player together: type the Player's commands (tap NAME, type NAME
 # TEXT, wait SECONDS, screen, quit); quitting ends both. The game's log goes to player.log, the server's to
-# server.log; PlayerPrefs stay in playerprefs.json, so the next start logs the same player in.
+# server.log; PlayerPrefs stay in playerprefs.json (the server starts afresh, so a stored player unknown to it
+# is registered anew).
 # Options are passed to the Player (--prefs PATH, --log PATH); PORT picks the server's port (3000).
 set -e
 cd "$(dirname "$0")"
