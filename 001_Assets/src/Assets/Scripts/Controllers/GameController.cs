@@ -282,14 +282,6 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         private void Login()
         {
-            // The log-in leads to the lobby's first download, which reads the bundles' manifest
-            // that AssetBundleController.Init loads: it waits until the manifest is there.
-            if (Assets.Scripts.AssetBundleSystem.AssetBundleManager.AssetBundleManifestObject == null)
-            {
-                DoAfterFixedUpdate(Login);
-                return;
-            }
-
             var userId = PlayerPrefs.GetString(UserIdKey, string.Empty);
             if (string.IsNullOrEmpty(userId))
             {
