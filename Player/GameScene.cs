@@ -343,6 +343,11 @@ namespace Player
             splash.FreeSpinSplash = Splash("FreeSpinSplash");
             splash.JackpotSplash = Splash("JackpotSplash");
             splash.WinSplashCoin = Build.Go("WinSplashCoin", splash.transform, false).transform;
+            // The counts are drawn on their splashes, so they go when the splash does.
+            splash.WinSplashCoinTextMeshPro = Build.Add<TMPro.TextMeshProUGUI>("WinSplashCoinTextMeshPro", splash.WinSplashCoin);
+            splash.FreeSpinText = Build.Add<Text>("FreeSpinText", splash.FreeSpinSplash);
+            splash.FreeSpinEndText = Build.Add<Text>("FreeSpinEndText", splash.FreeSpinEndSplash);
+            splash.BonusGameEndText = Build.Add<Text>("BonusGameEndText", splash.BonusGameEndSplash);
             splash.SplashBackground = Build.Go("SplashBackground", splash.transform, false).transform;
             splash.SkipButton = Build.Go("SkipButton", splash.transform, false);
             splash.CoreSkipButton = Build.Go("CoreSkipButton", splash.transform, false);

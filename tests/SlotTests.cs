@@ -231,6 +231,7 @@ namespace Tests
 
                 game.Tap("GambleButton");
                 WaitForText(game, "DoubleWinText: 30");
+                Assert.False(Controller.BottomPanelController.SpinButton.interactable);
                 game.Server.Game.Random = new System.Random(5);
                 var draws = new System.Random(5);
                 game.Tap(draws.Next(2) == 0 ? "RedButton" : "BlackButton");
@@ -238,6 +239,7 @@ namespace Tests
                 game.Tap(draws.Next(2) == 0 ? "BlackButton" : "RedButton");
                 game.RunUntil(() => !Controller.DoubleGame.gameObject.activeSelf, "the gamble's end");
 
+                Assert.True(Controller.BottomPanelController.SpinButton.interactable);
                 Assert.Equal(0, Slot.TotalSpinWin);
                 Assert.Equal(budget - 15, Controller.GetGold());
                 Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());

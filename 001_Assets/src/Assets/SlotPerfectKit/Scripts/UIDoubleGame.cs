@@ -77,6 +77,8 @@ namespace Assets.SlotPerfectKit.Scripts
             _inRequest = false;
 
             gameObject.SetActive(true);
+            // The slot waits while the gamble is open: its buttons are off until the gamble ends.
+            GameController.Instance.CurrentSceneSlotGame.ButtonEnable(false);
             CardText.text = string.Empty;
             UpdateTexts();
             SetButtonsInteractable(true);
@@ -148,6 +150,7 @@ namespace Assets.SlotPerfectKit.Scripts
         private void End()
         {
             SetButtonsInteractable(false);
+            GameController.Instance.CurrentSceneSlotGame.ButtonEnable(true);
             GameController.Instance.CurrentSceneSlotGame.OnDoubleGameEnd(_stake - _startWin);
 
             if (DoubleGameTookWin != null) DoubleGameTookWin(_startWin, _stake, _round);
