@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
@@ -171,11 +172,11 @@ namespace Tests
         /// <summary>Scatters and Bonuses count anywhere on an active line, not only in a run: the most
         /// Scatters on one line give Scatter.reward[count - 1] free spins, three Bonuses the bonus game.</summary>
         [Theory]
-        [InlineData(new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 }, 5, false)]    // Scatters on reels 1, 3, 5 of the middle line
-        [InlineData(new[] { 1, 8, 2, 2, 8, 3, 3, 0, 4, 4, 8, 5, 5, 8, 1 }, 10, false)]   // four on it
+        [InlineData(new[] { 1, 8, 2, 2, 8, 3, 3, 0, 4, 4, 8, 5, 5, 8, 1 }, 10, false)]   // four Scatters on the middle line
         [InlineData(new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // two
         [InlineData(new[] { 8, 0, 2, 2, 3, 8, 8, 0, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // three Scatters, but on no one line
-        [InlineData(new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 }, 0, true)]     // Bonuses on reels 1, 3, 5
+        [InlineData(new[] { 7, 1, 2, 2, 0, 3, 7, 0, 4, 7, 5, 6, 5, 6, 1 }, 0, true)]     // Bonuses on reels 1, 3, 4 of the top line
+        [InlineData(new[] { 7, 0, 2, 2, 3, 7, 7, 0, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // three Bonuses, but on no one line
         public void ScattersAndBonusesCountAnywhereOnALine(int[] deck, int freeSpins, bool bonusGame)
         {
             using (var game = new TestGame())
@@ -201,17 +202,22 @@ namespace Tests
             {
                 game.SkipWheelIntoFirstSlot();
                 var budget = Controller.GetGold();
+                // The server draws the prize of each step (bonusRewards 2/5/10, 5/10/20, 10/20/50).
+                game.Server.Game.Random = new System.Random(3);
+                var draws = new System.Random(3);
+                var prizes = new[] { new[] { 2, 5, 10 }, new[] { 5, 10, 20 }, new[] { 10, 20, 50 } }.Select(step => step[draws.Next(3)]).ToArray();
 
                 Spin(game, new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 });
                 for (var step = 1; step <= 3; step++)
                 {
                     WaitForText(game, "StepText: Pick " + step + "/3");
                     game.Tap("Pick" + step);
+                    Assert.Equal((prizes[step - 1] * 5).ToString("n0"), Player.Commands.Find("Pick" + step + "/Prize").GetComponent<UnityEngine.UI.Text>().text);
                 }
                 game.RunUntil(() => !Slot.InBonusGame && Controller.BottomPanelController.gameObject.activeSelf, "the bonus game's end");
 
-                var won = Slot.BonusGameWin * 5;
-                Assert.InRange(Slot.BonusGameWin, 2 + 5 + 10, 10 + 20 + 50);
+                var won = prizes.Sum() * 5L;
+                Assert.Equal(prizes.Sum(), Slot.BonusGameWin);
                 Assert.Equal(budget - 100 + won, Controller.GetGold());
                 Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
                 WaitForText(game, "WinText: " + won.ToString("n0"));
