@@ -111,11 +111,17 @@ namespace GameServer
         }
 
         /// <summary>
-        /// No request fields: the latest jackpot wins, newest last.
+        /// No request fields: the latest jackpot wins, newest last. The client queues every item
+        /// it is sent, so a player (by the userId header) is sent each item once: those added
+        /// since its last ask.
         /// </summary>
-        private Reply NewsFeed()
+        private Reply NewsFeed(Request r)
         {
-            return Reply.Lit(new NewsFeedDataListDTO { newsFeedItems = _newsFeed.ToArray() });
+            var p = Find(r.UserId);
+            var items = _newsFeed.Where(n => p == null || n.newsFeedDate > p.NewsFeedSeen).ToArray();
+            if (p != null && items.Length > 0)
+                p.NewsFeedSeen = items[items.Length - 1].newsFeedDate;
+            return Reply.Lit(new NewsFeedDataListDTO { newsFeedItems = items });
         }
     }
 }

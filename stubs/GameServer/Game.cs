@@ -62,7 +62,7 @@ namespace GameServer
                 { "/leaderboard/addUserLeaderboard", WithPlayer((r, p) => Reply.Ok()) },
                 { "/getLbPrize", WithPlayer(GetLbPrize) },
                 { "/claimLBPrize", WithPlayer(ClaimLbPrize) },
-                { "/newsFeed/getNewsFeed", r => NewsFeed() },
+                { "/newsFeed/getNewsFeed", NewsFeed },
 
                 { "/purchasePiggyBank", WithPlayer(PurchasePiggyBank) },
                 { "/payment/purchase", WithPlayer(Purchase) },

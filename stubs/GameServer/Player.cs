@@ -40,6 +40,11 @@ namespace GameServer
         public long LosingSpins;
         public Dictionary<int, long> SpinsBySlot = new Dictionary<int, long>();
 
+        /// <summary>
+        /// Date of the newest news-feed item sent to this player.
+        /// </summary>
+        public DateTime NewsFeedSeen = DateTime.MinValue;
+
         public long LeaderboardScore;
         public long LbPrize;
 

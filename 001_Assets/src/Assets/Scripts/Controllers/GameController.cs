@@ -355,6 +355,9 @@ namespace Assets.Scripts.Controllers
             SetUserData(response.DataAsText);
             if (RegisterSucceded != null)
                 RegisterSucceded(ActiveUser.UserID);
+            // The new player is logged in as well.
+            if (LoginSucceded != null)
+                LoginSucceded(ActiveUser.UserID);
             OpenLobby();
         }
 
