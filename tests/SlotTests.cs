@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
 using BE;
@@ -48,7 +47,10 @@ namespace Tests
             return result;
         }
 
-        static void WaitForText(TestGame game, string line) => game.RunUntil(() => game.Screen().Contains(line), "\"" + line + "\"");
+        /// <summary>The lines the screen shows, unindented.</summary>
+        static string[] Lines(TestGame game) => game.Screen().Split('\n').Select(l => l.Trim()).ToArray();
+
+        static void WaitForText(TestGame game, string line) => game.RunUntil(() => Lines(game).Contains(line), "\"" + line + "\"");
 
         /// <summary>The first slot opens with the most lines and bet that five spins of the budget afford,
         /// and its jackpot popup offers the bets that qualify for the jackpot; a choice sets them.</summary>
@@ -59,13 +61,13 @@ namespace Tests
             {
                 game.Tap("WofController/SkipButton");
                 game.RunUntil(() => game.IsShown("BetButton1"), "the jackpot popup");
-                var screen = game.Screen();
+                var screen = Lines(game);
                 foreach (var line in new[] { "LineText: 20", "BetText: 5", "TotalBetText: 100", "BetText: 5,000", "BetText: 1,000", "BetText: 20" })
                     Assert.Contains(line, screen);
 
                 game.Tap("BetButton2");
 
-                screen = game.Screen();
+                screen = Lines(game);
                 Assert.Contains("LineText: 20", screen);
                 Assert.Contains("BetText: 50", screen);
                 Assert.Contains("TotalBetText: 1K", screen);
@@ -118,7 +120,7 @@ namespace Tests
                 WaitForText(game, "LineText: 1");
                 game.Tap("RedBetButton");
                 WaitForText(game, "BetText: 2");
-                Assert.Contains("TotalBetText: 2", game.Screen());
+                Assert.Contains("TotalBetText: 2", Lines(game));
 
                 game.Tap("MaxBetButton");
                 WaitForText(game, "TotalBetText: 5K");
@@ -133,7 +135,7 @@ namespace Tests
                 game.RunUntil(() => Controller.CurrentSceneSlotGame != null && Slot != null && Slot.RealLine > 0, "the slot again");
                 game.CloseAllPopups();
 
-                var screen = game.Screen();
+                var screen = Lines(game);
                 Assert.Contains("LineText: 20", screen);
                 Assert.Contains("BetText: 2", screen);
                 Assert.Contains("TotalBetText: 40", screen);
@@ -266,7 +268,7 @@ namespace Tests
                 Spin(game, NoWin);
                 Spin(game, NoWin);
                 game.RunUntil(() => game.IsShown("LevelUpPopup/CollectButton"), "the level-up popup");
-                var screen = game.Screen();
+                var screen = Lines(game);
                 Assert.Contains("LevelUpText: 2", screen);
                 Assert.Contains("CoinAmountText: 1,000", screen);
                 Assert.Contains("MaxBetText: 10", screen);
