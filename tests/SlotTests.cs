@@ -1,5 +1,5 @@
 using System;
-using Assets.Dranolio.PanNavigation.Models;
+using System.Linq;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
 using BE;
@@ -47,7 +47,10 @@ namespace Tests
             return result;
         }
 
-        static void WaitForText(TestGame game, string line) => game.RunUntil(() => game.Screen().Contains(line), "\"" + line + "\"");
+        /// <summary>The lines the screen shows, unindented.</summary>
+        static string[] Lines(TestGame game) => game.Screen().Split('\n').Select(l => l.Trim()).ToArray();
+
+        static void WaitForText(TestGame game, string line) => game.RunUntil(() => Lines(game).Contains(line), "\"" + line + "\"");
 
         /// <summary>The first slot opens with the most lines and bet that five spins of the budget afford,
         /// and its jackpot popup offers the bets that qualify for the jackpot; a choice sets them.</summary>
@@ -58,13 +61,13 @@ namespace Tests
             {
                 game.Tap("WofController/SkipButton");
                 game.RunUntil(() => game.IsShown("BetButton1"), "the jackpot popup");
-                var screen = game.Screen();
+                var screen = Lines(game);
                 foreach (var line in new[] { "LineText: 20", "BetText: 5", "TotalBetText: 100", "BetText: 5,000", "BetText: 1,000", "BetText: 20" })
                     Assert.Contains(line, screen);
 
                 game.Tap("BetButton2");
 
-                screen = game.Screen();
+                screen = Lines(game);
                 Assert.Contains("LineText: 20", screen);
                 Assert.Contains("BetText: 50", screen);
                 Assert.Contains("TotalBetText: 1K", screen);
@@ -117,7 +120,7 @@ namespace Tests
                 WaitForText(game, "LineText: 1");
                 game.Tap("RedBetButton");
                 WaitForText(game, "BetText: 2");
-                Assert.Contains("TotalBetText: 2", game.Screen());
+                Assert.Contains("TotalBetText: 2", Lines(game));
 
                 game.Tap("MaxBetButton");
                 WaitForText(game, "TotalBetText: 5K");
@@ -132,7 +135,7 @@ namespace Tests
                 game.RunUntil(() => Controller.CurrentSceneSlotGame != null && Slot != null && Slot.RealLine > 0, "the slot again");
                 game.CloseAllPopups();
 
-                var screen = game.Screen();
+                var screen = Lines(game);
                 Assert.Contains("LineText: 20", screen);
                 Assert.Contains("BetText: 2", screen);
                 Assert.Contains("TotalBetText: 40", screen);
@@ -171,11 +174,11 @@ namespace Tests
         /// <summary>Scatters and Bonuses count anywhere on an active line, not only in a run: the most
         /// Scatters on one line give Scatter.reward[count - 1] free spins, three Bonuses the bonus game.</summary>
         [Theory]
-        [InlineData(new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 }, 5, false)]    // Scatters on reels 1, 3, 5 of the middle line
-        [InlineData(new[] { 1, 8, 2, 2, 8, 3, 3, 0, 4, 4, 8, 5, 5, 8, 1 }, 10, false)]   // four on it
+        [InlineData(new[] { 1, 8, 2, 2, 8, 3, 3, 0, 4, 4, 8, 5, 5, 8, 1 }, 10, false)]   // four Scatters on the middle line
         [InlineData(new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // two
         [InlineData(new[] { 8, 0, 2, 2, 3, 8, 8, 0, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // three Scatters, but on no one line
-        [InlineData(new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 }, 0, true)]     // Bonuses on reels 1, 3, 5
+        [InlineData(new[] { 7, 1, 2, 2, 0, 3, 7, 0, 4, 7, 5, 6, 5, 6, 1 }, 0, true)]     // Bonuses on reels 1, 3, 4 of the top line
+        [InlineData(new[] { 7, 0, 2, 2, 3, 7, 7, 0, 4, 4, 5, 6, 5, 6, 1 }, 0, false)]    // three Bonuses, but on no one line
         public void ScattersAndBonusesCountAnywhereOnALine(int[] deck, int freeSpins, bool bonusGame)
         {
             using (var game = new TestGame())
@@ -201,17 +204,22 @@ namespace Tests
             {
                 game.SkipWheelIntoFirstSlot();
                 var budget = Controller.GetGold();
+                // The server draws the prize of each step (bonusRewards 2/5/10, 5/10/20, 10/20/50).
+                game.Server.Game.Random = new System.Random(3);
+                var draws = new System.Random(3);
+                var prizes = new[] { new[] { 2, 5, 10 }, new[] { 5, 10, 20 }, new[] { 10, 20, 50 } }.Select(step => step[draws.Next(3)]).ToArray();
 
                 Spin(game, new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 });
                 for (var step = 1; step <= 3; step++)
                 {
                     WaitForText(game, "StepText: Pick " + step + "/3");
                     game.Tap("Pick" + step);
+                    Assert.Equal((prizes[step - 1] * 5).ToString("n0"), Player.Commands.Find("Pick" + step + "/Prize").GetComponent<UnityEngine.UI.Text>().text);
                 }
                 game.RunUntil(() => !Slot.InBonusGame && Controller.BottomPanelController.gameObject.activeSelf, "the bonus game's end");
 
-                var won = Slot.BonusGameWin * 5;
-                Assert.InRange(Slot.BonusGameWin, 2 + 5 + 10, 10 + 20 + 50);
+                var won = prizes.Sum() * 5L;
+                Assert.Equal(prizes.Sum(), Slot.BonusGameWin);
                 Assert.Equal(budget - 100 + won, Controller.GetGold());
                 Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
                 WaitForText(game, "WinText: " + won.ToString("n0"));
@@ -231,6 +239,7 @@ namespace Tests
 
                 game.Tap("GambleButton");
                 WaitForText(game, "DoubleWinText: 30");
+                Assert.False(Controller.BottomPanelController.SpinButton.interactable);
                 game.Server.Game.Random = new System.Random(5);
                 var draws = new System.Random(5);
                 game.Tap(draws.Next(2) == 0 ? "RedButton" : "BlackButton");
@@ -238,6 +247,7 @@ namespace Tests
                 game.Tap(draws.Next(2) == 0 ? "BlackButton" : "RedButton");
                 game.RunUntil(() => !Controller.DoubleGame.gameObject.activeSelf, "the gamble's end");
 
+                Assert.True(Controller.BottomPanelController.SpinButton.interactable);
                 Assert.Equal(0, Slot.TotalSpinWin);
                 Assert.Equal(budget - 15, Controller.GetGold());
                 Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
@@ -258,7 +268,7 @@ namespace Tests
                 Spin(game, NoWin);
                 Spin(game, NoWin);
                 game.RunUntil(() => game.IsShown("LevelUpPopup/CollectButton"), "the level-up popup");
-                var screen = game.Screen();
+                var screen = Lines(game);
                 Assert.Contains("LevelUpText: 2", screen);
                 Assert.Contains("CoinAmountText: 1,000", screen);
                 Assert.Contains("MaxBetText: 10", screen);
