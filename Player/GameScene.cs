@@ -154,11 +154,31 @@ namespace Player
             }
 
             BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
+            // The slot's lobby art on the download and unlock popups (its material is set on the renderer beside it).
+            var downloadRequired = (DownloadRequiredPopup)popups.Definitions[ContentType.DownloadRequired];
+            downloadRequired.SlotUnlockedSkeletonAnimation = Build.Art("SlotUnlockedSkeletonAnimation", downloadRequired.transform);
+            var slotUnlock = (SlotMachineUnlockPopup)popups.Definitions[ContentType.SlotMachineUnlock];
+            slotUnlock.SlotUnlockedSkeletonAnimation = Build.Art("SlotUnlockedSkeletonAnimation", slotUnlock.transform);
+            // The jackpot popup's four bet choices, each with its amount, told apart by their ids.
+            var jackpot = (JackpotPopup)popups.Definitions[ContentType.Jackpot];
+            var betButtons = Enumerable.Range(1, 4).Select(i =>
+            {
+                var bet = Build.Add<JackpotPopup_BetButton>("BetButton" + i, jackpot.transform);
+                bet.ButtonID = i;
+                bet.BetText = Build.Add<Text>("BetText", bet.transform);
+                Build.Click(bet.gameObject, bet.BetButtonClick);
+                return bet;
+            }).ToArray();
+            jackpot.BetButton1 = betButtons[0];
+            jackpot.BetButton2 = betButtons[1];
+            jackpot.BetButton3 = betButtons[2];
+            jackpot.BetButton4 = betButtons[3];
             BuildRateUs((Assets.Scripts.View.Popups.RateUs.RateUsPopup)popups.Definitions[ContentType.RateUs]);
             BuildProfile((Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup)popups.Definitions[ContentType.Profile]);
             BuildLeaderboard((View.Popups.Leaderboard.LeaderboardPopup)popups.Definitions[ContentType.LeaderboardOverride]);
             if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
                 BuildDailyQuest((PopupView)dailyQuest);
+            BuildUnclaimedRewards((UnclaimedRewardsPopup)popups.Definitions[ContentType.UnclaimedRewards]);
             var welcome = (WelcomeOfferPopup)popups.Definitions[ContentType.WelcomeOffer];
             welcome.OfferItems = Enumerable.Range(1, WelcomeOffers).Select(i =>
             {
@@ -222,19 +242,47 @@ namespace Player
                 // The day's texts are drawn with an outline.
                 foreach (var text in new[] { "NumberText", "DayText" })
                     if (day != null)
-                        Build.SetField(day, text, Build.Add<BetterOutline>(text, day.transform).gameObject.AddComponent<Text>());
+                    {
+                        var label = Build.Add<BetterOutline>(text, day.transform).gameObject.AddComponent<Text>();
+                        label.text = text == "DayText" ? "DAY" : i.ToString();
+                        Build.SetField(day, text, label);
+                    }
                 return day;
             }).ToList();
             if (days.All(d => d != null))
                 Build.SetList(popup, "DayList", days);
-            Build.SetList(popup, "ChestList", Enumerable.Range(1, QuestDays / 2).Select(i => Build.Add<QuestChestController>("Chest" + i, popup.transform)));
-            // A quest card; its claim button sits in a holder in the progress group (an unfinished quest
-            // moves the holder out of the group).
-            var card = Build.AddNamed(Build.Go("QuestItem", popup.transform, false), "QuestItem");
+            // A chest's closed and open art fade by their Images.
+            Build.SetList(popup, "ChestList", Enumerable.Range(1, QuestDays / 2).Select(i =>
+            {
+                var chest = Build.Add<QuestChestController>("Chest" + i, popup.transform);
+                chest.ChestClosed = Build.Add<Image>("ChestClosed", chest.transform).gameObject;
+                chest.ChestOpen = Build.Add<Image>("ChestOpen", chest.transform).gameObject;
+                return chest;
+            }));
+            // The three marks of today's quests, filled as each is completed.
+            Build.SetList(popup, "QuestCompletedButtonList", Enumerable.Range(1, 3).Select(i => Build.Add<Image>("QuestCompletedButton" + i, popup.transform)));
+            // The quest card is a prefab asset the list is filled with.
+            UnityHost.RegisterPrefab("QuestItem", BuildQuestItem);
+            Build.SetField(popup, "QuestItemPrefab", Resources.Load("QuestItem"));
+        }
+
+        /// <summary>A quest card; its claim button sits in a holder in the progress group (an unfinished quest
+        /// moves the holder out of the group).</summary>
+        static GameObject BuildQuestItem()
+        {
+            var card = Build.AddNamed(Build.Go("QuestItem"), "QuestItem");
             var group = Build.Add<VerticalLayoutGroup>("InProgressGroup", card.transform);
             Build.SetField(card, "InProgressGroup", group);
             Build.SetField(card, "ClaimButton", Build.Add<Button>("ClaimButton", Build.Go("ClaimButtonHolder", group.transform).transform));
-            Build.SetField(popup, "QuestItemPrefab", card.gameObject);
+            return card.gameObject;
+        }
+
+        /// <summary>The unclaimed quest rewards: a list filled with copies of the hidden row (kept out of the
+        /// list, whose rows are told apart by their place in it).</summary>
+        static void BuildUnclaimedRewards(UnclaimedRewardsPopup popup)
+        {
+            popup.ScrollRect = Scroll("ScrollRect", popup.transform);
+            popup.UnclaimedRewardItem = Build.Add<View.Popups.UnclaimedRewards.UnclaimedRewardItem>("UnclaimedRewardItem", popup.transform, false).gameObject;
         }
 
         /// <summary>The rate-us prompt's three screens and their answers.</summary>
@@ -319,6 +367,13 @@ namespace Player
                 return new DailyQuestProgressNotification.NotificationParentage { Parent = place.GetComponent<RectTransform>() };
             }
             var notification = Build.Add<DailyQuestProgressNotification>("DailyQuestProgressNotification", game.transform);
+            // A progress notice and a completed one, each with its own texts.
+            notification.InProgress = Build.Go("InProgress", notification.transform);
+            notification.ProgressDesc = Build.Add<Text>("ProgressDesc", notification.InProgress.transform);
+            notification.ProgressCount = Build.Add<Text>("ProgressCount", notification.InProgress.transform);
+            notification.ProgressSlider = Build.Add<Slider>("ProgressSlider", notification.InProgress.transform);
+            notification.Completed = Build.Go("Completed", notification.transform, false);
+            notification.CompletedDesc = Build.Add<Text>("CompletedDesc", notification.Completed.transform);
             Build.SetField(notification, "_notificationParents", new[]
             {
                 Parent("LobbyNotificationParent", game.LobbyTransform),
@@ -350,6 +405,11 @@ namespace Player
             splash.FreeSpinSplash = Splash("FreeSpinSplash");
             splash.JackpotSplash = Splash("JackpotSplash");
             splash.WinSplashCoin = Build.Go("WinSplashCoin", splash.transform, false).transform;
+            // The counts are drawn on their splashes, so they go when the splash does.
+            splash.WinSplashCoinTextMeshPro = Build.Add<TMPro.TextMeshProUGUI>("WinSplashCoinTextMeshPro", splash.WinSplashCoin);
+            splash.FreeSpinText = Build.Add<Text>("FreeSpinText", splash.FreeSpinSplash);
+            splash.FreeSpinEndText = Build.Add<Text>("FreeSpinEndText", splash.FreeSpinEndSplash);
+            splash.BonusGameEndText = Build.Add<Text>("BonusGameEndText", splash.BonusGameEndSplash);
             splash.SplashBackground = Build.Go("SplashBackground", splash.transform, false).transform;
             splash.SkipButton = Build.Go("SkipButton", splash.transform, false);
             splash.CoreSkipButton = Build.Go("CoreSkipButton", splash.transform, false);
@@ -486,6 +546,9 @@ namespace Player
             // A UI button is drawn by its Image.
             foreach (var button in game.GetComponentsInChildren<Button>(true))
                 Build.Get<Image>(button.gameObject);
+            // Spine art is drawn by its MeshRenderer (the hidden popups' art too, set before they show).
+            foreach (var art in game.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(true))
+                Build.Get<MeshRenderer>(art.gameObject);
 
             var top = game.TopPanelController;
             Build.Click(top.MenuButton, top.OnMenuClicked);
@@ -517,12 +580,21 @@ namespace Player
             var table = game.PayTableController;
             Build.Click(table.LeftButton.gameObject, table.OnLeftButtonClicked);
             Build.Click(table.RightButton.gameObject, table.OnRightButtonClicked);
+            // The pay table's close button closes it through its controller (so it opens again, on page 1).
+            var payTable = (PopupView)Nav.Popup.Definitions[ContentType.PayTable];
+            Build.Click(payTable.PopupCloseButton.gameObject, table.HidePayTable);
+            payTable.PopupCloseButton = null;
 
             var splash = game.SplashController;
             Build.Click(splash.SkipButton, splash.SkipButtonOnClick);
             Build.Click(splash.CoreSkipButton, splash.SkipButtonOnClick);
 
             WirePopups(Nav.Popup);
+
+            // The daily quests' bonus row is made by the popup when a day has no bonus quest.
+            var quests = (Assets.Scripts.View.Popups.DailyQuest.DailyQuestPopup)Nav.Popup.Definitions[ContentType.DailyQuest];
+            UnityEngine.Object.Destroy(quests.BonusQuestItem.gameObject);
+            quests.BonusQuestItem = null;
 
             foreach (var bar in new[] { game.JackpotController.JackpotInGame, game.JackpotController.JackpotLobbyBar, game.JackpotController.JackpotWofBar })
                 Build.Click(bar.JackpotPanelToggleButton.gameObject, bar.JackpotPanelToggle);
@@ -535,6 +607,8 @@ namespace Player
 
             var download = View<DownloadRequiredPopup>(ContentType.DownloadRequired);
             Build.Click(download, "DownloadNowButton", download.OnDownloadNowButton);
+            // The slot's art is drawn by its MeshRenderer.
+            Build.Get<MeshRenderer>(download.SlotUnlockedSkeletonAnimation.gameObject);
             var extraSpin = View<ExtraSpinPopup>(ContentType.ExtraSpin);
             Build.Click(extraSpin, "BuyButton", extraSpin.BuyExtraSpinButton);
             var facebook = View<Assets.Scripts.View.Popups.FacebookOverride.FacebookOverridePopup>(ContentType.FacebookOverride);
@@ -547,8 +621,10 @@ namespace Player
             var piggy = View<PiggyPopup>(ContentType.PiggyBank);
             Build.Click(piggy.BuyButton.gameObject, piggy.BreakPiggy);
             var unlock = View<SlotMachineUnlockPopup>(ContentType.SlotMachineUnlock);
-            Build.Click(unlock, "GotoLobbyButton", unlock.GotoLobbyButtonClick);
-            Build.Click(unlock, "CloseButton", unlock.CloseButtonClick);
+            // In a slot: OK goes to the lobby, Later closes; in the lobby the back button closes.
+            Build.Click(unlock, "OKButton", unlock.GotoLobbyButtonClick);
+            Build.Click(unlock, "LaterButton", unlock.CloseButtonClick);
+            Build.Click(unlock, "BackButton", unlock.CloseButtonClick);
             var deal = View<SpecialDealPopup>(ContentType.SpecialDeal);
             Build.Click(deal, "BuyButton", deal.BuyButtonClick);
             var support = View<SupportRegistrationPopup>(ContentType.SendEmailForm);

@@ -83,11 +83,8 @@ namespace Tests
             {
                 game.SkipWheelIntoFirstSlot();
                 // The middle row pays three of symbol 0.
-                game.Server.Game.Decks.Enqueue(new[] { 1, 0, 2, 2, 0, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1 });
-                var slot = Game.CurrentSlotGame;
-                game.Tap("SpinButton");
-                game.RunUntil(() => slot.InResult && !slot.SpinController.InSpin, "the spin's result");
-                var won = slot.TotalSpinWin.ToString("N0");
+                game.Spin(1, 0, 2, 2, 0, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1);
+                var won = Game.CurrentSlotGame.TotalSpinWin.ToString("N0");
                 LobbyWithoutOffers(game);
 
                 game.Tap("LeaderboardButton");
@@ -104,10 +101,7 @@ namespace Tests
         {
             using (var game = new TestGame())
             {
-                var id = Register(game);
-                var player = game.Server.Game.Find(id);
-                player.LbPrize = 25000;
-                PlayerPrefs.SetString("UserID", id);
+                var player = game.KnownPlayer(p => p.LbPrize = 25000);
 
                 game.Tap("WofController/SkipButton");
                 // The lobby's first offer may come up before the prize: the player closes it.

@@ -105,9 +105,7 @@ namespace Tests
             using (var game = new TestGame())
             {
                 game.SkipWheelIntoFirstSlot();
-                var slot = Game.CurrentSlotGame;
-                game.Tap("SpinButton");
-                game.RunUntil(() => slot.InResult && !slot.SpinController.InSpin, "the spin's result");
+                game.Spin(1, 0, 2, 2, 0, 3, 3, 0, 4, 4, 5, 6, 5, 6, 1);
                 var piggy = Game.ActiveUser.PiggyBank;
                 Assert.True(piggy > 0);
                 Assert.Equal(piggy, game.ServerPlayer.PiggyBank);

@@ -62,7 +62,7 @@ namespace GameServer
                 { "/leaderboard/addUserLeaderboard", WithPlayer((r, p) => Reply.Ok()) },
                 { "/getLbPrize", WithPlayer(GetLbPrize) },
                 { "/claimLBPrize", WithPlayer(ClaimLbPrize) },
-                { "/newsFeed/getNewsFeed", r => NewsFeed() },
+                { "/newsFeed/getNewsFeed", NewsFeed },
 
                 { "/purchasePiggyBank", WithPlayer(PurchasePiggyBank) },
                 { "/payment/purchase", WithPlayer(Purchase) },
@@ -70,6 +70,14 @@ namespace GameServer
                 { "/getPurchaseEffect", WithPlayer(GetPurchaseEffect) },
                 { "/account/claimSubscriptionReward", WithPlayer(ClaimSubscriptionReward) },
             };
+        }
+
+        /// <summary>
+        /// The game it serves (a test may change it before the client asks).
+        /// </summary>
+        public GameData Data
+        {
+            get { return _data; }
         }
 
         /// <summary>
