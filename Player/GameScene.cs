@@ -430,6 +430,8 @@ namespace Player
             wof.TapsController = Build.Add<Wof_TapsController>("TapsController", wof.transform, false);
             wof.CollectRewardsController = Build.Add<Wof_CollectRewardsController>("CollectRewardsController", wof.transform);
             wof.CollectRewardsController.CollectButton = Build.Click(Build.Go("CollectButton", wof.CollectRewardsController.transform), wof.CollectRewardsController.CollectButtonClick);
+            // The collect button shines while it can be tapped.
+            wof.CollectRewardsController.CollectButton.gameObject.AddComponent<_2dxFX_Shiny_Reflect>();
             wof.RankBenefitsController = Build.Add<Wof_RankBenefitsController>("RankBenefitsController", wof.transform, false);
             wof.RankBenefitsController.ContentPanel = Build.Go("ContentPanel", wof.RankBenefitsController.transform).GetComponent<RectTransform>();
             wof.RankBenefitsController.ContentPanel.gameObject.AddComponent<GridLayoutGroup>();

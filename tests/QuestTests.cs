@@ -3,18 +3,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts.Controllers;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class QuestTests
     {
-        readonly ITestOutputHelper _out;
-        public QuestTests(ITestOutputHelper o) { _out = o; }
-
-        /// <summary>A deck that pays nothing: no line starts with two of a kind, no bonus or scatter.</summary>
-        static readonly int[] Losing = { 0, 0, 0, 1, 1, 1, 2, 2, 2, 3, 3, 3, 4, 4, 4 };
-
         static void OpenDailyQuests(TestGame game)
         {
             game.Tap("DailyQuestPopupButton");
@@ -40,11 +33,10 @@ namespace Tests
                 OpenDailyQuests(game);
 
                 var screen = game.Screen();
-                _out.WriteLine(screen);
                 Assert.Matches(@"QuestText: Spin 10 times in Egypt Slot\.\s+QuestProgressCount: 3 / 10\s+QuestRewardAmountText: 2K", screen);
                 Assert.Matches(@"QuestText: Spend 20,000 coins in Any Slot\.\s+QuestProgressCount: 5,000 / 20,000\s+QuestRewardAmountText: 2K", screen);
                 Assert.Matches(@"QuestText: Reach 3rd level\.\s+QuestProgressCount: 2 / 3\s+QuestRewardAmountText: 50", screen);
-                Assert.Matches(@"TimerText: 23:5\d:\d\d", screen);
+                Assert.Matches(@"TimerText: 23:5\d:\d\d\s+QuestRewardAmountText: 1\s", screen);
             }
         }
 
@@ -58,10 +50,10 @@ namespace Tests
                 var player = game.KnownPlayer(p => p.QuestChain.ChainProgresses[0].QuestProgresses[0].TaskProgresses[0].Progress = 8);
                 game.SkipWheelIntoLobbyAndFirstSlot();
 
-                game.Spin(Losing);
-                game.RunUntil(() => Regex.IsMatch(game.Screen(), @"ProgressDesc: Spin 10 times in Egypt Slot\.\s+ProgressCount: 9 / 10"), "the spin task's progress");
-                game.Spin(Losing);
-                game.RunUntil(() => game.Screen().Contains("CompletedDesc: Spin 10 times in Egypt Slot."), "the spin task completed");
+                game.Spin(TestGame.Losing);
+                game.RunUntil(() => game.TextOf("InProgress/ProgressDesc") == "Spin 10 times in Egypt Slot." && game.TextOf("InProgress/ProgressCount") == "9 / 10", "the spin task's progress");
+                game.Spin(TestGame.Losing);
+                game.RunUntil(() => game.TextOf("Completed/CompletedDesc") == "Spin 10 times in Egypt Slot.", "the spin task completed");
 
                 Assert.Equal(10, player.QuestChain.ChainProgresses[0].QuestProgresses[0].TaskProgresses[0].Progress);
                 OpenDailyQuests(game);
@@ -133,6 +125,77 @@ namespace Tests
             }
         }
 
+        /// <summary>A spin task counts a spin only in its slot and at its minimum total bet or more; the game
+        /// and the server count alike.</summary>
+        [Fact]
+        public void SpinTasksCountBySlotAndBet()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    var quests = p.QuestChain.ChainProgresses[0].QuestProgresses;
+                    var egypt = (GameServer.TaskWire)quests[0].TaskProgresses[0].Task;
+                    quests[1].TaskProgresses[0].Task = new GameServer.TaskWire { TaskType = egypt.TaskType, TargetValue = 10, SlotId = 2 };
+                    quests[2].TaskProgresses[0].Task = new GameServer.TaskWire { TaskType = egypt.TaskType, TargetValue = 10, SlotId = 1, MinBet = 500 };
+                    quests[2].TaskProgresses[0].Progress = 0;
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+
+                // 100 in Egypt Slot, then the most it takes.
+                game.Spin(TestGame.Losing);
+                game.Tap("MaxBetButton");
+                game.Run(1f);
+                game.Spin(TestGame.Losing);
+                Assert.Equal(20 * 250, TestGame.Controller.CurrentSlotGame.TotalBet);
+
+                OpenDailyQuests(game);
+                var screen = game.Screen();
+                Assert.Matches(@"QuestText: Spin 10 times in Egypt Slot\.\s+QuestProgressCount: 2 / 10", screen);
+                Assert.Matches(@"QuestText: Spin 10 times in Casino Slot\.\s+QuestProgressCount: 0 / 10", screen);
+                Assert.Matches(@"QuestText: Spin 10 times in Egypt Slot with minimum 500 bet\.\s+QuestProgressCount: 1 / 10", screen);
+                Assert.Equal(new long[] { 2, 0, 1 }, player.QuestChain.ChainProgresses[0].QuestProgresses.Select(q => q.TaskProgresses[0].Progress));
+            }
+        }
+
+        /// <summary>Today is the first ring not completed, or a completed one whose day is still on; the days
+        /// before it show finished, and each chest (one a second day) opens once its day is completed.</summary>
+        [Theory]
+        [InlineData(1, false, "Day1", "Spin 10 times in Egypt Slot.")]
+        [InlineData(1, true, "Day2", "Spin 20 times in Egypt Slot.")]
+        [InlineData(2, true, "Day3", "Spin 20 times in Casino Slot.")]
+        public void TodayIsTheFirstRingNotDoneOrStillOn(int completedDays, bool over, string today, string firstQuest)
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    for (var ring = 0; ring < completedDays; ring++)
+                    {
+                        var day = p.QuestChain.ChainProgresses[ring];
+                        foreach (var task in day.QuestProgresses.Concat(new[] { day.SpecialQuestProgress }).SelectMany(q => q.TaskProgresses))
+                            task.Progress = task.Task.TargetValue;
+                        if (over)
+                            day.ExpiresOn = DateTime.UtcNow.AddMinutes(ring - completedDays);
+                    }
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                OpenDailyQuests(game);
+
+                var screen = game.Screen();
+                Assert.Contains("QuestText: " + firstQuest, screen);
+                // Days before today are finished (their number gone), today and later ones show theirs.
+                var todayNumber = int.Parse(today.Substring(3));
+                for (var d = 1; d <= 7; d++)
+                    Assert.Equal(d >= todayNumber, Regex.IsMatch(screen, "Day" + d + @"\s+NumberText: " + d));
+                // The first day's chest opens (its day is completed), the third day's doesn't yet.
+                Assert.True(game.IsShown("Chest1/ClaimButton") && UnityEngine.GameObject.Find("Chest1").GetComponent<QuestChestController>().ClaimButton.isActiveAndEnabled);
+                Assert.False(UnityEngine.GameObject.Find("Chest2").GetComponent<QuestChestController>().ClaimButton.isActiveAndEnabled);
+            }
+        }
+
+        /// <summary>A completed quest's claim pays its reward, and the completed day's chest opens, says what
+        /// it gave and pays it; the game and the server agree on the budget.</summary>
         [Fact]
         public void ClaimAQuestRewardAndAChest()
         {
@@ -150,17 +213,16 @@ namespace Tests
                 var budget = TestGame.Controller.GetGold();
 
                 // The first quest (2,000 coins): its claim button goes, the coins come.
+                var claim = Player.Commands.Find("ClaimButtonHolder/ClaimButton");
                 game.Tap("ClaimButtonHolder/ClaimButton");
                 game.RunUntil(() => TestGame.Controller.GetGold() == budget + 2000, "the quest's coins");
-                game.RunUntil(() => !Regex.IsMatch(game.Screen(), @"ClaimButton \[button\]\s+QuestText: Spin 10 times"), "the claimed quest");
+                game.RunUntil(() => !claim.activeInHierarchy, "the claimed quest");
 
                 // The first day's chest (10,000 coins): it opens, says what it gave, and the quests come back.
                 game.Tap("Chest1/ClaimButton");
-                game.RunUntil(() => game.Screen().Contains("MainText: You have won 10K coins"), "the chest's message");
+                game.RunUntil(() => game.TextOf("MainText") == "You have won 10K coins", "the chest's message");
                 game.Tap("Button1");
                 game.RunUntil(() => game.IsShown("QuestItem(Clone)"), "the daily quests again");
-                game.Run(1f);
-                _out.WriteLine(game.Screen());
 
                 Assert.Equal(budget + 12000, TestGame.Controller.GetGold());
                 Assert.Equal(player.Budget, TestGame.Controller.GetGold());

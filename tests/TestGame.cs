@@ -154,6 +154,9 @@ namespace Tests
             CloseAllPopups();
         }
 
+        /// <summary>A deck that pays nothing: no line starts with two of a kind, no bonus or scatter.</summary>
+        public static readonly int[] Losing = { 0, 0, 0, 1, 1, 1, 2, 2, 2, 3, 3, 3, 4, 4, 4 };
+
         /// <summary>A spin in the slot open now that deals that deck (symbol indexes, reel-major).</summary>
         public void Spin(params int[] deck)
         {
@@ -162,6 +165,9 @@ namespace Tests
             Tap("SpinButton");
             RunUntil(() => slot.InResult && !slot.SpinController.InSpin, "the spin's result");
         }
+
+        /// <summary>What the active Text object of that name (or path) shows; null when there is none.</summary>
+        public string TextOf(string name) => Commands.Find(name)?.GetComponent<Text>()?.text;
 
         public string Screen() => Commands.Screen();
 

@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using Assets.Scripts.Controllers;
+using Xunit;
+
+namespace Tests
+{
+    public class WheelTests
+    {
+        /// <summary>The server's draws: the given values first (each a fraction in [0, 1)), then a seeded
+        /// Random's.</summary>
+        sealed class Draws : Random
+        {
+            readonly System.Collections.Generic.Queue<double> _next;
+
+            public Draws(params double[] next) : base(1) => _next = new System.Collections.Generic.Queue<double>(next);
+
+            protected override double Sample() => _next.Count > 0 ? _next.Dequeue() : base.Sample();
+        }
+
+        /// <summary>The daily wheel on a third day in a row, with Facebook linked and level 5: three taps
+        /// reveal the letters' multipliers, the three wheels spin to the server's prizes, and Collect
+        /// credits the total the bar shows, as the server does.</summary>
+        [Fact]
+        public void TheDailyWheelsLettersThreeWheelsAndCollectCreditTheTotal()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    p.ConsecutiveLogins = 3;
+                    p.LastLoginDate = DateTime.UtcNow;
+                    p.PlatformUserId = "fb-1";
+                    p.Level = 5;
+                });
+                game.RunUntil(() => game.IsShown("Letter1") && player.PendingWof != null, "the daily wheel");
+                var prizes = player.PendingWof;
+                Assert.Contains("TapsTitleValue: 3", game.Screen());
+
+                for (var i = 0; i < 3; i++)
+                {
+                    game.Tap("Letter" + (i + 1));
+                    var shown = "x" + (prizes.letterPrize[i] / 100f).ToString("n1");
+                    game.RunUntil(() => game.TextOf("Letter" + (i + 1) + "/LetterText") == shown, "letter " + (i + 1));
+                }
+
+                var total = (long)prizes.totalPrize;
+                game.RunUntil(() => game.TextOf("TotalRewardText") == total.ToString("N0"), "the total");
+                var screen = game.Screen();
+                Assert.Contains("MultiplierText: " + ((prizes.letterPrize.Sum() + prizes.thirdWofPrize[0]) / 100f).ToString("n2"), screen);
+                Assert.Contains("DailyBonusText: " + (prizes.firstWofPrize[0] + prizes.secondWofPrize[0]).ToString("N0"), screen);
+
+                var budget = TestGame.Controller.GetGold();
+                game.Tap("CollectButton");
+                game.RunUntil(() => !TestGame.Controller.WofController.IsOpened, "the wheel to close");
+                game.RunUntil(() => TestGame.Controller.GetGold() == budget + total, "the total credited");
+                Assert.Equal(player.Budget, TestGame.Controller.GetGold());
+            }
+        }
+
+        /// <summary>A jackpot spin: keys on the Minor and Major wheels hand play on, the Grand wheel lands on
+        /// 1,000 (× 10 coins), and the claim popup's Collect credits them as the server did.</summary>
+        [Fact]
+        public void TheJackpotWheelsAfterAJackpotSpin()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p => p.Level = 5);
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                game.Tap("MaxBetButton");
+                game.Run(1f);
+
+                // The jackpot's chance, then each wheel's slot: the key (0), the key (0), 1,000 (1).
+                game.Server.Game.Random = new Draws(0, 0, 0, 1 / 16.0);
+                game.Spin(TestGame.Losing);
+                game.RunUntil(() => game.TextOf("RewardAmountText") == "10,000", "the jackpot's claim", 60);
+                var wheels = TestGame.Controller.JackpotWofController;
+                Assert.Equal(new[] { -1, -1, 1000 }, new[] { wheels.MinorWofView.Reward, wheels.MajorWofView.Reward, wheels.GrandWofView.Reward });
+
+                var budget = TestGame.Controller.GetGold();
+                game.Tap("JackpotWofRewardClaimPopup/CollectButton");
+                game.RunUntil(() => game.IsShown("SpinButton"), "the slot again");
+                Assert.Equal(budget + 10000, TestGame.Controller.GetGold());
+                Assert.Equal(player.Budget, TestGame.Controller.GetGold());
+            }
+        }
+    }
+}
