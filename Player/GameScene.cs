@@ -69,6 +69,9 @@ namespace Player
         /// <summary>Days shown on the daily quests' streak.</summary>
         const int QuestDays = 7;
 
+        /// <summary>Leaderboard rows alive at once (recycled while scrolling).</summary>
+        const int LeaderboardRows = 10;
+
         /// <summary>The welcome offer's products side by side.</summary>
         const int WelcomeOffers = 3;
 
@@ -151,8 +154,28 @@ namespace Player
             }
 
             BuildPayTable(game, popups.Definitions[ContentType.PayTable].transform);
+            // The slot's lobby art on the download and unlock popups (its material is set on the renderer beside it).
+            var downloadRequired = (DownloadRequiredPopup)popups.Definitions[ContentType.DownloadRequired];
+            downloadRequired.SlotUnlockedSkeletonAnimation = Build.Art("SlotUnlockedSkeletonAnimation", downloadRequired.transform);
+            var slotUnlock = (SlotMachineUnlockPopup)popups.Definitions[ContentType.SlotMachineUnlock];
+            slotUnlock.SlotUnlockedSkeletonAnimation = Build.Art("SlotUnlockedSkeletonAnimation", slotUnlock.transform);
+            // The jackpot popup's four bet choices, each with its amount, told apart by their ids.
+            var jackpot = (JackpotPopup)popups.Definitions[ContentType.Jackpot];
+            var betButtons = Enumerable.Range(1, 4).Select(i =>
+            {
+                var bet = Build.Add<JackpotPopup_BetButton>("BetButton" + i, jackpot.transform);
+                bet.ButtonID = i;
+                bet.BetText = Build.Add<Text>("BetText", bet.transform);
+                Build.Click(bet.gameObject, bet.BetButtonClick);
+                return bet;
+            }).ToArray();
+            jackpot.BetButton1 = betButtons[0];
+            jackpot.BetButton2 = betButtons[1];
+            jackpot.BetButton3 = betButtons[2];
+            jackpot.BetButton4 = betButtons[3];
             BuildRateUs((Assets.Scripts.View.Popups.RateUs.RateUsPopup)popups.Definitions[ContentType.RateUs]);
             BuildProfile((Assets.Scripts.View.Popups.ProfileDialogScripts.ProfilePopup)popups.Definitions[ContentType.Profile]);
+            BuildLeaderboard((View.Popups.Leaderboard.LeaderboardPopup)popups.Definitions[ContentType.LeaderboardOverride]);
             if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
                 BuildDailyQuest((PopupView)dailyQuest);
             BuildUnclaimedRewards((UnclaimedRewardsPopup)popups.Definitions[ContentType.UnclaimedRewards]);
@@ -176,6 +199,7 @@ namespace Player
         {
             profile.TabControl = Build.Add<Assets.Scripts.View.TabControl>("TabControl", profile.transform);
             profile.ProfileView = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.ProfileView>("ProfileView", profile.transform, false);
+            profile.ProfileView.EditUserNameButton = Build.Click(Build.Go("EditUserNameButton", profile.ProfileView.transform), profile.ProfileView.ActivateUserNameEdit);
             var benefits = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.BenefitsView>("BenefitsView", profile.transform, false);
             benefits.RankItemContainer = Build.Go("RankItemContainer", benefits.transform).transform;
             benefits.RankItemPrefab = Build.Add<Assets.Scripts.View.Popups.ProfileDialogScripts.RankItem>("RankItem", benefits.transform, false).gameObject;
@@ -186,6 +210,17 @@ namespace Player
                 profile.TabControl.TabButtons.Add(Build.Add<Button>(page.name + "TabButton", profile.TabControl.transform));
                 profile.TabControl.TabPages.Add(page.gameObject);
             }
+        }
+
+        /// <summary>The leaderboard: the player's own row, and the rows spawned into the grid from the hidden one.</summary>
+        static void BuildLeaderboard(View.Popups.Leaderboard.LeaderboardPopup leaderboard)
+        {
+            View.Popups.Leaderboard.LeaderboardElement Row(string name, bool active) =>
+                Build.Add<View.Popups.Leaderboard.LeaderboardElement>(name, leaderboard.transform, active);
+            leaderboard.CurrentElement = Row("CurrentElement", true);
+            Build.SetField(leaderboard, "_prefab", Row("LeaderboardElement", false).gameObject);
+            Build.SetField(leaderboard, "_content", Build.Add<GridLayoutGroup>("Content", leaderboard.transform).gameObject);
+            Build.SetField(leaderboard, "_minChildSize", LeaderboardRows);
         }
 
         /// <summary>The daily quests: the days of the streak with a chest every second day, and the quest
@@ -296,6 +331,7 @@ namespace Player
             // clones this hidden one.
             lobby.HorizontalScrollSnap = Build.Go("HorizontalScrollSnap", lobby.transform, false);
             var banner = lobby.HorizontalScrollSnap.AddComponent<Lobby_AnnouncementController>();
+            lobby.HorizontalScrollSnap.AddComponent<ScrollRect>();
             banner.HorizontalScrollSnap = lobby.HorizontalScrollSnap.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
             banner.DailyRewardObject = Build.Add<Button>("DailyRewardObject", banner.transform).gameObject;
             banner.FbLoginSlideObject = Build.Add<Button>("FbLoginSlideObject", banner.transform).gameObject;
@@ -498,6 +534,9 @@ namespace Player
             // A UI button is drawn by its Image.
             foreach (var button in game.GetComponentsInChildren<Button>(true))
                 Build.Get<Image>(button.gameObject);
+            // Spine art is drawn by its MeshRenderer (the hidden popups' art too, set before they show).
+            foreach (var art in game.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(true))
+                Build.Get<MeshRenderer>(art.gameObject);
 
             var top = game.TopPanelController;
             Build.Click(top.MenuButton, top.OnMenuClicked);
@@ -520,6 +559,8 @@ namespace Player
             var lobby = game.LobbyController;
             Build.Click(lobby.VipRoomButton.gameObject, lobby.ToggleVip);
             Build.Click(lobby.LobbyRoomButton.gameObject, lobby.ToggleVip);
+            Build.Click(lobby, "LeaderboardButton", game.LeaderboardController.ToggleLeaderboard);
+            Build.Click(lobby, "HourlyBonusButton", game.BonusRewardController.GetHourlyReward);
 
             var noInternet = game.NoInternetOverlay;
             Build.Click(noInternet, "TryAgainButton", noInternet.TryAgainButtonClick);
@@ -527,6 +568,10 @@ namespace Player
             var table = game.PayTableController;
             Build.Click(table.LeftButton.gameObject, table.OnLeftButtonClicked);
             Build.Click(table.RightButton.gameObject, table.OnRightButtonClicked);
+            // The pay table's close button closes it through its controller (so it opens again, on page 1).
+            var payTable = (PopupView)Nav.Popup.Definitions[ContentType.PayTable];
+            Build.Click(payTable.PopupCloseButton.gameObject, table.HidePayTable);
+            payTable.PopupCloseButton = null;
 
             var splash = game.SplashController;
             Build.Click(splash.SkipButton, splash.SkipButtonOnClick);
@@ -564,8 +609,10 @@ namespace Player
             var piggy = View<PiggyPopup>(ContentType.PiggyBank);
             Build.Click(piggy.BuyButton.gameObject, piggy.BreakPiggy);
             var unlock = View<SlotMachineUnlockPopup>(ContentType.SlotMachineUnlock);
-            Build.Click(unlock, "GotoLobbyButton", unlock.GotoLobbyButtonClick);
-            Build.Click(unlock, "CloseButton", unlock.CloseButtonClick);
+            // In a slot: OK goes to the lobby, Later closes; in the lobby the back button closes.
+            Build.Click(unlock, "OKButton", unlock.GotoLobbyButtonClick);
+            Build.Click(unlock, "LaterButton", unlock.CloseButtonClick);
+            Build.Click(unlock, "BackButton", unlock.CloseButtonClick);
             var deal = View<SpecialDealPopup>(ContentType.SpecialDeal);
             Build.Click(deal, "BuyButton", deal.BuyButtonClick);
             var support = View<SupportRegistrationPopup>(ContentType.SendEmailForm);
