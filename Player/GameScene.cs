@@ -595,8 +595,6 @@ namespace Player
 
             var download = View<DownloadRequiredPopup>(ContentType.DownloadRequired);
             Build.Click(download, "DownloadNowButton", download.OnDownloadNowButton);
-            // The slot's art is drawn by its MeshRenderer.
-            Build.Get<MeshRenderer>(download.SlotUnlockedSkeletonAnimation.gameObject);
             var extraSpin = View<ExtraSpinPopup>(ContentType.ExtraSpin);
             Build.Click(extraSpin, "BuyButton", extraSpin.BuyExtraSpinButton);
             var facebook = View<Assets.Scripts.View.Popups.FacebookOverride.FacebookOverridePopup>(ContentType.FacebookOverride);
