@@ -471,6 +471,8 @@ namespace Player
             wof.TapsController = Build.Add<Wof_TapsController>("TapsController", wof.transform, false);
             wof.CollectRewardsController = Build.Add<Wof_CollectRewardsController>("CollectRewardsController", wof.transform);
             wof.CollectRewardsController.CollectButton = Build.Click(Build.Go("CollectButton", wof.CollectRewardsController.transform), wof.CollectRewardsController.CollectButtonClick);
+            // The collect button shines while it can be tapped.
+            wof.CollectRewardsController.CollectButton.gameObject.AddComponent<_2dxFX_Shiny_Reflect>();
             wof.RankBenefitsController = Build.Add<Wof_RankBenefitsController>("RankBenefitsController", wof.transform, false);
             wof.RankBenefitsController.ContentPanel = Build.Go("ContentPanel", wof.RankBenefitsController.transform).GetComponent<RectTransform>();
             wof.RankBenefitsController.ContentPanel.gameObject.AddComponent<GridLayoutGroup>();
@@ -598,8 +600,6 @@ namespace Player
 
             var download = View<DownloadRequiredPopup>(ContentType.DownloadRequired);
             Build.Click(download, "DownloadNowButton", download.OnDownloadNowButton);
-            // The slot's art is drawn by its MeshRenderer.
-            Build.Get<MeshRenderer>(download.SlotUnlockedSkeletonAnimation.gameObject);
             var extraSpin = View<ExtraSpinPopup>(ContentType.ExtraSpin);
             Build.Click(extraSpin, "BuyButton", extraSpin.BuyExtraSpinButton);
             var facebook = View<Assets.Scripts.View.Popups.FacebookOverride.FacebookOverridePopup>(ContentType.FacebookOverride);
