@@ -226,6 +226,31 @@ namespace Tests
             }
         }
 
+        /// <summary>A free spin that wins the bonus game: the free spins wait for it, then go on by
+        /// themselves to their end splash, and the menu is usable again.</summary>
+        [Fact]
+        public void AFreeSpinThatWinsABonusGameGoesOnWithTheFreeSpins()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+
+                Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
+                // The third free spin wins the bonus game; two are left after it.
+                for (var i = 0; i < 5; i++)
+                    game.Server.Game.Decks.Enqueue(i == 2 ? new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 } : NoWin);
+                for (var step = 1; step <= 3; step++)
+                {
+                    WaitForText(game, "StepText: Pick " + step + "/3");
+                    game.Tap("Pick" + step);
+                }
+
+                game.RunUntil(() => Controller.SplashController.FreeSpinEndSplash.gameObject.activeSelf, "the free spins' end splash", 60f);
+                Assert.Equal(0, game.ServerPlayer.FreeSpinsLeft);
+                game.GoToLobby();
+            }
+        }
+
         /// <summary>The gamble on a win: the right colour doubles the stake, the wrong one loses it and
         /// ends the gamble; the budget follows, as on the server.</summary>
         [Fact]
