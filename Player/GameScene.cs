@@ -413,6 +413,9 @@ namespace Player
             splash.SplashBackground = Build.Go("SplashBackground", splash.transform, false).transform;
             splash.SkipButton = Build.Go("SkipButton", splash.transform, false);
             splash.CoreSkipButton = Build.Go("CoreSkipButton", splash.transform, false);
+            // The end splashes' controllers reach their End state by the trigger the script gives once the total is counted, or skipped.
+            foreach (var end in new[] { splash.FreeSpinEndSplash, splash.BonusGameEndSplash })
+                end.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { EndTriggers = new[] { "End", "SkipSplash" } };
             game.SplashController = splash;
         }
 

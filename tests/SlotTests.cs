@@ -143,8 +143,8 @@ namespace Tests
         }
 
         /// <summary>Three Scatters on a line give the Scatter's free spins: the free-spin bar replaces the
-        /// bottom bar and counts them down, they play by themselves without a charge, and the last one's
-        /// win is in the total the end shows.</summary>
+        /// bottom bar and counts them down, they play by themselves without a charge, and their wins are
+        /// in the total the end splash counts up to.</summary>
         [Fact]
         public void ThreeScattersGiveFreeSpinsThatPlayByThemselvesUncharged()
         {
@@ -154,20 +154,20 @@ namespace Tests
                 var budget = Controller.GetGold();
 
                 var result = Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
-                for (var i = 0; i < 4; i++)
-                    game.Server.Game.Decks.Enqueue(NoWin);
-                game.Server.Game.Decks.Enqueue(ThreeZeros);
+                for (var i = 0; i < 5; i++)
+                    game.Server.Game.Decks.Enqueue(ThreeZeros);
 
                 Assert.Equal(5, result.FreeSpin);
                 WaitForText(game, "FreeSpinLeftText: 4");
                 Assert.False(Controller.BottomPanelController.gameObject.activeSelf);
+                WaitForText(game, "FreeSpinEndText: 75");
                 game.RunUntil(() => Controller.BottomPanelController.gameObject.activeSelf, "the free spins' end", 60f);
 
                 Assert.Equal(0, game.ServerPlayer.FreeSpinsLeft);
-                Assert.Equal(15, Slot.FreeSpinTotalWins);
-                Assert.Equal(budget - 100 + 15, Controller.GetGold());
+                Assert.Equal(75, Slot.FreeSpinTotalWins);
+                Assert.Equal(budget - 100 + 75, Controller.GetGold());
                 Assert.Equal(game.ServerPlayer.Budget, Controller.GetGold());
-                WaitForText(game, "WinText: 15");
+                WaitForText(game, "WinText: 75");
             }
         }
 

@@ -33,6 +33,9 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
+        /// <summary>The triggers whose transitions lead to the End-tagged state, as the controller asset holds
+        /// them; when none are named, every state ends as its blank animation does.</summary>
+        public string[] EndTriggers { get; set; }
     }
 
     public struct AnimatorStateInfo
@@ -45,11 +48,13 @@ namespace UnityEngine
     }
 
     /// <summary>Keeps the parameters the scripts set. Its clips are blank: whatever a trigger, bool or Play
-    /// starts has run to its end by the next frame.</summary>
+    /// starts has run to its end by the next frame; a controller that names its End triggers reaches the
+    /// End-tagged state only after one of them (and leaves it at any other trigger).</summary>
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         int m_ChangedFrame = -1;
+        bool m_EndTriggered;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -58,6 +63,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             m_Parameters[name] = true;
+            m_EndTriggered = runtimeAnimatorController?.EndTriggers != null && Array.IndexOf(runtimeAnimatorController.EndTriggers, name) >= 0;
             Changed();
         }
 
@@ -72,7 +78,11 @@ namespace UnityEngine
         public void Play(string stateName) => Changed();
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { m_Finished = isActiveAndEnabled && Time.frameCount > m_ChangedFrame };
+            new AnimatorStateInfo
+            {
+                m_Finished = isActiveAndEnabled && Time.frameCount > m_ChangedFrame &&
+                    (runtimeAnimatorController?.EndTriggers == null || m_EndTriggered)
+            };
     }
 
     public enum ParticleSystemSimulationSpace
