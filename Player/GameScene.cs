@@ -104,6 +104,8 @@ namespace Player
             game.BadConnectionOverlay = Build.Add<BadConnectionOverlay>("BadConnectionOverlay", root, false);
             game.DoubleGame = Build.Add<UIDoubleGame>("DoubleGame", root, false);
             game.HtmlScreen = Build.Add<HTMLScreen>("HtmlScreen", root, false);
+            // The gamble button waits for a win.
+            game.BottomPanelController.GambleButton = Build.Add<Button>("GambleButton", game.BottomPanelController.transform, false);
 
             // The level bar's two diamond particles take turns.
             game.TopPanelController = Build.Add<TopPanelController>("TopPanelController", root);
