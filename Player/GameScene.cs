@@ -427,9 +427,11 @@ namespace Player
             JackpotBarController Bar(string name)
             {
                 var bar = Build.Add<JackpotBarController>(name, jackpots.transform, false);
+                // The values are in the container the toggle hides.
+                bar.Container = Build.Go("Container", bar.transform).GetComponent<RectTransform>();
                 JackpotView View(string view, JackpotTypes type)
                 {
-                    var v = Build.Add<JackpotView>(view, bar.transform);
+                    var v = Build.Add<JackpotView>(view, bar.Container);
                     v.JackpotType = type;
                     return v;
                 }
