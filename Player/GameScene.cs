@@ -104,6 +104,8 @@ namespace Player
             game.BadConnectionOverlay = Build.Add<BadConnectionOverlay>("BadConnectionOverlay", root, false);
             game.DoubleGame = Build.Add<UIDoubleGame>("DoubleGame", root, false);
             game.HtmlScreen = Build.Add<HTMLScreen>("HtmlScreen", root, false);
+            // The gamble button waits for a win.
+            game.BottomPanelController.GambleButton = Build.Add<Button>("GambleButton", game.BottomPanelController.transform, false);
 
             // The level bar's two diamond particles take turns.
             game.TopPanelController = Build.Add<TopPanelController>("TopPanelController", root);
@@ -413,6 +415,9 @@ namespace Player
             splash.SplashBackground = Build.Go("SplashBackground", splash.transform, false).transform;
             splash.SkipButton = Build.Go("SkipButton", splash.transform, false);
             splash.CoreSkipButton = Build.Go("CoreSkipButton", splash.transform, false);
+            // The end splashes' controllers reach their End state by the trigger the script gives once the total is counted, or skipped.
+            foreach (var end in new[] { splash.FreeSpinEndSplash, splash.BonusGameEndSplash })
+                end.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { EndTriggers = new[] { "End", "SkipSplash" } };
             game.SplashController = splash;
         }
 
@@ -422,9 +427,11 @@ namespace Player
             JackpotBarController Bar(string name)
             {
                 var bar = Build.Add<JackpotBarController>(name, jackpots.transform, false);
+                // The values are in the container the toggle hides.
+                bar.Container = Build.Go("Container", bar.transform).GetComponent<RectTransform>();
                 JackpotView View(string view, JackpotTypes type)
                 {
-                    var v = Build.Add<JackpotView>(view, bar.transform);
+                    var v = Build.Add<JackpotView>(view, bar.Container);
                     v.JackpotType = type;
                     return v;
                 }
