@@ -33,13 +33,15 @@ namespace Player
             var slot = Build.Add<SlotGame>("Slot", machine.transform);
             slot.gameObject.AddComponent<BEObjectPool>();
             // The reel tuning, in world units (SlotGame divides the speeds by 1000 at Start): a place is
-            // 1.85 high, the reels turn about ten places a second, stop within a second and bounce a little.
-            slot.SymbolSize = 1.6f;
-            slot.MarginSize = 0.25f;
-            slot.SpeedMax = 18500f;
-            slot.Acceleration = 60000f;
-            slot.BreakAcceleration = 20000f;
-            slot.DampingMultiplier = 0.2f;
+            // 0.1 high and the reels turn twenty places a second from their first step. A stopped reel
+            // brakes over its last four places no slower than 1 a second and bounces a little, so it
+            // lands within half a second of its stop, even one stopped before it has sped up.
+            slot.SymbolSize = 0.08f;
+            slot.MarginSize = 0.02f;
+            slot.SpeedMax = 2000f;
+            slot.Acceleration = 100000f;
+            slot.BreakAcceleration = 4000f;
+            slot.DampingMultiplier = 0.25f;
             var place = slot.SymbolSize + slot.MarginSize;
             for (int i = 0; i < ReelCount; i++)
             {
