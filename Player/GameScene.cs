@@ -98,12 +98,19 @@ namespace Player
 
             // Shown by the scripts when needed.
             game.TopMenuController = Build.Add<TopMenuController>("TopMenuController", root, false);
-            game.BottomPanelController = Build.Add<BottomPanelController>("BottomPanelController", root, false);
             game.FreeSpinUiController = Build.Add<FreeSpinUIController>("FreeSpinUiController", root, false);
             game.NoInternetOverlay = Build.Add<NoInternetOverlay>("NoInternetOverlay", root, false);
-            game.BadConnectionOverlay = Build.Add<BadConnectionOverlay>("BadConnectionOverlay", root, false);
             game.DoubleGame = Build.Add<UIDoubleGame>("DoubleGame", root, false);
             game.HtmlScreen = Build.Add<HTMLScreen>("HtmlScreen", root, false);
+            // The support page's close button (the page listens to it itself).
+            game.HtmlScreen.CloseButton = Build.Add<Button>("CloseButton", game.HtmlScreen.transform).transform;
+
+            // Awake at load, so that its quest badge hears the log-in; the lobby and the wheel hide it.
+            game.BottomPanelController = Build.Add<BottomPanelController>("BottomPanelController", root);
+            // The overlay stays up; its panel shows while a spin's answer is slow.
+            game.BadConnectionOverlay = Build.Add<BadConnectionOverlay>("BadConnectionOverlay", root);
+            game.BadConnectionOverlay.BadConnectionPanel = Build.Go("BadConnectionPanel", game.BadConnectionOverlay.transform, false);
+            Build.Label(game.BadConnectionOverlay.BadConnectionPanel.transform, "BadConnectionText", "Bad connection: waiting for the server...");
 
             // The level bar's two diamond particles take turns.
             game.TopPanelController = Build.Add<TopPanelController>("TopPanelController", root);
@@ -200,6 +207,21 @@ namespace Player
             var vip = (View.Popups.VIPPopup)popups.Definitions[ContentType.VIP];
             vip.VIPContainer = Build.Go("VIPContainer", vip.transform).GetComponent<RectTransform>();
             game.VipController = Build.Add<VIPController>("VipController", vip.VIPContainer);
+            // The subscription's terms: one info page over the popups, which the VIP window shows (from its
+            // popup or the store's tab) with OK alone.
+            var aboutSubs = Build.Add<ScrollInfoPopup>("AboutSubs", popups.transform, false);
+            aboutSubs.Button1 = Build.Add<Button>("Button1", aboutSubs.transform);
+            aboutSubs.Button1Text = Build.Add<Text>("Button1Text", aboutSubs.Button1.transform);
+            aboutSubs.Button2 = Build.Add<Button>("Button2", aboutSubs.transform, false);
+            aboutSubs.PopupCloseButton = Build.Add<Button>("PopupCloseButton", aboutSubs.transform, false);
+            vip.AboutSubs = game.VipController.AboutSubs = aboutSubs.gameObject;
+
+            // The level-up popup's max bet and next-slot hint, each drawn in the holder the popup shows or hides.
+            var levelUp = (LevelUpPopup)popups.Definitions[ContentType.LevelUp];
+            levelUp.MaxBetUnlock = Build.Go("MaxBetUnlock", levelUp.transform).GetComponent<RectTransform>();
+            levelUp.MaxBetText = Build.Add<Text>("MaxBetText", levelUp.MaxBetUnlock);
+            levelUp.LevelLeftToNextSlotObject = Build.Go("LevelLeftToNextSlotObject", levelUp.transform, false);
+            levelUp.LevelLeftToNextSlotText = Build.Add<Text>("LevelLeftToNextSlotText", levelUp.LevelLeftToNextSlotObject.transform);
         }
 
         /// <summary>The profile's tabs (profile, benefits with a card per rank spawned from the hidden one,
@@ -261,6 +283,15 @@ namespace Player
             }));
             // The three marks of today's quests, filled as each is completed.
             Build.SetList(popup, "QuestCompletedButtonList", Enumerable.Range(1, 3).Select(i => Build.Add<Image>("QuestCompletedButton" + i, popup.transform)));
+            // Each page's countdown is drawn on that page, and the day's reward on the page of its quests.
+            var inProgress = Build.Go("QuestInProgressPage", popup.transform);
+            var completed = Build.Go("QuestCompletedPage", popup.transform, false);
+            Build.SetField(popup, "QuestInProgressPage", inProgress);
+            Build.SetField(popup, "QuestCompletedPage", completed);
+            Build.SetField(popup, "TimerText", Build.Add<Text>("TimerText", inProgress.transform));
+            Build.SetField(popup, "RewardImage", Build.Add<Image>("RewardImage", inProgress.transform));
+            Build.SetField(popup, "QuestRewardAmountText", Build.Add<Text>("QuestRewardAmountText", inProgress.transform));
+            Build.SetField(popup, "NextMissionsTimerText", Build.Add<Text>("NextMissionsTimerText", completed.transform));
             // The quest card is a prefab asset the list is filled with.
             UnityHost.RegisterPrefab("QuestItem", BuildQuestItem);
             Build.SetField(popup, "QuestItemPrefab", Resources.Load("QuestItem"));
@@ -340,10 +371,18 @@ namespace Player
             // clones this hidden one.
             lobby.HorizontalScrollSnap = Build.Go("HorizontalScrollSnap", lobby.transform, false);
             var banner = lobby.HorizontalScrollSnap.AddComponent<Lobby_AnnouncementController>();
-            lobby.HorizontalScrollSnap.AddComponent<ScrollRect>();
+            // The snap pages through its scroll view's content, the holder of the slides.
+            var slides = Build.Go("Content", banner.transform);
+            lobby.HorizontalScrollSnap.AddComponent<ScrollRect>().content = slides.GetComponent<RectTransform>();
             banner.HorizontalScrollSnap = lobby.HorizontalScrollSnap.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
-            banner.DailyRewardObject = Build.Add<Button>("DailyRewardObject", banner.transform).gameObject;
-            banner.FbLoginSlideObject = Build.Add<Button>("FbLoginSlideObject", banner.transform).gameObject;
+            banner.DailyRewardObject = Build.Add<Button>("DailyRewardObject", slides.transform).gameObject;
+            // The daily slide shows either the spins left or the countdown to the next, as the banner says.
+            banner.WofSpinCountObject = Build.Go("WofSpinCountObject", banner.DailyRewardObject.transform, false);
+            banner.WofSpinCountText = Build.Add<Text>("WofSpinCountText", banner.WofSpinCountObject.transform);
+            banner.WofCountDownObject = Build.Go("WofCountDownObject", banner.DailyRewardObject.transform, false);
+            banner.CountDownText = Build.Add<Text>("CountDownText", banner.WofCountDownObject.transform);
+            banner.FbLoginSlideObject = Build.Add<Button>("FbLoginSlideObject", slides.transform).gameObject;
+            banner.FbLoginPrize = Build.Add<Text>("FbLoginPrize", banner.FbLoginSlideObject.transform);
             banner.PageCircles = Enumerable.Range(1, 2).Select(i => Build.Add<Image>("PageCircle" + i, banner.transform)).ToList();
             lobby.HorizontalScrollSnap.AddComponent<Lobby_Anonuncement_ObjectClick>();
 
@@ -399,6 +438,7 @@ namespace Player
             splash.WinSplash = Splash("WinSplash");
             splash.CoinFountain = Splash("CoinFountain");
             splash.FiveInRowSplash = Splash("FiveInRowSplash");
+            Build.Art("SkeletonAnimation", splash.FiveInRowSplash, "FiveInRow_SkeletonData");
             splash.FreeSpinEndSplash = Splash("FreeSpinEndSplash");
             splash.BonusGameSplash = Splash("BonusGameSplash");
             splash.BonusGameEndSplash = Splash("BonusGameEndSplash");
@@ -466,6 +506,12 @@ namespace Player
                 view.RewardsTexts = Enumerable.Range(1, WheelSlots[i]).Select(s => Build.Add<Text>("Reward" + s, view.transform)).ToList();
                 return view;
             }).ToList();
+            // Wheel 2 is unlocked from its Facebook button; wheel 3's lock shows the level it needs.
+            var wof2 = wof.WofViews[(int)WofTypes.Wof2];
+            wof2.Wof2FbButton = Build.Click(Build.Go("Wof2FbButton", wof2.transform), wof2.FacebookButtonClick).gameObject;
+            var wof3 = wof.WofViews[(int)WofTypes.Wof3];
+            wof3.LockObjects = Build.Go("LockObjects", wof3.transform);
+            wof3.RequiredLevelText = Build.Add<Text>("RequiredLevelText", wof3.LockObjects.transform);
 
             wof.WofLettersController = Build.Add<Wof_LettersController>("WofLettersController", wof.transform);
             wof.WofLettersController.LetterItems = Enumerable.Range(1, Letters).Select(i =>
@@ -478,7 +524,8 @@ namespace Player
 
             // Shown by OpenWof once SetTapsFeatures has run (its Awake needs that).
             wof.TapsController = Build.Add<Wof_TapsController>("TapsController", wof.transform, false);
-            wof.CollectRewardsController = Build.Add<Wof_CollectRewardsController>("CollectRewardsController", wof.transform);
+            // Shown by SpinCanStart once the letters are picked.
+            wof.CollectRewardsController = Build.Add<Wof_CollectRewardsController>("CollectRewardsController", wof.transform, false);
             wof.CollectRewardsController.CollectButton = Build.Click(Build.Go("CollectButton", wof.CollectRewardsController.transform), wof.CollectRewardsController.CollectButtonClick);
             // The collect button shines while it can be tapped.
             wof.CollectRewardsController.CollectButton.gameObject.AddComponent<_2dxFX_Shiny_Reflect>();
@@ -497,7 +544,7 @@ namespace Player
         {
             var store = Build.Add<PaymentSceneController>("PaymentSceneController", game.transform, false);
             Build.Click(store, "CloseButton", store.CloseStore);
-            store.AboutSubs = Build.Go("AboutSubs", store.transform, false);
+            store.AboutSubs = game.VipController.AboutSubs;
 
             store.TabControl = Build.Add<Assets.Scripts.View.TabControl>("TabControl", store.transform);
             var coinsPage = Build.Go("CoinsPage", store.transform);
@@ -565,6 +612,7 @@ namespace Player
             Build.Click(menu.PayTableButton.gameObject, menu.PayTableButtonClick);
             Build.Click(menu.RateUsButton.gameObject, menu.RateUsButtonClick);
             Build.Click(menu.ContactUsButton.gameObject, menu.ContactButtonClick);
+            Build.Click(menu, "BeSocialButton", menu.BeSocialButtonClick);
             Build.Click(menu.InputBlocker.gameObject, menu.OnInputBlockerClicked);
             menu.SoundToggle.onValueChanged.AddListener(_ => menu.SoundToggleButtonClick());
             menu.MusicToggle.onValueChanged.AddListener(_ => menu.MusicToggleButtonClick());
@@ -575,6 +623,12 @@ namespace Player
             Build.Click(lobby.LobbyRoomButton.gameObject, lobby.ToggleVip);
             Build.Click(lobby, "LeaderboardButton", game.LeaderboardController.ToggleLeaderboard);
             Build.Click(lobby, "HourlyBonusButton", game.BonusRewardController.GetHourlyReward);
+
+            var vip = game.VipController;
+            Build.Click(vip.TryButton, vip.OnVIPSubscriptionClick);
+            Build.Click(vip, "InfoButton", vip.OnInfoClick);
+            Build.Click(vip.RestoreButton, vip.OnRestoreClick);
+            Build.Click(vip, "SkipButton", vip.OnSkipClick);
 
             var noInternet = game.NoInternetOverlay;
             Build.Click(noInternet, "TryAgainButton", noInternet.TryAgainButtonClick);
