@@ -144,6 +144,24 @@ namespace Tests
             }
         }
 
+        /// <summary>The lobby banner pages on by itself to its Facebook slide (its second dot lit); a tap on
+        /// the banner then connects the guest with Facebook.</summary>
+        [Fact]
+        public void TheLobbyBannerPagesToTheFacebookSlideWhichConnects()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                LobbyWithoutOffers(game);
+
+                var dots = LobbyController.Instance.LobbyAnnouncementController.PageCircles;
+                game.RunUntil(() => dots[1].color != Color.white, "the banner's Facebook slide");
+                game.Tap("HorizontalScrollSnap(Clone)");
+                game.RunUntil(() => Game.ActiveUser.ConvertedToFacebook, "the account's conversion");
+                Assert.Equal(Game.SocialController.FacebookUserID, game.ServerPlayer.PlatformUserId);
+            }
+        }
+
         /// <summary>The Facebook user already owns another account: the player picks in the override
         /// popup either that account (played on from here) or this one (the link moves to it).</summary>
         [Theory]

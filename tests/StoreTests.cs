@@ -42,6 +42,25 @@ namespace Tests
             }
         }
 
+        /// <summary>The VIP popup's subscribe goes to billing, which answers unpaid: the result says so and
+        /// the player stays without VIP.</summary>
+        [Fact]
+        public void TheVipPopupsSubscriptionThatBillingDeclinesShowsPaymentFailed()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.GoToLobby();
+                game.CloseLobbyOffers();
+                game.Tap("VipRoomButton");
+                game.Tap("TryButton");
+
+                Assert.Contains("HeaderText: Payment Failed", PaymentResult(game));
+                Assert.False(Game.ActiveUser.IsVIP);
+                Assert.Empty(game.ServerPlayer.BoughtProducts);
+            }
+        }
+
         /// <summary>Billing lets the test's purchase through: the server verifies its receipt and
         /// credits the pack (coins with its bonus, status points), and the client shows the same.</summary>
         [Fact]
