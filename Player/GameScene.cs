@@ -30,6 +30,7 @@ namespace Player
         static readonly (ContentType type, string view)[] Popups =
         {
             (ContentType.DailyQuest, "DailyQuestPopup"),
+            (ContentType.DailyQuestWinner, "DailyQuestWinnerPopup"),
             (ContentType.DownloadRequired, "DownloadRequiredPopup"),
             (ContentType.ExtraSpin, "ExtraSpinPopup"),
             (ContentType.FacebookOverride, "FacebookOverridePopup"),
@@ -41,10 +42,12 @@ namespace Player
             (ContentType.JackpotWofClaim, "JackpotWofRewardClaimPopup"),
             (ContentType.LeaderboardOverride, "LeaderboardPopup"),
             (ContentType.LevelUp, "LevelUpPopup"),
+            (ContentType.Notification, "NotificationPopup"),
             (ContentType.PayTable, "PayTablePopup"),
             (ContentType.PaymentResult, "PaymentResultPopup"),
             (ContentType.PiggyBank, "PiggyPopup"),
             (ContentType.Profile, "ProfilePopup"),
+            (ContentType.RankUp, "RankUpPopup"),
             (ContentType.RateUs, "RateUsPopup"),
             (ContentType.ScrollInfo, "ScrollInfoPopup"),
             (ContentType.SendEmailForm, "SupportRegistrationPopup"),
@@ -179,6 +182,11 @@ namespace Player
             if (popups.Definitions.TryGetValue(ContentType.DailyQuest, out var dailyQuest))
                 BuildDailyQuest((PopupView)dailyQuest);
             BuildUnclaimedRewards((UnclaimedRewardsPopup)popups.Definitions[ContentType.UnclaimedRewards]);
+            // The quest winner popup is its art and its close button.
+            Build.Art("WinnerArt", popups.Definitions[ContentType.DailyQuestWinner].transform);
+            // The rank-up popup's rank is drawn with an outline in the rank's colour.
+            var rankUp = (RankUpPopup)popups.Definitions[ContentType.RankUp];
+            rankUp.RankText = Build.Add<Outline>("RankText", rankUp.transform).gameObject.AddComponent<Text>();
             var welcome = (WelcomeOfferPopup)popups.Definitions[ContentType.WelcomeOffer];
             welcome.OfferItems = Enumerable.Range(1, WelcomeOffers).Select(i =>
             {
@@ -616,10 +624,15 @@ namespace Player
             Build.Click(facebook, "OverrideFacebookToAccountButton", facebook.OnOverrideFacebookToAccountButtonClicked);
             var levelUp = View<LevelUpPopup>(ContentType.LevelUp);
             Build.Click(levelUp, "CollectButton", levelUp.CollectButtonClick);
+            var notification = View<NotificationPopup>(ContentType.Notification);
+            Build.Click(notification, "YesButton", notification.YesButtonClick);
+            Build.Click(notification, "NoButton", notification.NoButtonClick);
             var result = View<PaymentResultPopup>(ContentType.PaymentResult);
             Build.Click(result, "OkButton", result.OkButtonClick);
             var piggy = View<PiggyPopup>(ContentType.PiggyBank);
             Build.Click(piggy.BuyButton.gameObject, piggy.BreakPiggy);
+            var rankUp = View<RankUpPopup>(ContentType.RankUp);
+            Build.Click(rankUp, "AwesomeButton", rankUp.OnAwesomeClick);
             var unlock = View<SlotMachineUnlockPopup>(ContentType.SlotMachineUnlock);
             // In a slot: OK goes to the lobby, Later closes; in the lobby the back button closes.
             Build.Click(unlock, "OKButton", unlock.GotoLobbyButtonClick);

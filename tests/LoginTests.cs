@@ -35,5 +35,43 @@ namespace Tests
                 Assert.False(TestGame.Controller.IsInGame);
             }
         }
+
+        /// <summary>A player never asked about push notifications gets the prompt after log-in; "yes" sends
+        /// the device's push ids to the server.</summary>
+        [Fact]
+        public void YesToThePushPromptSendsThePushIdsToTheServer()
+        {
+            using (var game = new TestGame())
+            {
+                PlayerPrefs.DeleteKey("NotificationPopupWillShown");
+                game.Tap("WofController/SkipButton");
+                game.Tap("NotificationPopup/YesButton");
+
+                game.RunUntil(() => game.ServerPlayer.PushToken == OneSignal.TestPushToken, "the push ids on the server");
+                Assert.Equal(OneSignal.TestUserId, game.ServerPlayer.PushId);
+            }
+        }
+
+        /// <summary>A player whose rank rose since this device's last log-in gets the rank-up popup with the
+        /// new rank.</summary>
+        [Fact]
+        public void ALogInAtAHigherRankOpensTheRankUpPopup()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    p.StatusPoints = 150;
+                    p.Rank = 1;
+                });
+                PlayerPrefs.SetInt("LastRank", 0);
+                game.Tap("WofController/SkipButton");
+
+                game.RunUntil(() => game.IsShown("RankUpPopup/AwesomeButton"), "the rank-up popup");
+                Assert.Equal("Silver", game.TextOf("RankUpPopup/RankText"));
+                game.Tap("RankUpPopup/AwesomeButton");
+                game.RunUntil(() => !game.IsShown("RankUpPopup"), "the rank-up popup to close");
+            }
+        }
     }
 }

@@ -61,9 +61,9 @@ namespace Tests
             }
         }
 
-        /// <summary>The day ends with the daily quests open: they close, the chain is refreshed from the
-        /// server (the day's completed quest left unclaimed goes to the unclaimed rewards), and they open
-        /// again on the new day's quests.</summary>
+        /// <summary>The day ends with the daily quests open: they close (the quest winner popup follows), the
+        /// chain is refreshed from the server (the day's completed quest left unclaimed goes to the unclaimed
+        /// rewards), and they open again on the new day's quests.</summary>
         [Fact]
         public void ARingThatExpiresRefreshes()
         {
@@ -82,7 +82,9 @@ namespace Tests
 
                 // The day is over on the server too when the game's count reaches it.
                 player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
-                game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the daily quests to close", 120);
+                game.RunUntil(() => game.IsShown("DailyQuestWinnerPopup/PopupCloseButton"), "the daily quests to close", 120);
+                game.Tap("DailyQuestWinnerPopup/PopupCloseButton");
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the quest winner popup to close");
                 game.RunUntil(() => TestGame.Controller.ActiveUser.UnclaimedQuestRewards.Count == 1, "the refreshed chain");
                 Assert.Equal(2000, TestGame.Controller.ActiveUser.UnclaimedQuestRewards[0].Rewards[0].Amount);
                 Assert.Single(player.UnclaimedRewards);

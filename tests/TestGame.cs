@@ -29,6 +29,8 @@ namespace Tests
             Server.Game.Random = new System.Random(seed);
             Server.Start(0);
             Scenes.Register(Server.Url);
+            // A device whose player said yes to the push prompt before (a test may ask again).
+            PlayerPrefs.SetInt("NotificationPopupWillShown", 0);
             Scenes.Start();
         }
 

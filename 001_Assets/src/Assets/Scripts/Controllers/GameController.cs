@@ -338,6 +338,7 @@ namespace Assets.Scripts.Controllers
             SetUserData(response.DataAsText);
             if (LoginSucceded != null)
                 LoginSucceded(ActiveUser.UserID);
+            AskForPushNotifications();
             OpenLobby();
         }
 
@@ -358,6 +359,7 @@ namespace Assets.Scripts.Controllers
             // The new player is logged in as well.
             if (LoginSucceded != null)
                 LoginSucceded(ActiveUser.UserID);
+            AskForPushNotifications();
             OpenLobby();
         }
 
@@ -378,6 +380,18 @@ namespace Assets.Scripts.Controllers
 
             // Raises GoldChanged, so the top panel shows the server's budget.
             SetGold(ActiveUser.Budget);
+        }
+
+        /// <summary>
+        /// NotificationPopup stores "NotificationPopupWillShown": while it is 1 (the default: never asked,
+        /// or asked and refused) the prompt is queued; after a yes (0) the ids are asked for at every log-in.
+        /// </summary>
+        private void AskForPushNotifications()
+        {
+            if (PlayerPrefs.GetInt("NotificationPopupWillShown", 1) == 1)
+                Nav.Popup.Register(ContentType.Notification, NavigationType.Queue);
+            else
+                OneSignalController.RegisterForPushNotifications();
         }
 
         /// <summary>
@@ -445,8 +459,12 @@ namespace Assets.Scripts.Controllers
             return totalPoint;
         }
 
+        /// <summary>
+        /// Queues RankUpPopup, which shows the rank the active user now holds.
+        /// </summary>
         public void FireRankChanged(RankBenefits rankBenefits)
         {
+            Nav.Popup.Register(ContentType.RankUp, NavigationType.Queue);
             if (RankChanged != null)
                 RankChanged(rankBenefits);
         }
