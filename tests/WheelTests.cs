@@ -84,5 +84,26 @@ namespace Tests
                 Assert.Equal(player.Budget, TestGame.Controller.GetGold());
             }
         }
+
+        /// <summary>The daily wheel opened from the lobby's banner and skipped: the lobby comes back without
+        /// the slot's bottom bar.</summary>
+        [Fact]
+        public void TheBottomBarStaysHiddenInTheLobbyAfterTheWheel()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.GoToLobby();
+                game.CloseLobbyOffers();
+
+                game.Tap("DailyRewardObject");
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => !TestGame.Controller.WofController.IsOpened, "the wheel to close");
+                game.Run(1f);
+
+                Assert.False(TestGame.Controller.BottomPanelController.gameObject.activeSelf);
+                Assert.False(game.IsShown("SpinButton"));
+            }
+        }
     }
 }
