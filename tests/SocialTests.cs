@@ -199,5 +199,22 @@ namespace Tests
                 Assert.Equal(budget + 1000, game.ServerPlayer.Budget);
             }
         }
+
+        /// <summary>After a Facebook connect the profile opens with the fetched picture and the player's stats.</summary>
+        [Fact]
+        public void TheProfileOpensAfterAFacebookConnect()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                LobbyWithoutOffers(game);
+                game.Tap("FacebookButton");
+                game.RunUntil(() => Game.ActiveUser.ConvertedToFacebook && Game.WofController.FbProfileImageTexture != null, "the connect and its picture");
+
+                game.Tap("AvatarHolder");
+                game.RunUntil(() => game.IsShown("ProfileView/StatCoinsValue"), "the profile's stats");
+                Assert.Equal(Game.GetGold().ToString("N0"), game.TextOf("StatCoinsValue"));
+            }
+        }
     }
 }

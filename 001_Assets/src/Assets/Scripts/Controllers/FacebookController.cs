@@ -5,6 +5,7 @@ using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers.Loading;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Model;
+using Assets.Scripts.View.Popups.ProfileDialogScripts;
 using BestHTTP;
 using Facebook.Unity;
 using SlotExtraLibrary.Helpers.ErrorCodes;
@@ -184,6 +185,7 @@ namespace Assets.Scripts.Controllers
             {
                 _imageUserId = facebookUserId;
                 _gameController.WofController.FbProfileImageTexture = texture;
+                Nav.Popup.GetDefinition<ProfilePopup>().ProfileView.FbProfileTexture = texture;
                 if (CurrentUserImageFetched != null) CurrentUserImageFetched(texture);
             });
         }
