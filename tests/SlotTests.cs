@@ -406,5 +406,30 @@ namespace Tests
                 Assert.DoesNotContain("Line reward", game.Screen());
             }
         }
+
+        /// <summary>A free spins round whose last free spin also wins the bonus game: a paid spin tapped
+        /// between the end splashes that follow the bonus game draws no win line of the round.</summary>
+        [Fact]
+        public void ASpinAfterABonusGameWonOnTheLastFreeSpinDrawsNoOldWinLines()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+
+                Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
+                for (var i = 0; i < 5; i++)
+                    game.Server.Game.Decks.Enqueue(i == 4 ? new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 } : NoWin);
+                for (var step = 1; step <= 3; step++)
+                {
+                    WaitForText(game, "StepText: Pick " + step + "/3");
+                    game.Tap("Pick" + step);
+                }
+                game.RunUntil(() => !Slot.InBonusGame && Controller.BottomPanelController.gameObject.activeInHierarchy && Controller.BottomPanelController.SpinButton.interactable, "the spin button");
+
+                Assert.Equal(0, Spin(game, NoWin).Win);
+                game.Run(2f);
+                Assert.Empty(Slot.GetComponentsInChildren<LineRenderer>());
+            }
+        }
     }
 }

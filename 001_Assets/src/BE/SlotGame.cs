@@ -377,9 +377,11 @@ namespace BE
 
         public void StartShowWinsCoroutine(bool force = false)
         {
-            // Skipped when there are no wins, since ShowWins indexes Wins[0] without a check. A
-            // cycle already running is stopped first, so only one runs.
-            if (Wins.Count > 0)
+            // Skipped when there are no wins, since ShowWins indexes Wins[0] without a check, and
+            // while a spin runs, since its CheckWin replaces the Wins the cycle reads (a splash that
+            // ends during the spin would restart it). A cycle already running is stopped first, so
+            // only one runs.
+            if (Wins.Count > 0 && !SpinController.InSpin)
             {
                 _isShowWinsCoroutineWorking = true;
                 StopCoroutine("ShowWins");
