@@ -65,8 +65,8 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
             RankNameText.text = rankBenefits.Rank.ToString().ToUpperInvariant();
             RankNameText.color = ProfilePopup.RankColorDict[rankBenefits.Rank];
             // Multipliers are stored as factors, so 1.25 shows as "+25%" and 1.0 as "+0%".
-            ExtraCoinsText.text = string.Format("+{0}%", (rankBenefits.ExtraCoins - 1) * 100);
-            BonusPrizesText.text = string.Format("+{0}%", (rankBenefits.BonusPrizes - 1) * 100);
+            ExtraCoinsText.text = string.Format("+{0:G15}%", (rankBenefits.ExtraCoins - 1) * 100);
+            BonusPrizesText.text = string.Format("+{0:G15}%", (rankBenefits.BonusPrizes - 1) * 100);
             VipRoomText.text = rankBenefits.IsVipRoomAvailable ? "+" : "-";
             VipSupoortText.text = _rankBenefits.Rank >= Enums.Ranks.Platinum ? "+" : "-";
             AllSlotsText.text = _rankBenefits.Rank >= Enums.Ranks.Gold ? "+" : "-";
