@@ -130,7 +130,8 @@ namespace Assets.Scripts.Wof
 
         /// <summary>
         /// The main menu is toggled only when no slot game is running or the GameController object
-        /// is inactive, the bottom bar only in a slot. The top bar and popups are always toggled.
+        /// is inactive. The bottom bar is hidden with the others and shown again only in a slot. The
+        /// top bar and popups are always toggled.
         /// </summary>
         private void ShowHideBehindPanels(bool shouldShow)
         {
@@ -141,10 +142,7 @@ namespace Assets.Scripts.Wof
             }
 
             GameController.Instance.TopPanelController.gameObject.SetActive(shouldShow);
-            if (_gameController.IsInGame)
-            {
-                GameController.Instance.BottomPanelController.gameObject.SetActive(shouldShow);
-            }
+            GameController.Instance.BottomPanelController.gameObject.SetActive(shouldShow && _gameController.IsInGame);
 
             GameController.Instance.PopupManager.gameObject.SetActive(shouldShow);
         }
