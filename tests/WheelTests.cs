@@ -85,6 +85,22 @@ namespace Tests
             }
         }
 
+        /// <summary>A new player's daily wheel: wheel 2's Facebook button links the account, and wheel 2
+        /// unlocks on the wheel with the prize the server now draws for it.</summary>
+        [Fact]
+        public void WheelTwosFacebookButtonUnlocksItOnTheWheel()
+        {
+            using (var game = new TestGame())
+            {
+                game.Tap("Wof2/Wof2FbButton");
+                var wheel = TestGame.Controller.WofController.WofViews[1];
+                game.RunUntil(() => wheel.IsWofActive && game.ServerPlayer.PendingWof.secondWofPrize.Length == 1, "wheel 2 to unlock");
+
+                Assert.False(wheel.LockObjects.activeSelf);
+                Assert.False(game.IsShown("Wof2/Wof2FbButton"));
+            }
+        }
+
         /// <summary>The daily wheel opened from the lobby's banner and skipped: the lobby comes back without
         /// the slot's bottom bar.</summary>
         [Fact]

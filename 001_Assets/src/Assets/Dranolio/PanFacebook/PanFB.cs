@@ -208,7 +208,11 @@ namespace Assets.Dranolio.PanFacebook
             return dictionary.TryGetValue(key, out value) && value != null ? value.ToString() : null;
         }
 
-        private void FireLoggedInCompleted(bool isSuccessful)
+        /// <summary>
+        /// Also raised by the game once it has linked its account to the log-in, so that listeners
+        /// reading the link (the wheel's Facebook lock, the lobby's Facebook slide) see it.
+        /// </summary>
+        public void FireLoggedInCompleted(bool isSuccessful)
         {
             if (LoggedInCompleted != null) LoggedInCompleted(isSuccessful);
         }

@@ -242,7 +242,7 @@ namespace Assets.Scripts.Controllers
 
         /// <summary>
         /// Takes over the link and the coins the server granted for it; the rest of the player's
-        /// state is unchanged by a link.
+        /// state is unchanged by a link. The log-in is told again, now that it is linked.
         /// </summary>
         private void ApplyLinkedUser(UserDTO userDto)
         {
@@ -251,6 +251,7 @@ namespace Assets.Scripts.Controllers
             _gameController.ActiveUser.ConvertedToFacebook = userDto.convertedToFacebook;
             _gameController.SetGold(userDto.budget);
             RequestCurrentUserProfileImage();
+            _gameController.SocialController.PanFB.FireLoggedInCompleted(true);
         }
 
         private void FireLoginCallback(bool isSuccessful)
