@@ -52,6 +52,20 @@ namespace Tests
 
         static void WaitForText(TestGame game, string line) => game.RunUntil(() => Lines(game).Contains(line), "\"" + line + "\"");
 
+        /// <summary>Three Scatters give five free spins, of which the one at freeSpin (0-based) wins the
+        /// bonus game, whose three picks are then taken.</summary>
+        static void FreeSpinsWinningTheBonusGameOn(TestGame game, int freeSpin)
+        {
+            Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
+            for (var i = 0; i < 5; i++)
+                game.Server.Game.Decks.Enqueue(i == freeSpin ? new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 } : NoWin);
+            for (var step = 1; step <= 3; step++)
+            {
+                WaitForText(game, "StepText: Pick " + step + "/3");
+                game.Tap("Pick" + step);
+            }
+        }
+
         /// <summary>The first slot opens with the most lines and bet that five spins of the budget afford,
         /// and its jackpot popup offers the bets that qualify for the jackpot; a choice sets them.</summary>
         [Fact]
@@ -235,15 +249,8 @@ namespace Tests
             {
                 game.SkipWheelIntoFirstSlot();
 
-                Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
                 // The third free spin wins the bonus game; two are left after it.
-                for (var i = 0; i < 5; i++)
-                    game.Server.Game.Decks.Enqueue(i == 2 ? new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 } : NoWin);
-                for (var step = 1; step <= 3; step++)
-                {
-                    WaitForText(game, "StepText: Pick " + step + "/3");
-                    game.Tap("Pick" + step);
-                }
+                FreeSpinsWinningTheBonusGameOn(game, 2);
 
                 game.RunUntil(() => Controller.SplashController.FreeSpinEndSplash.gameObject.activeSelf, "the free spins' end splash", 60f);
                 Assert.Equal(0, game.ServerPlayer.FreeSpinsLeft);
@@ -416,14 +423,7 @@ namespace Tests
             {
                 game.SkipWheelIntoFirstSlot();
 
-                Spin(game, new[] { 1, 8, 2, 2, 0, 3, 3, 8, 4, 4, 5, 6, 5, 8, 1 });
-                for (var i = 0; i < 5; i++)
-                    game.Server.Game.Decks.Enqueue(i == 4 ? new[] { 1, 7, 2, 2, 0, 3, 3, 7, 4, 4, 5, 6, 5, 7, 1 } : NoWin);
-                for (var step = 1; step <= 3; step++)
-                {
-                    WaitForText(game, "StepText: Pick " + step + "/3");
-                    game.Tap("Pick" + step);
-                }
+                FreeSpinsWinningTheBonusGameOn(game, 4);
                 game.RunUntil(() => !Slot.InBonusGame && Controller.BottomPanelController.gameObject.activeInHierarchy && Controller.BottomPanelController.SpinButton.interactable, "the spin button");
 
                 Assert.Equal(0, Spin(game, NoWin).Win);
