@@ -95,17 +95,25 @@ namespace Tests
             }
         }
 
-        /// <summary>A prize won at the last reset waits in the lobby; collecting it pays it once.</summary>
-        [Fact]
-        public void ALeaderboardPrizeIsCollectedInTheLobby()
+        /// <summary>A prize won at the last reset waits in the lobby, also when the week ended since the last
+        /// log-in (the log-in's answer brings it); collecting it pays it once.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ALeaderboardPrizeIsCollectedInTheLobby(bool weekEndsBeforeTheLogIn)
         {
             using (var game = new TestGame())
             {
-                var player = game.KnownPlayer(p => p.LbPrize = 25000);
+                // The week's only score takes first place: half of the 1,000,000 pool.
+                var player = game.KnownPlayer(p => p.LeaderboardScore = weekEndsBeforeTheLogIn ? 1 : 0);
+                if (weekEndsBeforeTheLogIn)
+                    game.Server.Game.LeaderboardEnds = System.DateTime.UtcNow;
+                else
+                    player.LbPrize = 500000;
 
                 game.Tap("WofController/SkipButton");
                 // The lobby's first offer may come up before the prize: the player closes it.
-                const string prize = "You have won 25,000 coins from leaderboard.";
+                const string prize = "You have won 500,000 coins from leaderboard.";
                 game.RunUntil(() => game.IsShown("SpecialDealPopup") || game.Screen().Contains(prize), "the lobby's popups");
                 if (game.IsShown("SpecialDealPopup"))
                     game.Tap("SpecialDealPopup/PopupCloseButton");
@@ -113,8 +121,8 @@ namespace Tests
                 var budget = player.Budget;
                 game.Tap("GeneralInfoPopup/Button1");
 
-                game.RunUntil(() => Game.GetGold() == budget + 25000, "the prize's coins");
-                Assert.Equal(budget + 25000, player.Budget);
+                game.RunUntil(() => Game.GetGold() == budget + 500000, "the prize's coins");
+                Assert.Equal(budget + 500000, player.Budget);
                 Assert.Equal(0, player.LbPrize);
                 Assert.Equal(0, Game.ActiveUser.LBPrize);
             }
@@ -189,6 +197,27 @@ namespace Tests
                 Assert.Equal(played.Budget, Game.GetGold());
                 Assert.Equal(Facebook.Unity.FB.TestUserId, played.PlatformUserId);
                 Assert.Null((playsTheOther ? guest : other).PlatformUserId);
+                game.RunUntil(() => !game.IsShown("FbLoginSlideObject"), "the lobby's Facebook slide to go");
+            }
+        }
+
+        /// <summary>The same clash for a new player still in the first slot: the popup closes with the choice,
+        /// and the lobby, opened for the first time after it, has its tiles.</summary>
+        [Fact]
+        public void AnAccountClashInTheFirstSlotLeavesTheLobbyItsTiles()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.Find(Register(game)).PlatformUserId = Facebook.Unity.FB.TestUserId;
+                game.SkipWheelIntoFirstSlot();
+
+                game.Tap("FacebookButton");
+                game.RunUntil(() => game.Screen().Contains("HeaderText: CONVERT ACCOUNT"), "the override popup");
+                game.Tap("OverrideFacebookToAccountButton");
+                game.RunUntil(() => Game.ActiveUser.PlatformUserID == Facebook.Unity.FB.TestUserId, "the linked account");
+                game.GoToLobby();
+
+                Assert.True(game.IsShown("SlotItem(Clone)"));
             }
         }
 

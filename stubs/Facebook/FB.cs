@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK's FB (the Facebook SDK can't be had here): a sign-in stand-in. Init
-// succeeds; log-in succeeds with a test user id and token; log-out works; shares and app requests
-// answer success; graph calls answer for the test user, pictures as a blank texture. Each call is
+// succeeds; log-in succeeds with a test user id and token, kept on the device (in PlayerPrefs) until
+// log-out, as the SDK keeps its token across starts; shares and app requests answer success; graph calls answer for the test user, pictures as a blank texture. Each call is
 // logged and answered on the main thread at the start of the next frame.
 using System;
 using System.Collections.Generic;
@@ -15,6 +15,8 @@ namespace Facebook.Unity
         public const string TestUserId = "100000000000001";
         public const string TestUserName = "Test User";
         public const string TestToken = "TEST-ACCESS-TOKEN";
+        // Where the device keeps the session: the permissions granted, comma-separated.
+        private const string SessionKey = "FB.Session";
 
         private static int _lastId;
 
@@ -29,6 +31,8 @@ namespace Facebook.Unity
         {
             Debug.Log("FB.Init");
             IsInitialized = true;
+            if (PlayerPrefs.HasKey(SessionKey))
+                AccessToken.CurrentAccessToken = new AccessToken(TestToken, TestUserId, DateTime.UtcNow.AddDays(60), PlayerPrefs.GetString(SessionKey).Split(','));
             if (onInitComplete != null) UnityHost.Post(() => onInitComplete());
         }
 
@@ -46,6 +50,7 @@ namespace Facebook.Unity
         {
             Debug.Log("FB.LogOut");
             AccessToken.CurrentAccessToken = null;
+            PlayerPrefs.DeleteKey(SessionKey);
         }
 
         /// <summary>
@@ -101,6 +106,7 @@ namespace Facebook.Unity
             if (permissions != null) granted.AddRange(permissions.Where(p => !granted.Contains(p)));
             var token = new AccessToken(TestToken, TestUserId, DateTime.UtcNow.AddDays(60), granted);
             AccessToken.CurrentAccessToken = token;
+            PlayerPrefs.SetString(SessionKey, string.Join(",", granted));
             Answer(callback, new Result
             {
                 AccessToken = token,

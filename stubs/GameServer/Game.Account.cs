@@ -59,6 +59,8 @@ namespace GameServer
 
         private Reply LoggedIn(Player player, Request r)
         {
+            // The answer carries the prize of a week that has just ended.
+            NextLeaderboardReset();
             var now = Now;
             var days = (now.Date - player.LastLoginDate.Date).Days;
             if (days == 1)

@@ -16,6 +16,15 @@ namespace GameServer
         private readonly List<NewsFeedDataDTO> _newsFeed = new List<NewsFeedDataDTO>();
 
         /// <summary>
+        /// When the week's leaderboard ends (a test may move it).
+        /// </summary>
+        public DateTime LeaderboardEnds
+        {
+            get { return _nextLeaderboardReset; }
+            set { _nextLeaderboardReset = value; }
+        }
+
+        /// <summary>
         /// At each reset the places share the pool (leaderboardShares, by place) as each player's
         /// lbPrize, and the scores start again.
         /// </summary>

@@ -126,6 +126,8 @@ namespace Assets.Scripts.Controllers
                     PlayerPrefs.SetString("UserID", userDto.id);
                     _gameController.SetGold(userDto.budget);
                     RequestCurrentUserProfileImage();
+                    // As after a link: the log-in is told again, now as the linked account.
+                    _gameController.SocialController.PanFB.FireLoggedInCompleted(true);
                 }
                 LoadingController.Instance.HideInGameLoading();
                 if (OverrideAccountToFacebookCompleted != null) OverrideAccountToFacebookCompleted(isSuccess);

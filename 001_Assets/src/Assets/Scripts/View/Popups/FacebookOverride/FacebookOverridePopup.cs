@@ -52,10 +52,13 @@ namespace Assets.Scripts.View.Popups.FacebookOverride
 
         protected override void Close()
         {
-            // The lobby list is rebuilt on every close, whichever button closed the popup, because
-            // the account behind the lobby may have changed.
-            GameController.Instance.LobbyScroll.PreRefresh();
-            GameController.Instance.LobbyScroll.RefreshList();
+            // The lobby list, once loaded, is rebuilt on every close, whichever button closed the popup,
+            // because the account behind the lobby may have changed.
+            if (GameController.Instance.LobbyScroll.IsLoaded)
+            {
+                GameController.Instance.LobbyScroll.PreRefresh();
+                GameController.Instance.LobbyScroll.RefreshList();
+            }
 
             base.Close();
         }
