@@ -2,6 +2,7 @@
 // hangs under GameController's object, which it keeps across scene loads. Screens the scripts show
 // themselves (wheels, store, splashes, popups, overlays) start hidden, as they were saved in the editor.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Assets;
 using Assets.Dranolio.PanNavigation;
@@ -461,8 +462,19 @@ namespace Player
             splash.FreeSpinEndText = Build.Add<Text>("FreeSpinEndText", splash.FreeSpinEndSplash);
             splash.BonusGameEndText = Build.Add<Text>("BonusGameEndText", splash.BonusGameEndSplash);
             splash.SplashBackground = Build.Go("SplashBackground", splash.transform, false).transform;
-            splash.SkipButton = Build.Go("SkipButton", splash.transform, false);
+            // The win splash's skip button shows with it (the script hides it at a skip and shows it again for the next).
+            splash.SkipButton = Build.Go("SkipButton", splash.WinSplash);
             splash.CoreSkipButton = Build.Go("CoreSkipButton", splash.transform, false);
+            // The other splashes' clips stand a while; the win splash's (and its coin fountain's) last as long as its tier's count, or end at a skip.
+            foreach (var other in new[] { splash.FiveInRowSplash, splash.BonusGameSplash, splash.FreeSpinSplash, splash.JackpotSplash })
+                other.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { ClipLength = 2f };
+            foreach (var win in new[] { splash.WinSplash, splash.CoinFountain })
+                win.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController
+                {
+                    ClipLength = 3.4f,
+                    ClipLengthsByBool = new Dictionary<string, float> { ["MegaWin"] = 8.65f, ["HugeWin"] = 13f, ["ExtraWin"] = 20.35f },
+                    SkipTrigger = "SkipSplash"
+                };
             // The end splashes' controllers reach their End state by the trigger the script gives once the total is counted, or skipped.
             foreach (var end in new[] { splash.FreeSpinEndSplash, splash.BonusGameEndSplash })
                 end.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { EndTriggers = new[] { "End", "SkipSplash" } };

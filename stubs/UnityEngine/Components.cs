@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio, animation, particle, renderer and camera components as plain data (the engine
-// can't be had here): nothing is heard or drawn, and the clips are blank, so they last no time.
+// can't be had here): nothing is heard or drawn, and the clips are blank, so they last no time (or the time
+// an animator's controller gives them).
 using System;
 using System.Collections.Generic;
 
@@ -36,6 +37,16 @@ namespace UnityEngine
         /// <summary>The triggers whose transitions lead to the End-tagged state, as the controller asset holds
         /// them; when none are named, every state ends as its blank animation does.</summary>
         public string[] EndTriggers { get; set; }
+
+        /// <summary>The length in seconds of the clip a trigger, bool or Play starts; a blank one (0) has run by
+        /// the next frame.</summary>
+        public float ClipLength { get; set; }
+
+        /// <summary>The longer clips the asset plays while one of these bools is set (the longest of those set).</summary>
+        public Dictionary<string, float> ClipLengthsByBool { get; set; }
+
+        /// <summary>The trigger whose transition leads to the End-tagged state at once, cutting the clip short.</summary>
+        public string SkipTrigger { get; set; }
     }
 
     public struct AnimatorStateInfo
@@ -48,22 +59,39 @@ namespace UnityEngine
     }
 
     /// <summary>Keeps the parameters the scripts set. Its clips are blank: whatever a trigger, bool or Play
-    /// starts has run to its end by the next frame; a controller that names its End triggers reaches the
+    /// starts has run to its end by the next frame, or once the game time has run the length its controller
+    /// gives the clip (or at once after its skip trigger); a controller that names its End triggers reaches the
     /// End-tagged state only after one of them (and leaves it at any other trigger).</summary>
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         int m_ChangedFrame = -1;
+        float m_ChangedTime;
         bool m_EndTriggered;
+        bool m_Skipped;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        void Changed() => m_ChangedFrame = Time.frameCount;
+        void Changed()
+        {
+            m_ChangedFrame = Time.frameCount;
+            m_ChangedTime = Time.time;
+        }
+
+        float ClipLength()
+        {
+            float length = runtimeAnimatorController?.ClipLength ?? 0f;
+            foreach (var pair in runtimeAnimatorController?.ClipLengthsByBool ?? new Dictionary<string, float>())
+                if (m_Parameters.TryGetValue(pair.Key, out var set) && (bool)set)
+                    length = Math.Max(length, pair.Value);
+            return length;
+        }
 
         public void SetTrigger(string name)
         {
             m_Parameters[name] = true;
             m_EndTriggered = runtimeAnimatorController?.EndTriggers != null && Array.IndexOf(runtimeAnimatorController.EndTriggers, name) >= 0;
+            m_Skipped = name == runtimeAnimatorController?.SkipTrigger;
             Changed();
         }
 
@@ -81,7 +109,8 @@ namespace UnityEngine
             new AnimatorStateInfo
             {
                 m_Finished = isActiveAndEnabled && Time.frameCount > m_ChangedFrame &&
-                    (runtimeAnimatorController?.EndTriggers == null || m_EndTriggered)
+                    (runtimeAnimatorController?.EndTriggers == null || m_EndTriggered) &&
+                    (m_Skipped || Time.time >= m_ChangedTime + ClipLength())
             };
     }
 
