@@ -45,6 +45,15 @@ namespace Player
         /// <summary>Click on the descendant of owner named name (created when missing).</summary>
         public static Button Click(Component owner, string name, UnityAction onClick) => Click(Child(owner, name), onClick);
 
+        /// <summary>The component's object stretched over its parent (the screen, for a root or a parent stretched up to one).</summary>
+        public static T Stretch<T>(T component) where T : Component
+        {
+            var t = (RectTransform)component.transform;
+            t.anchorMin = Vector2.zero;
+            t.anchorMax = Vector2.one;
+            return component;
+        }
+
         /// <summary>A Text child showing text, as a label drawn on a button or panel.</summary>
         public static Text Label(Transform parent, string name, string text)
         {

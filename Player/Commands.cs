@@ -1,4 +1,5 @@
 // The typed commands a person (or a test) plays with: what a finger and a glance at the screen would do.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -23,6 +24,9 @@ namespace Player
                 return name + " can't be tapped";
             if (clickable is Selectable selectable && (!selectable.isActiveAndEnabled || !selectable.interactable))
                 return name + " is not interactable";
+            var cover = Cover(go);
+            if (cover != null)
+                return name + " is covered by " + cover.name;
             try
             {
                 ((IPointerClickHandler)clickable).OnPointerClick(new PointerEventData(EventSystem.current));
@@ -34,6 +38,38 @@ namespace Player
                 return "tapped " + name + " (it threw " + e.GetType().Name + ")";
             }
             return "tapped " + name;
+        }
+
+        /// <summary>The image a finger on go would touch first (null when none): an active image taking rays that
+        /// lies over go. A root's image spans the screen, as does one stretched over a parent that spans it; one
+        /// stretched over another parent spans that parent. It lies over what it spans but its own children and
+        /// later siblings (drawn after it) and what a canvas of a higher sorting order draws.</summary>
+        public static Graphic Cover(GameObject go) => UnityHost.AllObjects.ToList().SelectMany(r => r.GetComponentsInChildren<Graphic>())
+            .FirstOrDefault(g => g.isActiveAndEnabled && g.raycastTarget && (g.transform.parent == null || Stretched(g.transform)) && Covers(g.transform, go.transform));
+
+        static bool Stretched(Transform t) => ((RectTransform)t).anchorMin == Vector2.zero && ((RectTransform)t).anchorMax == Vector2.one;
+
+        static bool Covers(Transform cover, Transform t)
+        {
+            var place = cover;
+            while (place.parent != null && Stretched(place))
+                place = place.parent;
+            if (t.IsChildOf(cover) || place.parent != null && !t.IsChildOf(place))
+                return false;
+            if (Sorting(t) != Sorting(cover))
+                return Sorting(t) < Sorting(cover);
+            for (; t.parent != null; t = t.parent)
+                if (t.parent == cover.parent && t.GetSiblingIndex() > cover.GetSiblingIndex())
+                    return false;
+            return true;
+        }
+
+        static int Sorting(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() is Canvas canvas)
+                    return canvas.sortingOrder;
+            return 0;
         }
 
         /// <summary>Fills the active InputField named name with text and ends the edit.</summary>
@@ -59,7 +95,7 @@ namespace Player
         }
 
         /// <summary>The active object named name, or the path A/B (B under A); NAME#2 is the second such
-        /// object in the order the screen lists them.</summary>
+        /// object in the order the screen lists them (those it lists come first).</summary>
         public static GameObject Find(string name)
         {
             int nth = 1, mark = name.LastIndexOf('#');
@@ -69,9 +105,17 @@ namespace Player
                 name = name.Substring(0, mark);
             }
             var path = name.Trim('/').Split('/');
-            return UnityHost.AllObjects.ToList().SelectMany(r => r.GetComponentsInChildren<Transform>())
-                .Where(t => Matches(t, path)).Skip(nth - 1).Select(t => t.gameObject).FirstOrDefault();
+            return UnityHost.AllObjects.ToList().SelectMany(r => Drawn(r.transform)).Where(t => Matches(t, path))
+                .OrderBy(t => Write(t, 0, new StringBuilder()) ? 0 : 1).Skip(nth - 1).Select(t => t.gameObject).FirstOrDefault();
         }
+
+        /// <summary>The active object and the active ones under it, in the order the screen lists them.</summary>
+        static IEnumerable<Transform> Drawn(Transform t) =>
+            t.gameObject.activeSelf ? new[] { t }.Concat(Ordered(t).SelectMany(Drawn)) : Enumerable.Empty<Transform>();
+
+        // As drawn: left to right, then top to bottom (objects laid out by the hierarchy keep its order).
+        static IEnumerable<Transform> Ordered(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild)
+            .OrderBy(c => c.localPosition.x).ThenBy(c => -c.localPosition.y);
 
         static bool Matches(Transform t, string[] path)
         {
@@ -98,10 +142,7 @@ namespace Player
                 return false;
             var line = Describe(go);
             var children = new StringBuilder();
-            // As drawn: left to right, then top to bottom (objects laid out by the hierarchy keep its order).
-            var ordered = Enumerable.Range(0, t.childCount).Select(t.GetChild)
-                .OrderBy(c => c.localPosition.x).ThenBy(c => -c.localPosition.y).ToList();
-            foreach (var child in ordered)
+            foreach (var child in Ordered(t).ToList())
                 Write(child, depth + 1, children);
             if (line == null && children.Length == 0)
                 return false;
@@ -130,6 +171,13 @@ namespace Player
             var button = go.GetComponent<Button>();
             if (button != null && button.isActiveAndEnabled && button.interactable)
                 return " [button]" + shown;
+            // An image the code tints (as the banner's circle of the page in view) shows its tint.
+            var image = go.GetComponent<Image>();
+            if (shown == null && image != null && image.isActiveAndEnabled && image.color != Color.white)
+            {
+                Color32 tint = image.color;
+                return string.Format(" (tint #{0:X2}{1:X2}{2:X2}{3:X2})", tint.r, tint.g, tint.b, tint.a);
+            }
             return shown;
         }
     }

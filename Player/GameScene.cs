@@ -103,6 +103,8 @@ namespace Player
             game.TopMenuController = Build.Add<TopMenuController>("TopMenuController", root, false);
             game.FreeSpinUiController = Build.Add<FreeSpinUIController>("FreeSpinUiController", root, false);
             game.NoInternetOverlay = Build.Add<NoInternetOverlay>("NoInternetOverlay", root, false);
+            // Drawn over the loading overlay too, as it shows while the game loads.
+            game.NoInternetOverlay.gameObject.AddComponent<Canvas>().sortingOrder = 2;
             game.DoubleGame = Build.Add<UIDoubleGame>("DoubleGame", root, false);
             game.HtmlScreen = Build.Add<HTMLScreen>("HtmlScreen", root, false);
             // The support page's close button (the page listens to it itself).
@@ -112,6 +114,10 @@ namespace Player
             game.BottomPanelController = Build.Add<BottomPanelController>("BottomPanelController", root);
             // The gamble button waits for a win.
             game.BottomPanelController.GambleButton = Build.Add<Button>("GambleButton", game.BottomPanelController.transform, false);
+            // The Stop button lies under the Spin button, whose image, stretched over it, takes its taps (the spin
+            // lets them through while it runs).
+            game.BottomPanelController.StopButton = Build.Add<Button>("StopButton", game.BottomPanelController.transform);
+            game.BottomPanelController.SpinButton = Build.Stretch(Build.Add<Button>("SpinButton", game.BottomPanelController.StopButton.transform));
             // The overlay stays up; its panel shows while a spin's answer is slow.
             game.BadConnectionOverlay = Build.Add<BadConnectionOverlay>("BadConnectionOverlay", root);
             game.BadConnectionOverlay.BadConnectionPanel = Build.Go("BadConnectionPanel", game.BadConnectionOverlay.transform, false);
@@ -139,9 +145,9 @@ namespace Player
 
         static void BuildNavigation(GameController game)
         {
-            var navigation = Build.Add<PanNavigation>("PanNavigation", game.transform);
+            var navigation = Build.Stretch(Build.Add<PanNavigation>("PanNavigation", game.transform));
             navigation.PanelManager = Build.Add<PanelManager>("PanelManager", navigation.transform);
-            navigation.PopupManager = Build.Add<PopupManager>("PopupManager", navigation.transform);
+            navigation.PopupManager = Build.Stretch(Build.Add<PopupManager>("PopupManager", navigation.transform));
             game.PopupManager = navigation.PopupManager;
 
             foreach (var panel in new[] { ContentType.Lobby, ContentType.Game })
@@ -152,7 +158,8 @@ namespace Player
             }
 
             var popups = navigation.PopupManager;
-            popups.PopupRaycastBlocker = Build.Go("PopupRaycastBlocker", popups.transform, false);
+            // The blocker is an image over the screen, drawn under the popups that follow it.
+            popups.PopupRaycastBlocker = Build.Stretch(Build.Add<Image>("PopupRaycastBlocker", popups.transform, false)).gameObject;
             popups.BackgroundImage = Build.Add<RawImage>("BackgroundImage", popups.transform, false);
             var types = typeof(PopupView).Assembly.GetTypes();
             foreach (var (type, name) in Popups)

@@ -62,8 +62,11 @@ namespace Player
 
         static void BuildLoading()
         {
-            // The overlay is up from the start.
+            // The overlay is up from the start, its image over the screen (a root spans it) under its own views,
+            // on a canvas drawn over the game's.
             var loading = Build.Add<LoadingController>("LoadingController");
+            loading.gameObject.AddComponent<Image>();
+            loading.gameObject.AddComponent<Canvas>().sortingOrder = 1;
             loading.IsActive = true;
             var environment = Build.Add<ClientEnvironmentController>("ClientEnvironmentController", loading.transform);
             environment.ClientEnvironment = ClientEnvironment.Release;

@@ -227,6 +227,9 @@ namespace Tests
                     {
                         UnityHost.PrefsPath = prefs;
                         KnownPlayer(game);
+                        // The second start's loading ends with the Facebook offer (at the log-in count the config names).
+                        if (start == 2)
+                            game.Tap("ButtonLater");
                         IntoLobby(game);
                         game.Tap("MenuButton");
                         if (start == 1)

@@ -81,10 +81,10 @@ namespace Tests
 
         public bool IsShown(string name) => Commands.Find(name) != null;
 
-        /// <summary>Waits for the button (or other tappable object) to be there and usable, then taps it.</summary>
+        /// <summary>Waits for the button (or other tappable object) to be there, usable and uncovered, then taps it.</summary>
         public void Tap(string name)
         {
-            RunUntil(() => Commands.Find(name) is GameObject go && (go.GetComponent<Button>() == null || go.GetComponent<Button>().interactable), name + " to tap");
+            RunUntil(() => Commands.Find(name) is GameObject go && (go.GetComponent<Button>() == null || go.GetComponent<Button>().interactable) && Commands.Cover(go) == null, name + " to tap");
             var answer = Commands.Tap(name);
             if (!answer.StartsWith("tapped " + name) || answer.Contains("threw"))
                 throw new InvalidOperationException(answer);

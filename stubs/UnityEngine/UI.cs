@@ -231,6 +231,12 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
+    /// <summary>Draws the UI under it; a canvas of a higher sorting order is drawn over those of lower ones.</summary>
+    public sealed class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+    }
+
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
