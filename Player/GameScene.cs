@@ -446,15 +446,17 @@ namespace Player
 
         static void BuildSplashes(GameController game)
         {
-            var splash = Build.Add<SplashController>("SplashController", game.transform);
+            // Each splash covers the screen, as its art does, from its show to the end of its hide; the coin fountain
+            // lies under the win splash and its skip button.
+            var splash = Build.Stretch(Build.Add<SplashController>("SplashController", game.transform));
             Transform Splash(string name)
             {
-                var go = Build.Go(name, splash.transform, false);
+                var go = Build.Stretch(Build.Add<Image>(name, splash.transform, false)).gameObject;
                 go.AddComponent<Animator>();
                 return go.transform;
             }
-            splash.WinSplash = Splash("WinSplash");
             splash.CoinFountain = Splash("CoinFountain");
+            splash.WinSplash = Splash("WinSplash");
             splash.FiveInRowSplash = Splash("FiveInRowSplash");
             Build.Art("SkeletonAnimation", splash.FiveInRowSplash, "FiveInRow_SkeletonData");
             splash.FreeSpinEndSplash = Splash("FreeSpinEndSplash");
