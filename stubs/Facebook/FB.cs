@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK's FB (the Facebook SDK can't be had here): a sign-in stand-in. Init
 // succeeds; log-in succeeds with a test user id and token, kept on the device (in PlayerPrefs) until
-// log-out, as the SDK keeps its token across starts; shares and app requests answer success; graph calls answer for the test user, pictures as a blank texture. Each call is
-// logged and answered on the main thread at the start of the next frame.
+// log-out, as the SDK keeps its token across starts; shares and app requests answer success; graph
+// calls answer for the test user, pictures as a blank texture. Each call is logged and answered on
+// the main thread at the start of the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +33,7 @@ namespace Facebook.Unity
             Debug.Log("FB.Init");
             IsInitialized = true;
             if (PlayerPrefs.HasKey(SessionKey))
-                AccessToken.CurrentAccessToken = new AccessToken(TestToken, TestUserId, DateTime.UtcNow.AddDays(60), PlayerPrefs.GetString(SessionKey).Split(','));
+                AccessToken.CurrentAccessToken = Token(PlayerPrefs.GetString(SessionKey).Split(','));
             if (onInitComplete != null) UnityHost.Post(() => onInitComplete());
         }
 
@@ -104,7 +105,7 @@ namespace Facebook.Unity
             var granted = new List<string>();
             if (AccessToken.CurrentAccessToken != null) granted.AddRange(AccessToken.CurrentAccessToken.Permissions);
             if (permissions != null) granted.AddRange(permissions.Where(p => !granted.Contains(p)));
-            var token = new AccessToken(TestToken, TestUserId, DateTime.UtcNow.AddDays(60), granted);
+            var token = Token(granted);
             AccessToken.CurrentAccessToken = token;
             PlayerPrefs.SetString(SessionKey, string.Join(",", granted));
             Answer(callback, new Result
@@ -115,6 +116,11 @@ namespace Facebook.Unity
                     { "user_id", TestUserId }, { "access_token", TestToken }, { "permissions", string.Join(",", granted) }
                 })
             });
+        }
+
+        private static AccessToken Token(IEnumerable<string> permissions)
+        {
+            return new AccessToken(TestToken, TestUserId, DateTime.UtcNow.AddDays(60), permissions);
         }
 
         private static void Answer<T>(FacebookDelegate<T> callback, T result) where T : IResult

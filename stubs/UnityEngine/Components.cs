@@ -81,9 +81,10 @@ namespace UnityEngine
         float ClipLength()
         {
             float length = runtimeAnimatorController?.ClipLength ?? 0f;
-            foreach (var pair in runtimeAnimatorController?.ClipLengthsByBool ?? new Dictionary<string, float>())
-                if (m_Parameters.TryGetValue(pair.Key, out var set) && (bool)set)
-                    length = Math.Max(length, pair.Value);
+            if (runtimeAnimatorController?.ClipLengthsByBool != null)
+                foreach (var pair in runtimeAnimatorController.ClipLengthsByBool)
+                    if (m_Parameters.TryGetValue(pair.Key, out var set) && (bool)set)
+                        length = Math.Max(length, pair.Value);
             return length;
         }
 
