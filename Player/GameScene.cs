@@ -101,13 +101,17 @@ namespace Player
             BuildLobby(game);
 
             // Shown by the scripts when needed.
-            game.TopMenuController = Build.Add<TopMenuController>("TopMenuController", root, false);
+            game.TopMenuController = Build.Stretch(Build.Add<TopMenuController>("TopMenuController", root, false));
+            // A tap beside the menu lands on its blocker, an image over the screen under the menu's buttons.
+            game.TopMenuController.InputBlocker = (RectTransform)Build.Stretch(Build.Add<Image>("InputBlocker", game.TopMenuController.transform)).transform;
             game.FreeSpinUiController = Build.Add<FreeSpinUIController>("FreeSpinUiController", root, false);
             game.NoInternetOverlay = Build.Add<NoInternetOverlay>("NoInternetOverlay", root, false);
             // Drawn over the loading overlay too, as it shows while the game loads.
             game.NoInternetOverlay.gameObject.AddComponent<Canvas>().sortingOrder = 2;
             game.DoubleGame = Build.Add<UIDoubleGame>("DoubleGame", root, false);
             game.HtmlScreen = Build.Add<HTMLScreen>("HtmlScreen", root, false);
+            // A web view: drawn over the game and its popups.
+            game.HtmlScreen.gameObject.AddComponent<Canvas>().sortingOrder = 1;
             // The support page's close button (the page listens to it itself).
             game.HtmlScreen.CloseButton = Build.Add<Button>("CloseButton", game.HtmlScreen.transform).transform;
 
@@ -446,8 +450,8 @@ namespace Player
 
         static void BuildSplashes(GameController game)
         {
-            // Each splash covers the screen, as its art does, from its show to the end of its hide; the coin fountain
-            // lies under the win splash and its skip button.
+            // Each splash covers the screen, as its art does, from its show to the end of its hide; the coin fountain's
+            // coins take no taps (its art ends empty).
             var splash = Build.Stretch(Build.Add<SplashController>("SplashController", game.transform));
             Transform Splash(string name)
             {
@@ -456,6 +460,7 @@ namespace Player
                 return go.transform;
             }
             splash.CoinFountain = Splash("CoinFountain");
+            splash.CoinFountain.GetComponent<Image>().raycastTarget = false;
             splash.WinSplash = Splash("WinSplash");
             splash.FiveInRowSplash = Splash("FiveInRowSplash");
             Build.Art("SkeletonAnimation", splash.FiveInRowSplash, "FiveInRow_SkeletonData");
@@ -565,6 +570,9 @@ namespace Player
             wof.CollectRewardsController.CollectButton = Build.Click(Build.Go("CollectButton", wof.CollectRewardsController.transform), wof.CollectRewardsController.CollectButtonClick);
             // The collect button shines while it can be tapped.
             wof.CollectRewardsController.CollectButton.gameObject.AddComponent<_2dxFX_Shiny_Reflect>();
+            // Sharing starts on, as the script does.
+            wof.CollectRewardsController.ShareToggle = Build.Add<Toggle>("ShareToggle", wof.CollectRewardsController.transform);
+            wof.CollectRewardsController.ShareToggle.isOn = true;
             wof.RankBenefitsController = Build.Add<Wof_RankBenefitsController>("RankBenefitsController", wof.transform, false);
             wof.RankBenefitsController.ContentPanel = Build.Go("ContentPanel", wof.RankBenefitsController.transform).GetComponent<RectTransform>();
             wof.RankBenefitsController.ContentPanel.gameObject.AddComponent<GridLayoutGroup>();
@@ -578,7 +586,10 @@ namespace Player
         /// into its container), and the in-game offer shown when a spin can't be paid.</summary>
         static void BuildStore(GameController game)
         {
-            var store = Build.Add<PaymentSceneController>("PaymentSceneController", game.transform, false);
+            // It covers the screen under the popups (the purchase's result, the subscription's terms).
+            var store = Build.Stretch(Build.Add<PaymentSceneController>("PaymentSceneController", game.PopupManager.transform.parent, false));
+            store.transform.SetSiblingIndex(game.PopupManager.transform.GetSiblingIndex());
+            store.gameObject.AddComponent<Image>();
             Build.Click(store, "CloseButton", store.CloseStore);
             store.AboutSubs = game.VipController.AboutSubs;
 

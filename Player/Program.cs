@@ -63,9 +63,14 @@ namespace Player
             while (true)
             {
                 double now = clock.Elapsed.TotalSeconds;
+                string line = null, answer = "";
+                double wait = 0;
+                if (now >= resume && !lines.TryTake(out line) && lines.IsCompleted)
+                    break;
                 try
                 {
-                    UnityHost.Frame((float)Math.Min(now - last, 0.1));
+                    // The command runs in the frame, where Unity handles input.
+                    UnityHost.Frame((float)Math.Min(now - last, 0.1), line == null ? null : (Action)(() => answer = Run(line.Trim(), out wait)));
                 }
                 catch (Exception e)
                 {
@@ -74,19 +79,13 @@ namespace Player
                 }
                 last = now;
 
-                if (now >= resume)
+                if (line != null)
                 {
-                    if (lines.TryTake(out var line))
-                    {
-                        var answer = Run(line.Trim(), out var wait);
-                        if (answer == null)
-                            break;
-                        if (answer.Length > 0)
-                            output.WriteLine(answer);
-                        resume = now + wait;
-                    }
-                    else if (lines.IsCompleted)
+                    if (answer == null)
                         break;
+                    if (answer.Length > 0)
+                        output.WriteLine(answer);
+                    resume = now + wait;
                 }
 
                 var sleep = FrameTime - (clock.Elapsed.TotalSeconds - now);

@@ -221,6 +221,25 @@ namespace Tests
             }
         }
 
+        /// <summary>The clash from the loading screen's Facebook offer, by a player who put the push prompt off:
+        /// the prompt waits, the loading closes and CONVERT ACCOUNT opens after the wheel.</summary>
+        [Fact]
+        public void AClashFromTheLoadingScreensOfferOpensTheOverridePopup()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.Find(Register(game)).PlatformUserId = Facebook.Unity.FB.TestUserId;
+                game.KnownPlayer(p => { });
+                PlayerPrefs.SetInt("SessionCount", game.Server.Game.Data.generalInfo.clientConfigData.minLoginCountForFb - 1);
+                PlayerPrefs.DeleteKey("NotificationPopupWillShown");
+
+                game.Tap("ButtonLoginWithFb");
+                game.RunUntil(() => !Assets.Scripts.Controllers.Loading.LoadingController.Instance.IsActive, "the loading to close");
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => game.Screen().Contains("HeaderText: CONVERT ACCOUNT"), "the override popup");
+            }
+        }
+
         /// <summary>The hourly bonus pays the streak's first reward; asked again within the hour it
         /// pays nothing.</summary>
         [Fact]

@@ -577,7 +577,7 @@ namespace UnityEngine
 
         internal static void Post(Action action) => s_Posted.Enqueue(action);
 
-        internal static void Frame(float deltaTime)
+        internal static void Frame(float deltaTime, Action input = null)
         {
             Time.BeginFrame(deltaTime);
             while (s_Posted.TryDequeue(out var action))
@@ -585,6 +585,9 @@ namespace UnityEngine
             foreach (var handler in Tick?.GetInvocationList() ?? new Delegate[0])
                 Guard((Action)handler);
             RunStarts();
+            // Input is handled where the event system handles it: after the frame's Start calls.
+            if (input != null)
+                Guard(input);
             s_FixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
             for (int steps = 0; s_FixedAccumulator >= Time.fixedDeltaTime && steps < 20; steps++)

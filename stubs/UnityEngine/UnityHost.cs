@@ -33,8 +33,8 @@ namespace UnityEngine
         /// <summary>Runs the action on the main thread at the start of the next frame (any thread may call).</summary>
         public static void Post(Action action) => Engine.Post(action);
 
-        /// <summary>Runs one frame of that length.</summary>
-        public static void Frame(float deltaTime) => Engine.Frame(deltaTime);
+        /// <summary>Runs one frame of that length; input (a tap, say) runs in it after the Start calls.</summary>
+        public static void Frame(float deltaTime, Action input = null) => Engine.Frame(deltaTime, input);
 
         /// <summary>Runs frames for that much simulated time (it does not sleep).</summary>
         public static void RunFor(float seconds, float deltaTime = 1f / 30f)

@@ -389,9 +389,30 @@ namespace Assets.Scripts.Controllers
         private void AskForPushNotifications()
         {
             if (PlayerPrefs.GetInt("NotificationPopupWillShown", 1) == 1)
-                Nav.Popup.Register(ContentType.Notification, NavigationType.Queue);
+                QueueAfterLoading(ContentType.Notification);
             else
                 OneSignalController.RegisterForPushNotifications();
+        }
+
+        /// <summary>
+        /// Queues a popup of the log-in once the loading screen has closed, so that it can't stand in front of
+        /// a popup the loading screen waits for (the account clash of its Facebook offer).
+        /// </summary>
+        private void QueueAfterLoading(ContentType contentType)
+        {
+            var loading = LoadingController.Instance;
+            if (loading == null || !loading.IsActive)
+            {
+                Nav.Popup.Register(contentType, NavigationType.Queue);
+                return;
+            }
+            Action<LoadingController.LoadingType> closed = null;
+            closed = type =>
+            {
+                loading.LoadingScreenClosed -= closed;
+                Nav.Popup.Register(contentType, NavigationType.Queue);
+            };
+            loading.LoadingScreenClosed += closed;
         }
 
         /// <summary>
@@ -464,7 +485,7 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         public void FireRankChanged(RankBenefits rankBenefits)
         {
-            Nav.Popup.Register(ContentType.RankUp, NavigationType.Queue);
+            QueueAfterLoading(ContentType.RankUp);
             if (RankChanged != null)
                 RankChanged(rankBenefits);
         }
