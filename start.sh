@@ -8,10 +8,12 @@ set -e
 cd "$(dirname "$0")"
 PORT=${PORT:-3000}
 dotnet build SlotExtra.sln -nologo -v q -clp:ErrorsOnly
+rm -f server.log
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$PORT" < /dev/null > server.log 2>&1 &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT
-until (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; do
+# Its "listening" line, not a probe: a connection while HttpListener starts up can crash it.
+until grep -qs listening server.log; do
     kill -0 $SERVER 2>/dev/null || { cat server.log; exit 1; }
     sleep 0.2
 done

@@ -42,8 +42,9 @@ namespace Player
 
         /// <summary>The image a finger on go would touch first (null when none): an active image taking rays that
         /// lies over go. A root's image spans the screen, as does one stretched over a parent that spans it; one
-        /// stretched over another parent spans that parent. It lies over what it spans but its own children and
-        /// later siblings (drawn after it) and what a canvas of a higher sorting order draws.</summary>
+        /// stretched over another parent spans that parent. It lies over what it spans but its own children, what
+        /// a later branch of their nearest common parent holds (drawn after it) and what a canvas of a higher sorting
+        /// order draws.</summary>
         public static Graphic Cover(GameObject go) => UnityHost.AllObjects.ToList().SelectMany(r => r.GetComponentsInChildren<Graphic>())
             .FirstOrDefault(g => g.isActiveAndEnabled && g.raycastTarget && (g.transform.parent == null || Stretched(g.transform)) && Covers(g.transform, go.transform));
 
@@ -58,9 +59,12 @@ namespace Player
                 return false;
             if (Sorting(t) != Sorting(cover))
                 return Sorting(t) < Sorting(cover);
-            for (; t.parent != null; t = t.parent)
-                if (t.parent == cover.parent && t.GetSiblingIndex() > cover.GetSiblingIndex())
-                    return false;
+            // As a canvas draws: where the two branches meet, the later one lies over the earlier (and a child over
+            // its parent).
+            for (var branch = cover; branch.parent != null; branch = branch.parent)
+                for (var mine = t; mine.parent != null; mine = mine.parent)
+                    if (mine.parent == branch.parent)
+                        return mine.GetSiblingIndex() <= branch.GetSiblingIndex();
             return true;
         }
 

@@ -143,6 +143,9 @@ namespace Player
             BuildJackpots(game);
             BuildWheel(game);
             BuildStore(game);
+            // Drawn over the game's panels: the store and the popups, then the menu over them.
+            game.PopupManager.transform.parent.SetAsLastSibling();
+            game.TopMenuController.transform.SetAsLastSibling();
 
             // Kept by its own Init across scene loads, so it is a root of its own.
             Build.Add<AssetBundleController>("AssetBundleController");

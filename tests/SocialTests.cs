@@ -171,7 +171,8 @@ namespace Tests
         }
 
         /// <summary>The Facebook user already owns another account: the player picks in the override
-        /// popup either that account (played on from here) or this one (the link moves to it).</summary>
+        /// popup either that account (played on from here, its rank kept as this device's last) or this one (the link
+        /// moves to it).</summary>
         [Theory]
         [InlineData("OverrideAccountToFacebookButton", true)]
         [InlineData("OverrideFacebookToAccountButton", false)]
@@ -182,6 +183,8 @@ namespace Tests
                 var other = game.Server.Game.Find(Register(game));
                 other.PlatformUserId = Facebook.Unity.FB.TestUserId;
                 other.Budget = 777777;
+                other.StatusPoints = 150;
+                other.Rank = 1;
                 game.SkipWheelIntoFirstSlot();
                 LobbyWithoutOffers(game);
                 var guest = game.ServerPlayer;
@@ -195,6 +198,8 @@ namespace Tests
                 Assert.Equal(played.Id, Game.ActiveUser.UserID);
                 Assert.Equal(played.Id, PlayerPrefs.GetString("UserID"));
                 Assert.Equal(played.Budget, Game.GetGold());
+                // The rank the next log-in compares with: that of the account played on.
+                Assert.Equal(played.Rank, PlayerPrefs.GetInt("LastRank", -1));
                 Assert.Equal(Facebook.Unity.FB.TestUserId, played.PlatformUserId);
                 Assert.Null((playsTheOther ? guest : other).PlatformUserId);
                 game.RunUntil(() => !game.IsShown("FbLoginSlideObject"), "the lobby's Facebook slide to go");
