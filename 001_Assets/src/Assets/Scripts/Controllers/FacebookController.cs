@@ -124,7 +124,7 @@ namespace Assets.Scripts.Controllers
                 {
                     _gameController.ActiveUser.SetUserData(userDto);
                     PlayerPrefs.SetString("UserID", userDto.id);
-                    PlayerPrefs.SetInt("LastRank", (int)_gameController.ActiveUser.Rank);
+                    PlayerPrefs.SetInt(GameController.LastRankKey, (int)_gameController.ActiveUser.Rank);
                     _gameController.SetGold(userDto.budget);
                     RequestCurrentUserProfileImage();
                     // As after a link: the log-in is told again, now as the linked account.

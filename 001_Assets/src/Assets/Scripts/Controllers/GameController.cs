@@ -172,7 +172,7 @@ namespace Assets.Scripts.Controllers
 
         private const string UserIdKey = "UserID";
         private const string SessionCountKey = "SessionCount";
-        private const string LastRankKey = "LastRank";
+        public const string LastRankKey = "LastRank";
         /// <summary>
         /// The scene that holds SlotStarter.
         /// </summary>
