@@ -542,7 +542,9 @@ namespace Player
 
         static void BuildWheel(GameController game)
         {
-            var wof = Build.Add<WofController>("WofController", game.transform, false);
+            // A full-screen view: while it shows, what lies under it takes no taps.
+            var wof = Build.Stretch(Build.Add<WofController>("WofController", game.transform, false));
+            wof.gameObject.AddComponent<Image>();
             wof.WofViews = Enumerable.Range(0, WheelSlots.Length).Select(i =>
             {
                 var view = Build.Add<WofView>("Wof" + (i + 1), wof.transform);
@@ -566,8 +568,9 @@ namespace Player
                 return letter;
             }).ToList();
 
-            // Shown by OpenWof once SetTapsFeatures has run (its Awake needs that).
-            wof.TapsController = Build.Add<Wof_TapsController>("TapsController", wof.transform, false);
+            // Wakes when ShowWof first shows the wheel, after SetTapsFeatures (its Awake needs that), whether or
+            // not ShowWof then hides the taps.
+            wof.TapsController = Build.Add<Wof_TapsController>("TapsController", wof.transform);
             // Shown by SpinCanStart once the letters are picked.
             wof.CollectRewardsController = Build.Add<Wof_CollectRewardsController>("CollectRewardsController", wof.transform, false);
             wof.CollectRewardsController.CollectButton = Build.Click(Build.Go("CollectButton", wof.CollectRewardsController.transform), wof.CollectRewardsController.CollectButtonClick);

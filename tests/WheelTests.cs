@@ -121,5 +121,29 @@ namespace Tests
                 Assert.False(game.IsShown("SpinButton"));
             }
         }
+
+        /// <summary>A log-in whose wheel holds an extra spin (the day's spin used): one letter spins the
+        /// wheel, and Collect credits the total the server paid.</summary>
+        [Fact]
+        public void AnExtraSpinsWheelSpinsAfterOneLetterAndCollectCredits()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    p.WofSpin = 1;
+                    p.LastWofClaimDate = DateTime.UtcNow;
+                });
+                game.RunUntil(() => game.IsShown("Letter1") && player.PendingWof != null, "the daily wheel");
+                var total = (long)player.PendingWof.totalPrize;
+
+                game.Tap("Letter6");
+                game.RunUntil(() => game.IsShown("CollectButton"), "the collect bar");
+                var budget = TestGame.Controller.GetGold();
+                game.Tap("CollectButton");
+                game.RunUntil(() => TestGame.Controller.GetGold() == budget + total, "the total credited");
+                Assert.Equal(player.Budget, TestGame.Controller.GetGold());
+            }
+        }
     }
 }
