@@ -231,5 +231,139 @@ namespace Tests
                 Assert.False(UnityEngine.GameObject.Find("Chest1").GetComponent<QuestChestController>().ClaimButton.isActiveAndEnabled);
             }
         }
+
+        /// <summary>The XP of a claimed quest takes the player to the third level with the quests open, which
+        /// completes the level quest; the quests closed and opened again list the three quests once.</summary>
+        [Fact]
+        public void AQuestDoneWithTheQuestsOpenLeavesNoRowBehind()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    p.QuestChain.ChainProgresses[0].QuestProgresses[1].TaskProgresses[0].Progress = 20000;
+                    p.Level = 2;
+                    p.Xp = 19000;
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                // A spin first: a level-up in a slot reads the slot's last spin.
+                game.Spin(TestGame.Losing);
+                OpenDailyQuests(game);
+                Assert.Matches(@"QuestText: Reach 3rd level\.\s+QuestProgressCount: 2 / 3", game.Screen());
+
+                // The 2,000 XP of the spend quest.
+                game.Tap("ClaimButtonHolder/ClaimButton");
+                game.RunUntil(() => TestGame.Controller.ActiveUser.Level == 3, "the third level");
+                game.Run(1f);
+                game.Tap("DailyQuestPopup/PopupCloseButton");
+                game.CloseAllPopups();
+                OpenDailyQuests(game);
+
+                Assert.Equal(3, Regex.Matches(game.Screen(), @"QuestItem\(Clone\)").Count);
+                Assert.Single(Regex.Matches(game.Screen(), @"QuestText: Reach 3rd level\.\s+QuestProgressCount: 3 / 3"));
+            }
+        }
+
+        /// <summary>A day without a bonus quest shows its last quest in the bonus row. The first day's chest
+        /// (its XP) completes the second day's level quests with the quests open; they open again after
+        /// the chest's message with one bonus row.</summary>
+        [Fact]
+        public void ADayWithoutABonusQuestHasOneBonusRow()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    var first = p.QuestChain.ChainProgresses[0];
+                    foreach (var task in first.QuestProgresses.Concat(new[] { first.SpecialQuestProgress }).SelectMany(q => q.TaskProgresses))
+                        task.Progress = task.Task.TargetValue;
+                    first.ExpiresOn = DateTime.UtcNow.AddMinutes(-1);
+                    // Its chest gives the 2,000 XP of its spend quest.
+                    first.Reward = first.QuestProgresses[1].Reward;
+                    var second = p.QuestChain.ChainProgresses[1];
+                    foreach (var quest in second.QuestProgresses)
+                        quest.TaskProgresses[0].Task = first.QuestProgresses[2].TaskProgresses[0].Task;
+                    second.SpecialQuestProgress = null;
+                    p.Level = 2;
+                    p.Xp = 19000;
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                // A spin first: a level-up in a slot reads the slot's last spin.
+                game.Spin(TestGame.Losing);
+                OpenDailyQuests(game);
+
+                game.Tap("Chest1/ClaimButton");
+                game.RunUntil(() => game.TextOf("MainText") == "You have won 2K experience points", "the chest's message");
+                game.Tap("Button1");
+                game.RunUntil(() => game.IsShown("QuestItem(Clone)"), "the daily quests again");
+                game.Run(1f);
+
+                Assert.Equal(3, (int)TestGame.Controller.ActiveUser.Level);
+                Assert.Equal(1, UnityEngine.GameObject.Find("BonusLayoutGroup").transform.childCount);
+            }
+        }
+
+        /// <summary>A day done and claimed to its last reward ends with its quests open, which closes them; an
+        /// earlier day's unclaimed reward claimed then is no claim of the closed quests: the new day's
+        /// quests, opened at once, stay on their page.</summary>
+        [Fact]
+        public void AClaimAfterTheQuestsClosedLeavesTheNextDaysQuests()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    var day = p.QuestChain.ChainProgresses[0];
+                    foreach (var quest in day.QuestProgresses.Concat(new[] { day.SpecialQuestProgress }))
+                    {
+                        quest.TaskProgresses[0].Progress = quest.TaskProgresses[0].Task.TargetValue;
+                        quest.IsClaimed = true;
+                    }
+                    day.IsClaimed = true;
+                    day.ExpiresOn = DateTime.UtcNow.AddSeconds(60);
+                    p.UnclaimedRewards.Add(day.QuestProgresses[0].Reward);
+                });
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                game.Tap("DailyQuestPopupButton");
+                game.RunUntil(() => game.IsShown("NextMissionsTimerText"), "the day's quests done");
+
+                player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
+                game.RunUntil(() => game.IsShown("UnclaimedRewardItem(Clone)"), "the unclaimed rewards", 120);
+                game.Tap("UnclaimedRewardItem(Clone)/ClaimButton");
+                game.Tap("DailyQuestWinnerPopup/PopupCloseButton");
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the quest winner popup to close");
+                game.Tap("DailyQuestPopupButton");
+                game.RunUntil(() => game.IsShown("QuestItem(Clone)"), "the new day's quests");
+                game.Run(3f);
+
+                Assert.True(game.IsShown("QuestInProgressPage/TimerText"));
+                Assert.False(game.IsShown("QuestCompletedPage"));
+            }
+        }
+
+        /// <summary>A quest chain made from definitions left at the default duration (none) never expires,
+        /// nor do its days.</summary>
+        [Fact]
+        public void AChainDefinedWithoutADurationNeverExpires()
+        {
+            var day = new Assets.Dranolio.PanQuestSystem.ChainDefinition(new System.Collections.Generic.List<Assets.Dranolio.PanQuestSystem.QuestDefinition>(), null, DateTime.UtcNow);
+            var chain = new Assets.Dranolio.PanQuestSystem.QuestChainProgress(new Assets.Dranolio.PanQuestSystem.QuestChainDefinition(new System.Collections.Generic.List<Assets.Dranolio.PanQuestSystem.ChainDefinition> { day }, null, DateTime.UtcNow));
+
+            Assert.False(chain.IsExpired());
+            Assert.False(chain.ChainProgresses[0].IsExpired());
+        }
+
+        /// <summary>A serializable dictionary with nothing in it yet (the popups' and panels' definitions
+        /// before any is set) iterates nothing.</summary>
+        [Fact]
+        public void AnEmptySerializableDictionaryIteratesNothing()
+        {
+            var definitions = new Assets.Dranolio.PanNavigation.SerializableDictionary.SerializableDictionary<int, string>();
+            var count = 0;
+            foreach (var definition in definitions)
+                count++;
+
+            Assert.Equal(0, count);
+        }
     }
 }

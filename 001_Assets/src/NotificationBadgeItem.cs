@@ -33,8 +33,8 @@ public class NotificationBadgeItem : MonoBehaviour {
 
     NotificationBadgeUpdate();
 
-    // Instance handlers only refresh the display; they are subscribed per call and never removed,
-    // so calling Initialize twice doubles them.
+    // Instance handlers only refresh the display; they are subscribed per call, so calling
+    // Initialize twice doubles them, and removed when the badge is destroyed.
     _gameController.QuestController.ChainFinished += QuestControllerOnChainFinished;
     _gameController.QuestController.QuestFinished += QuestControllerOnQuestFinished;
     _gameController.QuestController.ChainRefreshed += QuestControllerOnChainRefreshed;
@@ -113,6 +113,16 @@ public class NotificationBadgeItem : MonoBehaviour {
 
   private void OnEnable() {
     NotificationBadgeUpdate();
+  }
+
+  private void OnDestroy() {
+    _gameController.QuestController.ChainFinished -= QuestControllerOnChainFinished;
+    _gameController.QuestController.QuestFinished -= QuestControllerOnQuestFinished;
+    _gameController.QuestController.ChainRefreshed -= QuestControllerOnChainRefreshed;
+    _gameController.QuestController.NewQuestReceived -= QuestControllerOnNewQuestReceived;
+    _gameController.QuestController.QuestRewardClaimed -= QuestControllerOnQuestRewardClaimed;
+    _gameController.QuestController.ChainInitialized -= QuestControllerOnChain;
+    if (_dailyQuestPopup != null) _dailyQuestPopup.Opened -= DailyQuestPopupOnOpened;
   }
 
   private void QuestControllerOnNewQuestReceived(string s) {}

@@ -24,9 +24,8 @@ namespace Assets.Dranolio.PanQuestSystem
             GenerateQuestProgresses(chainDefinition.Quests);
             Reward = chainDefinition.Reward;
             // Expiry is measured from now in UTC, but IsExpired compares against
-            // GameController.SlotDateTimeNow; a Duration of 0 expires at creation time rather than
-            // never.
-            ExpiresOn = DateTime.UtcNow.AddSeconds(chainDefinition.Duration);
+            // GameController.SlotDateTimeNow; a Duration of 0 never expires (DateTime.MinValue).
+            ExpiresOn = chainDefinition.Duration == 0 ? DateTime.MinValue : DateTime.UtcNow.AddSeconds(chainDefinition.Duration);
         }
 
         public List<QuestProgress> QuestProgresses { get; set; }

@@ -25,9 +25,9 @@ namespace Assets.Dranolio.PanQuestSystem
             GenerateChainProgresses(questChainDefinition.Chains);
 
             Reward = questChainDefinition.Reward;
-            // Expiry is measured from now in UTC plus Duration seconds; a zero Duration gives an
-            // expiry of the creation time itself.
-            ExpiresOn = DateTime.UtcNow.AddSeconds(questChainDefinition.Duration);
+            // Expiry is measured from now in UTC plus Duration seconds; a zero Duration never
+            // expires (DateTime.MinValue).
+            ExpiresOn = questChainDefinition.Duration == 0 ? DateTime.MinValue : DateTime.UtcNow.AddSeconds(questChainDefinition.Duration);
         }
 
         public int Id { get; set; }

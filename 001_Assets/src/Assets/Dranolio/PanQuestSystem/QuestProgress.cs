@@ -18,8 +18,8 @@ namespace Assets.Dranolio.PanQuestSystem
         }
 
         /// <summary>
-        /// Starts every task at zero progress; expiry is UTC now plus Duration seconds, so a zero
-        /// Duration expires straight away.
+        /// Starts every task at zero progress; expiry is UTC now plus Duration seconds, and a zero
+        /// Duration never expires (DateTime.MinValue).
         /// </summary>
         public QuestProgress(QuestDefinition questDefinition)
         {
@@ -27,7 +27,7 @@ namespace Assets.Dranolio.PanQuestSystem
             GenerateTaskProgresses(questDefinition.Tasks);
 
             Reward = questDefinition.Reward;
-            ExpiresOn = DateTime.UtcNow.AddSeconds(questDefinition.Duration);
+            ExpiresOn = questDefinition.Duration == 0 ? DateTime.MinValue : DateTime.UtcNow.AddSeconds(questDefinition.Duration);
         }
 
         public List<TaskProgress> TaskProgresses { get; set; }

@@ -132,7 +132,9 @@ namespace View.Popups.DailyQuest
 
         private void TaskProgressOnProgressMade(TaskProgress sender)
         {
+            QuestProgressSlider.fillRect.gameObject.SetActive(sender.Progress != 0);
             UpdateSliderProgress(sender.Progress);
+            _currentProgress = sender.Progress;
             if (sender.IsCompleted())
             {
                 _log.Warning(sender.Task.Description + " - TASK COMPLETE");

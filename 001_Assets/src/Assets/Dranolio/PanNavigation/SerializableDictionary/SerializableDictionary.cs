@@ -170,7 +170,7 @@ namespace Assets.Dranolio.PanNavigation.SerializableDictionary
 		{
 			if (_dict == null)
 			{
-				return default(Dictionary<TKey, TValue>.Enumerator);
+				_dict = new Dictionary<TKey, TValue>();
 			}
 			return _dict.GetEnumerator();
 		}

@@ -223,6 +223,8 @@ namespace Assets.Scripts.View.Popups.DailyQuest
                 return;
             }
 
+            _questItems[questProgress].ClaimClicked -= CollectIndexOfQuest;
+            Destroy(_questItems[questProgress].gameObject);
             _questItems.Remove(questProgress);
         }
 
@@ -273,6 +275,7 @@ namespace Assets.Scripts.View.Popups.DailyQuest
             _questController.QuestFinished -= QuestControllerOnQuestFinished;
             _questController.SyncedQuestTimers -= QuestControllerOnSyncedQuestTimers;
             _gameController.ApplicationFocusEvent -= GameControllerOnApplicationFocusEvent;
+            _questController.QuestRewardClaimed -= QuestControllerOnQuestRewardClaimed;
             StopDailyQuestCoroutine();
             foreach (var image in QuestCompletedButtonList)
             {
@@ -283,10 +286,10 @@ namespace Assets.Scripts.View.Popups.DailyQuest
             {
                 _questItems[questProgress].ClaimClicked -= CollectIndexOfQuest;
                 Destroy(_questItems[questProgress].gameObject);
-                if (BonusQuestItem != null)
-                {
-                    Destroy(BonusQuestItem.gameObject);
-                }
+            }
+            if (BonusQuestItem != null)
+            {
+                Destroy(BonusQuestItem.gameObject);
             }
             _questItems.Clear();
         }
