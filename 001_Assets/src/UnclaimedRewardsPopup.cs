@@ -28,7 +28,8 @@ public class UnclaimedRewardsPopup : Assets.Dranolio.PanNavigation.Models.AsyncP
         // Polls every 0.1 s until either the quest chain refresh event fires or rewards already
         // exist; with neither, this wait never ends.
         _responseReceived = false;
-        // The handler unsubscribes itself, so each open subscribes exactly once per chain refresh.
+        // The handler unsubscribes itself, or is unsubscribed when rewards ended the wait, so each
+        // open subscribes exactly once.
         _gameController.QuestController.ChainRefreshed += QuestControllerOnChainRefreshed;
         while (!_responseReceived)
         {
@@ -36,6 +37,7 @@ public class UnclaimedRewardsPopup : Assets.Dranolio.PanNavigation.Models.AsyncP
             if (_gameController.ActiveUser.UnclaimedQuestRewards.Count > 0)
                 _responseReceived = true;
         }
+        _gameController.QuestController.ChainRefreshed -= QuestControllerOnChainRefreshed;
     }
 
     private void QuestControllerOnChainRefreshed()

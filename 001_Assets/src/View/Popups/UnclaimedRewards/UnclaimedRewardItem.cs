@@ -55,13 +55,14 @@ namespace View.Popups.UnclaimedRewards
                 ClaimButton.interactable = true;
                 return;
             }
-            // Subscribes per click, so every row waiting on a claim hears every QuestRewardClaimed
-            // event.
+            // Subscribes per click and unsubscribes on the result, so a row hears only the result of
+            // its own claim.
             _gameController.QuestController.QuestRewardClaimed += QuestControllerOnQuestRewardClaimed;
         }
 
         private void QuestControllerOnQuestRewardClaimed(bool isSuccess, bool isUnclaimed)
         {
+            _gameController.QuestController.QuestRewardClaimed -= QuestControllerOnQuestRewardClaimed;
             if (isSuccess)
             {
                 if (QuestClaimAudioClip != null)
