@@ -260,9 +260,8 @@ namespace Assets.Scripts.Controllers
 						if(ChainExpired != null)
 							ChainExpired(chain);
  
-						// chainIndex ends up as the position, in the user's list, of the quest
-						// chain that contains this ring. If none contains it, the value equals the
-						// list count.
+						// chainIndex ends up as the Id of the quest chain, in the user's list, that
+						// contains this ring. If none contains it, the value equals the list count.
 						int chainIndex = 0;
 						bool isFound = false;
 						foreach (QuestChainProgress item in _gameController.ActiveUser.QuestChainProgresses)
@@ -277,6 +276,7 @@ namespace Assets.Scripts.Controllers
 							}
 							if (isFound)
 							{
+								chainIndex = item.Id;
 								break;
 							}
 							chainIndex++;

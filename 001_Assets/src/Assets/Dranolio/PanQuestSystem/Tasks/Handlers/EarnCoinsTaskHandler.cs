@@ -98,6 +98,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         {
             SpinController.SpinCompleted -= SpinControllerOnSpinCompleted;
             SceneSlotGame.MiniGameHidden -= InstanceOnMiniGameHidden;
+            UIDoubleGame.DoubleGameActionDone -= UIDoubleGameOnDoubleGameActionDone;
         }
 
         protected override void UpdateTasks(TaskEventParams eventParams)

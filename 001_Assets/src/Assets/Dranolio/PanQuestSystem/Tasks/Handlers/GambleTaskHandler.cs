@@ -19,6 +19,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
     {
         public GambleTaskHandler() {
             UIDoubleGame.DoubleGameActionDone += UIDoubleGameOnDoubleGameActionDone;
+            UIDoubleGame.DoubleGameTookWin += UIDoubleGameOnDoubleGameTookWin;
         }
 
         public override TaskType AllowedTaskType
@@ -32,6 +33,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         ~GambleTaskHandler()
         {
             UIDoubleGame.DoubleGameActionDone -= UIDoubleGameOnDoubleGameActionDone;
+            UIDoubleGame.DoubleGameTookWin -= UIDoubleGameOnDoubleGameTookWin;
         }
 
         private void UIDoubleGameOnDoubleGameTookWin(long startCoins, long coinsWon, int round) {

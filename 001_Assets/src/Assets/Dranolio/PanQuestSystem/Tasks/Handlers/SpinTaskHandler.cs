@@ -57,6 +57,11 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
                 Result = result
             };
             UpdateTasks(eventParams);
+
+            if (SpinMade != null)
+            {
+                SpinMade(eventParams);
+            }
         } 
 
         protected override void UpdateTasks(TaskEventParams eventParams)
