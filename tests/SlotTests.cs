@@ -89,6 +89,43 @@ namespace Tests
             }
         }
 
+        /// <summary>A jackpot minimum that the lines don't divide (1,010 over 20) is rounded up to a whole
+        /// line bet: the button shows the total it sets, and a spin at it plays for the jackpot.</summary>
+        [Fact]
+        public void AJackpotMinimumTheLinesDontDivideIsRoundedUpToABetThatQualifies()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.Data.generalInfo.jackpotData.jackpotData[0].minBet = 1010;
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => game.IsShown("BetButton2"), "the jackpot popup");
+                Assert.Contains("BetText: 1,020", Lines(game));
+
+                game.Tap("BetButton2");
+                game.CloseAllPopups();
+                game.Server.Game.JackpotChance = 1;
+
+                Assert.Equal(1020, Slot.TotalBet);
+                Assert.True(Spin(game, NoWin).Jackpot);
+            }
+        }
+
+        /// <summary>The jackpot bar folded and at once unfolded stays open after its fold's time.</summary>
+        [Fact]
+        public void TheJackpotBarUnfoldedWhileItFoldsStaysOpen()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+
+                game.Tap("JackpotInGame/JackpotPanelToggleButton");
+                game.Tap("JackpotInGame/JackpotPanelToggleButton");
+                game.Run(1f);
+
+                Assert.True(game.IsShown("JackpotInGame/Container/MinorJackpot"));
+            }
+        }
+
         /// <summary>A spin charges lines × bet and pays each line's run from reel 0: a Wild stands in
         /// for the symbol that leads, a Wild-led run goes on only on Wilds, Scatter- and Bonus-led runs
         /// pay nothing. Client and server end on the same budget.</summary>
@@ -411,6 +448,21 @@ namespace Tests
                 game.Run(2f);
                 Assert.DoesNotContain("WinText", game.Screen());
                 Assert.DoesNotContain("Line reward", game.Screen());
+            }
+        }
+
+        /// <summary>A slot whose machine has no Scatter symbol (here the 8 pays as a plain symbol) opens
+        /// and spins.</summary>
+        [Fact]
+        public void ASlotWithoutAScatterSpins()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.Game.Data.slots[0].deckChooser.deckSymbols[8].symbolType = "Normal";
+                game.SkipWheelIntoFirstSlot();
+
+                Assert.Equal(0, Spin(game, NoWin).Win);
+                Assert.Equal(0, Slot.FreeSpinTotalCount);
             }
         }
 

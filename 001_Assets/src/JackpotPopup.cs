@@ -62,9 +62,9 @@ public class JackpotPopup : PopupView
         // ascending order with the largest count last.
         var activeLineCount = _parameters.CurrentSlotMachine.LineTable[_parameters.CurrentSlotMachine.LineTable.Count - 1];
         _jackpotMinBet = GameController.Instance.JackpotController.GetMinJackpotBet(_parameters.CurrentSlotMachine.Id);
-        // Per-line bet for the jackpot minimum, using integer division. For example, a minimum of
-        // 1000 over 20 lines gives 50, and any remainder is dropped.
-        _jackpotMinTotalBet = _jackpotMinBet / activeLineCount;
+        // Per-line bet for the jackpot minimum, rounded up so the total reaches it. For example, a
+        // minimum of 1000 over 20 lines gives 50, and over 30 lines 34.
+        _jackpotMinTotalBet = (_jackpotMinBet + activeLineCount - 1) / activeLineCount;
 
         var tempBetList = SceneSlotGame.Instance.Slot.TempBetList;
         // Both jackpot per-line bets are added to the shared bet list if missing, so the bet index
@@ -86,8 +86,10 @@ public class JackpotPopup : PopupView
         // same bets in it.
         SceneSlotGame.Instance.Slot.TempBetList.Sort();
 
-        BetButton1.SetBetAmount(_jackpotMinBet * 5);
-        BetButton2.SetBetAmount(_jackpotMinBet);
+        // Each button shows the total it sets: five times, or once, the jackpot minimum rounded up
+        // to a whole line bet.
+        BetButton1.SetBetAmount(_jackpotMinBetFiveTimes * activeLineCount);
+        BetButton2.SetBetAmount(_jackpotMinTotalBet * activeLineCount);
 
         var i5L = 0L;
         // A value of -1 for button 3 means no combination was found, and button 3 then falls back

@@ -203,17 +203,17 @@ public class Jackpot_WofController : MonoBehaviour
         _log.Write("JACKPOT DATE :: " + _jackpotDate, string.Empty);
         
         // The first index is used without a check, so it must be within MinorWofValues.data. Later
-        // wheels take part only when their index is above -2, so a value of -2 or lower leaves
-        // that wheel inactive with its old Reward.
+        // wheels take part only when their index is 0 or more, so a negative value leaves that
+        // wheel inactive with its old Reward.
         MinorWofView.Reward = MinorWofView.JackpotWofValue.data[JackpotResponse.firstJackpotWofRewardIndex];
 
-		if (JackpotResponse.secondJackpotWofRewardIndex > -2)
+		if (JackpotResponse.secondJackpotWofRewardIndex >= 0)
 		{
 			MajorWofView.Reward = MajorWofView.JackpotWofValue.data[JackpotResponse.secondJackpotWofRewardIndex];
 			MajorWofView.IsActive = true;
 		}
 
-		if (JackpotResponse.thirdJackpotWofRewardIndex > -2)
+		if (JackpotResponse.thirdJackpotWofRewardIndex >= 0)
 		{
 			GrandWofView.Reward = GrandWofView.JackpotWofValue.data[JackpotResponse.thirdJackpotWofRewardIndex];
 			GrandWofView.IsActive = true;

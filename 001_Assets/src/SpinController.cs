@@ -47,7 +47,8 @@ public class SpinController
 
     /// <summary>
     /// Free spins indexed by scatter count minus one, taken from the single Scatter symbol's reward
-    /// table. SingleOrDefault throws if the machine defines more than one Scatter symbol.
+    /// table (null when the machine has no Scatter, so no free spins). SingleOrDefault throws if the
+    /// machine defines more than one Scatter symbol.
     /// </summary>
     private int[] _freeSpinWins;
     private DateTime? _spinDate;
@@ -65,7 +66,7 @@ public class SpinController
         _gameController = GameController.Instance;
         _gameController.FreeSpinUiController.CurrentSlotGame = _slotGame;
         _levelController = _gameController.LevelController;
-        _freeSpinWins = (from s in _gameController.CurrentSlotMachine.SymbolList where s.type == SymbolType.Scatter select s).SingleOrDefault().reward;
+        _freeSpinWins = (from s in _gameController.CurrentSlotMachine.SymbolList where s.type == SymbolType.Scatter select s).SingleOrDefault()?.reward;
     }
 
     public long SpinWin

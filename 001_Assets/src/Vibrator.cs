@@ -10,9 +10,10 @@ public sealed class Vibrator
         Android
     }
 
-    public static AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-    public static AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-    public static AndroidJavaObject vibrator = currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
+    // The Java objects exist only on Android; elsewhere they stay null.
+    public static AndroidJavaClass unityPlayer = CheckOS() == OS.Android ? new AndroidJavaClass("com.unity3d.player.UnityPlayer") : null;
+    public static AndroidJavaObject currentActivity = unityPlayer?.GetStatic<AndroidJavaObject>("currentActivity");
+    public static AndroidJavaObject vibrator = currentActivity?.Call<AndroidJavaObject>("getSystemService", "vibrator");
 
     readonly PanLog _log = new PanLog(typeof(Vibrator).Name, DebugLevels.Log);
 

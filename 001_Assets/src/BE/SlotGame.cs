@@ -425,9 +425,12 @@ namespace BE
 
             for (var k = 0; k < Reels.Count; k++)
             {
-                var wi = Wins[0];
-                var ld = GetLineController(wi.Line);
-                Reels[k].Symbols[ld.Slots[k]].GetComponent<SymbolManager>().SetAnimation(false);
+                // Every win's symbols, since the one shown alone may be any of them.
+                foreach (var wi in Wins)
+                {
+                    var ld = GetLineController(wi.Line);
+                    Reels[k].Symbols[ld.Slots[k]].GetComponent<SymbolManager>().SetAnimation(false);
+                }
 
                 yield return new WaitForFixedUpdate();
 

@@ -33,6 +33,8 @@ namespace Assets.Scripts.Jackpot {
                 return;
             }
 
+            // A hide still sliding out would deactivate the container when it ends.
+            LeanTween.cancel(Container.gameObject);
             Container.gameObject.SetActive(true);
             _isJackpotPanelVisible = true;
             LeanTween.moveY(Container, -55f, 0.5f).setEase(LeanTweenType.easeOutBack);

@@ -112,10 +112,10 @@ namespace Assets.Scripts.Jackpot {
         }
 
         private void OnGetNewsFeedItemsRequestFinished(HTTPRequest originalRequest, HTTPResponse response) {
-            // Any status other than 200 stops polling for good. It restarts only when
-            // LoginSucceded fires again.
-            if (response.StatusCode != 200) {
-                _log.Error("OnGetNewsFeedItemsRequestFinished -> Status: " + response.StatusCode,
+            // No answer, or any status other than 200, stops polling for good. It restarts only
+            // when LoginSucceded fires again.
+            if (response == null || response.StatusCode != 200) {
+                _log.Error("OnGetNewsFeedItemsRequestFinished -> Status: " + (response == null ? 0 : response.StatusCode),
                     string.Empty
                 );
                 StopCoroutine(nameof(GetWinnersCoroutine));

@@ -64,7 +64,8 @@ namespace Assets.SlotPerfectKit.Scripts
             else
             {
                 // Runs on hide, and on show for long-symbol parts, so scale is always back to the
-                // start value.
+                // start value; a pulse still running is cancelled so it can't grow the sprite again.
+                LeanTween.cancel(Foreground.gameObject);
                 Foreground.transform.localScale = InitialScale;
             }
         }
