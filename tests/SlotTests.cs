@@ -110,6 +110,64 @@ namespace Tests
             }
         }
 
+        /// <summary>The jackpot popup opened on each entry to the slot: a bet choice on a later opening
+        /// closes it once.</summary>
+        [Fact]
+        public void ABetChoiceClosesTheJackpotPopupOnceHoweverOftenItOpened()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.GoToLobby();
+                game.CloseLobbyOffers();
+                game.Tap("SlotItem(Clone)");
+                game.RunUntil(() => game.IsShown("BetButton1"), "the jackpot popup again");
+                var closes = 0;
+                Nav.Popup.Definitions[Assets.Dranolio.PanNavigation.Models.ContentType.Jackpot].Closed += success => closes++;
+
+                game.Tap("BetButton1");
+                game.Run(2f);
+
+                Assert.Equal(1, closes);
+                Assert.Equal(5000, Slot.TotalBet);
+            }
+        }
+
+        /// <summary>A player who can't pay a slot's cheapest spin enters it on its lowest line and bet
+        /// (CasinoSlot: 10 lines, bets from 2 at level 3).</summary>
+        [Fact]
+        public void WithoutTheGoldForAnySpinASlotOpensOnItsLowestBet()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    p.Level = 3;
+                    p.Xp = 30000;
+                    p.Budget = 5;
+                });
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => Controller.LobbyTransform.gameObject.activeInHierarchy && LobbyController.Instance.IsLobbyReady, "the lobby");
+                do
+                {
+                    game.CloseAllPopups();
+                    game.Run(3f);
+                }
+                while (Nav.Popup.ActivePopupView != null);
+                game.Tap("SlotItem(Clone)#2");
+                game.Tap("DownloadNowButton");
+                var tile = Player.Commands.Find("SlotItem(Clone)#2").GetComponent<Assets.Scripts.View.SlotItemUI>().SlotItem;
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null && tile.IsDownloaded && !tile.IsDownloading, "the download");
+                game.Tap("SlotItem(Clone)#2");
+                game.RunUntil(() => Controller.CurrentSceneSlotGame != null && Slot != null && Slot.RealLine > 0, "the slot");
+                game.CloseAllPopups();
+
+                Assert.Equal(2, Slot.SlotMachine.Id);
+                Assert.Contains("BetText: 2", Lines(game));
+                Assert.Equal(20, Slot.TotalBet);
+            }
+        }
+
         /// <summary>The jackpot bar folded and at once unfolded stays open after its fold's time.</summary>
         [Fact]
         public void TheJackpotBarUnfoldedWhileItFoldsStaysOpen()
@@ -398,6 +456,32 @@ namespace Tests
             }
         }
 
+        /// <summary>A big win's splash skipped ends once: one share of the win (the share toggle on, the
+        /// account on Facebook), and the slot told once that the win is shown.</summary>
+        [Fact]
+        public void ASkippedWinSplashIsSharedAndEndsOnce()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.Tap("FacebookButton");
+                game.RunUntil(() => Controller.ActiveUser.ConvertedToFacebook, "the account's conversion");
+                game.CloseAllPopups();
+                game.Tap("ShareToggle");
+                int shares = 0, ends = 0;
+                Controller.SocialController.FacebookShareCompleted += (shared, id, type) => shares++;
+                Controller.SplashController.ShowWinAfterAllSplashesEnd += shown => ends++;
+
+                Spin(game, new[] { 1, 6, 2, 2, 6, 3, 3, 6, 4, 4, 6, 5, 5, 6, 1 });
+                game.Tap("SkipButton");
+                game.RunUntil(() => !Controller.SplashController.IsActive, "the splash's end");
+                game.Run(2f);
+
+                Assert.Equal(1, shares);
+                Assert.Equal(1, ends);
+            }
+        }
+
         /// <summary>A spin the budget can't pay isn't made: the store opens and nothing is charged.</summary>
         [Fact]
         public void WithoutTheGoldForTheBetASpinOpensTheStore()
@@ -448,6 +532,25 @@ namespace Tests
                 game.Run(2f);
                 Assert.DoesNotContain("WinText", game.Screen());
                 Assert.DoesNotContain("Line reward", game.Screen());
+            }
+        }
+
+        /// <summary>A spin that gets no answer stops the reels without a score: the last spin's deck is
+        /// not paid again.</summary>
+        [Fact]
+        public void ASpinWithoutAnAnswerPaysNothing()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                Spin(game, ThreeZeros);
+                game.Server.Stop();
+
+                var result = Spin(game, ThreeZeros);
+
+                Assert.Equal(0, result.Win);
+                Assert.Equal(0, Slot.TotalSpinWin);
+                Assert.Empty(Slot.Wins);
             }
         }
 
