@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Controllers;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -7,6 +10,13 @@ namespace Tests
     public class StoreTests
     {
         static GameController Game => TestGame.Controller;
+
+        /// <summary>The handlers on the source's event.</summary>
+        static Delegate[] Handlers(object source, string eventName)
+        {
+            var handlers = (Delegate)source.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(source);
+            return handlers == null ? new Delegate[0] : handlers.GetInvocationList();
+        }
 
         /// <summary>Waits for the purchase's result popup, reads its header and closes it with Ok.</summary>
         static string PaymentResult(TestGame game)
@@ -140,6 +150,133 @@ namespace Tests
                 Assert.Equal(Game.GetGold(), game.ServerPlayer.Budget);
                 Assert.Equal(0, Game.ActiveUser.PiggyBank);
                 Assert.Equal(0, game.ServerPlayer.PiggyBank);
+            }
+        }
+
+        /// <summary>The lobby's VIP window opened a third time: its girl slides back to where she stood, and
+        /// it hears the Facebook picture once, not once per opening.</summary>
+        [Fact]
+        public void TheVipWindowOpenedAgainKeepsItsGirlInPlaceAndListensOnce()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.GoToLobby();
+                game.CloseLobbyOffers();
+                var vip = Game.VipController;
+                var girlX = vip.VIPGirl.transform.localPosition.x;
+
+                for (var i = 0; i < 3; i++)
+                {
+                    game.Tap("VipRoomButton");
+                    game.Tap("VipController/SkipButton");
+                    game.RunUntil(() => !vip.gameObject.activeInHierarchy && game.IsShown("VipRoomButton"), "the VIP window to close");
+                }
+                game.Tap("VipRoomButton");
+                game.Run(3f);
+
+                Assert.Equal(girlX, vip.VIPGirl.transform.localPosition.x);
+                Assert.Single(Handlers(Game.FacebookController, "CurrentUserImageFetched"), d => d.Target == vip);
+            }
+        }
+
+        /// <summary>A subscriber's collect popup, closed once without collecting, then shown again as after a
+        /// purchase: one press of Collect closes it once and pays the day's reward once.</summary>
+        [Fact]
+        public void TheSubscriptionCollectPopupShownAgainClosesOnceOnCollect()
+        {
+            using (var game = new TestGame())
+            {
+                var player = game.KnownPlayer(p =>
+                {
+                    p.Subscription.subscriptionType = (int)ProductType.MonthlyOffer1;
+                    p.Subscription.subscriptionStartDate = DateTime.UtcNow.AddDays(-3);
+                    p.Subscription.subscriptionEndDate = DateTime.UtcNow.AddDays(20);
+                    p.Subscription.retentionRewardAmount = 50000;
+                    p.Subscription.retentionStatusPointsAmount = 10;
+                });
+                game.Tap("WofController/SkipButton");
+                game.RunUntil(() => LobbyController.Instance != null && LobbyController.Instance.IsLobbyReady, "the lobby");
+                foreach (var offer in new[] { "SpecialDealPopup", "WelcomeOfferPopup", "SubscriptionCollectPopup" })
+                {
+                    game.RunUntil(() => game.IsShown(offer), offer);
+                    game.CloseAllPopups();
+                }
+
+                Game.CampaignController.ShowSubscriptionCollectPopup();
+                game.RunUntil(() => game.IsShown("SubscriptionCollectPopup/SubscriptionItem/ActionButton"), "the collect popup again");
+                var popup = Nav.Popup.ActivePopupView;
+                var closes = 0;
+                popup.Closed += _ => closes++;
+                var budget = player.Budget;
+                game.Tap("SubscriptionCollectPopup/SubscriptionItem/ActionButton");
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null && player.Budget > budget, "the popup to close and the reward");
+                game.Run(1f);
+
+                Assert.Equal(1, closes);
+                Assert.Equal(budget + 50000, player.Budget);
+            }
+        }
+
+        /// <summary>The support page opened a second time from the menu: its own close button closes it once.</summary>
+        [Fact]
+        public void TheSupportPageOpenedAgainClosesOnceFromItsCloseButton()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p => p.UserEmail = "player@mail.example");
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                var page = Game.HtmlScreen;
+
+                game.Tap("MenuButton");
+                game.Tap("ContactUsButton");
+                game.RunUntil(() => game.IsShown("HTMLScreenPopup/CloseButton"), "the support page");
+                game.Tap("HTMLScreenPopup/CloseButton");
+                game.RunUntil(() => !page.gameObject.activeSelf && Nav.Popup.ActivePopupView == null, "the support page to close");
+
+                game.Tap("MenuButton");
+                game.Tap("ContactUsButton");
+                game.RunUntil(() => game.IsShown("HTMLScreenPopup/CloseButton"), "the support page again");
+                var closes = 0;
+                page.HTMLScreenClosed += _ => closes++;
+                game.Tap("HtmlScreen/CloseButton");
+
+                Assert.Equal(1, closes);
+            }
+        }
+
+        /// <summary>The store, once built in full, is opened with two packs: it shows those two alone, and
+        /// no card it let go still listens for rank changes; the in-game offer, opened with one pack after
+        /// its first opening, shows that one.</summary>
+        [Fact]
+        public void TheStoreOpenedWithPacksShowsThosePacks()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.Tap("StoreButtonGameObject");
+                game.RunUntil(() => game.Screen().Contains("TextInfo: Best / Value"), "the store's packs");
+                game.Tap("PaymentSceneController/CloseButton");
+                var store = Game.PaymentSceneController;
+                var packs = store.StoreProducts.FindAll(p => p.ProductType == ProductType.Pack1 || p.ProductType == ProductType.Pack2);
+
+                store.OpenStore(PaymentPlace.Store, packs);
+                game.Run(1f);
+
+                var cards = store.StorePaymentView.ScrollRect.content.GetComponentsInChildren<Assets.Scripts.View.ProductItem>(true);
+                Assert.Equal(new[] { ProductType.Pack2, ProductType.Pack1 }, cards.Select(c => c.StoreProduct.ProductType));
+                Assert.DoesNotContain(Handlers(Game, "RankChanged"), d => d.Target is Assets.Scripts.View.ProductItem card && card == null);
+
+                // The in-game offer likewise, once built with its own two packs.
+                store.CloseStore();
+                store.OpenStore(PaymentPlace.InGame);
+                game.Run(1f);
+                store.CloseStore();
+                store.OpenStore(PaymentPlace.InGame, packs.FindAll(p => p.ProductType == ProductType.Pack2));
+                game.Run(1f);
+
+                var offers = store.InGamePaymentView.ScrollRect.content.GetComponentsInChildren<Assets.Scripts.View.InGameProductItem>();
+                Assert.Equal(new[] { ProductType.Pack2 }, offers.Select(o => o.StoreProduct.ProductType));
             }
         }
     }

@@ -74,12 +74,16 @@ public class HTMLScreen : MonoBehaviour
 
     private void OnEnable()
     {
-        // A listener is added on each enable and never removed, so repeated enables add repeated
-        // listeners.
-        CloseButton.GetComponent<Button>().onClick.AddListener(() => { CloseButtonClicked(); });
+        // The listener added on each enable is removed again in OnDisable.
+        CloseButton.GetComponent<Button>().onClick.AddListener(CloseButtonClicked);
         TopBar.gameObject.transform.localPosition =
             new Vector3(0, 245f - TopBarBackgroundSprite.flexibleHeight / 2f);
         DebugPrint();
+    }
+
+    private void OnDisable()
+    {
+        CloseButton.GetComponent<Button>().onClick.RemoveListener(CloseButtonClicked);
     }
 
     #endregion
@@ -191,7 +195,7 @@ public class HTMLScreen : MonoBehaviour
             // Passes the number of seconds from now until _campaignDateTime to the page's
             // initialize function.
             _webView.EvaluatingJavaScript("initialize(" +
-                                          _campaignDateTime.Subtract(DateTime.Now).TotalSeconds + ",en-US)");
+                                          _campaignDateTime.Subtract(DateTime.Now).TotalSeconds + ",'en-US')");
         }
         else if (screenType == HTMLScreenType.Support)
         {

@@ -93,6 +93,9 @@ namespace Assets
 
         protected void OnDisable()
         {
+            _gameController.FacebookController.CurrentUserImageFetched -= GetProfileImageResponseEvent;
+            PanFB.UserLoggedOut -= OnUserLoggedOut;
+
             foreach (var animEase in _animList)
             {
                 LeanTween.cancel(animEase.uniqueId);
@@ -154,6 +157,8 @@ namespace Assets
             FreeSpinSeg.transform.localPosition += new Vector3(1000f, 0f, 0f);
 
             TryButton.transform.localScale = new Vector3(0f, 0f, 0f);
+
+            _animList.Add(LeanTween.moveLocalX(VIPGirl, 0f, _time).setEase(LeanTweenType.easeOutBack));
 
             // Each step starts in the previous one's completion, about 0.3 s apart; TryButton
             // scales in alongside PiggyBankSeg, not after GoldenAvatarSeg. Tweens are added to

@@ -38,11 +38,11 @@ namespace Assets.Scripts.Controllers
 
         protected void Start()
         {
-            // Tab entry 1 is removed for monthly subscribers at start, and again for VIP users on
-            // each Open. Each call removes whatever entry is at index 1 then.
+            // The VIP tab is removed for monthly subscribers at start, and for VIP users on Open.
+            // Once removed it is no longer found, so later calls remove nothing.
             if( GameController.Instance.ActiveUser.HasActiveMonthlySubscription )
             {
-                TabControl.RemoveEntry(1);
+                TabControl.RemoveEntry(TabControl.TabPages.IndexOf(VIPTab.gameObject));
             }
         }
 
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Controllers
         {
             if( _gameController.ActiveUser.IsVIP )
             {
-                TabControl.RemoveEntry(1);
+                TabControl.RemoveEntry(TabControl.TabPages.IndexOf(VIPTab.gameObject));
             }
 
             IsOpened = true;
@@ -93,9 +93,9 @@ namespace Assets.Scripts.Controllers
 
                     InGamePaymentView.HideInGamePaymentView();
 
-                    // Products are built only on the first opening. The packs passed to later
-                    // calls do not rebuild the view.
-                    if( !StorePaymentView.IsProductsCreated )
+                    // Products are built on the first opening, and again whenever packs are
+                    // passed.
+                    if( !StorePaymentView.IsProductsCreated || _availablePacks != null )
                     {
                         if( _availablePacks == null )
                         {
@@ -118,7 +118,7 @@ namespace Assets.Scripts.Controllers
 
                     InGamePaymentView.ShowInGamePaymentView();
 
-                    if( !InGamePaymentView.IsProductsCreated )
+                    if( !InGamePaymentView.IsProductsCreated || _availablePacks != null )
                     {
                         if( _availablePacks == null )
                         {

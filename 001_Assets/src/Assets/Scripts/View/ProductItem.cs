@@ -27,6 +27,11 @@ namespace Assets.Scripts.View
             GameController.Instance.RankChanged += Instance_RankChanged;
         }
 
+        void OnDestroy()
+        {
+            GameController.Instance.RankChanged -= Instance_RankChanged;
+        }
+
         /// <summary>
         /// Rank benefits change the bonus percent, so the card is rebuilt for the same product
         /// type.

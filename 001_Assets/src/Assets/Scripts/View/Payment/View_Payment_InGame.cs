@@ -52,13 +52,14 @@ namespace Assets.Scripts.View.Payment {
       if (GameController.Instance.IsInGame && _isLinesClosed) {
         GameController.Instance.CurrentSceneSlotGame.Slot.StartShowWinsCoroutine(false);
       }
+      _isLinesClosed = false;
     }
 
     public void CreateStoreProductItems(List<StoreProduct> storeProducts) {
-      // Items are pooled into the scroll content once; later calls are ignored so products are not
-      // duplicated.
+      // Items are pooled into the scroll content; a later call puts the earlier items back in the
+      // pool first so products are not duplicated.
       if (IsProductsCreated) {
-        return;
+        ProductItemPrefab.RecycleAll();
       }
 
       // Most expensive offer first.

@@ -44,6 +44,10 @@ namespace Assets.Scripts.View.Payment {
     }
 
     private void CreateStoreProductItems(List<StoreProduct> storeProducts) {
+      // The cards of an earlier build, and the selection among them, give way to the new ones.
+      foreach (var oldItem in ScrollRect.content.GetComponentsInChildren<ProductItem>(true)) Destroy(oldItem.gameObject);
+      SelectedProductItem = null;
+
       // Most expensive offer first; items share one toggle group so a single product can be
       // selected.
       foreach (var storeProduct in storeProducts.OrderByDescending(p => p.PriceInEUR)) {

@@ -16,9 +16,11 @@ namespace Assets.Scripts.View.Popups
             base.Open(args);
             var parameters = (SubscriptionCollectParams)args;
             SubscriptionItem.Initialize(parameters.ProductType);
-            // Open adds the handlers again each time, and ActionButtonClicked is never removed, so
-            // repeated opens stack handlers.
+            // Removed before they are added, so however the last open was closed, each handler runs
+            // once.
+            SubscriptionItem.ActionButtonClicked -= SubscriptionItem_ActionButtonClicked;
             SubscriptionItem.ActionButtonClicked += SubscriptionItem_ActionButtonClicked;
+            Opened -= OnOpen;
             Opened += OnOpen;
         }
 
