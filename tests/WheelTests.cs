@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Controllers;
 using Xunit;
 
@@ -143,6 +144,74 @@ namespace Tests
                 game.Tap("CollectButton");
                 game.RunUntil(() => TestGame.Controller.GetGold() == budget + total, "the total credited");
                 Assert.Equal(player.Budget, TestGame.Controller.GetGold());
+            }
+        }
+
+        /// <summary>A prize response without the second and third wheels' arrays (a new player's wheels 2 and 3
+        /// are locked): the first wheel spins, the others are passed over, and Collect credits the total.</summary>
+        [Fact]
+        public void APrizeResponseWithoutTheLockedWheelsPrizesSpinsAndCollects()
+        {
+            using (var game = new TestGame())
+            {
+                game.RunUntil(() => game.IsShown("Letter1") && TestGame.Controller.WofController.WofDTO != null, "the daily wheel");
+                var wheel = TestGame.Controller.WofController;
+                wheel.WofDTO.secondWofPrize = null;
+                wheel.WofDTO.thirdWofPrize = null;
+                var total = (long)game.ServerPlayer.PendingWof.totalPrize;
+
+                game.Tap("Letter1");
+                var budget = TestGame.Controller.GetGold();
+                game.Tap("CollectButton");
+                game.RunUntil(() => TestGame.Controller.GetGold() == budget + total, "the total credited");
+                Assert.Equal(game.ServerPlayer.Budget, TestGame.Controller.GetGold());
+            }
+        }
+
+        /// <summary>A Gold player's two extra spins, one wheel opening each: each time the rank list scrolls
+        /// the row before the player's to the top, by the same distance.</summary>
+        [Fact]
+        public void TheRankListScrollsToThePlayersRankOnEveryOpening()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p =>
+                {
+                    p.Rank = 2;
+                    p.WofSpin = 2;
+                    p.LastWofClaimDate = DateTime.UtcNow;
+                });
+                for (var opening = 0; opening < 2; opening++)
+                {
+                    game.RunUntil(() => game.IsShown("Letter1") && TestGame.Controller.WofController.WofLettersController.LetterPrize.Count > 0, "the wheel's prizes");
+                    var ranks = TestGame.Controller.WofController.RankBenefitsController;
+                    // Gold's row is the third; the second is scrolled to the top, less 35.
+                    var scrolled = 1 * ranks.ContentPanel.GetComponent<UnityEngine.UI.GridLayoutGroup>().cellSize.y - 35;
+                    game.Tap("Letter1");
+                    game.RunUntil(() => game.IsShown("CollectButton") && TestGame.Controller.WofController.CollectRewardsController.CollectButton.interactable, "the collect bar");
+                    game.Run(1f);
+                    Assert.Equal(scrolled, ranks.ContentPanel.transform.localPosition.y);
+
+                    // With a spin left, Collect opens the wheel again.
+                    game.Tap("CollectButton");
+                }
+            }
+        }
+
+        /// <summary>A player linked to Facebook: the daily wheel's Facebook wheel, set up on opening and shown,
+        /// hears the profile picture once.</summary>
+        [Fact]
+        public void TheFacebookWheelListensForThePictureOnce()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(p => p.PlatformUserId = "fb-1");
+                game.RunUntil(() => game.IsShown("Letter1") && TestGame.Controller.WofController.WofViews[1].IsWofActive, "the daily wheel");
+                var wheel = TestGame.Controller.WofController.WofViews[1];
+
+                var fb = TestGame.Controller.FacebookController;
+                var handlers = (Delegate)fb.GetType().GetField("CurrentUserImageFetched", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fb);
+                Assert.Single(handlers.GetInvocationList(), d => d.Target == wheel);
             }
         }
     }

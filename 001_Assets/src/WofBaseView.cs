@@ -66,10 +66,10 @@ public class WofBaseView : MonoBehaviour
                 SetFbProfileImage(GameController.Instance.TopPanelController.FbProfileImageTexture);
             }
 
-            
+            // Removing each handler before adding it keeps repeated toggles from stacking duplicate
+            // handlers on the long-lived events.
+            GameController.Instance.FacebookController.CurrentUserImageFetched -= GetProfileImageResponseEvent;
             GameController.Instance.FacebookController.CurrentUserImageFetched += GetProfileImageResponseEvent;
-            // Removing the handler before adding it keeps repeated toggles from stacking duplicate
-            // handlers on the static event.
             PanFB.UserLoggedOut -= OnUserLoggedOut;
             PanFB.UserLoggedOut += OnUserLoggedOut;
         }

@@ -88,6 +88,8 @@ namespace Assets.Scripts.Wof
 
         public void Start()
         {
+            // OpenWof may have subscribed the handler before the first Start; it is kept once.
+            _gameController.GetWofPrizesRequestFinished -= GetWofPrizesRequestFinished;
             _gameController.GetWofPrizesRequestFinished += GetWofPrizesRequestFinished;
             _gameController.UserController.WofSpinCountChanged += OnWofSpinCountChanged;
             _statusBonusInitialPosition = RankBenefitsController.transform.position;
@@ -203,6 +205,7 @@ namespace Assets.Scripts.Wof
                 if (WofDTO == null)
                 {
                     _autoShowWhenReady = true;
+                    _gameController.GetWofPrizesRequestFinished -= GetWofPrizesRequestFinished;
                     _gameController.GetWofPrizesRequestFinished += GetWofPrizesRequestFinished;
 
                 }
@@ -397,8 +400,8 @@ namespace Assets.Scripts.Wof
                     _wof1View.HideParticles();
 
                     // Assumes WofDTO is set; the spin chain only begins after a successful prize
-                    // response.
-                    if (WofDTO.secondWofPrize.Length > 0)
+                    // response. The second and third prize arrays may be missing.
+                    if (WofDTO.secondWofPrize != null && WofDTO.secondWofPrize.Length > 0)
                     {
                         _wof2View.ShowParticles();
                         _gameController.DoAfterGivenTime(1.5f, _wof2View.SpinWof);
@@ -412,7 +415,7 @@ namespace Assets.Scripts.Wof
                 case WofTypes.Wof2:
                     _wof2View.HideParticles();
 
-                    if (WofDTO.thirdWofPrize.Length > 0)
+                    if (WofDTO.thirdWofPrize != null && WofDTO.thirdWofPrize.Length > 0)
                     {
                         _wof3View.ShowParticles();
                         _gameController.DoAfterGivenTime(1.5f, _wof3View.SpinWof);

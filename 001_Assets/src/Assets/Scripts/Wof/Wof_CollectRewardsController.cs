@@ -118,8 +118,8 @@ namespace Assets.Scripts.Wof
             // Negative or zero prizes count as 0; only the first element of each wheel array is
             // used.
             _wof1Prize = _wofDto.firstWofPrize[0] > 0 ? _wofDto.firstWofPrize[0] : 0;
-            _wof2Prize = _wofDto.secondWofPrize.Length > 0 && _wofDto.secondWofPrize[0] > 0 ? _wofDto.secondWofPrize[0] : 0;
-            _wof3Prize = _wofDto.thirdWofPrize.Length > 0 && _wofDto.thirdWofPrize[0] > 0 ? _wofDto.thirdWofPrize[0] * 1f / 100f : 0;
+            _wof2Prize = _wofDto.secondWofPrize != null && _wofDto.secondWofPrize.Length > 0 && _wofDto.secondWofPrize[0] > 0 ? _wofDto.secondWofPrize[0] : 0;
+            _wof3Prize = _wofDto.thirdWofPrize != null && _wofDto.thirdWofPrize.Length > 0 && _wofDto.thirdWofPrize[0] > 0 ? _wofDto.thirdWofPrize[0] * 1f / 100f : 0;
 
 
             // When a wheel gave nothing, the first configured value of that wheel is stored

@@ -55,11 +55,12 @@ namespace Assets.Scripts.Wof
             var cellSize = ContentPanel.GetComponent<GridLayoutGroup>().cellSize.y;
 
             // Applied after a fixed update so the layout has positioned the grid first; the 35 is
-            // a fixed offset on top of the row height.
+            // a fixed offset on top of the row height. The position is set, not added to, so
+            // repeated calls land on the same row.
             _gameController.DoAfterFixedUpdate(() =>
             {
                 ContentPanel.transform.localPosition = new Vector3(ContentPanel.transform.localPosition.x,
-                    ContentPanel.transform.localPosition.y + (itemIndex * cellSize) - 35,
+                    (itemIndex * cellSize) - 35,
                     0f);
             });
         }

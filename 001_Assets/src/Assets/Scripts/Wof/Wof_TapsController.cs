@@ -44,8 +44,8 @@ namespace Assets.Scripts.Wof
 
         private void Awake()
         {
-            // _wofController is assigned only in SetTapsFeatures, so this subscription relies on
-            // that having run before Awake.
+            // Assigned here too, so the subscription does not rely on SetTapsFeatures having run.
+            _wofController = GameController.Instance.WofController;
             _wofController.WofLettersController.LetterItemClickAction += LetterItemClickAction;
         }
 
