@@ -1,8 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using Assets.Scripts.Controllers;
+using Assets.Scripts.Model.DTO;
 using Newtonsoft.Json.Linq;
 using Player;
+using SlotExtraLibrary.Helpers.ErrorCodes;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +97,51 @@ namespace Tests
                 var board = game.Screen();
                 Assert.Contains("GainedCoinText: " + won, board);
                 Assert.Contains("NameText: " + Game.ActiveUser.UserName, board);
+            }
+        }
+
+        /// <summary>The leaderboard rows shown now (the popup's recycled window).</summary>
+        static int Rows(TestGame game) => game.Screen().Split('\n').Count(l => l.Trim() == "LeaderboardElement(Clone)");
+
+        /// <summary>Opened first with one player on the board, then again once the week has more players
+        /// than the popup's window: the window is full again.</summary>
+        [Fact]
+        public void TheLeaderboardReopenedWithMorePlayersFillsItsWindow()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                LobbyWithoutOffers(game);
+                game.Tap("LeaderboardButton");
+                game.RunUntil(() => game.IsShown("LeaderboardElement(Clone)"), "the leaderboard's rows");
+                Assert.Equal(1, Rows(game));
+                game.Tap("LeaderboardPopup/PopupCloseButton");
+                game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the leaderboard to close");
+
+                for (var i = 0; i < 14; i++)
+                    Register(game);
+                game.Tap("LeaderboardButton");
+                game.RunUntil(() => game.IsShown("LeaderboardElement(Clone)"), "the leaderboard's rows");
+                Assert.Equal(10, Rows(game));
+            }
+        }
+
+        /// <summary>The last board came without the player (as a week's board before the player's first
+        /// win); the next opening lists the player among the others.</summary>
+        [Fact]
+        public void TheLeaderboardListsThePlayerNewOnTheBoard()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                LobbyWithoutOffers(game);
+                var other = game.Server.Game.Find(Register(game));
+                Game.LeaderboardController.PopulateLeaderboardUserDataList(new[] { new LeaderboardMemberDTO { userId = other.Id, userName = other.UserName } }, null);
+
+                game.Tap("LeaderboardButton");
+                game.RunUntil(() => game.IsShown("LeaderboardElement(Clone)"), "the leaderboard's rows");
+                Assert.Equal(2, Rows(game));
+                Assert.Equal(Game.ActiveUser.UserID, Game.LeaderboardController.ActiveLeaderboardUserData.UserID);
             }
         }
 
@@ -268,6 +318,33 @@ namespace Tests
                 game.Run(2f);
                 Assert.Equal(budget + 1000, Game.GetGold());
                 Assert.Equal(budget + 1000, game.ServerPlayer.Budget);
+            }
+        }
+
+        /// <summary>The server fails the profile's request: the profile doesn't open without one, and opens
+        /// on the next tap once the server answers.</summary>
+        [Fact]
+        public void AFailedProfileRequestLeavesTheProfileClosed()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                var routes = (Dictionary<string, Func<GameServer.Request, GameServer.Reply>>)typeof(GameServer.Game)
+                    .GetField("_routes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server.Game);
+                var profile = routes["/account/getUserProfile"];
+                var asked = false;
+                routes["/account/getUserProfile"] = r => { asked = true; return GameServer.Reply.Error(500, ErrorCodes.InternalServerError); };
+
+                game.Tap("AvatarHolder");
+                game.RunUntil(() => asked, "the profile's request");
+                game.Run(2f);
+                Assert.Null(Nav.Popup.ActivePopupView);
+                Assert.False(game.IsShown("ProfileView"));
+
+                routes["/account/getUserProfile"] = profile;
+                game.Tap("AvatarHolder");
+                game.RunUntil(() => game.IsShown("ProfileView/StatCoinsValue"), "the profile's stats");
+                Assert.Equal(Game.GetGold().ToString("N0"), game.TextOf("StatCoinsValue"));
             }
         }
 

@@ -281,10 +281,11 @@ namespace Assets.Scripts.Controllers
                 foreach (var userDataInDiff in diffInNewDataAtBottom)
                 {
                     // If its active user set its difference from top
-                    if (userDataInDiff.UserID == _gameController.ActiveUser.UserID)
+                    if (userDataInDiff.UserID == _gameController.ActiveUser.UserID && ActiveLeaderboardUserData != null)
                     {
                         // The previous rank is read from the stored entry, because the active user
-                        // can drop out of the shown list and return with a new rank.
+                        // can drop out of the shown list and return with a new rank. Without one (the
+                        // user wasn't on the previous board) the user rises as any new user below.
                         var activeUserRankDifference = ActiveLeaderboardUserData.Rank - userDataInDiff.Rank;
                         if (activeUserRankDifference != 0)
                         {

@@ -54,6 +54,12 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
             var parameters = (ProfileParams)args;
             CloseCallback = parameters.CloseCallback;
             OpenCallback = parameters.OpenCallback;
+            // Without the profile's answer there is nothing to show: the popup closes unopened.
+            if (!_profileRequestSuccess)
+            {
+                Close();
+                return;
+            }
             ProfileView.IsMyProfile = parameters.IsMyProfile;
             VIPCrown.gameObject.SetActive(_gameController.ActiveUser.IsVIP);
             base.Open(parameters);
