@@ -156,14 +156,13 @@ public class AdjustController : MonoBehaviour {
             ));
 
         // Before login the attribution is held and a one-shot handler waits for the next
-        // LoginSucceded. Each call made while logged out adds another handler, so several changes
-        // before login each post to the server once login fires.
+        // LoginSucceded. Several changes while logged out keep one handler, which posts the latest.
         if (_isLoggedIn) {
             SetAttribution(attribution);
         }
         else {
-            // Adding the same method more than once attaches it more than once, and each copy
-            // removes only itself when it runs.
+            // Removed first, so the handler is attached once however many changes come.
+            _gameController.LoginSucceded -= SetAttributionAfterLogin;
             _gameController.LoginSucceded += SetAttributionAfterLogin;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.Dranolio.PanLog;
 using Assets.Scripts.Helpers;
 using BestHTTP;
@@ -234,9 +235,9 @@ namespace Assets.Scripts.Controllers
                 PushUserId
             };
             // The send time is UTC now plus the delay, written with the "U" universal full
-            // date/time format. For example, now 10:00 UTC with a 24-hour delay gives 10:00 UTC
-            // the next day.
-            notification["send_after"] = DateTime.Now.ToUniversalTime().AddSeconds(delay.TotalSeconds).ToString("U");
+            // date/time format, in English whatever the device's language. For example, now 10:00
+            // UTC with a 24-hour delay gives 10:00 UTC the next day.
+            notification["send_after"] = DateTime.Now.ToUniversalTime().AddSeconds(delay.TotalSeconds).ToString("U", CultureInfo.InvariantCulture);
 
             SendPushNotification(notification);
         }
@@ -255,7 +256,7 @@ namespace Assets.Scripts.Controllers
             {
                 {"template_id", PushTemplates[template]},
                 {"include_player_ids", new List<string> {PushUserId}},
-                {"send_after", DateTime.Now.ToUniversalTime().AddSeconds(delay.TotalSeconds).ToString("U")}
+                {"send_after", DateTime.Now.ToUniversalTime().AddSeconds(delay.TotalSeconds).ToString("U", CultureInfo.InvariantCulture)}
             };
 
             SendPushNotification(notification);

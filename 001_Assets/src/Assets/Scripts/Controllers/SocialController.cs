@@ -360,14 +360,15 @@ namespace Assets.Scripts.Controllers
                 if (FB.IsLoggedIn) FB.LogOut();
                 if (GameController.Instance.ActiveUser.PlatformUserID != null)
                     GameController.Instance.UserController.RequestDeleteUserPlatformId();
+                if (_actionToInvokeAfterFBLogin != null) _actionToInvokeAfterFBLogin(false);
+                _actionToInvokeAfterFBLogin = null;
             }
             else
             {
                 if (_actionToInvokeAfterFBLogin != null)
                 {
                     _actionToInvokeAfterFBLogin(true);
-                    // Cleared after one use. On failure it is never invoked and stays set until
-                    // the next login call replaces it.
+                    // Cleared after one use, as on failure above.
                     _actionToInvokeAfterFBLogin = null;
                 }
             }

@@ -30,9 +30,9 @@ namespace View.Popups.Leaderboard
 
         public void SetPlaceImage(int rank)
         {
-            // Ranks 1 to 3 show a medal sprite instead of the rank text; ranks of zero or below
-            // also hide the text and keep the previous sprite.
-            PlaceBackground.enabled = rank <= 3;
+            // Ranks 1 to 3 show a medal sprite instead of the rank text; any other rank shows the
+            // text.
+            PlaceBackground.enabled = rank >= 1 && rank <= 3;
             PlaceText.enabled = !PlaceBackground.enabled;
 
             switch (rank)

@@ -40,7 +40,7 @@ namespace Assets.Scripts.View.Popups
             RankText.text = _currentRank.ToString();
             // The second plus is a unary plus on an int and does not change the text.
             RankFeatureText.text = "+" + +_extraCoins + "% MORE coins\n+" + _bonusPrizes + "% BONUS coins";
-            if (_currentRank >= Ranks.Platinum)
+            if (GameController.Instance.ClientConfigData.RankBenefits[_currentRank].IsVipRoomAvailable)
             {
                 RankFeatureText.text += "\nVIP room AVAILABLE";
             }
