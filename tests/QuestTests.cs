@@ -232,8 +232,9 @@ namespace Tests
             }
         }
 
-        /// <summary>The XP of a claimed quest takes the player to the third level with the quests open, which
-        /// completes the level quest; the quests closed and opened again list the three quests once.</summary>
+        /// <summary>The XP of a claimed quest takes the player to the third level with the quests open, before
+        /// any spin in the slot, which completes the level quest; the quests closed, the level-up popup
+        /// follows, and the quests opened again list the three quests once.</summary>
         [Fact]
         public void AQuestDoneWithTheQuestsOpenLeavesNoRowBehind()
         {
@@ -245,9 +246,8 @@ namespace Tests
                     p.Level = 2;
                     p.Xp = 19000;
                 });
+                // No spin yet in the slot: the level-up has no spin result to wait on.
                 game.SkipWheelIntoLobbyAndFirstSlot();
-                // A spin first: a level-up in a slot reads the slot's last spin.
-                game.Spin(TestGame.Losing);
                 OpenDailyQuests(game);
                 Assert.Matches(@"QuestText: Reach 3rd level\.\s+QuestProgressCount: 2 / 3", game.Screen());
 
@@ -256,6 +256,7 @@ namespace Tests
                 game.RunUntil(() => TestGame.Controller.ActiveUser.Level == 3, "the third level");
                 game.Run(1f);
                 game.Tap("DailyQuestPopup/PopupCloseButton");
+                game.RunUntil(() => game.IsShown("LevelUpPopup/CollectButton"), "the level-up popup");
                 game.CloseAllPopups();
                 OpenDailyQuests(game);
 

@@ -136,6 +136,13 @@ public class LevelController
 
     private void CheckPopupConditions()
     {
+        // Before the slot's first spin there is no result to wait on: the popup shows now.
+        if (_gameController.CurrentSceneSlotGame.SpinResult == null)
+        {
+            ShowLevelUpPopup();
+            return;
+        }
+
         // Each splash-producing result adds one to the counter. The popup shows only when every
         // registered splash end has brought the counter back to zero.
         if (_gameController.CurrentSceneSlotGame.SpinResult.BigWin || _gameController.CurrentSceneSlotGame.SpinResult.FiveInRow)
