@@ -311,5 +311,52 @@ namespace Tests
                 Assert.Equal(-1, Camera.main.cullingMask);
             }
         }
+
+        /// <summary>A start while the device is offline shows the no-internet overlay; once the device is
+        /// online again over mobile data, the overlay goes and the start goes on, as on a local network.</summary>
+        [Fact]
+        public void AStartOfflineGoesOnOnceTheDeviceIsOnMobileData()
+        {
+            using (var game = new TestGame())
+            {
+                var port = game.Server.Port;
+                game.Server.Stop();
+                UnityHost.Reachability = NetworkReachability.NotReachable;
+                game.RunUntil(() => game.IsShown("NoInternetOverlay"), "the no-internet overlay");
+                game.Run(3);
+
+                game.Server.Start(port);
+                UnityHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+                game.RunUntil(() => game.IsShown("WofController/SkipButton"), "the daily wheel");
+
+                Assert.False(game.IsShown("NoInternetOverlay"));
+                Assert.NotNull(game.ServerPlayer);
+            }
+        }
+
+        /// <summary>Offline while a slot loads, and again in the slot, the no-internet overlay shows; back
+        /// online over mobile data, the loading's connection check closes it, and so does Try Again.</summary>
+        [Fact]
+        public void BackOnMobileDataTheNoInternetOverlayCloses()
+        {
+            using (var game = new TestGame())
+            {
+                game.SkipWheelIntoFirstSlot();
+                game.GoToLobby();
+                UnityHost.Reachability = NetworkReachability.NotReachable;
+                game.Tap("SlotItem(Clone)");
+                game.RunUntil(() => game.IsShown("NoInternetOverlay"), "the no-internet overlay");
+
+                UnityHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+                game.RunUntil(() => !game.IsShown("NoInternetOverlay"), "the overlay to close", 5);
+
+                game.RunUntil(() => TestGame.Controller.IsInGame && TestGame.Controller.CurrentSceneSlotGame != null, "the slot");
+                UnityHost.Reachability = NetworkReachability.NotReachable;
+                game.RunUntil(() => game.IsShown("NoInternetOverlay"), "the overlay in the slot");
+                UnityHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+                game.Tap("TryAgainButton");
+                Assert.False(game.IsShown("NoInternetOverlay"));
+            }
+        }
     }
 }

@@ -23,6 +23,10 @@ namespace UnityEngine
             set => PlayerPrefs.Path = value;
         }
 
+        /// <summary>The device's network, as Application.internetReachability tells it (a local-area network
+        /// until a test sets another).</summary>
+        public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
         /// <summary>Raised once a frame before the Update calls.</summary>
         public static event Action Tick
         {
@@ -77,13 +81,14 @@ namespace UnityEngine
         public static IEnumerable<GameObject> AllObjects => Engine.RootObjects();
 
         /// <summary>Destroys every object and forgets scenes, builders, coroutines, Tick subscribers,
-        /// PlayerPrefs in memory, the download cache and time, so a test starts fresh.</summary>
+        /// PlayerPrefs in memory, the download cache, time and the network set, so a test starts fresh.</summary>
         public static void Reset()
         {
             Engine.Reset();
             Caching.ClearCache();
             SceneManagement.SceneManager.ClearEvents();
             PlayerPrefs.Path = null;
+            Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
     }
 }

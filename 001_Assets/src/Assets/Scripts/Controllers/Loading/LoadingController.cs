@@ -192,7 +192,7 @@ namespace Assets.Scripts.Controllers.Loading
                 _connectionFailedAtLeastOneTime = true;
                 GameController.Instance.NoInternetOverlay.Show();
             }
-            else if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork &&
+            else if (Application.internetReachability != NetworkReachability.NotReachable &&
                      _internetConnectionEstablished == false)
             {
                 // StopCoroutine here gets a fresh enumerator, not the running one, so the loop
@@ -232,7 +232,7 @@ namespace Assets.Scripts.Controllers.Loading
             {
                 GameController.Instance.NoInternetOverlay.Show();
             }
-            else if(Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
+            else
             {
                 CoroutineController.Instance.StopChildCoroutine(_checkConnectionCheckAtLoadingCoroutine);
                 GameController.Instance.NoInternetOverlay.gameObject.SetActive(false);

@@ -43,12 +43,12 @@ namespace Assets.Scripts.View.Popups
         public void TryAgainButtonClick()
         {
             // Before the lobby has loaded, the overlay is hidden for 2 s to retry; afterwards it
-            // closes only on a local-area network connection.
+            // closes only once the device is online (local-area network or mobile data).
             if (!GameController.Instance.LobbyController.IsLobbyLoaded)
             {
                 CoroutineController.Instance.StartChildCoroutine(ConnectionLostOverlayCoroutine());
             }
-            else if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
+            else if (Application.internetReachability != NetworkReachability.NotReachable)
             {
                 GameController.Instance.NoInternetOverlay.Hide();
             }
