@@ -175,6 +175,15 @@ namespace Tests
             }
         }
 
+        /// <summary>Four slots of the VIP room (copies of the first slot's entry), so that it fills the lobby.</summary>
+        static void AddVipSlots(TestGame game)
+        {
+            T[] WithVipSlots<T>(T[] infos) => infos.Concat(Enumerable.Range(infos.Length + 1, 4)
+                .Select(id => { var info = JObject.FromObject(infos[0]); info["Id"] = id; info["IsVip"] = true; return info.ToObject<T>(); })).ToArray();
+            var package = game.Server.Game.Data.generalInfo.lobbyInfo.SlotPackageInfos[0];
+            package.SlotItemInfos = WithVipSlots(package.SlotItemInfos);
+        }
+
         /// <summary>The VIP room button: a rank without the VIP room is offered VIP; a rank with it
         /// switches the lobby to the VIP room (its slots from the server), and the lobby button back.</summary>
         [Theory]
@@ -184,11 +193,7 @@ namespace Tests
         {
             using (var game = new TestGame())
             {
-                // Four slots of the VIP room (copies of the first slot's entry), so that it fills the lobby.
-                T[] WithVipSlots<T>(T[] infos) => infos.Concat(Enumerable.Range(infos.Length + 1, 4)
-                    .Select(id => { var info = JObject.FromObject(infos[0]); info["Id"] = id; info["IsVip"] = true; return info.ToObject<T>(); })).ToArray();
-                var package = game.Server.Game.Data.generalInfo.lobbyInfo.SlotPackageInfos[0];
-                package.SlotItemInfos = WithVipSlots(package.SlotItemInfos);
+                AddVipSlots(game);
                 var player = KnownPlayer(game);
                 player.Rank = rank;
                 IntoLobby(game);
@@ -356,6 +361,100 @@ namespace Tests
                 UnityHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
                 game.Tap("TryAgainButton");
                 Assert.False(game.IsShown("NoInternetOverlay"));
+            }
+        }
+
+        /// <summary>A slot of the other room launched while another slot downloads opens once its own
+        /// download, not the other one, has ended.</summary>
+        [Fact]
+        public void ASlotLaunchedWhileAnotherDownloadsOpensAfterItsOwnDownload()
+        {
+            using (var game = new TestGame())
+            {
+                // The player, at the casino slot's level, in the VIP room; the casino slot is in the lobby's room.
+                AddVipSlots(game);
+                var player = KnownPlayer(game);
+                player.Rank = 5;
+                player.Level = 3;
+                IntoLobby(game);
+                game.CloseLobbyOffers();
+                game.Tap("VipRoomButton");
+                // The server answers nothing until both downloads are asked for.
+                lock (game.Server.Game)
+                {
+                    game.Tap("SlotItem(Clone)");
+                    game.Tap("DownloadNowButton");
+                    game.RunUntil(() => Nav.Popup.ActivePopupView == null, "the popup to close");
+                    LobbyController.Instance.LaunchSlot("CasinoSlot");
+                    game.Tap("DownloadNowButton");
+                    game.RunUntil(() => LoadingController.Instance.IsActive, "the second download");
+                }
+
+                game.RunUntil(() => TestGame.Controller.IsInGame && TestGame.Controller.CurrentSceneSlotGame != null, "the slot");
+                Assert.Equal("CasinoSlot", TestGame.Controller.CurrentSlotMachine.Name);
+            }
+        }
+
+        /// <summary>Two bundle downloads asked for together each report their own bundle once.</summary>
+        [Fact]
+        public void TwoBundleDownloadsAtOnceEachReportTheirBundle()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                var bundles = LobbyController.Instance.SlotPackageInfos[0].SlotItemInfos.Take(2).Select(i => i.assetBundleData).ToList();
+                var done = new System.Collections.Generic.List<string>();
+                foreach (var bundle in bundles)
+                    AssetBundleController.Instance.DownloadAssetBundle(bundle, b => done.Add(b.bundleName), null);
+
+                game.RunUntil(() => done.Count == 2, "both downloads");
+                game.Run(1);
+                Assert.Equal(bundles.Select(b => b.bundleName), done);
+            }
+        }
+
+        /// <summary>With the server away the hourly bonus reaches its listeners as a failure (null), and
+        /// no coins are added.</summary>
+        [Fact]
+        public void AnHourlyBonusWithNoAnswerIsReportedAsAFailure()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                game.CloseLobbyOffers();
+                var gold = TestGame.Controller.GetGold();
+                var reported = new System.Collections.Generic.List<object>();
+                BonusRewardController.RewardReceived += reward => reported.Add(reward);
+                game.Server.Stop();
+
+                game.Tap("HourlyBonusButton");
+                game.RunUntil(() => reported.Count == 1, "the failure to be reported");
+                game.Run(2);
+                Assert.Null(reported[0]);
+                Assert.Equal(gold, TestGame.Controller.GetGold());
+            }
+        }
+
+        /// <summary>Bouncing coins collected once can be shown and hidden again: the hide stops the
+        /// emission once the collection has ended.</summary>
+        [Fact]
+        public void BouncingCoinsHideAgainAfterACollection()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                var lobby = LobbyController.Instance;
+                lobby.BouncingCoinsParticle.manipulators.Add(new ParticlePlayground.ManipulatorObjectC());
+                lobby.ShowBouncingCoins();
+                lobby.CollectBouncingCoins();
+                game.Run(6);
+
+                lobby.ShowBouncingCoins();
+                lobby.HideBouncingCoins();
+                Assert.False(lobby.BouncingCoinsParticle.emit);
             }
         }
     }

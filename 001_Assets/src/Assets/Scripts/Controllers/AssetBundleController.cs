@@ -26,6 +26,8 @@ namespace Assets.Scripts.Controllers
     
         public PanDownloadManager DownloadManager;
 
+        private int _downloadsInProgress;
+
         #endregion
 
         #region MonoBehaviour methods
@@ -159,15 +161,17 @@ namespace Assets.Scripts.Controllers
             // request as they stand.
             var request = new AssetBundleDownloadRequest(assetBundleInfo, AssetBundleManager.AssetBundleManifestObject.GetAssetBundleHash(assetBundleInfo.bundleName), -1, false, progressCallback, completedCallback);
             DownloadManager.DownloadFile(request);
-            // The handler detaches itself on the first completion and casts that request to
-            // AssetBundleDownloadRequest. Every request finishing while it is attached must be of
-            // that type.
-            DownloadManager.DownloadCompleted += DownloadManagerOnDownloadCompleted;
+            // The handler is attached once for all downloads in progress and detaches itself when
+            // the last one completes; it casts each finished request to AssetBundleDownloadRequest.
+            // Every request finishing while it is attached must be of that type.
+            if (_downloadsInProgress++ == 0)
+                DownloadManager.DownloadCompleted += DownloadManagerOnDownloadCompleted;
         }
 
         private void DownloadManagerOnDownloadCompleted(PanDownloadRequest panDownloadRequest, PanDownloadedFile panDownloadedFile)
         {
-            DownloadManager.DownloadCompleted -= DownloadManagerOnDownloadCompleted;
+            if (--_downloadsInProgress == 0)
+                DownloadManager.DownloadCompleted -= DownloadManagerOnDownloadCompleted;
             ((AssetBundleDownloadRequest)panDownloadRequest).DownloadCompleted();
         }
 

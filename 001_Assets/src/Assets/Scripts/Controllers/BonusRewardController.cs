@@ -33,7 +33,8 @@ namespace Assets.Scripts.Controllers
 
         private void OnHourlyRewardRequestFinished(HTTPRequest originalrequest, HTTPResponse response)
         {
-            if (response.StatusCode == 200)
+            // No response (a network error or timeout) takes the failure path too.
+            if (response != null && response.StatusCode == 200)
             {
                 var requestResult = JsonMapper.ToObject<RewardRequestDTO>(response.DataAsText);
 

@@ -136,6 +136,7 @@ namespace Assets.Scripts.Controllers
 
         private bool _isInitialized = false;
         private bool _packagesLoaded = false;
+        private bool _isLobbyAwaited = false;
 
         public void Initialize()
         {
@@ -188,6 +189,7 @@ namespace Assets.Scripts.Controllers
                 // WaitLobbyReady removes itself when it receives true, so LoadLobby re-enters once
                 // per ready signal.
                 LobbyReady += WaitLobbyReady;
+                _isLobbyAwaited = true;
                 return;
             }
             
@@ -555,6 +557,7 @@ namespace Assets.Scripts.Controllers
                 BouncingCoinsParticle.manipulators[0].enabled = false;
                 BouncingCoinsParticle.emissionRate = 1;
                 BouncingCoinsParticle.emit = false;
+                _bouncingCoinsInAnimation = false;
             });
         }
 
@@ -677,7 +680,8 @@ namespace Assets.Scripts.Controllers
 
         /// <summary>
         /// The lobby counts as ready as soon as any package reports loaded. LoadLobby runs
-        /// automatically only outside first login and only while the wheel of fortune is closed.
+        /// automatically only outside first login, only while the wheel of fortune is closed and
+        /// only when no earlier LoadLobby waits for this signal (that one runs from LobbyReady).
         /// </summary>
         public void OnePackageHasLoaded()
         {
@@ -686,10 +690,12 @@ namespace Assets.Scripts.Controllers
             SetVip(IsVip);
             
             IsLobbyReady = true;
+            var lobbyAwaited = _isLobbyAwaited;
+            _isLobbyAwaited = false;
             if (LobbyReady != null)
                 LobbyReady(true);
 
-            if(!_gameController.IsFirstTime && !_gameController.WofController.IsOpened)
+            if(!_gameController.IsFirstTime && !_gameController.WofController.IsOpened && !lobbyAwaited)
                 LoadLobby();
         }
 
@@ -744,9 +750,12 @@ namespace Assets.Scripts.Controllers
                 LoadingController.Instance.HideLoading(true);
 
             Action<SlotItemInfo> abDownloadFinishCallback = null;
-            // Declared as null first so the lambda can unsubscribe itself.
+            // Declared as null first so the lambda can unsubscribe itself, once this slot's
+            // download (not another slot's) has finished.
             abDownloadFinishCallback = i =>
             {
+                if (i.Id != slot.ItemInfo.Id)
+                    return;
                 SlotLoader.Instance.SlotABDownloadHasFinished -= abDownloadFinishCallback;
                 _log.Warning(string.Format("{0} has finished downloading.", i.Name));
                 LaunchSlot(slot.Slot.Name);
