@@ -457,5 +457,58 @@ namespace Tests
                 Assert.False(lobby.BouncingCoinsParticle.emit);
             }
         }
+
+        /// <summary>A callback for the end of the popups that opens a popup itself and goes: the callbacks
+        /// after it still run, and the popup opens.</summary>
+        [Fact]
+        public void APopupOpenedWhenThePopupsEndLeavesTheOtherCallbacksRunning()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                game.CloseLobbyOffers();
+                var windows = TestGame.Controller.WindowFlowController;
+                var popup = (int)Assets.Scripts.WindowSemaphoreFlags.Popup;
+                var splash = (int)Assets.Scripts.WindowSemaphoreFlags.Splash;
+                Action opensPiggyBank = null;
+                opensPiggyBank = () =>
+                {
+                    Nav.Popup.Register(new NavParams(ContentType.PiggyBank, NavigationType.Queue));
+                    windows.UnregisterFromSemaphoreDown(popup, opensPiggyBank);
+                };
+                var later = 0;
+                windows.RegisterToSemaphoreDown(popup, opensPiggyBank);
+                windows.RegisterToSemaphoreDown(splash, () => later++);
+
+                Nav.Popup.Register(new NavParams(ContentType.VIP, NavigationType.Queue));
+                game.RunUntil(() => game.IsShown("VIPPopup"), "the VIP popup");
+                game.Tap("PopupCloseButton");
+                game.RunUntil(() => game.IsShown("PiggyPopup"), "the piggy bank");
+                Assert.Equal(1, later);
+            }
+        }
+
+        /// <summary>Each blurred popup's background frame replaces the one before, which is freed.</summary>
+        [Fact]
+        public void ABlurredPopupFreesTheFrameOfTheOneBefore()
+        {
+            using (var game = new TestGame())
+            {
+                KnownPlayer(game);
+                IntoLobby(game);
+                game.CloseLobbyOffers();
+                game.Tap("VipRoomButton");
+                game.RunUntil(() => game.IsShown("VIPPopup"), "the VIP popup");
+                var frame = TestGame.Controller.PopupManager.BackgroundImage.texture;
+                game.Tap("PopupCloseButton");
+                game.RunUntil(() => game.Screen().Contains("VipRoomButton [button]"), "the VIP room button back");
+
+                game.Tap("VipRoomButton");
+                game.RunUntil(() => game.IsShown("VIPPopup"), "the VIP popup again");
+                Assert.NotSame(frame, TestGame.Controller.PopupManager.BackgroundImage.texture);
+                Assert.True(frame == null);
+            }
+        }
     }
 }

@@ -53,8 +53,8 @@ public class GeneralInfoPopup : PopupView
         if (parameters.ChangeHeaderTextColor)
             HeaderText.color = parameters.HeaderTextColor;
 
-        // Button2 is hidden when it has no action, but the check further down can show its parent
-        // again when Button2Text is set, so both checks decide what is visible.
+        // Button2 is hidden when it has no action; the check further down shows its parent only
+        // when Button2Text is set as well.
         if (parameters.Button2Action != null)
         {
             SetCloseButtonVisibility(false);
@@ -67,7 +67,7 @@ public class GeneralInfoPopup : PopupView
         Button1Text.text = parameters.Button1Text;
         Button1Action = parameters.Button1Action;
 
-        if (string.IsNullOrEmpty(parameters.Button2Text))
+        if (string.IsNullOrEmpty(parameters.Button2Text) || parameters.Button2Action == null)
             Button2Text.transform.parent.gameObject.SetActive(false);
         else
             Button2Text.transform.parent.gameObject.SetActive(true);

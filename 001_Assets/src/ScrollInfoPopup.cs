@@ -59,9 +59,8 @@ public class ScrollInfoPopup : PopupView
         Button1Text.text = parameters.Button1Text;
         Button1Action = parameters.Button1Action;
 
-        // The second button's visibility follows its text, so this can re-show a button hidden
-        // above for a null action.
-        if (string.IsNullOrEmpty(parameters.Button2Text))
+        // The second button shows only with both its text and its action.
+        if (string.IsNullOrEmpty(parameters.Button2Text) || parameters.Button2Action == null)
         {
             Button2Text.transform.parent.gameObject.SetActive(false);
         }

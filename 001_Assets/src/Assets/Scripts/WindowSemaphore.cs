@@ -148,8 +148,9 @@ namespace Assets.Scripts
                 return;
             }
 
-            _callbackDictionaryLock = true;
-
+            // A callback may raise or drop a flag itself: the nested call keeps the lock, and only
+            // the outermost call releases it and applies the queued removals.
+            bool wasLocked = _callbackDictionaryLock;
             _callbackDictionaryLock = true;
             foreach (var item in _semaphoreUpActions)
             {
@@ -163,10 +164,10 @@ namespace Assets.Scripts
                     }
                 }
             }
-            _callbackDictionaryLock = false;
+            _callbackDictionaryLock = wasLocked;
 
-            _callbackDictionaryLock = false;
-            ClearDeletedActionsList();
+            if (!wasLocked)
+                ClearDeletedActionsList();
         }
 
         private void DropNotificationSemaphore(WindowSemaphoreFlags flag)
@@ -181,8 +182,8 @@ namespace Assets.Scripts
                 return;
             }
 
-            _callbackDictionaryLock = true;
-
+            // As on a raise, a nested call keeps the lock for the outermost one.
+            bool wasLocked = _callbackDictionaryLock;
             _callbackDictionaryLock = true;
             foreach (var item in _semaphoreDownActions)
             {
@@ -195,10 +196,10 @@ namespace Assets.Scripts
                     }
                 }
             }
-            _callbackDictionaryLock = false;
+            _callbackDictionaryLock = wasLocked;
 
-            _callbackDictionaryLock = false;
-            ClearDeletedActionsList();
+            if (!wasLocked)
+                ClearDeletedActionsList();
         }
 
         /// <summary>

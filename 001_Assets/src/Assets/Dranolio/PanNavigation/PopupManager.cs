@@ -279,6 +279,11 @@ namespace Assets.Dranolio.PanNavigation
       // texture.
       currentCamera.targetTexture = null;
       temp.enabled = false;
+      // The frame captured for the popup before is no longer shown: its texture is freed.
+      if (BackgroundImage.texture is RenderTexture)
+      {
+        Destroy(BackgroundImage.texture);
+      }
       BackgroundImage.texture = renderTexture;
 
     }

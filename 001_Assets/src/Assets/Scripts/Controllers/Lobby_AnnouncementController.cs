@@ -56,6 +56,17 @@ namespace Assets.Scripts.Controllers
         }
 
         /// <summary>
+        /// Removes the handlers Start added to the static and game-wide events, so a destroyed banner
+        /// is neither kept alive nor called.
+        /// </summary>
+        private void OnDestroy()
+        {
+            PanFB.LoggedInCompleted -= PanFbOnLoggedInCompleted;
+            WofController.WofClosed -= WofClosed;
+            _gameController.UserController.WofSpinCountChanged -= OnWofSpinCountChanged;
+        }
+
+        /// <summary>
         /// Pausing and focus loss both stop the timers, and each start is guarded, so both
         /// callbacks firing together starts nothing twice.
         /// </summary>
@@ -317,8 +328,9 @@ namespace Assets.Scripts.Controllers
 
         private void SliderSwipedEvent()
         {
-            // Started by name so it can be stopped by name; a second swipe within 2 seconds starts
-            // another copy alongside it.
+            // Started by name so it can be stopped by name; a second swipe within 2 seconds stops
+            // the first copy, so the wait runs from the latest swipe.
+            StopCoroutine("SliderSwipeHandlerCoroutine");
             StartCoroutine("SliderSwipeHandlerCoroutine");
         }
 

@@ -529,7 +529,9 @@ namespace Assets.Scripts.View
 
                 LeanTween.moveX(SlotUI.LevelInfo.GetComponent<RectTransform>(), -27, 0.5f).setEase(LeanTweenType.easeOutBack);
 
-                // Either way a 4 s timer slides the panel back to -160 and clears the active flag.
+                // Either way a 4 s timer slides the panel back to -160 and clears the active flag;
+                // the timer of an earlier toggle is stopped first.
+                CoroutineController.Instance.StopChildCoroutine(_hideLevelInfoCoroutine);
                 _hideLevelInfoCoroutine = CoroutineController.Instance.StartChildCoroutine(HideLevelInfoCoroutine());
             }
             else
@@ -540,6 +542,7 @@ namespace Assets.Scripts.View
                 _isLevelInfoActive = false;
                 LeanTween.moveX(SlotUI.LevelInfo.GetComponent<RectTransform>(), -160, 0.5f).setEase(LeanTweenType.easeInBack);
 
+                CoroutineController.Instance.StopChildCoroutine(_hideLevelInfoCoroutine);
                 _hideLevelInfoCoroutine = CoroutineController.Instance.StartChildCoroutine(HideLevelInfoCoroutine());
             }
         }
