@@ -96,6 +96,24 @@ namespace Tests
             }
         }
 
+        /// <summary>A player with two unclaimed rewards (2,000 coins, 50 status points) whose day ends with the
+        /// quests open: the unclaimed rewards are offered.</summary>
+        static GameServer.Player UnclaimedRewardsOffered(TestGame game)
+        {
+            var player = game.KnownPlayer(p =>
+            {
+                var day = p.QuestChain.ChainProgresses[0];
+                day.ExpiresOn = DateTime.UtcNow.AddSeconds(60);
+                p.UnclaimedRewards.Add(day.QuestProgresses[0].Reward);
+                p.UnclaimedRewards.Add(day.QuestProgresses[2].Reward);
+            });
+            game.SkipWheelIntoLobbyAndFirstSlot();
+            OpenDailyQuests(game);
+            player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
+            game.RunUntil(() => game.IsShown("UnclaimedRewardItem(Clone)"), "the unclaimed rewards", 120);
+            return player;
+        }
+
         /// <summary>The day ends with unclaimed rewards from earlier days: they are offered, and claiming one
         /// pays it (on the server too) and takes it off the list.</summary>
         [Fact]
@@ -103,17 +121,7 @@ namespace Tests
         {
             using (var game = new TestGame())
             {
-                var player = game.KnownPlayer(p =>
-                {
-                    var day = p.QuestChain.ChainProgresses[0];
-                    day.ExpiresOn = DateTime.UtcNow.AddSeconds(60);
-                    p.UnclaimedRewards.Add(day.QuestProgresses[0].Reward);
-                    p.UnclaimedRewards.Add(day.QuestProgresses[2].Reward);
-                });
-                game.SkipWheelIntoLobbyAndFirstSlot();
-                OpenDailyQuests(game);
-                player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
-                game.RunUntil(() => game.IsShown("UnclaimedRewardItem(Clone)"), "the unclaimed rewards", 120);
+                var player = UnclaimedRewardsOffered(game);
                 game.Run(1f);
                 Assert.Matches(@"AmountText: 2,000 Coins\s+ClaimButton \[button\]\s+UnclaimedRewardItem\(Clone\)\s+AmountText: 50 Status Points", game.Screen());
 
@@ -124,6 +132,32 @@ namespace Tests
                 Assert.Contains("AmountText: 50 Status Points", game.Screen());
                 Assert.Equal(102000, player.Budget);
                 Assert.Single(player.UnclaimedRewards);
+            }
+        }
+
+        /// <summary>An unclaimed reward's claim that the server refuses can be tried again: the second claim
+        /// pays and takes that reward alone off the list.</summary>
+        [Fact]
+        public void AnUnclaimedRewardClaimedAgainAfterARefusalTakesOneRewardOff()
+        {
+            using (var game = new TestGame())
+            {
+                var player = UnclaimedRewardsOffered(game);
+
+                // The server has no reward to give at the first claim, and has both again at the second.
+                var rewards = player.UnclaimedRewards.ToArray();
+                player.UnclaimedRewards.Clear();
+                var claim = Player.Commands.Find("UnclaimedRewardItem(Clone)/ClaimButton").GetComponent<UnityEngine.UI.Button>();
+                game.Tap("UnclaimedRewardItem(Clone)/ClaimButton");
+                game.RunUntil(() => claim.interactable, "the refused claim");
+                player.UnclaimedRewards.AddRange(rewards);
+                game.Tap("UnclaimedRewardItem(Clone)/ClaimButton");
+                game.RunUntil(() => TestGame.Controller.GetGold() == 102000, "the reward's coins");
+                game.Run(1f);
+
+                Assert.Single(TestGame.Controller.ActiveUser.UnclaimedQuestRewards);
+                Assert.Single(player.UnclaimedRewards);
+                Assert.Contains("AmountText: 50 Status Points", game.Screen());
             }
         }
 
