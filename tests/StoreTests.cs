@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Controllers;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -10,13 +9,6 @@ namespace Tests
     public class StoreTests
     {
         static GameController Game => TestGame.Controller;
-
-        /// <summary>The handlers on the source's event.</summary>
-        static Delegate[] Handlers(object source, string eventName)
-        {
-            var handlers = (Delegate)source.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(source);
-            return handlers == null ? new Delegate[0] : handlers.GetInvocationList();
-        }
 
         /// <summary>Waits for the purchase's result popup, reads its header and closes it with Ok.</summary>
         static string PaymentResult(TestGame game)
@@ -176,7 +168,7 @@ namespace Tests
                 game.Run(3f);
 
                 Assert.Equal(girlX, vip.VIPGirl.transform.localPosition.x);
-                Assert.Single(Handlers(Game.FacebookController, "CurrentUserImageFetched"), d => d.Target == vip);
+                Assert.Single(TestGame.Handlers(Game.FacebookController, "CurrentUserImageFetched"), d => d.Target == vip);
             }
         }
 
@@ -265,7 +257,7 @@ namespace Tests
 
                 var cards = store.StorePaymentView.ScrollRect.content.GetComponentsInChildren<Assets.Scripts.View.ProductItem>(true);
                 Assert.Equal(new[] { ProductType.Pack2, ProductType.Pack1 }, cards.Select(c => c.StoreProduct.ProductType));
-                Assert.DoesNotContain(Handlers(Game, "RankChanged"), d => d.Target is Assets.Scripts.View.ProductItem card && card == null);
+                Assert.DoesNotContain(TestGame.Handlers(Game, "RankChanged"), d => d.Target is Assets.Scripts.View.ProductItem card && card == null);
 
                 // The in-game offer likewise, once built with its own two packs.
                 store.CloseStore();

@@ -55,6 +55,13 @@ namespace Tests
                 }
         }
 
+        /// <summary>The handlers on the source's event (an instance event's field).</summary>
+        public static Delegate[] Handlers(object source, string eventName)
+        {
+            var handlers = (Delegate)source.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(source);
+            return handlers == null ? new Delegate[0] : handlers.GetInvocationList();
+        }
+
         /// <summary>The server's record of the player logged in.</summary>
         public GameServer.Player ServerPlayer => Server.Game.Find(Controller.ActiveUser.UserID);
 

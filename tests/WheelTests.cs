@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Controllers;
 using Xunit;
 
@@ -209,9 +208,7 @@ namespace Tests
                 game.RunUntil(() => game.IsShown("Letter1") && TestGame.Controller.WofController.WofViews[1].IsWofActive, "the daily wheel");
                 var wheel = TestGame.Controller.WofController.WofViews[1];
 
-                var fb = TestGame.Controller.FacebookController;
-                var handlers = (Delegate)fb.GetType().GetField("CurrentUserImageFetched", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fb);
-                Assert.Single(handlers.GetInvocationList(), d => d.Target == wheel);
+                Assert.Single(TestGame.Handlers(TestGame.Controller.FacebookController, "CurrentUserImageFetched"), d => d.Target == wheel);
             }
         }
     }
