@@ -110,7 +110,10 @@ namespace Tests
             game.SkipWheelIntoLobbyAndFirstSlot();
             OpenDailyQuests(game);
             player.QuestChain.ChainProgresses[0].ExpiresOn = DateTime.UtcNow;
-            game.RunUntil(() => game.IsShown("UnclaimedRewardItem(Clone)"), "the unclaimed rewards", 120);
+            // The rewards show as the game's day ends, before the server answers the refresh it asks for then:
+            // wait for the new day's answer too, after which no refresh is due for a day.
+            game.RunUntil(() => game.IsShown("UnclaimedRewardItem(Clone)")
+                && TestGame.Controller.ActiveUser.QuestChainProgresses[0].ChainProgresses[0].ExpiresOn > GameController.SlotDateTimeNow.AddHours(1), "the unclaimed rewards", 120);
             return player;
         }
 
