@@ -167,7 +167,7 @@ public class AdjustController : MonoBehaviour {
         }
     }
 
-    private void GameControllerOnLoginSucceded(string s) {
+    private void GameControllerOnLoginSucceded(string userId) {
         _isLoggedIn = true;
 
         // Login reads the attribution straight from the SDK and posts it, so a change that arrived
@@ -178,7 +178,7 @@ public class AdjustController : MonoBehaviour {
         Adjust.addSessionCallbackParameter("userId", _gameController.ActiveUser.UserID);
     }
 
-    private void SetAttributionAfterLogin(string obj) {
+    private void SetAttributionAfterLogin(string userId) {
         // This unsubscribes first so the handler runs once per subscription and later logins do
         // not post again.
         _gameController.LoginSucceded -= SetAttributionAfterLogin;

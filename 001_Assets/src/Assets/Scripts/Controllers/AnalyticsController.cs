@@ -37,7 +37,7 @@ namespace Assets.Scripts.Controllers {
 		}
 
 		private string _lastScreen;
-		private string _lastBudgedCat = string.Empty;
+		private string _lastBudgetCat = string.Empty;
 		private string _lastLuckCat = string.Empty;
 
 		private GameController _gameController {
@@ -55,7 +55,7 @@ namespace Assets.Scripts.Controllers {
 				return;
 
 			this._gameController.LoginSucceded += this._gameController_LoginSucceded;
-			LobbyController.LobbyReady += this.LobbyController_LobbyOpened;
+			LobbyController.LobbyReady += this.LobbyController_LobbyReady;
 
 			SlotLoader.Instance.SlotLoadHasStarted += this.SlotLoaderSlotLoadHasStarted;
 
@@ -149,9 +149,9 @@ namespace Assets.Scripts.Controllers {
 			var budgetCat = this.GetCurrentBudgetCat();
 			// The user property is sent only when the category changes. The cached value starts
 			// empty, so the first check after start always sends it.
-			if (!this._lastBudgedCat.Equals(budgetCat)) {
+			if (!this._lastBudgetCat.Equals(budgetCat)) {
 				FirebaseAnalytics.SetUserProperty("Budget_Cat", budgetCat);
-				this._lastBudgedCat = budgetCat;
+				this._lastBudgetCat = budgetCat;
 			}
 		}
 
@@ -306,7 +306,7 @@ namespace Assets.Scripts.Controllers {
 			Analytics.SetUserId(userId);
 		}
 
-		private void LobbyController_LobbyOpened(bool initial) {
+		private void LobbyController_LobbyReady(bool initial) {
 			// Tutorial begin is logged only on the initial lobby opening of the first session.
 			if (initial && this._gameController.SessionCount == 1) {
 				this._log.Write("Tutorial Begin");
@@ -590,7 +590,7 @@ namespace Assets.Scripts.Controllers {
 		/// 0 gives "Lv0-5".
 		/// </summary>
 		private string GetLevel(int level) {
-			var levelClass = Mathf.FloorToInt(level / (float)5);
+			var levelClass = Mathf.FloorToInt(level / 5f);
 
 			return string.Format("Lv{0}-{1}", levelClass * 5, (levelClass + 1) * 5);
 		}

@@ -27,8 +27,8 @@ namespace Assets.Scripts.Controllers
 
         public void GetHourlyReward()
         {
-            var preferCdnRequest = new PanHTTPRequest(new Uri(ConnectionController.CheckHourlyBonusRewardUrl), HTTPMethods.Post, OnHourlyRewardRequestFinished);
-            preferCdnRequest.SendRequest(PanRequestTypes.Critical);
+            var request = new PanHTTPRequest(new Uri(ConnectionController.CheckHourlyBonusRewardUrl), HTTPMethods.Post, OnHourlyRewardRequestFinished);
+            request.SendRequest(PanRequestTypes.Critical);
         }
 
         private void OnHourlyRewardRequestFinished(HTTPRequest originalrequest, HTTPResponse response)

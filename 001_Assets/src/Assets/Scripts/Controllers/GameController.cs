@@ -474,7 +474,7 @@ namespace Assets.Scripts.Controllers
 
             for (int i = 0; i <= (int)rank; i++)
             {
-                totalPoint += ClientConfigData.RankBenefits[(Ranks)(byte)i].RequiredStatusPoints;
+                totalPoint += ClientConfigData.RankBenefits[(Ranks)i].RequiredStatusPoints;
             }
 
             return totalPoint;

@@ -44,16 +44,16 @@ namespace Assets.Scripts.Controllers
             // Roll the stored reset date forward by whole periods until it lies in the future, so
             // a stale date from the server still yields one upcoming reset. If
             // LeaderboardResetInDays is zero or negative this loop never ends.
-            TimeSpan t = NextLeaderboardResetDate - GameController.SlotDateTimeNow;
-            while (t.TotalSeconds <= 0)
+            TimeSpan timeUntilReset = NextLeaderboardResetDate - GameController.SlotDateTimeNow;
+            while (timeUntilReset.TotalSeconds <= 0)
             {
                 NextLeaderboardResetDate = NextLeaderboardResetDate.AddDays(LeaderboardResetInDays);
-                t = NextLeaderboardResetDate - GameController.SlotDateTimeNow;
+                timeUntilReset = NextLeaderboardResetDate - GameController.SlotDateTimeNow;
             }
 
             // Wait until the reset plus a grace period before asking for the prize. With a reset
             // 3600 s away and the 30 s delay, the callback fires after 3630 s.
-            _gameController.DoAfterGivenTime((float)t.TotalSeconds + _prizeFetchDelayInSeconds, OnLeaderboardResetted);
+            _gameController.DoAfterGivenTime((float)timeUntilReset.TotalSeconds + _prizeFetchDelayInSeconds, OnLeaderboardResetted);
         }
 
         private void OnLeaderboardResetted()
@@ -216,10 +216,10 @@ namespace Assets.Scripts.Controllers
             }
 
 
-            InlineComparer<LeaderboardUserData> methodInlineComparer = new InlineComparer<LeaderboardUserData>((i1, i2) => i1.UserID == i2.UserID, i => i.UserID.GetHashCode());
+            InlineComparer<LeaderboardUserData> userIdComparer = new InlineComparer<LeaderboardUserData>((i1, i2) => i1.UserID == i2.UserID, i => i.UserID.GetHashCode());
             // Union keeps the top entries first and drops neighbours whose UserID is already
             // present, so a user in both arrays appears once with the top-list rank.
-            FetchedLeaderboardUserDataList = tempTopList.Union(tempNeighbourList, methodInlineComparer).ToList();
+            FetchedLeaderboardUserDataList = tempTopList.Union(tempNeighbourList, userIdComparer).ToList();
             // This must run before the list is replaced, because it compares the previous
             // LeaderboardUserDataList with the fetched one.
             SetRankDifferences();
@@ -274,10 +274,10 @@ namespace Assets.Scripts.Controllers
                 }
 
                 // Setting ranking difference in bottom of leaderboard
-                InlineComparer<LeaderboardUserData> methodInlineComparer = new InlineComparer<LeaderboardUserData>((i1, i2) => i1.UserID == i2.UserID, i => i.UserID.GetHashCode());
+                InlineComparer<LeaderboardUserData> userIdComparer = new InlineComparer<LeaderboardUserData>((i1, i2) => i1.UserID == i2.UserID, i => i.UserID.GetHashCode());
                 // These users were not in the previous list. They are given a rise measured from
                 // one below the bottom of the fetched list.
-                List<LeaderboardUserData> diffInNewDataAtBottom = FetchedLeaderboardUserDataList.Except(LeaderboardUserDataList, methodInlineComparer).ToList();
+                List<LeaderboardUserData> diffInNewDataAtBottom = FetchedLeaderboardUserDataList.Except(LeaderboardUserDataList, userIdComparer).ToList();
                 foreach (var userDataInDiff in diffInNewDataAtBottom)
                 {
                     // If its active user set its difference from top

@@ -251,11 +251,11 @@ namespace Assets.Scripts.Controllers
         /// turned on during setup is always lifted. Both subscriptions are removed whichever one
         /// fires.
         /// </summary>
-        private void OnInitiailizePurchasingResult()
+        private void OnInitializePurchasingResult()
         {
             _gameController.PopupManager.SetRaycastBlockerActive(false);
-            _gameController.StoreController.StoreProductsListReceiveFailed -= OnInitiailizePurchasingResult;
-            _gameController.StoreController.StoreProductsListReceived -= OnInitiailizePurchasingResult;
+            _gameController.StoreController.StoreProductsListReceiveFailed -= OnInitializePurchasingResult;
+            _gameController.StoreController.StoreProductsListReceived -= OnInitializePurchasingResult;
         }
 
 
@@ -298,10 +298,10 @@ namespace Assets.Scripts.Controllers
                 // The blocker is raised before subscribing. If the store was already initialized,
                 // neither event may fire, so the handler is called directly to lower the blocker.
                 _gameController.PopupManager.SetRaycastBlockerActive(true);
-                _gameController.StoreController.StoreProductsListReceived += OnInitiailizePurchasingResult;
-                _gameController.StoreController.StoreProductsListReceiveFailed += OnInitiailizePurchasingResult;
+                _gameController.StoreController.StoreProductsListReceived += OnInitializePurchasingResult;
+                _gameController.StoreController.StoreProductsListReceiveFailed += OnInitializePurchasingResult;
                 if(_gameController.StoreController.IsInitialized())
-                    OnInitiailizePurchasingResult();
+                    OnInitializePurchasingResult();
 
 
                 _gameController.WofController.WofData = new WofData(generalInfo.wofData);
@@ -489,7 +489,7 @@ namespace Assets.Scripts.Controllers
             SlotLoader.Instance.StartLoadSlot(_firstSlotInfo);
         }
 
-        private void InstanceOnSlotLoadHasFinished(SlotItemInfo slotItemInfo, SlotMachineDTO slotMachineDto, GameObject gameObject)
+        private void InstanceOnSlotLoadHasFinished(SlotItemInfo slotItemInfo, SlotMachineDTO slotMachineDto, GameObject scenePrefab)
         {
             // Only the first slot's load counts, and the handler stays subscribed until that one
             // arrives.
@@ -497,7 +497,7 @@ namespace Assets.Scripts.Controllers
                 return;
             SlotLoader.Instance.SlotLoadHasFinished -= InstanceOnSlotLoadHasFinished;
             _log.Write("Slot load has FINISHED for Id: " + slotItemInfo.Id, "SlotLoadHasFinished");
-            _firstSlotGo = gameObject;
+            _firstSlotGo = scenePrefab;
             _firstSlotReady = true;
             // Package building starts only after the first slot is ready. On first login the lobby
             // list is not built until then.
@@ -704,7 +704,7 @@ namespace Assets.Scripts.Controllers
 
         public SlotItem FindSlotByName(string name)
         {
-            LobbyItem item = _gameController.LobbyScroll.GetAllSlots.Find(item0 => item0.ItemInfo.Name == name);
+            LobbyItem item = _gameController.LobbyScroll.GetAllSlots.Find(lobbyItem => lobbyItem.ItemInfo.Name == name);
             return item != null ? item.Slot : null;
         }
 
@@ -752,12 +752,12 @@ namespace Assets.Scripts.Controllers
             Action<SlotItemInfo> abDownloadFinishCallback = null;
             // Declared as null first so the lambda can unsubscribe itself, once this slot's
             // download (not another slot's) has finished.
-            abDownloadFinishCallback = i =>
+            abDownloadFinishCallback = downloadedSlotInfo =>
             {
-                if (i.Id != slot.ItemInfo.Id)
+                if (downloadedSlotInfo.Id != slot.ItemInfo.Id)
                     return;
                 SlotLoader.Instance.SlotABDownloadHasFinished -= abDownloadFinishCallback;
-                _log.Warning(string.Format("{0} has finished downloading.", i.Name));
+                _log.Warning(string.Format("{0} has finished downloading.", downloadedSlotInfo.Name));
                 LaunchSlot(slot.Slot.Name);
             };
 
@@ -908,8 +908,8 @@ namespace Assets.Scripts.Controllers
             {
                 string rateUsClosedDate = PlayerPrefs.GetString("RateUsClosedDate");
                 DateTime rateUsClosedDateTime = rateUsClosedDate.ToDateTime();
-                var subtract = DateTime.UtcNow.Subtract(rateUsClosedDateTime);
-                shouldShow = subtract.TotalDays > afterDays;
+                var timeSinceClosed = DateTime.UtcNow.Subtract(rateUsClosedDateTime);
+                shouldShow = timeSinceClosed.TotalDays > afterDays;
             }
 
             if ((sessionNumber <= 0 && winNumber <= 0) || !shouldShow)

@@ -110,7 +110,7 @@ namespace Assets.Scripts.Controllers
             // A user already logged in socially gets the single-slide layout and no auto-slide.
             if (_gameController.SocialController.IsCorrectUser(_gameController.ActiveUser.PlatformUserID) == true)
             {
-                DisableLobbyAnoncumentSlider();
+                DisableLobbyAnnouncementSlider();
             }
             else
             {
@@ -174,11 +174,11 @@ namespace Assets.Scripts.Controllers
         {
             if (isSuccessful == false)
                 return;
-            DisableLobbyAnoncumentSlider();
+            DisableLobbyAnnouncementSlider();
             CheckFbLoginStatus();
         }
 
-        private void DisableLobbyAnoncumentSlider()
+        private void DisableLobbyAnnouncementSlider()
         {
             StopSlideCoroutine();
             // Paging and swiping are turned off, and the daily slide moves to the snap root as its

@@ -77,17 +77,17 @@ namespace Assets.Scripts.Controllers
             // These handlers are added on every call, so calling InitOneSignal twice would
             // schedule each reminder twice.
             BonusRewardController.RewardReceived += BonusRewardController_RewardReceived;
-            Wof.Wof_TapsController.WofPrizeClaimed += Wof_CollectRewardsController_DailyRewardCollected;
+            Wof.Wof_TapsController.WofPrizeClaimed += Wof_TapsController_WofPrizeClaimed;
             View.SubscriptionItem.SubscriptionRewardCollected += SubscriptionItem_SubscriptionRewardCollected;
             _log.Write("OneSignalController > Init completed");
         }
 
-        private static void Wof_CollectRewardsController_DailyRewardCollected()
+        private static void Wof_TapsController_WofPrizeClaimed()
         {
             SchedulePushNotification(PushTemplate.DailyReward, TimeSpan.FromHours(24));
         }
 
-        private static void BonusRewardController_RewardReceived( RewardRequestDTO obj )
+        private static void BonusRewardController_RewardReceived( RewardRequestDTO reward )
         {
             // The delay follows the server's hourly interval in seconds, so the reminder lands
             // when the next hourly bonus is ready.

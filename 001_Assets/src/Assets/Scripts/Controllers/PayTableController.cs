@@ -301,14 +301,14 @@ namespace Assets.Scripts.Controllers
             {
                 // Default for any theme not named above: all three previews get the same scale 110
                 // and the same position.
-                var deltaPos = new Vector3(-108.51f, -83.5f, 0);
-                var deltaScale = new Vector3(110, 110, 1);
-                Bonus.transform.localScale = deltaScale;
-                Scatter.transform.localScale = deltaScale;
-                Wild.transform.localScale = deltaScale;
-                Bonus.transform.localPosition = deltaPos;
-                Scatter.transform.localPosition = deltaPos;
-                Wild.transform.localPosition = deltaPos;
+                var defaultPos = new Vector3(-108.51f, -83.5f, 0);
+                var defaultScale = new Vector3(110, 110, 1);
+                Bonus.transform.localScale = defaultScale;
+                Scatter.transform.localScale = defaultScale;
+                Wild.transform.localScale = defaultScale;
+                Bonus.transform.localPosition = defaultPos;
+                Scatter.transform.localPosition = defaultPos;
+                Wild.transform.localPosition = defaultPos;
             }
         }
         private void SetSortingOrder(SkeletonAnimation skeletonAnimation)

@@ -82,7 +82,7 @@ namespace Assets.Scripts.Controllers
             // The shared VIP window is moved into this scene's container and scaled by 1.23 to fit
             // it.
             GameController.Instance.VipController.MoveVIPWindow(VIPContainer);
-            (GameController.Instance.VipController.transform).localScale = new Vector3(1.23f, 1.23f, 1);
+            GameController.Instance.VipController.transform.localScale = new Vector3(1.23f, 1.23f, 1);
 
             if( PaymentSceneOpened != null )
                 PaymentSceneOpened.Invoke(_paymentPlace);
@@ -101,7 +101,7 @@ namespace Assets.Scripts.Controllers
                         {
                             // Product types with a value of 9 or lower are the full store list.
                             // This depends on the order of the ProductType enum.
-                            _availablePacks = StoreProducts.FindAll(( sp ) => (int)sp.ProductType <= 9);
+                            _availablePacks = StoreProducts.FindAll(( sp ) => sp.ProductType <= ProductType.Pack9);
                         }
 
                         StorePaymentView.Initialize(_availablePacks);

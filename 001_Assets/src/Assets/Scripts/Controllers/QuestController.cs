@@ -125,7 +125,7 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         void UpdateNotificationBadge()
         {
-            var questId = 0.ToString();
+            var questId = ((int)QuestChainTypes.DailyQuestChain).ToString();
             var chain = GetCurrentChainProgress(questId);
 
             if (ChainInitialized != null)
@@ -193,10 +193,10 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         public void GetIndexOfChainAndQuest(int chainIndex, int questIndex)
         {
-            var indexOfQuestChainProgress = GameController.Instance.ActiveUser.QuestChainProgresses.FindIndex(x => x.Id == 0);
-            var wofKey = SlotExtraUtils.IndicesToString(indexOfQuestChainProgress, chainIndex, questIndex);
+            var indexOfQuestChainProgress = GameController.Instance.ActiveUser.QuestChainProgresses.FindIndex(x => x.Id == (int)QuestChainTypes.DailyQuestChain);
+            var idString = SlotExtraUtils.IndicesToString(indexOfQuestChainProgress, chainIndex, questIndex);
             _log.Error("GetIndexOfChainAndQuest","");
-            RequestClaimQuestReward(wofKey);
+            RequestClaimQuestReward(idString);
 
         }
 
@@ -204,7 +204,7 @@ namespace Assets.Scripts.Controllers
         /// Subtracts the elapsed time from every timer. If a timer reaches zero or less, that
         /// object expires, along with every child it contains.
         /// </summary>
-        void ReduceQuestTimers(TimeSpan milliseconds)
+        void ReduceQuestTimers(TimeSpan elapsed)
         {
             // Iterates over a copy of the keys because the loop writes back into _questTimers.
             // Removals are also deferred to after the loop for the same reason.
@@ -216,7 +216,7 @@ namespace Assets.Scripts.Controllers
                 var remaining = TimeSpan.Zero;
                 try
                 {
-                     remaining = _questTimers[obj].Subtract(milliseconds);
+                     remaining = _questTimers[obj].Subtract(elapsed);
                 }
                 catch (Exception e)
                 {
@@ -264,11 +264,11 @@ namespace Assets.Scripts.Controllers
 						// contains this ring. If none contains it, the value equals the list count.
 						int chainIndex = 0;
 						bool isFound = false;
-						foreach (QuestChainProgress item in _gameController.ActiveUser.QuestChainProgresses)
+						foreach (QuestChainProgress userQuestChain in _gameController.ActiveUser.QuestChainProgresses)
 						{
-							foreach (ChainProgress item2 in item.ChainProgresses)
+							foreach (ChainProgress ring in userQuestChain.ChainProgresses)
 							{
-								if (item2 == chain)
+								if (ring == chain)
 								{
 									isFound = true;
 									break;
@@ -276,7 +276,7 @@ namespace Assets.Scripts.Controllers
 							}
 							if (isFound)
 							{
-								chainIndex = item.Id;
+								chainIndex = userQuestChain.Id;
 								break;
 							}
 							chainIndex++;
@@ -619,7 +619,7 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         void AddSpecialQuestToChainRing(ChainProgress chainRing, QuestChainProgress questChain)
         {
-            Action<QuestProgressDTO> function = null;
+            Action<QuestProgressDTO> onRefreshed = null;
 
             int chainIndex = 0;          
             foreach (var chain in questChain.ChainProgresses)
@@ -633,15 +633,15 @@ namespace Assets.Scripts.Controllers
             // with the special quest becoming index 3 once added.
             var stringId = questChain.Id + "," + chainIndex + "," + chainRing.QuestProgresses.Count;
 
-            function = (qp) =>
+            onRefreshed = (qp) =>
             {
                 // The handler removes itself on first call, so it runs once. It runs for whichever
                 // refresh fires next.
-                QuestProgressRefreshed -= function;
+                QuestProgressRefreshed -= onRefreshed;
                 RefreshSpecialQuestProgress(stringId, qp);
             };
 
-            QuestProgressRefreshed += function;
+            QuestProgressRefreshed += onRefreshed;
 
             RequestRefreshQuestProgress(stringId);
         }
@@ -655,33 +655,33 @@ namespace Assets.Scripts.Controllers
             var chainRing  = questChain.ChainProgresses[chainIndex];
 
             // steal from chain ring
-            var question = chainRing.SpecialQuestProgress;
-            var questIndex = 0;
+            var specialQuest = chainRing.SpecialQuestProgress;
+            var taskIndex = 0;
 
             // Copies server progress into the local special quest by position. The local list
             // needs at least as many tasks as the response.
             foreach (var taskProgressDto in questProgress.TaskProgresses)
             {
-                question.TaskProgresses[questIndex].Progress = taskProgressDto.Progress;
-                question.TaskProgresses[questIndex++].Task = taskProgressDto.Task.ConvertToTaskBaseObject();
+                specialQuest.TaskProgresses[taskIndex].Progress = taskProgressDto.Progress;
+                specialQuest.TaskProgresses[taskIndex++].Task = taskProgressDto.Task.ConvertToTaskBaseObject();
             }
 
             // The special quest becomes a regular quest of the ring. The slot is cleared, so
             // IsSpecialQuestAvaliable is checked against the new state next time.
-            chainRing.QuestProgresses.Add(question);
+            chainRing.QuestProgresses.Add(specialQuest);
             chainRing.SpecialQuestProgress = null;
 
             // quest might be already completed at this point
-            if (question.IsCompleted())
+            if (specialQuest.IsCompleted())
             {
-                foreach (var tp in question.TaskProgresses)
+                foreach (var tp in specialQuest.TaskProgresses)
                     tp.Task.Description = _descriptionGenerator.GetTaskDescription(tp.Task);
-                _log.Write("Special quest is already completed. (" + question.TaskProgresses[0].Task.Description + ")",string.Empty);
-                FinishQuest(question, chainRing, questChain);
+                _log.Write("Special quest is already completed. (" + specialQuest.TaskProgresses[0].Task.Description + ")",string.Empty);
+                FinishQuest(specialQuest, chainRing, questChain);
             }
             else
             {
-                TrackQuest(question, questChain.Id.ToString(), chainIndex, chainRing.QuestProgresses.IndexOf(question));
+                TrackQuest(specialQuest, questChain.Id.ToString(), chainIndex, chainRing.QuestProgresses.IndexOf(specialQuest));
             }
         }
 
@@ -955,10 +955,10 @@ namespace Assets.Scripts.Controllers
         }
 
       
-        public void FireQuestRewardClaimed(bool isSucess, bool isUnclaimed)
+        public void FireQuestRewardClaimed(bool isSuccess, bool isUnclaimed)
         {
             if (QuestRewardClaimed != null)
-                QuestRewardClaimed(isSucess, isUnclaimed);
+                QuestRewardClaimed(isSuccess, isUnclaimed);
         }
 
 

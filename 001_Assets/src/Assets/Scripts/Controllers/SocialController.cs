@@ -124,37 +124,37 @@ namespace Assets.Scripts.Controllers
 
         public void StartFacebookShareAction(OpenGraphTypes type, params string[] input)
         {
-            var _type = string.Empty;
-            var _inputType = string.Empty;
+            var ogType = string.Empty;
+            var inputType = string.Empty;
             switch (type)
             {
                 case OpenGraphTypes.LevelUp:
-                    _type = "levelUp";
-                    _inputType = "ogReachedLvl";
+                    ogType = "levelUp";
+                    inputType = "ogReachedLvl";
                     break;
                 case OpenGraphTypes.BigWin:
-                    _type = "bigWin";
-                    _inputType = "ogWinAmount";
+                    ogType = "bigWin";
+                    inputType = "ogWinAmount";
                     break;
                 case OpenGraphTypes.UnlockedSlot:
-                    _type = "unlockedSlot";
-                    _inputType = "ogUnlockedSlot";
+                    ogType = "unlockedSlot";
+                    inputType = "ogUnlockedSlot";
                     break;
                 case OpenGraphTypes.Jackpot:
-                    _type = "jackpot";
-                    _inputType = "ogWinAmount";
+                    ogType = "jackpot";
+                    inputType = "ogWinAmount";
                     break;
                 case OpenGraphTypes.BonusGame:
-                    _type = "bonusGame";
-                    _inputType = "ogWinAmount";
+                    ogType = "bonusGame";
+                    inputType = "ogWinAmount";
                     break;
                     case OpenGraphTypes.Gamble:
-                    _type = "gamble";
-                    _inputType = "ogWinAmount";
+                    ogType = "gamble";
+                    inputType = "ogWinAmount";
                     break;
                 case OpenGraphTypes.WOF:
-                    _type = "wof";
-                    _inputType = "ogWinAmount";
+                    ogType = "wof";
+                    inputType = "ogWinAmount";
                     break;
                 // Types without a mapping share nothing and fire no events.
                 default:
@@ -169,7 +169,7 @@ namespace Assets.Scripts.Controllers
             shareActionDelegate = () => {
                 var parameters = new Dictionary<string, string>
                     {
-                        { "victory", string.Format("{0}?ogType={1}&{2}={3}", ConnectionController.FBOpenGraphUrl, _type, _inputType, input[0]) },
+                        { "victory", string.Format("{0}?ogType={1}&{2}={3}", ConnectionController.FBOpenGraphUrl, ogType, inputType, input[0]) },
                         { "fb:explicitly_shared", "true" }
                     };
 			    ShareAction(parameters);
@@ -399,14 +399,14 @@ namespace Assets.Scripts.Controllers
 
         #region EVENT FIRERS
 
-        private void FireFacebookShareStarted(bool isSuccessfull, FacebookShareTypes facebookShareType)
+        private void FireFacebookShareStarted(bool isSuccessful, FacebookShareTypes facebookShareType)
         {
-            if (FacebookShareStarted != null) FacebookShareStarted(isSuccessfull, facebookShareType);
+            if (FacebookShareStarted != null) FacebookShareStarted(isSuccessful, facebookShareType);
         }
 
-        private void FireFacebookShareCompleted(bool isSuccessfull, string requestId, FacebookShareTypes facebookShareType)
+        private void FireFacebookShareCompleted(bool isSuccessful, string requestId, FacebookShareTypes facebookShareType)
         {
-            if (FacebookShareCompleted != null) FacebookShareCompleted(isSuccessfull, requestId, facebookShareType);
+            if (FacebookShareCompleted != null) FacebookShareCompleted(isSuccessful, requestId, facebookShareType);
         }
 
         #endregion

@@ -76,13 +76,13 @@ namespace Assets.Scripts.Controllers
             DateTime timestamp;
 
             timestamp = DateTime.Now;
-            GameObject go = GameObject.Find("Slot");
+            GameObject slot = GameObject.Find("Slot");
             _log.Write("Find duration: " + DateTime.Now.Subtract(timestamp).TotalMilliseconds, "");
 
             timestamp = DateTime.Now;
             // The slot's scene object is destroyed before its asset bundle is unloaded and unused
             // assets are freed, so nothing still holds the assets being released.
-            Destroy(go);
+            Destroy(slot);
             _log.Write("Destroy duration: " + DateTime.Now.Subtract(timestamp).TotalMilliseconds, "");
 
             // The bundle name is the machine name in lower case, taken before the slot is torn
@@ -98,7 +98,7 @@ namespace Assets.Scripts.Controllers
             SceneManager.LoadSceneAsync("Remover");
         } 
 
-        private void SceneLoaded(Scene arg0, LoadSceneMode arg1)
+        private void SceneLoaded(Scene scene, LoadSceneMode mode)
         {
             // Unsubscribe first so later scene loads do not call LoadLobby again or hide the
             // loading screen a second time.
@@ -150,10 +150,10 @@ namespace Assets.Scripts.Controllers
             AudioController.Instance.GeneralButtonAudioSource.Play();
             CloseMenu();
 
-            NavParams NP = new NavParams(ContentType.RateUs, NavigationType.Active);
+            NavParams navParams = new NavParams(ContentType.RateUs, NavigationType.Active);
             // The slot's win display is restarted whenever the prompt closes in a machine; only a
             // true result also closes the popup.
-            NP.CloseCallback = (result) =>
+            navParams.CloseCallback = (result) =>
                 {
                     if (_gameController.IsInGame)
                     {
@@ -166,7 +166,7 @@ namespace Assets.Scripts.Controllers
                     Nav.Popup.Close();
                 };
 
-            Nav.Popup.Register(NP);
+            Nav.Popup.Register(navParams);
         }
         /*******Rate Us********/
 

@@ -66,12 +66,12 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         public void RequestDeleteUserPlatformId()
         {
-            var panHTTPConnect = new PanHTTPRequest(
+            var request = new PanHTTPRequest(
                 new Uri(ConnectionController.DeletePlatformUserId),
                 HTTPMethods.Post,
                 DeleteUserPlatformUserIdCallback);
             // Sent as a Critical request.
-            panHTTPConnect.SendRequest(PanRequestTypes.Critical);
+            request.SendRequest(PanRequestTypes.Critical);
         }
 
         /// <summary>

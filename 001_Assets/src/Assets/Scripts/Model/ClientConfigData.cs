@@ -49,25 +49,25 @@ namespace Assets.Scripts.Model
             SpecialWinMultiplier = clientConfigDataDto.specialWinMultipliers.ConvertToSpecialMultiplierObject();
 
             StoreProducts = new List<StoreProduct>();
-            foreach (var storeProductsDto in clientConfigDataDto.storeProducts)
+            foreach (var storeProductDto in clientConfigDataDto.storeProducts)
             {
                 StoreProducts.Add(new StoreProduct
                 {
-                    ProductType = (ProductType) storeProductsDto.ProductType,
-                    CoinsAmount = storeProductsDto.Coins,
-                    BonusCoinPercent = storeProductsDto.BonusCoinPercent,
-                    StatusPoints = storeProductsDto.StatusPoints,
-                    Tier = storeProductsDto.Tier,
-                    PriceInEUR = storeProductsDto.PriceInEUR,
-                    URL = storeProductsDto.URL,
-                    OneTimeOnly = storeProductsDto.OneTimeOnly,
-                    IsAutoRenewSubscription = storeProductsDto.IsAutoRenewSubscription,
-                    ValidForHours = storeProductsDto.ValidForHours,
-                    ItemKeyApple = storeProductsDto.ItemKeyApple,
-                    ItemKeyGoogle = storeProductsDto.ItemKeyGoogle,
-                    ItemKeyFacebook = storeProductsDto.ItemKeyFacebook,
-                    LevelRequirement = storeProductsDto.LevelRequirement,
-                    IsBought = storeProductsDto.IsBought
+                    ProductType = (ProductType) storeProductDto.ProductType,
+                    CoinsAmount = storeProductDto.Coins,
+                    BonusCoinPercent = storeProductDto.BonusCoinPercent,
+                    StatusPoints = storeProductDto.StatusPoints,
+                    Tier = storeProductDto.Tier,
+                    PriceInEUR = storeProductDto.PriceInEUR,
+                    URL = storeProductDto.URL,
+                    OneTimeOnly = storeProductDto.OneTimeOnly,
+                    IsAutoRenewSubscription = storeProductDto.IsAutoRenewSubscription,
+                    ValidForHours = storeProductDto.ValidForHours,
+                    ItemKeyApple = storeProductDto.ItemKeyApple,
+                    ItemKeyGoogle = storeProductDto.ItemKeyGoogle,
+                    ItemKeyFacebook = storeProductDto.ItemKeyFacebook,
+                    LevelRequirement = storeProductDto.LevelRequirement,
+                    IsBought = storeProductDto.IsBought
                 });
             }
 
@@ -76,7 +76,7 @@ namespace Assets.Scripts.Model
             {
                 // The rank goes through byte first, so values over 255 wrap around. A repeated
                 // rank throws on Add.
-                RankBenefits.Add((Ranks)(int)(byte)rankBenefit.rank, new RankBenefits
+                RankBenefits.Add((Ranks)(byte)rankBenefit.rank, new RankBenefits
                 {
                     Rank = (Ranks) (byte)rankBenefit.rank,
                     BonusPrizes = rankBenefit.bonusPrizes,

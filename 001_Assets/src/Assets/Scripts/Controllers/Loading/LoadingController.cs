@@ -35,7 +35,7 @@ namespace Assets.Scripts.Controllers.Loading
         public bool IsActive;
         private readonly PanLog _log = new PanLog("LoadingController", DebugLevels.Log);
         private bool _shouldCheckInternetConnection = true;
-        private Coroutine _checkConnectionCheckAtLoadingCoroutine;
+        private Coroutine _connectionCheckAtLoadingCoroutine;
 
         private GameController _gameController;
         /// <summary>
@@ -69,7 +69,7 @@ namespace Assets.Scripts.Controllers.Loading
 
         private void Start()
         {
-            StartCoroutine(CheckInternetConnectinCoroutine());
+            StartCoroutine(CheckInternetConnectionCoroutine());
         }
 
         public void ShowLoading(LoadingType loadingType)
@@ -198,7 +198,7 @@ namespace Assets.Scripts.Controllers.Loading
                 // StopCoroutine here gets a fresh enumerator, not the running one, so the loop
                 // keeps polling. The _shouldCheckInternetConnection flag is what turns later polls
                 // into no-ops.
-                StopCoroutine(CheckInternetConnectinCoroutine());
+                StopCoroutine(CheckInternetConnectionCoroutine());
                 _internetConnectionEstablished = true;
                 _shouldCheckInternetConnection = false;
                 GameController.Instance.NoInternetOverlay.Hide();
@@ -208,7 +208,7 @@ namespace Assets.Scripts.Controllers.Loading
             }
         }
 
-        private IEnumerator CheckInternetConnectinCoroutine()
+        private IEnumerator CheckInternetConnectionCoroutine()
         {
             while (true)
             {
@@ -222,8 +222,8 @@ namespace Assets.Scripts.Controllers.Loading
         public void StartConnectionCheckAtLoadingCoroutine()
         {
             // Runs on CoroutineController, so disabling this object does not stop the loop.
-            CoroutineController.Instance.StopChildCoroutine(_checkConnectionCheckAtLoadingCoroutine);
-            _checkConnectionCheckAtLoadingCoroutine = CoroutineController.Instance.StartChildCoroutine(Instance.ConnectionCheckAtLoadingCoroutine());
+            CoroutineController.Instance.StopChildCoroutine(_connectionCheckAtLoadingCoroutine);
+            _connectionCheckAtLoadingCoroutine = CoroutineController.Instance.StartChildCoroutine(Instance.ConnectionCheckAtLoadingCoroutine());
         }
 
         private void ConnectionCheckAtLoading()
@@ -234,7 +234,7 @@ namespace Assets.Scripts.Controllers.Loading
             }
             else
             {
-                CoroutineController.Instance.StopChildCoroutine(_checkConnectionCheckAtLoadingCoroutine);
+                CoroutineController.Instance.StopChildCoroutine(_connectionCheckAtLoadingCoroutine);
                 GameController.Instance.NoInternetOverlay.gameObject.SetActive(false);
             }
         }

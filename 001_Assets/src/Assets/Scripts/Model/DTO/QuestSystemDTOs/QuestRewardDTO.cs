@@ -22,9 +22,9 @@ namespace Assets.Scripts.Model.DTO.QuestSystemDTOs
         {
             List<QuestReward.QuestRewardItem> itemList = new List<QuestReward.QuestRewardItem>();
 
-            foreach (QuestRewardDTO.QuestRewardItemDTO questReward in Rewards)
+            foreach (QuestRewardDTO.QuestRewardItemDTO rewardItem in Rewards)
             {
-                itemList.Add(new QuestReward.QuestRewardItem(questReward.RewardType, questReward.Amount));
+                itemList.Add(new QuestReward.QuestRewardItem(rewardItem.RewardType, rewardItem.Amount));
             }
 
             return new QuestReward(itemList);
