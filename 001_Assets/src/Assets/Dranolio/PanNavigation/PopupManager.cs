@@ -257,8 +257,8 @@ namespace Assets.Dranolio.PanNavigation
       }
       // Blur is on only for this single manual Render, then turned off so normal rendering is not
       // blurred.
-      Blur temp = currentCamera.GetComponent<Blur>();
-      temp.enabled = true;
+      Blur blur = currentCamera.GetComponent<Blur>();
+      blur.enabled = true;
       currentCamera.targetTexture = renderTexture;
       currentCamera.Render();
       if (Nav.Panel.ActiveView.ContentType == ContentType.Game)
@@ -278,7 +278,7 @@ namespace Assets.Dranolio.PanNavigation
       // Restores screen output; leaving targetTexture set would keep the camera drawing into the
       // texture.
       currentCamera.targetTexture = null;
-      temp.enabled = false;
+      blur.enabled = false;
       // The frame captured for the popup before is no longer shown: its texture is freed.
       if (BackgroundImage.texture is RenderTexture)
       {

@@ -21,7 +21,7 @@ namespace Assets.Dranolio.PanNumber
     private float _increaseTime;
     private float _decreaseTime;
     private int _updateInterval;
-    private int _mod;
+    private int _stepCount;
 
     public PanNumber(Text numberText, float increaseTime = 1, float decreaseTime = 1, int updateInterval = 1)
     {
@@ -79,9 +79,9 @@ namespace Assets.Dranolio.PanNumber
     /// Adds to the target value, not the shown one, so two quick Add(50) calls from 100 queue
     /// 100→150 then 150→200.
     /// </summary>
-    public void Add(long to)
+    public void Add(long amount)
     {
-      ChangeTo(_panNumber + to);
+      ChangeTo(_panNumber + amount);
     }
 
     public void ChangeTo(long to)
@@ -96,7 +96,7 @@ namespace Assets.Dranolio.PanNumber
       // Only the first entry starts playback; later ones wait until DeleteFromQueue loads them.
       if (_animList.Count == 1)
       {
-        PopFromQueue();
+        LoadQueueHead();
       }
     }
 
@@ -135,7 +135,7 @@ namespace Assets.Dranolio.PanNumber
     /// <summary>
     /// Loads the head entry without removing it; DeleteFromQueue removes it once reached.
     /// </summary>
-    private void PopFromQueue()
+    private void LoadQueueHead()
     {
       if (_animList.Count == 0)
       {
@@ -156,7 +156,7 @@ namespace Assets.Dranolio.PanNumber
       ChangeText(_deltaTo);
       _isNewNumberLoaded = false;
       _animList.RemoveAt(0);
-      PopFromQueue();
+      LoadQueueHead();
     }
 
     public void Update()
@@ -197,7 +197,7 @@ namespace Assets.Dranolio.PanNumber
     {
       // Text updates every _updateInterval-th step; updateInterval must be nonzero or the modulo
       // throws DivideByZeroException.
-      if ((_mod += 1) % _updateInterval == 0)
+      if ((_stepCount += 1) % _updateInterval == 0)
       {
         ChangeText(newValue);
       }

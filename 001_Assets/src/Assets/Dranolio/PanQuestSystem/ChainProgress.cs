@@ -78,7 +78,7 @@ namespace Assets.Dranolio.PanQuestSystem
         /// </summary>
         public bool IsSpecialQuestAvaliable()
         {
-            var isSpecialQuestAvaliable = true;
+            var isSpecialQuestAvailable = true;
             if (SpecialQuestProgress == null)
                 return false;
 
@@ -86,12 +86,12 @@ namespace Assets.Dranolio.PanQuestSystem
             {
                 if (!questProgress.IsCompleted())
                 {
-                    isSpecialQuestAvaliable = false;
+                    isSpecialQuestAvailable = false;
                     break;
                 }
             }
 
-            return isSpecialQuestAvaliable;
+            return isSpecialQuestAvailable;
         }
 
         void GenerateQuestProgresses(List<QuestDefinition> quests)

@@ -39,7 +39,7 @@ namespace Assets.Dranolio.PanQuestSystem
 
         public float GetProgressPercentageInDecimal()
         {
-            return (float) Progress / (float) Task.TargetValue;
+            return (float) Progress / Task.TargetValue;
         }
 
         /// <summary>

@@ -72,11 +72,11 @@ namespace Assets.Dranolio.PanNavigation.Models
         /// Adds and removes the same listener in pairs so reopening does not stack Close handlers.
         /// Does nothing without a button.
         /// </summary>
-        protected void SetCloseButtonVisibility(bool willBeOpened)
+        protected void SetCloseButtonVisibility(bool isVisible)
         {
             if (PopupCloseButton != null)
             {
-                if (willBeOpened)
+                if (isVisible)
                 {
                     PopupCloseButton.gameObject.SetActive(true);
                     PopupCloseButton.onClick.AddListener(Close);

@@ -30,26 +30,26 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         /// Rejects progress whose task type differs from AllowedTaskType, so each handler's
         /// UpdateTasks only sees its own task type; the same entry can still be added twice.
         /// </summary>
-        public bool RegisterTaskProgress(TaskProgress tp)
+        public bool RegisterTaskProgress(TaskProgress taskProgress)
         {
-            if (tp.Task.TaskType == AllowedTaskType)
+            if (taskProgress.Task.TaskType == AllowedTaskType)
             {
-                _currentTasks.Add(tp);
+                _currentTasks.Add(taskProgress);
                 return true;
             }
 
-            _log.Error(string.Format("{0} cannot register a task of type {1}", GetType().Name, tp.Task.TaskType));
+            _log.Error(string.Format("{0} cannot register a task of type {1}", GetType().Name, taskProgress.Task.TaskType));
             return false;
         }
 
         /// <summary>
         /// Returns false when the entry was never registered.
         /// </summary>
-        public bool UnregisterTaskProgress(TaskProgress tp)
+        public bool UnregisterTaskProgress(TaskProgress taskProgress)
         {
-            if (_currentTasks.Contains(tp))
+            if (_currentTasks.Contains(taskProgress))
             {
-                _currentTasks.Remove(tp);
+                _currentTasks.Remove(taskProgress);
                 return true;
             }
 

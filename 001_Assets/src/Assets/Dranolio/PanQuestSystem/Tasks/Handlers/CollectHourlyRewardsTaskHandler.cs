@@ -23,9 +23,9 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         private readonly GameController _gameController;
         private TaskType _allowedTaskType;
 
-        public CollectHourlyRewardsTaskHandler(GameController gc)
+        public CollectHourlyRewardsTaskHandler(GameController gameController)
         {
-            _gameController = gc;
+            _gameController = gameController;
             // The handler subscribes to a static event, so the event keeps it alive and the
             // finalizer that unsubscribes does not run while the subscription exists.
             BonusRewardController.RewardReceived += OnRewardReceived;
@@ -65,8 +65,8 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         {
             base.UpdateTasks(eventParams);
 
-            var spinEventParams = eventParams as CollectHourlyRewardsTaskEventParams;
-            if (spinEventParams != null)
+            var hourlyEventParams = eventParams as CollectHourlyRewardsTaskEventParams;
+            if (hourlyEventParams != null)
             {
                 // Iterates backwards so that a listener on ProgressMade can unregister the current
                 // entry without skipping the next one.

@@ -28,7 +28,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         public EarnCoinsTaskHandler()
         {
             SpinController.SpinCompleted += SpinControllerOnSpinCompleted;
-            SceneSlotGame.MiniGameHidden += InstanceOnMiniGameHidden;
+            SceneSlotGame.MiniGameHidden += SceneSlotGameOnMiniGameHidden;
             UIDoubleGame.DoubleGameActionDone += UIDoubleGameOnDoubleGameActionDone;
         }
 
@@ -58,7 +58,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
             }
         }
 
-        private void InstanceOnMiniGameHidden(long bonusWin, int slotId) {
+        private void SceneSlotGameOnMiniGameHidden(long bonusWin, int slotId) {
             if (bonusWin > 0) {
                 var eventParams = new EarnCoinsTaskEventParams
                 {
@@ -97,7 +97,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         ~EarnCoinsTaskHandler()
         {
             SpinController.SpinCompleted -= SpinControllerOnSpinCompleted;
-            SceneSlotGame.MiniGameHidden -= InstanceOnMiniGameHidden;
+            SceneSlotGame.MiniGameHidden -= SceneSlotGameOnMiniGameHidden;
             UIDoubleGame.DoubleGameActionDone -= UIDoubleGameOnDoubleGameActionDone;
         }
 
@@ -105,17 +105,17 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         {
             base.UpdateTasks(eventParams);
 
-            var spinEventParams = eventParams as EarnCoinsTaskEventParams;
-            if (spinEventParams != null)
+            var earnEventParams = eventParams as EarnCoinsTaskEventParams;
+            if (earnEventParams != null)
             {
                 // Iterates backwards so that a listener may unregister the current entry while the
                 // loop runs.
                 for (int i = _currentTasks.Count - 1; i >= 0; i--)
                 {
                     var task = _currentTasks[i];
-                    if ((task.Task.SlotId == -1) || (task.Task.SlotId == spinEventParams.SlotId))
+                    if ((task.Task.SlotId == -1) || (task.Task.SlotId == earnEventParams.SlotId))
                     {
-                        task.IncrementProgress(spinEventParams.Amount);
+                        task.IncrementProgress(earnEventParams.Amount);
                     }
                 }
             }

@@ -52,15 +52,15 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
             }
         }
 
-        private void UIDoubleGameOnDoubleGameActionDone(long startCoins, int mul, int round)
+        private void UIDoubleGameOnDoubleGameActionDone(long startCoins, int multiplier, int round)
         {
             var eventParams = new GambleTaskEventParams
             {
                 StartCoins = startCoins,
-                FinishCoins = startCoins*mul,
-                Multiplier = mul,
+                FinishCoins = startCoins*multiplier,
+                Multiplier = multiplier,
                 Rounds = round,
-                Success = mul > 0,
+                Success = multiplier > 0,
             };
             UpdateTasks(eventParams);
 

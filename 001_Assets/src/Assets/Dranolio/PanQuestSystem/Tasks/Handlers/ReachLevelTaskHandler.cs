@@ -22,9 +22,9 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
     {
         private GameController _gameController;
 
-        public ReachLevelTaskHandler(GameController gc)
+        public ReachLevelTaskHandler(GameController gameController)
         {
-            _gameController = gc;
+            _gameController = gameController;
             // Holds the level controller's event; the finalizer unsubscribes through the same
             // controller reference.
             _gameController.LevelController.LevelUp += LevelControllerOnLevelUp;

@@ -10,9 +10,9 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
     {
         private GameController _gameController;
 
-        public UnlockSlotTaskHandler(GameController gc)
+        public UnlockSlotTaskHandler(GameController gameController)
         {
-            _gameController = gc;
+            _gameController = gameController;
             _gameController.LevelController.SlotUnlocked += LevelControllerOnSlotUnlocked;
             _gameController.RankChanged += this.GameControllerOnRankChanged;
         }
@@ -27,10 +27,10 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         
         public event Action<UnlockSlotTaskEventParams> SlotUnlocked;
 
-        private void GameControllerOnRankChanged(RankBenefits obj)
+        private void GameControllerOnRankChanged(RankBenefits rankBenefits)
         {
             // Ruby or any higher rank (SlotItem locks no slot from it on) completes every task.
-            if (obj.Rank >= Ranks.Ruby)
+            if (rankBenefits.Rank >= Ranks.Ruby)
             {
                 for (var i = _currentTasks.Count - 1; i >= 0; i--)
                 {
@@ -44,14 +44,14 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
             }
         }
 
-        private void LevelControllerOnSlotUnlocked(SlotItemInfo obj)
+        private void LevelControllerOnSlotUnlocked(SlotItemInfo unlockedSlot)
         {
-            var param = new UnlockSlotTaskEventParams() {UnlockedSlot = obj, UnlockTime = DateTime.Now};
+            var eventParams = new UnlockSlotTaskEventParams() {UnlockedSlot = unlockedSlot, UnlockTime = DateTime.Now};
             // Tasks update before SlotUnlocked fires, so listeners see the new progress.
-            this.UpdateTasks(param);
+            this.UpdateTasks(eventParams);
             if (this.SlotUnlocked != null)
             {
-                this.SlotUnlocked(param);
+                this.SlotUnlocked(eventParams);
             }
         }
 
@@ -59,8 +59,8 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
         {
             base.UpdateTasks(eventParams);
 
-            UnlockSlotTaskEventParams param = eventParams as UnlockSlotTaskEventParams;
-            if (param != null)
+            UnlockSlotTaskEventParams unlockEventParams = eventParams as UnlockSlotTaskEventParams;
+            if (unlockEventParams != null)
             {
                 for (var i = _currentTasks.Count - 1; i >= 0; i--)
                 {
@@ -68,7 +68,7 @@ namespace Assets.Dranolio.PanQuestSystem.Tasks.Handlers
                     // Progress is the unlocked slot's 1-based position among the filtered slots,
                     // not a count of unlocks. For example, index 2 sets progress 3, replacing the
                     // old value.
-                    task.SetProgress(_gameController.GetFilteredSlotIndex(param.UnlockedSlot) + 1);
+                    task.SetProgress(_gameController.GetFilteredSlotIndex(unlockEventParams.UnlockedSlot) + 1);
                 }
             }
         }
