@@ -54,7 +54,7 @@ namespace Assets
         private int _bonusCoinsPercent = 84;
         private int _extraExperiencePercent = 84;
 
-        private float _time = 0.3f;
+        private float _tweenDuration = 0.3f;
 
         private readonly PanLog _log = new PanLog(typeof(VIPController).Name, DebugLevels.Log);
 
@@ -96,9 +96,9 @@ namespace Assets
             _gameController.FacebookController.CurrentUserImageFetched -= GetProfileImageResponseEvent;
             PanFB.UserLoggedOut -= OnUserLoggedOut;
 
-            foreach (var animEase in _animList)
+            foreach (var tween in _animList)
             {
-                LeanTween.cancel(animEase.uniqueId);
+                LeanTween.cancel(tween.uniqueId);
             }
         }
 
@@ -158,26 +158,26 @@ namespace Assets
 
             TryButton.transform.localScale = new Vector3(0f, 0f, 0f);
 
-            _animList.Add(LeanTween.moveLocalX(VIPGirl, 0f, _time).setEase(LeanTweenType.easeOutBack));
+            _animList.Add(LeanTween.moveLocalX(VIPGirl, 0f, _tweenDuration).setEase(LeanTweenType.easeOutBack));
 
             // Each step starts in the previous one's completion, about 0.3 s apart; TryButton
             // scales in alongside PiggyBankSeg, not after GoldenAvatarSeg. Tweens are added to
             // _animList as they start, so OnDisable cancels only those already created.
-            _animList.Add(LeanTween.moveLocalY(Header, 270f, _time).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+            _animList.Add(LeanTween.moveLocalY(Header, 270f, _tweenDuration).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
             {
-                _animList.Add(LeanTween.moveLocalX(VIPRoomSeg, 0f, _time).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+                _animList.Add(LeanTween.moveLocalX(VIPRoomSeg, 0f, _tweenDuration).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
                 {
-                    _animList.Add(LeanTween.moveLocalX(GoldRankSeg, 0f, _time).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+                    _animList.Add(LeanTween.moveLocalX(GoldRankSeg, 0f, _tweenDuration).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
                     {
-                        _animList.Add(LeanTween.moveLocalX(FreeSpinSeg, 0f, _time).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+                        _animList.Add(LeanTween.moveLocalX(FreeSpinSeg, 0f, _tweenDuration).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
                         {
-                            _animList.Add(LeanTween.moveLocalX(PiggyBankSeg, 0f, _time).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+                            _animList.Add(LeanTween.moveLocalX(PiggyBankSeg, 0f, _tweenDuration).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
                             {
-                                _animList.Add(LeanTween.moveLocalX(GoldenAvatarSeg, 0f, _time).setEase(LeanTweenType.easeOutBack));
+                                _animList.Add(LeanTween.moveLocalX(GoldenAvatarSeg, 0f, _tweenDuration).setEase(LeanTweenType.easeOutBack));
                             }));
 
                             _animList.Add(
-                        LeanTween.scale(TryButton, new Vector3(1f, 1f, 1f), _time).setEase(LeanTweenType.easeOutBack));
+                        LeanTween.scale(TryButton, new Vector3(1f, 1f, 1f), _tweenDuration).setEase(LeanTweenType.easeOutBack));
                         }));
                     }));
                 }));

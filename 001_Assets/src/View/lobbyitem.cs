@@ -19,24 +19,24 @@ namespace View
         SlotItem _slotItem;
         SpecialDealLobbyItem _specialDealLobbyItem;
 
-        public LobbyItem(LobbyItemType lit, UnityEngine.GameObject p)
+        public LobbyItem(LobbyItemType type, UnityEngine.GameObject prefab)
         {
-            Type = lit;
-            Prefab = p;
+            Type = type;
+            Prefab = prefab;
         }
 
         /// <summary>
         /// Only the Slot type sets any fields here. Any other type passed in leaves Type at its
         /// default and Prefab null.
         /// </summary>
-        public LobbyItem(UnityEngine.GameObject p, LobbyItemType lit = LobbyItemType.Slot, SlotItemInfo s = null, SlotPackage sid = null)
+        public LobbyItem(UnityEngine.GameObject prefab, LobbyItemType type = LobbyItemType.Slot, SlotItemInfo itemInfo = null, SlotPackage package = null)
         {
-            if (lit == LobbyItemType.Slot)
+            if (type == LobbyItemType.Slot)
             {
-                Type = lit;
-                Prefab = p;
-                ItemInfo = s;
-                Package = sid;
+                Type = type;
+                Prefab = prefab;
+                ItemInfo = itemInfo;
+                Package = package;
 
                 _slotItem = new SlotItem(Package, ItemInfo);
             }

@@ -89,7 +89,7 @@ private GameController _gameController => GameController.Instance;
         Vector2 _contentSize;
 
         public List<Vector2> PosList = new List<Vector2>();
-        bool _velocityFlag;
+        bool _isAutoScrolling;
 
         /// <summary>
         /// Runs only once. A non-empty CurrentList means it has already loaded.
@@ -159,10 +159,10 @@ private GameController _gameController => GameController.Instance;
         public void PreRefresh()
         {
             List<LobbyItem> itemsInView = CurrentList.FindAll(item => item.ConcreteGameObject != null);
-            foreach (LobbyItem i in itemsInView)
+            foreach (LobbyItem lobbyItem in itemsInView)
             {
-                PosList.Add(i.ConcreteGameObject.GetComponent<RectTransform>().anchoredPosition);
-                i.Disable();
+                PosList.Add(lobbyItem.ConcreteGameObject.GetComponent<RectTransform>().anchoredPosition);
+                lobbyItem.Disable();
             }
         }
 
@@ -262,21 +262,21 @@ private GameController _gameController => GameController.Instance;
 
         /// <summary>
         /// First scrolls until the target tile is spawned, then centres it on screen. The coroutine
-        /// holds _velocityFlag so recycling runs even while the ScrollRect's velocity is zero.
+        /// sets _isAutoScrolling so recycling runs even while the ScrollRect's velocity is zero.
         /// </summary>
         private IEnumerator ScrollUntilItem(LobbyItem item, float duration, Action callback = null)
         {
             OnInitializePotentialDrag(null);
             
             var speed = 60;
-            _velocityFlag = true;
+            _isAutoScrolling = true;
             bool found = false;
             
-            Action<LobbyItem> setFound = i =>
+            Action<LobbyItem> setFound = renderedItem =>
             {
                 // Every render overwrites found, but the loop checks it after each frame and only
                 // one tile is rendered per check.
-                found = item == i;
+                found = item == renderedItem;
             };
 
             ItemOnRender += setFound;
@@ -330,7 +330,7 @@ private GameController _gameController => GameController.Instance;
                 yield return null;
             }
 
-            _velocityFlag = false;
+            _isAutoScrolling = false;
             ItemOnRender -= setFound;
             callback?.Invoke();
         }
@@ -388,7 +388,7 @@ private GameController _gameController => GameController.Instance;
             // right.
             if (_firstChildAnchors[3].x < _viewportAnchors[0].x + _threshold[0])
             {
-                if (_velocityFlag || velocity.x < 0)
+                if (_isAutoScrolling || velocity.x < 0)
                 {
                     if (ChildCount < CurrentList.Count)
                     {
@@ -425,7 +425,7 @@ private GameController _gameController => GameController.Instance;
             // one tile, recycling the rightmost tile and spawning the previous entry on the left.
             if (_lastChildAnchors[0].x > _viewportAnchors[3].x + _threshold[1])
             {
-                if (_velocityFlag || velocity.x >= 0)
+                if (_isAutoScrolling || velocity.x >= 0)
                 {
                     if (ChildCount > MaxChildCount)
                     {

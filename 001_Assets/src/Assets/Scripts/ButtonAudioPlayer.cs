@@ -19,12 +19,12 @@ namespace Assets.Scripts {
 				//check for the first touch (this will be skipped if there is no touch)
 				if (Input.GetTouch(0).phase == TouchPhase.Ended)
 				{
-					bool touchedOverUI = false, numTouchesOK = false;
-					var pointerForTouch = EventSystem.current.gameObject.GetComponent<StandaloneInputModuleExtended>().GetTouchPointerEventDataPublic(Input.GetTouch(0), out touchedOverUI, out numTouchesOK);
+					bool pressed = false, released = false;
+					var pointerForTouch = EventSystem.current.gameObject.GetComponent<StandaloneInputModuleExtended>().GetTouchPointerEventDataPublic(Input.GetTouch(0), out pressed, out released);
 
 					if (pointerForTouch != null)
 					{
-						if (numTouchesOK)
+						if (released)
 						{
 							if (pointerForTouch.pointerCurrentRaycast.gameObject != null)
 							{

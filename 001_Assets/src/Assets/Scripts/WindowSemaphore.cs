@@ -208,15 +208,15 @@ namespace Assets.Scripts
         /// </summary>
         private void ClearDeletedActionsList()
         {
-            foreach (var deleteKey in _deletedUpActions)
+            foreach (var removal in _deletedUpActions)
             {
-                UnregisterFromSemaphoreUp(deleteKey.Item1, deleteKey.Item2);
+                UnregisterFromSemaphoreUp(removal.Item1, removal.Item2);
             }
             _deletedUpActions.Clear();
 
-            foreach (var deleteKey in _deletedDownActions)
+            foreach (var removal in _deletedDownActions)
             {
-                UnregisterFromSemaphoreDown(deleteKey.Item1, deleteKey.Item2);
+                UnregisterFromSemaphoreDown(removal.Item1, removal.Item2);
             }
             _deletedDownActions.Clear();
         }

@@ -36,7 +36,7 @@ namespace Assets.Scripts.View
         /// Rank benefits change the bonus percent, so the card is rebuilt for the same product
         /// type.
         /// </summary>
-        void Instance_RankChanged(RankBenefits obj)
+        void Instance_RankChanged(RankBenefits rankBenefits)
         {
             // Throws if rank changes before InitializeProductVariables has set StoreProduct.
             InitializeProductVariables(StoreProduct.ProductType);

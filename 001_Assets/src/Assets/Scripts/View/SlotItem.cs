@@ -8,6 +8,7 @@ using Assets.Scripts.Jackpot;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Model;
 using Newtonsoft.Json;
+using SlotExtraLibrary.Helpers.Enums;
 using Spine;
 using Spine.Unity;
 using Spine.Unity.Modules;
@@ -48,7 +49,7 @@ namespace Assets.Scripts.View
         [HideInInspector]
         public SlotItemInfo ItemInfo;
         private SlotItemUI _slotUI;
-        private bool _startImmedeiatelyAfterDownload = false;
+        private bool _startImmediatelyAfterDownload = false;
 
         #endregion
 
@@ -94,9 +95,9 @@ namespace Assets.Scripts.View
                 // a reused UI does not show it.
                 if (_slotUI != null && value == null)
                 {
-                    var oldPivot = SlotUI.LevelInfo.GetComponent<RectTransform>().anchoredPosition;
-                    oldPivot.x = -160;
-                    SlotUI.LevelInfo.GetComponent<RectTransform>().anchoredPosition = oldPivot;
+                    var levelInfoPosition = SlotUI.LevelInfo.GetComponent<RectTransform>().anchoredPosition;
+                    levelInfoPosition.x = -160;
+                    SlotUI.LevelInfo.GetComponent<RectTransform>().anchoredPosition = levelInfoPosition;
                 }
 
                 _slotUI = value;
@@ -123,7 +124,7 @@ namespace Assets.Scripts.View
             IsLocked = false;
 
             // Level requirement control.
-            if (Convert.ToInt32(GameController.Instance.ActiveUser.Rank) < 6 && ItemInfo.RequiredLevel > Convert.ToInt32(GameController.Instance.ActiveUser.Level))
+            if (GameController.Instance.ActiveUser.Rank < Ranks.Ruby && ItemInfo.RequiredLevel > Convert.ToInt32(GameController.Instance.ActiveUser.Level))
             {
                 IsLocked = true;
             }
@@ -145,7 +146,7 @@ namespace Assets.Scripts.View
             // "X_LobbyImage" gives "X_Button_SkeletonData".
             var skeletonDataAssetFileName = ItemInfo.Image.Replace("LobbyImage", "Button_SkeletonData");
             var materialDataAssetFileName = ItemInfo.Image.Replace("LobbyImage", "Button_Material");
-                ((MeshRenderer) SlotUI.SlotAnimSkeletonAnimation.GetComponent<MeshRenderer>()).material = _parentPackage.GetMaterial(materialDataAssetFileName);
+                SlotUI.SlotAnimSkeletonAnimation.GetComponent<MeshRenderer>().material = _parentPackage.GetMaterial(materialDataAssetFileName);
                 SlotUI.SlotAnimSkeletonAnimation.skeletonDataAsset = _parentPackage.GetSkeletonDataAsset(skeletonDataAssetFileName);
             SlotUI.SlotAnimSkeletonAnimation.Initialize(true);
 
@@ -221,7 +222,7 @@ namespace Assets.Scripts.View
                 return false;
             }
 
-            _startImmedeiatelyAfterDownload = startAfterDownload;
+            _startImmediatelyAfterDownload = startAfterDownload;
 
             // Disabled during the call to block repeat clicks, and re-enabled on every return path
             // below.
@@ -413,10 +414,10 @@ namespace Assets.Scripts.View
                 SetProperties();
 
             // Set by TryOpenSlot(true); cleared after reopening so the slot opens once.
-            if (_startImmedeiatelyAfterDownload)
+            if (_startImmediatelyAfterDownload)
             {
                 TryOpenSlot(false);
-                _startImmedeiatelyAfterDownload = false;
+                _startImmediatelyAfterDownload = false;
             }
         }
 

@@ -26,13 +26,13 @@ namespace Assets.Scripts.View
                 return;
             }
             // Single throws when no store product, or more than one, matches the deal type.
-            var campaign = GameController.Instance.StoreController.StoreProducts.Single(p => p.ProductType == specialDeal);
+            var dealProduct = GameController.Instance.StoreController.StoreProducts.Single(p => p.ProductType == specialDeal);
 
             // ExtraCoins is a multiplier. For example, 1.25 gives (1.25 - 1) * 100 = 25 points,
             // which are added to the product's bonus percent.
             int rankBonus = Mathf.FloorToInt((float)(GameController.Instance.CurrentRankBenefits.ExtraCoins - 1) * 100);
             // The percent sign is stripped again, so the label shows only the number, such as 45.
-            ExtraAmountText.text = GetExtraAmountText(campaign.BonusCoinPercent + rankBonus).Replace("%",string.Empty);
+            ExtraAmountText.text = GetExtraAmountText(dealProduct.BonusCoinPercent + rankBonus).Replace("%",string.Empty);
         }
 
         #endregion Public Methods

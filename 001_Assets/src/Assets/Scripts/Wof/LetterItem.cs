@@ -94,7 +94,7 @@ namespace Assets.Scripts.Wof
 
             ResetLetterItem();
             // The prize is stored in hundredths. For example, 250 is shown as "x2.5".
-            LetterText.text = "x" + ((prize * 1f) / 100).ToString("n1");
+            LetterText.text = "x" + (prize / 100f).ToString("n1");
             LetterText.color = SelectedColor;
             _wofLettersController.SelectedLetterItem = this;
             _wofLettersController.StopLetterAnimations();

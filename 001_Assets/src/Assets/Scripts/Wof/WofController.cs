@@ -358,8 +358,7 @@ namespace Assets.Scripts.Wof
         /// </summary>
         public void SetWofSpinPrizes(WofDTO wofDto)
         {
-            int[] l = wofDto.letterPrize;
-            WofLettersController.LetterPrize = l.Cast<int>().ToList();
+            WofLettersController.LetterPrize = wofDto.letterPrize.ToList();
 
             _wof1View.Reward = wofDto.firstWofPrize[0];
 
@@ -391,10 +390,10 @@ namespace Assets.Scripts.Wof
         /// array is skipped by raising its end directly. After wheel 3 the letters slide out, the
         /// rank panel slides in and one spin is deducted.
         /// </summary>
-        private void SpinningIsFinishedAction(WofTypes wofTypes)
+        private void SpinningIsFinishedAction(WofTypes wofType)
         {
-            _log.Write("Spinning is finished: " + wofTypes);
-            switch (wofTypes)
+            _log.Write("Spinning is finished: " + wofType);
+            switch (wofType)
             {
                 case WofTypes.Wof1:
                     _wof1View.HideParticles();

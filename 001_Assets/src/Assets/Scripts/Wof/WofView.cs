@@ -53,9 +53,9 @@ namespace Assets.Scripts.Wof
                     // current 10 and target 4 gives 16-6+32 = 42 moves, or 945°.
                     if (CurrentSlot > WofSlotsRewards[Reward])
                     {
-                        var distanceWhenCurrentSlotsFaster =
+                        var distanceBehind =
                             CurrentSlot - WofSlotsRewards[Reward];
-                        MoveCount = 16 - distanceWhenCurrentSlotsFaster + 32;
+                        MoveCount = 16 - distanceBehind + 32;
                     }
                     else
                     {
@@ -81,9 +81,9 @@ namespace Assets.Scripts.Wof
 
                     if (CurrentSlot > WofSlotsRewards[Reward])
                     {
-                        var distanceWhenCurrentSlotsFaster =
+                        var distanceBehind =
                             CurrentSlot - WofSlotsRewards[Reward];
-                        MoveCount = 12 - distanceWhenCurrentSlotsFaster + 24;
+                        MoveCount = 12 - distanceBehind + 24;
                     }
                     else
                     {
@@ -106,9 +106,9 @@ namespace Assets.Scripts.Wof
 
                     if (CurrentSlot > WofSlotsRewards[Reward])
                     {
-                        var distanceWhenCurrentSlotsFaster =
+                        var distanceBehind =
                             CurrentSlot - WofSlotsRewards[Reward];
-                        MoveCount = 8 - distanceWhenCurrentSlotsFaster + 16;
+                        MoveCount = 8 - distanceBehind + 16;
                     }
                     else
                     {
@@ -172,7 +172,7 @@ namespace Assets.Scripts.Wof
             {
                 WofSlotsRewards.Add(wofSlotRewards[i], i + 1);
                 // Wheel 3 shows multipliers stored in hundredths, so 150 displays as "x1.5".
-                RewardsTexts[i].text = WofType == WofTypes.Wof3 ? "x" + (wofSlotRewards[i] * 1f / 100f).ToString("n1") : wofSlotRewards[i].ToString();
+                RewardsTexts[i].text = WofType == WofTypes.Wof3 ? "x" + (wofSlotRewards[i] / 100f).ToString("n1") : wofSlotRewards[i].ToString();
             }
 
             SetWofPosition();

@@ -113,13 +113,13 @@ namespace Assets.Scripts.Wof
             }
 
             // Prizes arrive in hundredths, so 150 becomes a 1.5 multiplier.
-            _letterPrize = _letterPrize * 1f / 100f;
+            _letterPrize = _letterPrize / 100f;
 
             // Negative or zero prizes count as 0; only the first element of each wheel array is
             // used.
             _wof1Prize = _wofDto.firstWofPrize[0] > 0 ? _wofDto.firstWofPrize[0] : 0;
             _wof2Prize = _wofDto.secondWofPrize != null && _wofDto.secondWofPrize.Length > 0 && _wofDto.secondWofPrize[0] > 0 ? _wofDto.secondWofPrize[0] : 0;
-            _wof3Prize = _wofDto.thirdWofPrize != null && _wofDto.thirdWofPrize.Length > 0 && _wofDto.thirdWofPrize[0] > 0 ? _wofDto.thirdWofPrize[0] * 1f / 100f : 0;
+            _wof3Prize = _wofDto.thirdWofPrize != null && _wofDto.thirdWofPrize.Length > 0 && _wofDto.thirdWofPrize[0] > 0 ? _wofDto.thirdWofPrize[0] / 100f : 0;
 
 
             // When a wheel gave nothing, the first configured value of that wheel is stored
@@ -150,11 +150,11 @@ namespace Assets.Scripts.Wof
             LeanTween.moveY(gameObject.GetComponent<RectTransform>(), -53, .5f).setEase(LeanTweenType.easeOutExpo).setOnComplete(() => { IncreaseMultiplier(_letterPrize); });
         }
 
-        private void SpinIsStopped(WofTypes wofTypes)
+        private void SpinIsStopped(WofTypes wofType)
         {
-            _log.Write("SpinIsStopped: " + wofTypes, string.Empty);
+            _log.Write("SpinIsStopped: " + wofType, string.Empty);
 
-            switch (wofTypes)
+            switch (wofType)
             {
                 case WofTypes.Wof1:
                     IncreaseDailyBonus(_wof1Prize);

@@ -80,7 +80,7 @@ namespace Assets.Scripts.Wof
             for (var i = 0; i < LetterItems.Count; i++)
             {
                 // Values are hundredths shown with one decimal, e.g. 250 shows "x2.5".
-                LetterItems[i].LetterText.text = "x" + (letterValues[i] * 1f / 100f).ToString("n1");
+                LetterItems[i].LetterText.text = "x" + (letterValues[i] / 100f).ToString("n1");
                 LetterItems[i].LetterText.color = Color.white;
             }
         }

@@ -252,9 +252,9 @@ namespace View.Popups.DailyQuest
             });
             // Fades alpha from 0 to 255 scaled into 0..1 over 0.3 s, while the scale tween shrinks
             // the image from 2x to 1x.
-            LeanTween.value(CompletedImageOk.gameObject, i =>
+            LeanTween.value(CompletedImageOk.gameObject, alpha =>
             {
-                CompletedImageOk.gameObject.GetComponent<Image>().color = new Color(1f, 1f, 1f, i/255f);
+                CompletedImageOk.gameObject.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha/255f);
             }, 0, 255, 0.3f);
         }
     }

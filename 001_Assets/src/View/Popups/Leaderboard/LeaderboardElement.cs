@@ -60,20 +60,19 @@ namespace View.Popups.Leaderboard
         
         public void SetRankDifference(int rankDifference)
         {
-            var score = rankDifference;
             // A rank change of zero hides both the arrow and the number.
-            _differenceText.enabled = _differenceImage.enabled = (score != 0);
-            if (score > 0)
+            _differenceText.enabled = _differenceImage.enabled = (rankDifference != 0);
+            if (rankDifference > 0)
             {
                 _differenceImage.sprite = _positiveDiffSprite;
                 // Positive changes get an explicit plus sign; negative numbers already include
                 // their minus sign.
-                _differenceText.text = "+" + score;
+                _differenceText.text = "+" + rankDifference;
                 _differenceText.color = Color.green;
-            } else if (score < 0)
+            } else if (rankDifference < 0)
             {
                 _differenceImage.sprite = _negativeDiffSprite;
-                _differenceText.text = score.ToString();
+                _differenceText.text = rankDifference.ToString();
                 _differenceText.color = Color.red;
             }
         }

@@ -186,11 +186,11 @@ namespace View.Popups.Leaderboard
         }
 
         #region STAR_ANIMATION
-        private bool _allowStartAnimation = true;
+        private bool _allowStarAnimation = true;
         public CanvasGroup LeftWhiteStar, RightWhiteStar;
 
         private float starResizeDuration = 0.8f;
-        private float starMaxSizeTreshold = 1.5f;
+        private float starMaxScale = 1.5f;
 
         private Coroutine _starAnimationCoroutine;
 
@@ -199,7 +199,7 @@ namespace View.Popups.Leaderboard
             // Guard against starting a second loop; the stop below does not clear the handle, so
             // after a stop this method no longer restarts.
             if (_starAnimationCoroutine != null) return;
-            _starAnimationCoroutine = CoroutineController.Instance.StartChildCoroutine(StartAnimationCoroutine());
+            _starAnimationCoroutine = CoroutineController.Instance.StartChildCoroutine(StarAnimationCoroutine());
         }
 
         public void StopStarCoroutine()
@@ -209,11 +209,11 @@ namespace View.Popups.Leaderboard
         }
 
         /// <summary>
-        /// Replays the star burst every 4 s while _allowStartAnimation is true.
+        /// Replays the star burst every 4 s while _allowStarAnimation is true.
         /// </summary>
-        private IEnumerator StartAnimationCoroutine()
+        private IEnumerator StarAnimationCoroutine()
         {
-            while (_allowStartAnimation)
+            while (_allowStarAnimation)
             {
                 PlayAnimation();
                 yield return new WaitForSeconds(4f);
@@ -228,9 +228,9 @@ namespace View.Popups.Leaderboard
             RightWhiteStar.transform.localScale = new Vector3(.1f, .1f, .1f);
             RightWhiteStar.GetComponent<CanvasGroup>().alpha = 1f;
 
-            LeanTween.scale(LeftWhiteStar.gameObject, Vector3.one * starMaxSizeTreshold, starResizeDuration);
+            LeanTween.scale(LeftWhiteStar.gameObject, Vector3.one * starMaxScale, starResizeDuration);
             LeanTween.alphaCanvas(LeftWhiteStar, 0f, starResizeDuration);
-            LeanTween.scale(RightWhiteStar.gameObject, Vector3.one * starMaxSizeTreshold, starResizeDuration);
+            LeanTween.scale(RightWhiteStar.gameObject, Vector3.one * starMaxScale, starResizeDuration);
             LeanTween.alphaCanvas(RightWhiteStar, 0f, starResizeDuration);
         }
         #endregion

@@ -64,8 +64,8 @@ namespace Assets.Scripts.View.Payment {
 
       // Most expensive offer first.
       foreach (var storeProduct in storeProducts.OrderByDescending(p => p.PriceInEUR)) {
-        var gameObject = ProductItemPrefab.Spawn(ScrollRect.content.transform);
-        var productItem = gameObject.GetComponent<InGameProductItem>();
+        var itemGo = ProductItemPrefab.Spawn(ScrollRect.content.transform);
+        var productItem = itemGo.GetComponent<InGameProductItem>();
         productItem.gameObject.SetActive(true);
         // Pooled objects may come back with a stale transform, so scale and position are reset
         // before initializing.

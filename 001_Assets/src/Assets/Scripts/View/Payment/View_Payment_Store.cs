@@ -51,11 +51,11 @@ namespace Assets.Scripts.View.Payment {
       // Most expensive offer first; items share one toggle group so a single product can be
       // selected.
       foreach (var storeProduct in storeProducts.OrderByDescending(p => p.PriceInEUR)) {
-        var gameObject = Instantiate(ProductItemPrefab, ScrollRect.content.transform) as GameObject;
+        var itemGo = Instantiate(ProductItemPrefab, ScrollRect.content.transform) as GameObject;
         // Instantiate with "as GameObject" yields null on a wrong prefab type; such entries are
         // skipped.
-        if (gameObject == null) continue;
-        var productItem = gameObject.GetComponent<ProductItem>();
+        if (itemGo == null) continue;
+        var productItem = itemGo.GetComponent<ProductItem>();
         productItem.InitializeProductVariables(storeProduct.ProductType);
         productItem.IsSelected.group = ToggleGroup;
         productItem.transform.localScale = Vector3.one * .9f;

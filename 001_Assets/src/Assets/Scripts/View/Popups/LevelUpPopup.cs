@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Dranolio.PanLog;
 using Assets.Dranolio.PanNavigation.Models;
 using Assets.Scripts.Controllers;
+using SlotExtraLibrary.Helpers.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -73,12 +74,12 @@ namespace Assets.Scripts.View.Popups
             var slotMachines = _gameController.LobbyController.SlotPackageInfos[0].SlotItemInfos;
             if ((int) _gameController.ActiveUser.Level < slotMachines.Last().RequiredLevel)
             {
-                var level = CalculateLevelLeftToNextSlotMachine();
+                var levelsLeft = CalculateLevelLeftToNextSlotMachine();
                 // The hint shows only when a later machine exists, the gap is not zero and the
-                // rank value is below 6.
-                if (level != 0 && (int) _gameController.ActiveUser.Rank < 6)
+                // rank is below Ruby.
+                if (levelsLeft != 0 && _gameController.ActiveUser.Rank < Ranks.Ruby)
                 {
-                    LevelLeftToNextSlotText.text = level + (level == 1 ? " Level to\nnext Slot!" : " Levels to\nnext Slot!");
+                    LevelLeftToNextSlotText.text = levelsLeft + (levelsLeft == 1 ? " Level to\nnext Slot!" : " Levels to\nnext Slot!");
                     LevelLeftToNextSlotObject.SetActive(true);
                 }
             }

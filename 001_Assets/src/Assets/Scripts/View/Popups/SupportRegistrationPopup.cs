@@ -125,14 +125,14 @@ namespace Assets.Scripts.View.Popups
             }
         }
 
-        private bool IsValidEmailAddress(string s)
+        private bool IsValidEmailAddress(string email)
         {
-            if (string.IsNullOrEmpty(s))
+            if (string.IsNullOrEmpty(email))
                 return false;
 
-            var rg = new System.Text.RegularExpressions.Regex(EmailRegex);
+            var regex = new System.Text.RegularExpressions.Regex(EmailRegex);
             // Rejects a trailing dot, which the unanchored pattern alone would let through.
-            return rg.IsMatch(s) && !s.EndsWith(".");
+            return regex.IsMatch(email) && !email.EndsWith(".");
         }
     }
 }

@@ -14,17 +14,17 @@ namespace Assets.Scripts.View.Popups
 
         protected void OnEnable()
         {
-            foreach (var item in OfferItems)
+            foreach (var offerItem in OfferItems)
             {
-                item.BuyClicked += WelcomeOfferItemOnBuyClicked;
+                offerItem.BuyClicked += WelcomeOfferItemOnBuyClicked;
             }
         }
 
         protected void OnDisable()
         {
-            foreach (var item in OfferItems)
+            foreach (var offerItem in OfferItems)
             {
-                item.BuyClicked -= WelcomeOfferItemOnBuyClicked;
+                offerItem.BuyClicked -= WelcomeOfferItemOnBuyClicked;
             }
         }
 
@@ -39,11 +39,11 @@ namespace Assets.Scripts.View.Popups
             base.Open(navParams);
         }
 
-        public void InitializeVariables(List<ProductType> storeProducts)
+        public void InitializeVariables(List<ProductType> productTypes)
         {
-            for (int i = 0; i < storeProducts.Count; i++)
+            for (int i = 0; i < productTypes.Count; i++)
             {
-                OfferItems[i].InitializeOfferVariables(storeProducts[i]);
+                OfferItems[i].InitializeOfferVariables(productTypes[i]);
             }
         }
 

@@ -421,7 +421,7 @@ namespace Assets.Scripts.View.Popups.DailyQuest
         /// Chest i belongs to chain day i*2. For example, with a streak of 3, i runs from 0 to 1
         /// because 1 &lt;= 1.5 but 2 &gt; 1.5, so days 0 and 2 get buttons.
         /// </summary>
-        private void SetChests(QuestChainProgress qcp, int currentDayStreak)
+        private void SetChests(QuestChainProgress questChainProgress, int currentDayStreak)
         {
             foreach (var chest in ChestList)
             {
@@ -431,19 +431,19 @@ namespace Assets.Scripts.View.Popups.DailyQuest
             for (var i = 0; i < ChestList.Count && i <= (float) currentDayStreak / 2; i++)
             {
                 // Days without a reward keep their chest closed.
-                QuestReward reward = qcp.ChainProgresses[i * 2].Reward;
+                QuestReward reward = questChainProgress.ChainProgresses[i * 2].Reward;
                 if (reward.IsEmpty())
                 {
                     continue;
                 }
                 
                 QuestChestController chest = ChestList[i];
-                chest.SetButton(qcp.ChainProgresses[i*2], () =>
+                chest.SetButton(questChainProgress.ChainProgresses[i*2], () =>
                 {
                     // The chest subscribes its own callback right before requesting the claim for
                     // its day.
                     _questController.QuestRewardClaimed += chest.ClaimRequestCallback;
-                    _questController.RequestClaimQuestReward(new[] {qcp.Id, ChestList.IndexOf(chest) * 2}.IndicesToString());
+                    _questController.RequestClaimQuestReward(new[] {questChainProgress.Id, ChestList.IndexOf(chest) * 2}.IndicesToString());
                     _log.Error("DailyQuestPopup Chest Button clicked.");
                     ToggleAllClaimButtons(false);
                 });

@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Dranolio.PanObjectPool;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
+using SlotExtraLibrary.Helpers.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,13 +54,13 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
             // and the bar.
             if (!_rankObjectsCreated)
             {
-                foreach (var item in _gameController.ClientConfigData.RankBenefits.Values)
+                foreach (var rankBenefits in _gameController.ClientConfigData.RankBenefits.Values)
                 {
                     RankItem rankItem = RankItemPrefab.Spawn().GetComponent<RankItem>();
                     rankItem.gameObject.SetActive(true);
                     rankItem.transform.SetParent(RankItemContainer, false);
                     rankItem.transform.localScale = Vector3.one;
-                    rankItem.InitializeRankItem(item);
+                    rankItem.InitializeRankItem(rankBenefits);
                     RankItems.Add(rankItem);
                     _rankObjectsCreated = true;
                 }
@@ -108,12 +109,12 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
         }
 
         /// <summary>
-        /// Scrolls the rank list so the target item sits near the top. Rank 0 keeps the initial
-        /// position.
+        /// Scrolls the rank list so the target item sits near the top. Bronze, the lowest rank, keeps
+        /// the initial position.
         /// </summary>
         public void SetScroll(RectTransform target)
         {
-            if (_gameController.ActiveUser.Rank == 0)
+            if (_gameController.ActiveUser.Rank == Ranks.Bronze)
                 return;
 
             int itemIndex = 0;

@@ -106,8 +106,8 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
             if (response.StatusCode == 200)
             {
                 var jsonReader = new JsonReader(response.DataAsText);
-                var dataDto = LitJson.JsonMapper.ToObject<ProfileDTO>(jsonReader);
-                var profile = new Profile(dataDto);
+                var profileDto = LitJson.JsonMapper.ToObject<ProfileDTO>(jsonReader);
+                var profile = new Profile(profileDto);
 
                 // On failure MyProfile keeps its previous value, which can be null on the first
                 // open.

@@ -97,13 +97,13 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
             }
             else
             {
-                foreach (var item in Controllers.GameController.Instance.LobbyController.SlotPackageInfos)
+                foreach (var slotPackageInfo in Controllers.GameController.Instance.LobbyController.SlotPackageInfos)
                 {
-                    foreach (var item2 in item.SlotItemInfos)
+                    foreach (var slotItemInfo in slotPackageInfo.SlotItemInfos)
                     {
-                        if (item2.Id == profile.FavoriteGame)
+                        if (slotItemInfo.Id == profile.FavoriteGame)
                         {
-                            StatFavoriteGameValue.text = item2.Name.Replace("Slot", string.Empty);
+                            StatFavoriteGameValue.text = slotItemInfo.Name.Replace("Slot", string.Empty);
                         }
                     }
                 }
@@ -127,9 +127,7 @@ namespace Assets.Scripts.View.Popups.ProfileDialogScripts
 
         public Profile GetOthersProfile(ProfileDTO othersProfileDto)
         {
-            Profile othersProfile = new Profile(othersProfileDto);
-
-            return othersProfile;
+            return new Profile(othersProfileDto);
         }
 
         public void ActivateUserNameEdit()
