@@ -117,15 +117,15 @@ public class AudioController : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        var val = 0f;
+        var volume = 0f;
         if (GameController.Instance.IsInGame && BEUtil.instance != null)
         {
             if (GameController.Instance.FreeSpinUiController.gameObject.activeInHierarchy && !GameController.Instance.SplashController.IsActive)
             {
                 if (BEUtil.instance.AudioSourceBGM.volume < 0.7f)
                 {
-                    val = Mathf.Lerp(BEUtil.instance.AudioSourceBGM.volume, 0.7f, Time.fixedDeltaTime * 2);
-                    BEUtil.instance.AudioSourceBGM.volume = val;
+                    volume = Mathf.Lerp(BEUtil.instance.AudioSourceBGM.volume, 0.7f, Time.fixedDeltaTime * 2);
+                    BEUtil.instance.AudioSourceBGM.volume = volume;
                 }
             }
         }
@@ -133,8 +133,8 @@ public class AudioController : MonoBehaviour
         {
             if (LobbyBackgroundAudioSource.volume < 1f)
             {
-                val = Mathf.Lerp(LobbyBackgroundAudioSource.volume, 1f, Time.fixedDeltaTime * 2);
-                LobbyBackgroundAudioSource.volume = val;
+                volume = Mathf.Lerp(LobbyBackgroundAudioSource.volume, 1f, Time.fixedDeltaTime * 2);
+                LobbyBackgroundAudioSource.volume = volume;
             }
         }
     }
@@ -205,7 +205,7 @@ public class AudioController : MonoBehaviour
         {
             yield return null;
         }
-        var effectAudioSource = FindAvaivableEffectAudioSource();
+        var effectAudioSource = FindAvailableEffectAudioSource();
         do
         {
             if (effectAudioSource != null && !GameController.Instance.IsInGame)
@@ -282,7 +282,7 @@ public class AudioController : MonoBehaviour
                     return;
                 }
                 // When every effect source is busy, the clip is dropped.
-                var effectAudioSource = FindAvaivableEffectAudioSource();
+                var effectAudioSource = FindAvailableEffectAudioSource();
 
                 if (effectAudioSource != null)
                 {
@@ -334,7 +334,7 @@ public class AudioController : MonoBehaviour
             case AudioClipType.Effect:
                 foreach (var effect in EffectAudioSources)
                 {
-                    FadeOutMusic(effect, fadeOutTime);
+                    FadeOutEffect(effect, fadeOutTime);
                 }
                 break;
             case AudioClipType.MiniGame:
@@ -387,9 +387,9 @@ public class AudioController : MonoBehaviour
     }
     /// <summary>
     /// Fades an effect source to 0 over fadeOutTime, then stops it, which frees it for
-    /// FindAvaivableEffectAudioSource.
+    /// FindAvailableEffectAudioSource.
     /// </summary>
-    private void FadeOutMusic(AudioSource effect, float fadeOutTime = 1f)
+    private void FadeOutEffect(AudioSource effect, float fadeOutTime = 1f)
     {
         if (effect != null && effect.volume > 0.03f)
         {
@@ -506,7 +506,7 @@ public class AudioController : MonoBehaviour
     /// <summary>
     /// Returns the first idle source in list order, or null when all are playing.
     /// </summary>
-    private AudioSource FindAvaivableEffectAudioSource()
+    private AudioSource FindAvailableEffectAudioSource()
     {
         for (int i = 0; i < EffectAudioSources.Count; i++)
         {

@@ -37,7 +37,7 @@ public class CircleParticleCreator : MonoBehaviour
         {
             // Time runs from 0 to 1 over the particle lifetime. Resolution must exceed 1; for
             // example, 20 gives keys at 0, 1/19, …, 1.
-            float time = (float)i / (resolution - 1f);
+            float time = i / (resolution - 1f);
             // A value of 1 gives one sine period per lifetime and 0.5 gives two. Value must not be
             // 0.
             float speed = Mathf.Sin(time * 2 * Mathf.PI / value);
@@ -51,7 +51,7 @@ public class CircleParticleCreator : MonoBehaviour
         AnimationCurve curve2 = new AnimationCurve();
         for (int i = 0; i < resolution; i++)
         {
-            float time = (float)i / (resolution - 1f);
+            float time = i / (resolution - 1f);
             // Cosine on y paired with sine on x traces a circle.
             float speed = Mathf.Cos(time * 2 * Mathf.PI /value);
             // 将速度信息写入曲线

@@ -29,11 +29,11 @@ public class DailyQuestProgressNotification : MonoBehaviour
 
         public string Desc;
 
-        public NotificationData(TaskProgress tp)
+        public NotificationData(TaskProgress taskProgress)
         {
-            Done = tp.Progress;
-            Target = tp.Task.TargetValue;
-            Desc = tp.Task.Description;
+            Done = taskProgress.Progress;
+            Target = taskProgress.Task.TargetValue;
+            Desc = taskProgress.Task.Description;
         }
     }
 
@@ -110,7 +110,7 @@ public class DailyQuestProgressNotification : MonoBehaviour
 
     private const float TWEEN_DURATION = 0.5f;
 
-    private const int WindowSemaphoreFlag = 31;
+    private const int WindowSemaphoreFlag = (int)Assets.Scripts.WindowSemaphoreFlags.NotEngagedWithAnyAction;
 
     private Queue<TaskProgress> _taskProgresses = new Queue<TaskProgress>();
 
@@ -130,14 +130,14 @@ public class DailyQuestProgressNotification : MonoBehaviour
     private void MoveUnderParent(NotificationParents parent)
     {
         NotificationParentage notificationParentage = _notificationParents[(int)parent];
-        INotificationParent component = notificationParentage.Parent.GetComponent<INotificationParent>();
-        if (component == null)
+        INotificationParent notificationParent = notificationParentage.Parent.GetComponent<INotificationParent>();
+        if (notificationParent == null)
         {
             throw new Exception("Notification parent does not have a component with INotificationParent interface: " + notificationParentage.Parent.name);
         }
-        _thisTransform.SetParent(component.GetParentTransform(), true);
-        _upTarget = component.GetUpGlobalPosition();
-        _downTarget = component.GetDownGlobalPosition();
+        _thisTransform.SetParent(notificationParent.GetParentTransform(), true);
+        _upTarget = notificationParent.GetUpGlobalPosition();
+        _downTarget = notificationParent.GetDownGlobalPosition();
         if (_notificationDownCoroutine != null)
         {
             CoroutineController.Instance.StopCoroutine(_notificationDownCoroutine);
@@ -163,17 +163,17 @@ public class DailyQuestProgressNotification : MonoBehaviour
             _thisTransform.position = _downTarget;
         }
         _thisTransform.localScale = Vector3.one;
-        Notch.SetActive(component.HasNotch());
-        Notch.transform.position = _thisTransform.position + component.GetNotchOffset();
+        Notch.SetActive(notificationParent.HasNotch());
+        Notch.transform.position = _thisTransform.position + notificationParent.GetNotchOffset();
     }
 
     protected void Awake()
     {
         _gameController.QuestController.TaskProgressMade += AddToQueue;
         _questController = _gameController.QuestController;
-        _gameController.WindowFlowController.RegisterToSemaphoreUp(31, OnSemaphoreUp);
-        _gameController.WindowFlowController.RegisterToSemaphoreDown(31, OnSemaphoreDown);
-        _thisTransform = base.GetComponent<RectTransform>();
+        _gameController.WindowFlowController.RegisterToSemaphoreUp(WindowSemaphoreFlag, OnSemaphoreUp);
+        _gameController.WindowFlowController.RegisterToSemaphoreDown(WindowSemaphoreFlag, OnSemaphoreDown);
+        _thisTransform = GetComponent<RectTransform>();
         LobbyController.LobbyOpened += delegate
         {
             MoveUnderParent(NotificationParents.Lobby);
@@ -219,9 +219,9 @@ public class DailyQuestProgressNotification : MonoBehaviour
     private IEnumerator RunNotifications()
     {
         yield return new WaitForEndOfFrame();
-        while (CheckNotification(out NotificationData nd))
+        while (CheckNotification(out NotificationData notification))
         {
-            Open(nd);
+            Open(notification);
             while (_notificationIsUp)
             {
                 yield return null;
@@ -240,12 +240,12 @@ public class DailyQuestProgressNotification : MonoBehaviour
     {
         string taskHandle = _questController.GetTaskHandle(taskProgress);
         float progressPercentageInDecimal = taskProgress.GetProgressPercentageInDecimal();
-        bool flag = false;
-        float @float = ObscuredPrefs.GetFloat(taskHandle, -1f);
-        if (@float < 0f || progressPercentageInDecimal >= @float)
+        bool shouldShow = false;
+        float shownThreshold = ObscuredPrefs.GetFloat(taskHandle, -1f);
+        if (shownThreshold < 0f || progressPercentageInDecimal >= shownThreshold)
         {
-            flag = true;
-            if (@float < 1f)
+            shouldShow = true;
+            if (shownThreshold < 1f)
             {
                 ObscuredPrefs.SetFloat(taskHandle, taskProgress.GetNextDecimalToShowProgress());
             }
@@ -255,38 +255,37 @@ public class DailyQuestProgressNotification : MonoBehaviour
             }
         }
         // A null handle queues the notice whatever the threshold check gave.
-        if (taskHandle == null || flag)
+        if (taskHandle == null || shouldShow)
         {
             // A task already waiting keeps its queue position and gets fresh numbers, so it never
             // appears twice.
             if (_notificationData.ContainsKey(taskProgress))
             {
-                NotificationData notificationData = new NotificationData(taskProgress);
-                _notificationData[taskProgress] = notificationData;
+                _notificationData[taskProgress] = new NotificationData(taskProgress);
             }
             else
             {
-                NotificationData value = new NotificationData(taskProgress);
+                NotificationData notificationData = new NotificationData(taskProgress);
                 _taskProgresses.Enqueue(taskProgress);
-                _notificationData.Add(taskProgress, value);
+                _notificationData.Add(taskProgress, notificationData);
             }
-            if (_notificationTrackerCoroutine == null && _gameController.WindowFlowController.IsSemaphoreDown(31))
+            if (_notificationTrackerCoroutine == null && _gameController.WindowFlowController.IsSemaphoreDown(WindowSemaphoreFlag))
             {
                 _notificationTrackerCoroutine = CoroutineController.Instance.StartCoroutine(RunNotifications());
             }
         }
     }
 
-    private bool CheckNotification(out NotificationData nd)
+    private bool CheckNotification(out NotificationData notification)
     {
         if (_taskProgresses.Count > 0)
         {
             TaskProgress key = _taskProgresses.Dequeue();
-            nd = _notificationData[key];
+            notification = _notificationData[key];
             _notificationData.Remove(key);
             return true;
         }
-        nd = default(NotificationData);
+        notification = default(NotificationData);
         return false;
     }
 
@@ -296,7 +295,7 @@ public class DailyQuestProgressNotification : MonoBehaviour
     private float GetNotificationUpTime()
     {
         int count = _taskProgresses.Count;
-        return Mathf.Lerp(2f, 1.2f, Mathf.Clamp01((float)count / 5f));
+        return Mathf.Lerp(MaxNotificationUpTimeInSeconds, MinNotificationUpTimeInSeconds, Mathf.Clamp01(count / 5f));
     }
 
     /// <summary>
@@ -305,29 +304,29 @@ public class DailyQuestProgressNotification : MonoBehaviour
     private float GetNotificationIntervalTime()
     {
         int count = _taskProgresses.Count;
-        return Mathf.Lerp(0.2f, 0.1f, Mathf.Clamp01((float)count / 5f));
+        return Mathf.Lerp(MaxNotificationIntervalInSeconds, MinNotificationIntervalInSeconds, Mathf.Clamp01(count / 5f));
     }
 
-    private void Open(NotificationData taskProgress)
+    private void Open(NotificationData notification)
     {
         // A target of 0 counts as completed, so the slider never divides by zero.
-        bool flag = taskProgress.Done >= taskProgress.Target;
-        InProgress.SetActive(!flag);
-        Completed.SetActive(flag);
-        if (!flag)
+        bool isCompleted = notification.Done >= notification.Target;
+        InProgress.SetActive(!isCompleted);
+        Completed.SetActive(isCompleted);
+        if (!isCompleted)
         {
-            ProgressDesc.text = taskProgress.Desc;
-            ProgressCount.text = $"{taskProgress.Done:N0} / {taskProgress.Target:N0}";
-            ProgressSlider.value = Mathf.Clamp01((float)taskProgress.Done / (float)taskProgress.Target);
+            ProgressDesc.text = notification.Desc;
+            ProgressCount.text = $"{notification.Done:N0} / {notification.Target:N0}";
+            ProgressSlider.value = Mathf.Clamp01((float)notification.Done / notification.Target);
             AudioController.Instance.PlayAudioClip(AudioClipType.Effect, QuestProgressAudio);
         }
         else
         {
-            CompletedDesc.text = taskProgress.Desc;
+            CompletedDesc.text = notification.Desc;
             AudioController.Instance.PlayAudioClip(AudioClipType.Effect, QuestCompletedAudio);
         }
         _notificationIsUp = true;
-        _notificationUpTween = CreateUpTween(0.5f);
+        _notificationUpTween = CreateUpTween(TWEEN_DURATION);
     }
 
     /// <summary>
@@ -356,7 +355,7 @@ public class DailyQuestProgressNotification : MonoBehaviour
 
     private LTDescr CreateUpTween(float duration)
     {
-        return LeanTween.move(base.gameObject, _upTarget, duration).setEase(LeanTweenType.easeOutBack).setOnComplete(delegate
+        return LeanTween.move(gameObject, _upTarget, duration).setEase(LeanTweenType.easeOutBack).setOnComplete(delegate
      {
          _notificationUpTween = null;
          _notificationDownCoroutine = CoroutineController.Instance.StartCoroutine(StartClosing(GetNotificationUpTime()));
@@ -369,7 +368,7 @@ public class DailyQuestProgressNotification : MonoBehaviour
     /// </summary>
     private LTDescr CreateDownTween(float duration)
     {
-        return LeanTween.move(base.gameObject, _downTarget, duration).setEase(LeanTweenType.easeInBack).setOnComplete(delegate
+        return LeanTween.move(gameObject, _downTarget, duration).setEase(LeanTweenType.easeInBack).setOnComplete(delegate
      {
          _notificationIsUp = false;
          _notificationDownCoroutine = null;
@@ -386,7 +385,7 @@ public class DailyQuestProgressNotification : MonoBehaviour
         yield return new WaitForSeconds(upTime - 1f);
         if (_notificationDownTween == null)
         {
-            _notificationDownTween = CreateDownTween(0.5f);
+            _notificationDownTween = CreateDownTween(TWEEN_DURATION);
         }
     }
 

@@ -11,13 +11,13 @@ public class HTMLScreen : MonoBehaviour
         Support
     }
 
-    private float _webViewtopMargin;
+    private float _webViewTopMargin;
     private float _webViewSideMargin;
     private bool _isLoading;
     private bool _enableShowCampaignToggle = true;
-    private float _screenHeightDivideModifier1 = 48f;
-    private float _screenHeightDivideModifier2 = 64f;
-    private float _screenHeightDivideModifier3 = 12f;
+    private float _sideMarginWidthDivisor = 48f;
+    private float _topMarginWidthDivisor = 64f;
+    private float _topInsetHeightDivisor = 12f;
     private float _topBarCloseButtonSpriteWidth = 60f;
     private DateTime _campaignDateTime;
     private HTMLScreenType _currentHtmlScreenType;
@@ -37,8 +37,8 @@ public class HTMLScreen : MonoBehaviour
 
     public float GetTopBarMargin
     {
-        get { return _webViewtopMargin; }
-        set { _webViewtopMargin = value; }
+        get { return _webViewTopMargin; }
+        set { _webViewTopMargin = value; }
     }
 
     public float GetTopBarSideMargin
@@ -165,17 +165,17 @@ public class HTMLScreen : MonoBehaviour
     {
         var screenWidth = UniWebViewHelper.screenWidth;
         var screenHeight = UniWebViewHelper.screenHeight;
-        var screenHeightCalc = (int) (screenHeight * 1.33f);
-        var widthCalc = (int) ((screenWidth - screenHeightCalc) * 0.5f);
+        var contentWidth = (int) (screenHeight * 1.33f);
+        var sideGap = (int) ((screenWidth - contentWidth) * 0.5f);
         // Cached so callers can read the margins through GetTopBarMargin and GetTopBarSideMargin.
-        _webViewtopMargin = (int) (screenWidth / _screenHeightDivideModifier2);
-        _webViewSideMargin = (int) (widthCalc + screenWidth / _screenHeightDivideModifier1);
+        _webViewTopMargin = (int) (screenWidth / _topMarginWidthDivisor);
+        _webViewSideMargin = (int) (sideGap + screenWidth / _sideMarginWidthDivisor);
 
         return new UniWebViewEdgeInsets(
-            (int) (screenHeight / _screenHeightDivideModifier3 + _webViewtopMargin),
-            (int) (widthCalc + screenWidth / _screenHeightDivideModifier1),
-            (int) (screenWidth / _screenHeightDivideModifier2),
-            (int) (widthCalc + screenWidth / _screenHeightDivideModifier1)
+            (int) (screenHeight / _topInsetHeightDivisor + _webViewTopMargin),
+            (int) (sideGap + screenWidth / _sideMarginWidthDivisor),
+            (int) (screenWidth / _topMarginWidthDivisor),
+            (int) (sideGap + screenWidth / _sideMarginWidthDivisor)
         );
     }
 
@@ -183,9 +183,9 @@ public class HTMLScreen : MonoBehaviour
     /// Adds a fresh UniWebView component on every call. The flag only decides whether the
     /// do-not-show-again toggle is visible.
     /// </summary>
-    public void CreateWebView(HTMLScreenType screenType, bool doNotShowCampaignToggle = false)
+    public void CreateWebView(HTMLScreenType screenType, bool showDoNotShowAgainToggle = false)
     {
-        if(doNotShowCampaignToggle) { DoNotShowAgainToggle.gameObject.SetActive(true); }
+        if(showDoNotShowAgainToggle) { DoNotShowAgainToggle.gameObject.SetActive(true); }
         else { DoNotShowAgainToggle.gameObject.SetActive(false); }
         _currentHtmlScreenType = screenType;
         _webView = gameObject.AddComponent<UniWebView>();
@@ -225,13 +225,13 @@ public class HTMLScreen : MonoBehaviour
         TopBar.gameObject.transform.localPosition =
             new Vector3(0,
                 245f - TopBarBackgroundSprite.flexibleHeight / 2f -
-                720 * (int) (UniWebViewHelper.screenWidth / _screenHeightDivideModifier2) /
+                720 * (int) (UniWebViewHelper.screenWidth / _topMarginWidthDivisor) /
                 UniWebViewHelper.screenHeight);
         // Uses the same offset as TopBar so the widget stays aligned with it.
         TopBarWidget.gameObject.transform.localPosition =
             new Vector3(0,
             245f - TopBarBackgroundSprite.flexibleHeight / 2f -
-            720 * (int)(UniWebViewHelper.screenWidth / _screenHeightDivideModifier2) /
+            720 * (int)(UniWebViewHelper.screenWidth / _topMarginWidthDivisor) /
             UniWebViewHelper.screenHeight);
         DebugPrint();
         TopBar.gameObject.SetActive(true);                  //Wait init Webview to enable close button
@@ -274,9 +274,9 @@ public class HTMLScreen : MonoBehaviour
     {
         var screenWidth = UniWebViewHelper.screenWidth;
         var screenHeight = UniWebViewHelper.screenHeight;
-        var screenHeightCalc = (int) (screenHeight * 1.33f);
-        var widthCalc = (int) ((screenWidth - screenHeightCalc) * 0.5f);
-        _webViewtopMargin = (int) (screenWidth / _screenHeightDivideModifier2);
-        _webViewSideMargin = (int) (widthCalc + screenWidth / _screenHeightDivideModifier1);
+        var contentWidth = (int) (screenHeight * 1.33f);
+        var sideGap = (int) ((screenWidth - contentWidth) * 0.5f);
+        _webViewTopMargin = (int) (screenWidth / _topMarginWidthDivisor);
+        _webViewSideMargin = (int) (sideGap + screenWidth / _sideMarginWidthDivisor);
     }
 }

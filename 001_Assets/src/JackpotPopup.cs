@@ -20,7 +20,7 @@ public class JackpotPopup : PopupView
     private JackpotParams _parameters;
 
     private int _minBet;
-    private int _jackpotMinTotalBet;
+    private int _jackpotMinLineBet;
     private int _jackpotMinBetFiveTimes;
     private int _jackpotMinBet;
 
@@ -53,7 +53,7 @@ public class JackpotPopup : PopupView
 
         _parameters = (JackpotParams)args;
         // The event is static; OnClosed takes the handler off again, so each open adds one.
-        JackpotPopup_BetButton.BetButtonClickedEvent += BetButtonClickedEvent;
+        JackpotPopup_BetButton.BetButtonClickedEvent += OnBetButtonClicked;
 
         CloseCallback = args.CloseCallback;
         OpenCallback = args.OpenCallback;
@@ -64,17 +64,17 @@ public class JackpotPopup : PopupView
         _jackpotMinBet = GameController.Instance.JackpotController.GetMinJackpotBet(_parameters.CurrentSlotMachine.Id);
         // Per-line bet for the jackpot minimum, rounded up so the total reaches it. For example, a
         // minimum of 1000 over 20 lines gives 50, and over 30 lines 34.
-        _jackpotMinTotalBet = (_jackpotMinBet + activeLineCount - 1) / activeLineCount;
+        _jackpotMinLineBet = (_jackpotMinBet + activeLineCount - 1) / activeLineCount;
 
         var tempBetList = SceneSlotGame.Instance.Slot.TempBetList;
         // Both jackpot per-line bets are added to the shared bet list if missing, so the bet index
         // lookups on buttons 1 and 2 can find them.
-        if (!tempBetList.Contains(_jackpotMinTotalBet))
+        if (!tempBetList.Contains(_jackpotMinLineBet))
         {
-            SceneSlotGame.Instance.Slot.TempBetList.Add(_jackpotMinTotalBet);
+            SceneSlotGame.Instance.Slot.TempBetList.Add(_jackpotMinLineBet);
         }
 
-        _jackpotMinBetFiveTimes = _jackpotMinTotalBet * 5;
+        _jackpotMinBetFiveTimes = _jackpotMinLineBet * 5;
 
         if (!tempBetList.Contains(_jackpotMinBetFiveTimes))
         {
@@ -89,62 +89,62 @@ public class JackpotPopup : PopupView
         // Each button shows the total it sets: five times, or once, the jackpot minimum rounded up
         // to a whole line bet.
         BetButton1.SetBetAmount(_jackpotMinBetFiveTimes * activeLineCount);
-        BetButton2.SetBetAmount(_jackpotMinTotalBet * activeLineCount);
+        BetButton2.SetBetAmount(_jackpotMinLineBet * activeLineCount);
 
-        var i5L = 0L;
+        var suggestedTotalBet = 0L;
         // A value of -1 for button 3 means no combination was found, and button 3 then falls back
         // to the minimum line-by-bet amount. Line and bet are only chosen here; button 3 sets them.
         if (SceneSlotGame.Instance.ChooseBestSuitableLineAndBet(5, false, out _chosen, _jackpotMinBet - 1))
         {
-            i5L = _parameters.CurrentSlotMachine.LineTable[_chosen[0]] * (SceneSlotGame.Instance.Slot.TempBetList[_chosen[1]]);
+            suggestedTotalBet = _parameters.CurrentSlotMachine.LineTable[_chosen[0]] * (SceneSlotGame.Instance.Slot.TempBetList[_chosen[1]]);
         }
         else
         {
-            i5L = -1;
+            suggestedTotalBet = -1;
         }
-        BetButton3.SetBetAmount(i5L);
+        BetButton3.SetBetAmount(suggestedTotalBet);
 
         _minBet = SceneSlotGame.Instance.Slot.TempBetList[0];
-        var min1LMinBet = activeLineCount * _minBet;
+        var lowestTotalBet = activeLineCount * _minBet;
 
-        if (i5L < 0)
+        if (suggestedTotalBet < 0)
         {
-            BetButton3.SetBetAmount(min1LMinBet);
+            BetButton3.SetBetAmount(lowestTotalBet);
             BetButton4.gameObject.SetActive(false);
         }
         else
         {
-            BetButton4.SetBetAmount(min1LMinBet);
+            BetButton4.SetBetAmount(lowestTotalBet);
             // Button 4 is hidden when it would show the same amount as button 3.
-            BetButton4.gameObject.SetActive(!(i5L == min1LMinBet));
+            BetButton4.gameObject.SetActive(!(suggestedTotalBet == lowestTotalBet));
         }
 
         gameObject.SetActive(true);
     }
 
-    private void BetButtonClickedEvent(int buttonId)
+    private void OnBetButtonClicked(int buttonId)
     {
         switch (buttonId)
         {
             case 1:
 
-                var bestButton1BestChoose = SceneSlotGame.Instance.Slot.TempBetList.FindIndex(b =>
+                var fiveTimesBetIndex = SceneSlotGame.Instance.Slot.TempBetList.FindIndex(b =>
                 {
                     return b == _jackpotMinBetFiveTimes;
                 });
 
                 _gameController.CurrentSceneSlotGame.Slot.LineSet(_parameters.CurrentSlotMachine.LineTable.Count - 1);
-                _gameController.CurrentSceneSlotGame.Slot.BetSet(bestButton1BestChoose);
+                _gameController.CurrentSceneSlotGame.Slot.BetSet(fiveTimesBetIndex);
                 break;
 
             case 2:
-                var bestButton1Choose = SceneSlotGame.Instance.Slot.TempBetList.FindIndex(b =>
+                var minLineBetIndex = SceneSlotGame.Instance.Slot.TempBetList.FindIndex(b =>
                 {
-                    return b == _jackpotMinTotalBet;
+                    return b == _jackpotMinLineBet;
                 });
 
                 _gameController.CurrentSceneSlotGame.Slot.LineSet(_parameters.CurrentSlotMachine.LineTable.Count - 1);
-                _gameController.CurrentSceneSlotGame.Slot.BetSet(bestButton1Choose);
+                _gameController.CurrentSceneSlotGame.Slot.BetSet(minLineBetIndex);
                 break;
 
             case 3:
@@ -168,7 +168,7 @@ public class JackpotPopup : PopupView
     protected override void OnClosed()
     {
         base.OnClosed();
-        JackpotPopup_BetButton.BetButtonClickedEvent -= BetButtonClickedEvent;
+        JackpotPopup_BetButton.BetButtonClickedEvent -= OnBetButtonClicked;
 
         GameController.Instance.JackpotController.JackpotInGame.ShowJackpotPanel();
     }

@@ -379,7 +379,7 @@ public class Jackpot_WofController : MonoBehaviour
 	/// The popup type and amount come from winJackpotType and totalJackpotPrize in the response,
 	/// not from the wheel reward; isRewardJackpot only resets that jackpot's startDate.
 	/// </summary>
-	void ShowClaimRewardPopup(bool isRewardJackpot = false, JackpotWofTypes jackpotType = JackpotWofTypes.MinorWof)
+	void ShowClaimRewardPopup(bool isRewardJackpot = false, JackpotWofTypes wofType = JackpotWofTypes.MinorWof)
 	{
 		var winJackpotType = (JackpotTypes) JackpotResponse.winJackpotType;
 
@@ -391,9 +391,9 @@ public class Jackpot_WofController : MonoBehaviour
 		if (isRewardJackpot)
 		{
 			var jackpotDataDto = GameController.Instance.JackpotController.GetJackpotData(BE.SceneSlotGame.Instance.Slot.SlotMachine.Id);
-			// jackpotType is cast to an index into values, so the JackpotWofTypes order must match
+			// wofType is cast to an index into values, so the JackpotWofTypes order must match
 			// the order of values.
-			jackpotDataDto.values[(int)jackpotType].startDate = _jackpotDate;
+			jackpotDataDto.values[(int)wofType].startDate = _jackpotDate;
 		}
 
 		Action<bool> closeCallBack = status =>

@@ -128,7 +128,7 @@ public class LevelController
         }
     }
 
-    private void SpinController_SpinEnd(SpinResult obj)
+    private void SpinController_SpinEnd(SpinResult spinResult)
     {
         SpinController.SpinEnd -= SpinController_SpinEnd;
         CheckPopupConditions();

@@ -68,11 +68,11 @@ public class NotificationBadgeItem : MonoBehaviour {
       _visible  = true;
     };
 
-    // Only the quest at index 0 marks a new batch; a non-numeric id or any other index leaves the
+    // Only the quest chain with id 0 marks a new batch; a non-numeric id or any other id leaves the
     // count alone.
-    GameController.Instance.QuestController.NewQuestReceived += (s) => {
-      int index;
-      if (!int.TryParse(s, out index) || index != 0)
+    GameController.Instance.QuestController.NewQuestReceived += (questChainId) => {
+      int chainId;
+      if (!int.TryParse(questChainId, out chainId) || chainId != 0)
         return;
 
       _count = 0;
@@ -125,7 +125,7 @@ public class NotificationBadgeItem : MonoBehaviour {
     if (_dailyQuestPopup != null) _dailyQuestPopup.Opened -= DailyQuestPopupOnOpened;
   }
 
-  private void QuestControllerOnNewQuestReceived(string s) {}
+  private void QuestControllerOnNewQuestReceived(string questChainId) {}
 
   private void DailyQuestPopupOnOpened() {
     // Opening the popup clears the forced visibility; the badge stays only while rewards remain to

@@ -161,7 +161,7 @@ public class SpinController
         _activeReel = 0;
         var request = new PanHTTPRequest(new Uri(ConnectionController.SpinUrl),
                 HTTPMethods.Post, OnGetDeckRequestFinished);
-        var o = new SpinRequestDTO
+        var spinRequest = new SpinRequestDTO
         {
             version = _gameController.CurrentSlotMachine.Version,
             line = _slotGame.RealLine,
@@ -173,7 +173,7 @@ public class SpinController
         _spinDate = DateTime.UtcNow;
         CoroutineController.Instance.StartChildCoroutine(CheckResponseTime());
 
-        var json = JsonMapper.ToJson(o);
+        var json = JsonMapper.ToJson(spinRequest);
         request.SetHeader("Content-type", "application/json");
         request.RawData = Encoding.UTF8.GetBytes(json);
         request.SendRequest(PanRequestTypes.Critical);
@@ -271,14 +271,14 @@ public class SpinController
             for (var j = 0; j < _slotGame.Reels.Count; j++)
                 symbols[j] = _deck[_slotGame.SlotMachine.RowCount * j + line.Slots[j]];
             var count = 0;
-            var check = false;
+            var runStarted = false;
             var initSymbol = -1;
             for (var j = 0; j < _slotGame.Reels.Count; j++)
             {
-                if (!check)
+                if (!runStarted)
                 {
                     initSymbol = symbols[j];
-                    check = true;
+                    runStarted = true;
                     count++;
                 }
                 else if (initSymbol == symbols[j] || _slotGame.SlotMachine.SymbolList[symbols[j]].type == SymbolType.Wild)
@@ -439,7 +439,7 @@ public class SpinController
                 symbols[j] = _deck[_slotGame.SlotMachine.RowCount * i + j];
             reel.ApplyResult(symbols);
         }
-        var symbols2 = new int[_slotGame.Reels.Count];
+        var lineSymbols = new int[_slotGame.Reels.Count];
 
         // bonusStartIndex is only tracked here.
         int bonusStartIndex = 4;
@@ -453,8 +453,8 @@ public class SpinController
             var scatterReelCount = 0;
             for (var j = 0; j < _slotGame.Reels.Count; j++)
             {
-                symbols2[j] = _deck[_slotGame.SlotMachine.RowCount * j + line.Slots[j]];
-                if (_slotGame.SlotMachine.SymbolList[symbols2[j]].type == SymbolType.Bonus)
+                lineSymbols[j] = _deck[_slotGame.SlotMachine.RowCount * j + line.Slots[j]];
+                if (_slotGame.SlotMachine.SymbolList[lineSymbols[j]].type == SymbolType.Bonus)
                 {
                     bonusReelCount++;
 
@@ -473,10 +473,10 @@ public class SpinController
                         _slotGame.InBonusGame = true;
                         _spinResult.BonusGame = true;
 
-                        _specialLines.Add(new WinItem(i, symbols2[j], bonusReelCount, 0));
+                        _specialLines.Add(new WinItem(i, lineSymbols[j], bonusReelCount, 0));
                     }
                 }
-                else if (_slotGame.SlotMachine.SymbolList[symbols2[j]].type == SymbolType.Scatter)
+                else if (_slotGame.SlotMachine.SymbolList[lineSymbols[j]].type == SymbolType.Scatter)
                 {
                     scatterReelCount++;
 
@@ -498,7 +498,7 @@ public class SpinController
                             _spinResult.FreeSpin = _freeSpinWins[_scatterCount - 1];
                         }
 
-                        _specialLines.Add(new WinItem(i, symbols2[j], scatterReelCount, 0));
+                        _specialLines.Add(new WinItem(i, lineSymbols[j], scatterReelCount, 0));
                     }
                 }
             }

@@ -54,7 +54,7 @@ public class SplashController : MonoBehaviour
     private Animator _freeSpinAnimator;
     private Animator _jackpotAnimator;
 
-    private bool _isLinesHidedByMiniGame;
+    private bool _linesHiddenBySplash;
 
     private PanNumber _splashNumber;
     private PanNumber _splashCoinNumber;
@@ -156,7 +156,7 @@ public class SplashController : MonoBehaviour
     /// result are captured now, so a WinSplash must be given a non-null SpinResult or ShowWinSplash
     /// fails when it dequeues.
     /// </summary>
-    public void Show(SplashType splashType, long value = 0, SpinResult s = null)
+    public void Show(SplashType splashType, long value = 0, SpinResult spinResult = null)
     {
         Action onSplashStart = null;
         switch (splashType)
@@ -181,7 +181,7 @@ public class SplashController : MonoBehaviour
                     AudioController.Instance.PlayAudioClip(AudioClipType.Effect, WinSplashCoinAudioClip, false,
                         0f, 1f, true);
                     GameController.Instance.CurrentSceneSlotGame.ButtonEnable(false);
-                    ShowWinSplash(s);
+                    ShowWinSplash(spinResult);
 
                 };
                 break;
@@ -266,7 +266,7 @@ public class SplashController : MonoBehaviour
 
     }
 
-    private void ShowWinSplash(SpinResult s)
+    private void ShowWinSplash(SpinResult spinResult)
     {
         _currentAnimator = _winSplashAnimator;
 
@@ -275,29 +275,29 @@ public class SplashController : MonoBehaviour
         // Checked from highest tier down, so a result flagged as several tiers takes the largest.
         // If no flag is set, _increaseTime and _scaleRatio keep the values from the previous win
         // splash, or zero on the first.
-        if (s.ExtraWin)
+        if (spinResult.ExtraWin)
         {
-            _log.Write("Extra Win: " + s.ExtraWin);
+            _log.Write("Extra Win: " + spinResult.ExtraWin);
             // _increaseTime is both the counting time of the coin number and the length of the
             // coin grow tween in CoinScaler, so the count and the growth end together.
             _increaseTime = 20.35f;
             _scaleRatio = 1.7f - 0.05f;
         }
-        else if (s.HugeWin)
+        else if (spinResult.HugeWin)
         {
-            _log.Write("Huge Win: " + s.HugeWin);
+            _log.Write("Huge Win: " + spinResult.HugeWin);
             _increaseTime = 13f;
             _scaleRatio = 1.5f - 0.05f;
         }
-        else if (s.MegaWin)
+        else if (spinResult.MegaWin)
         {
-            _log.Write("Mega Win: " + s.MegaWin);
+            _log.Write("Mega Win: " + spinResult.MegaWin);
             _increaseTime = 8.65f;
             _scaleRatio = 1.3f;
         }
-        else if (s.BigWin)
+        else if (spinResult.BigWin)
         {
-            _log.Write("Big Win: " + s.BigWin);
+            _log.Write("Big Win: " + spinResult.BigWin);
             _increaseTime = 3.4f;
             _scaleRatio = 1.25f;
         }
@@ -312,17 +312,17 @@ public class SplashController : MonoBehaviour
         WinSplashCoin.gameObject.SetActive(true);
         WinSplashCoinTextMeshPro.gameObject.SetActive(true);
         _winSplashAnimator.SetTrigger("Splash");
-        _winSplashAnimator.SetBool("MegaWin", s.MegaWin);
-        _winSplashAnimator.SetBool("HugeWin", s.HugeWin);
-        _winSplashAnimator.SetBool("ExtraWin", s.ExtraWin);
+        _winSplashAnimator.SetBool("MegaWin", spinResult.MegaWin);
+        _winSplashAnimator.SetBool("HugeWin", spinResult.HugeWin);
+        _winSplashAnimator.SetBool("ExtraWin", spinResult.ExtraWin);
         CoinFountain.gameObject.SetActive(true);
         _coinFountainAnimator.SetTrigger("Splash");
-        _coinFountainAnimator.SetBool("MegaWin", s.MegaWin);
-        _coinFountainAnimator.SetBool("HugeWin", s.HugeWin);
-        _coinFountainAnimator.SetBool("ExtraWin", s.ExtraWin);
+        _coinFountainAnimator.SetBool("MegaWin", spinResult.MegaWin);
+        _coinFountainAnimator.SetBool("HugeWin", spinResult.HugeWin);
+        _coinFountainAnimator.SetBool("ExtraWin", spinResult.ExtraWin);
         _coinFountainAnimator.SetBool("HasEnded", false);
 
-        if (WinTypesAction != null) WinTypesAction(new[] { s.MegaWin, s.HugeWin, s.ExtraWin });
+        if (WinTypesAction != null) WinTypesAction(new[] { spinResult.MegaWin, spinResult.HugeWin, spinResult.ExtraWin });
 
         // The count restarts from zero each time so the displayed amount always climbs to
         // _coinAmount.
@@ -514,10 +514,10 @@ public class SplashController : MonoBehaviour
             SplashBackground.gameObject.SetActive(false);
             Shine1.gameObject.SetActive(false);
             Shine2.gameObject.SetActive(false);
-            if (_isLinesHidedByMiniGame)
+            if (_linesHiddenBySplash)
             {
                 GameController.Instance.CurrentSceneSlotGame.Slot.StartShowWinsCoroutine(false);
-                _isLinesHidedByMiniGame = false;
+                _linesHiddenBySplash = false;
             }
         }
         FireIsSplashActiveEvent(false);
@@ -652,10 +652,10 @@ public class SplashController : MonoBehaviour
     private void ShowSplash(SplashInfo splashInfo)
     {
         // Win lines hidden here are restored in HideCurrentSplash only once the queue has drained,
-        // through _isLinesHidedByMiniGame.
+        // through _linesHiddenBySplash.
         if (GameController.Instance.CurrentSceneSlotGame.Slot.AllLinesSet)
         {
-            _isLinesHidedByMiniGame = true;
+            _linesHiddenBySplash = true;
             GameController.Instance.CurrentSceneSlotGame.Slot.HideWins();
             GameController.Instance.CurrentSceneSlotGame.Slot.HideAllLines();
         }
@@ -724,18 +724,18 @@ public class SplashController : MonoBehaviour
     /// The coin text pops in over 0.6 seconds, then grows to _scaleRatio over the count duration,
     /// then pulses. Each tween is stored so skip and HideCoin can cancel it.
     /// </summary>
-    private void CoinScaler(GameObject text)
+    private void CoinScaler(GameObject coinText)
     {
-        text.transform.localScale = Vector3.zero;
-        _coinScaleAnimations.Add(LeanTween.scale(text, Vector3.one, 0.6f).setOnComplete(() =>
+        coinText.transform.localScale = Vector3.zero;
+        _coinScaleAnimations.Add(LeanTween.scale(coinText, Vector3.one, 0.6f).setOnComplete(() =>
         {
-            _coinScaleAnimations.Add(LeanTween.scale(text, new Vector2(_scaleRatio, _scaleRatio), _increaseTime).setOnComplete(()=> {
-                PingPongEffectAnim(text);
+            _coinScaleAnimations.Add(LeanTween.scale(coinText, new Vector2(_scaleRatio, _scaleRatio), _increaseTime).setOnComplete(()=> {
+                PingPongEffectAnim(coinText);
             }));
         }));
     }
 
-    private void PingPongEffectAnim(GameObject text)
+    private void PingPongEffectAnim(GameObject coinText)
     {
         GameController.Instance.DoAfterGivenTime(0.35f, () => {
             AudioController.Instance.PlayAudioClip(AudioClipType.Effect,PingPongEffectAudioClip);
@@ -743,15 +743,15 @@ public class SplashController : MonoBehaviour
         // Three pulse rounds between _scaleRatio and _scaleRatio + 0.25, each 0.35 seconds per leg
         // with two ping-pong repeats. The sound is delayed 0.35 seconds to land on the peak of
         // each round, and the effect audio fades out after the last round.
-        _coinScaleAnimations.Add(LeanTween.scale(text, new Vector3(_scaleRatio + 0.25f, _scaleRatio + 0.25f, 1), 0.35f).setFrom(new Vector3(_scaleRatio, _scaleRatio, 1)).setRepeat(2).setLoopPingPong().setOnComplete(() => {
+        _coinScaleAnimations.Add(LeanTween.scale(coinText, new Vector3(_scaleRatio + 0.25f, _scaleRatio + 0.25f, 1), 0.35f).setFrom(new Vector3(_scaleRatio, _scaleRatio, 1)).setRepeat(2).setLoopPingPong().setOnComplete(() => {
             GameController.Instance.DoAfterGivenTime(0.35f, () => {
                 AudioController.Instance.PlayAudioClip(AudioClipType.Effect, PingPongEffectAudioClip);
             });
-            _coinScaleAnimations.Add(LeanTween.scale(text, new Vector3(_scaleRatio + 0.25f, _scaleRatio + 0.25f, 1), 0.35f).setFrom(new Vector3(_scaleRatio, _scaleRatio, 1)).setRepeat(2).setLoopPingPong().setOnComplete(() => {
+            _coinScaleAnimations.Add(LeanTween.scale(coinText, new Vector3(_scaleRatio + 0.25f, _scaleRatio + 0.25f, 1), 0.35f).setFrom(new Vector3(_scaleRatio, _scaleRatio, 1)).setRepeat(2).setLoopPingPong().setOnComplete(() => {
                 GameController.Instance.DoAfterGivenTime(0.35f, () => {
                     AudioController.Instance.PlayAudioClip(AudioClipType.Effect, PingPongEffectAudioClip);
                 });
-                _coinScaleAnimations.Add(LeanTween.scale(text, new Vector3(_scaleRatio + 0.25f, _scaleRatio + 0.25f, 1), 0.35f).setFrom(new Vector3(_scaleRatio, _scaleRatio, 1)).setRepeat(2).setLoopPingPong().setOnComplete(() => {
+                _coinScaleAnimations.Add(LeanTween.scale(coinText, new Vector3(_scaleRatio + 0.25f, _scaleRatio + 0.25f, 1), 0.35f).setFrom(new Vector3(_scaleRatio, _scaleRatio, 1)).setRepeat(2).setLoopPingPong().setOnComplete(() => {
                     AudioController.Instance.StopAudioClip(AudioClipType.Effect, false, 0.3f);
                 }));
             }));

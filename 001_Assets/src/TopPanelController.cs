@@ -214,7 +214,7 @@ public class TopPanelController : MonoBehaviour
         ChangeLevelFill((long)_gameController.ActiveUser.Xp);
     }
 
-    private void OnPigBankChanged(long xp)
+    private void OnPigBankChanged(long pigBank)
     {
         LeanTween.cancel(PigBankFill.gameObject); // STOP ALL PIG FILL TWEENS 
 
@@ -297,17 +297,17 @@ public class TopPanelController : MonoBehaviour
     /// Usually, header_Gold Change only, except after playing a few games.
     /// Also Gold is updated using a number so that other sources may affect that number. (for animation purposes)
     /// </summary>
-    /// <param name="l"></param>
+    /// <param name="newGold"></param>
     /// <param name="speed"></param>
-    private void OnGoldChanged(long l, float speed)
+    private void OnGoldChanged(long newGold, float speed)
     {
         // The coin sound in Update is allowed only when the new total is above the displayed one.
-        _isAvailable = Gold.Current < l;
+        _isAvailable = Gold.Current < newGold;
         if (GameController.Instance.CurrentSlotGame != null)
         {
             // The count-up time is twice the win-to-bet ratio, capped at 10 s. A win of 1500 on a
             // bet of 500 takes 6 s, and 10000 on 500 takes 10 s.
-            Gold.IncreaseTime = Mathf.Min((float)_gameController.CurrentSlotGame.TotalSpinWin / (float)_gameController.CurrentSlotGame.TotalBet * 2.0f, 10.0f);
+            Gold.IncreaseTime = Mathf.Min((float)_gameController.CurrentSlotGame.TotalSpinWin / _gameController.CurrentSlotGame.TotalBet * 2.0f, 10.0f);
 
             // Any speed other than 1 replaces the ratio-based time. A speed of exactly 1 means the
             // ratio is used.
@@ -321,7 +321,7 @@ public class TopPanelController : MonoBehaviour
             // Outside a slot the time is always 1.5 s, whatever speed was passed.
             Gold.IncreaseTime = 1.5f;
         }
-        Gold.ChangeTo(l);
+        Gold.ChangeTo(newGold);
     }
 
     public void CancelCoinTextAnimation()

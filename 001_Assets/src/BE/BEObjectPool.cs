@@ -34,10 +34,10 @@ namespace BE
                 var objects = new List<GameObject>();
                 for (var i = 0; i < slotMachine.RowCount + 1; i++)
                 {
-                    var obj = Instantiate(symbol.prfab);
-                    obj.transform.SetParent(reel.transform);
-                    obj.SetActive(false);
-                    objects.Add(obj);
+                    var symbolObject = Instantiate(symbol.prfab);
+                    symbolObject.transform.SetParent(reel.transform);
+                    symbolObject.SetActive(false);
+                    objects.Add(symbolObject);
                 }
                 pool.Add(symbol.prfab, objects);
             }

@@ -41,7 +41,7 @@ namespace BE
         #region Ui Panels
 
         private SplashController _splashController;
-        private IEnumerator SplashIEnumerator;
+        private IEnumerator _splashHideRoutine;
         private FreeSpinUIController _freeSpinUiController;
 
         #endregion
@@ -384,7 +384,7 @@ namespace BE
 
             // Any pending splash hide and the win display of the previous spin are stopped even
             // when the spin was refused.
-            if (SplashIEnumerator != null) StopCoroutine(SplashIEnumerator);
+            if (_splashHideRoutine != null) StopCoroutine(_splashHideRoutine);
             Slot.StopShowWinsCoroutine();
 
             if (Slot.InResult) Slot.HideWins();
@@ -520,9 +520,9 @@ namespace BE
 
         }
 
-        public void SplashControllerOnShowWinAfterAllSplashesEnd(bool b)
+        public void SplashControllerOnShowWinAfterAllSplashesEnd(bool isWinShown)
         {
-            _bottomPanelController.ShowGoodLuck(!b);
+            _bottomPanelController.ShowGoodLuck(!isWinShown);
         }
 
         private void MiniGameWaitForSplashesEnd()
@@ -622,8 +622,8 @@ namespace BE
             if (Slot.InSplashShow)
             {
                 // The handle is kept so Spin can stop a pending hide.
-                SplashIEnumerator = SlotSplashHide(value, 0.5f);
-                StartCoroutine(SplashIEnumerator);
+                _splashHideRoutine = SlotSplashHide(value, 0.5f);
+                StartCoroutine(_splashHideRoutine);
             }
         }
 

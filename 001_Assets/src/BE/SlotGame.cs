@@ -278,7 +278,7 @@ namespace BE
             }
 
             var size = Wins.Count;
-            var num = 0;
+            var step = 0;
 
             AllLinesSet = true;
 
@@ -287,7 +287,7 @@ namespace BE
                 // With several wins, the cycle first shows all winning lines together with an
                 // empty message. It then shows each win alone. With 3 wins: all, 0, 1, 2, all... =
                 // 4 * 1.7 = 6.8 s per round.
-                if(num == 0 && size > 1)
+                if(step == 0 && size > 1)
                 {
                     if (ShownWinChanged != null)
                     {
@@ -308,36 +308,36 @@ namespace BE
                         var line = _allLines[Wins[i].Line];
                         line.gameObject.SetActive(false);
                     }
-                    num++;
+                    step++;
                 }
                 else
                 {
                     // With a single win the combined step is skipped, and win 0 repeats every
                     // period.
-                    if (num == 0)
+                    if (step == 0)
                     {
-                        num = 1;
+                        step = 1;
                     }
-                    LineRenderer line = _allLines[Wins[num - 1].Line];
+                    LineRenderer line = _allLines[Wins[step - 1].Line];
                     
                     if (ShownWinChanged != null)
                     {
-                        ShownWinChanged(string.Format("Line reward: {0}", Wins[num - 1].WinGold));
+                        ShownWinChanged(string.Format("Line reward: {0}", Wins[step - 1].WinGold));
                     }
-                    SetShowFrameLine(num - 1, true);
+                    SetShowFrameLine(step - 1, true);
                     line.gameObject.SetActive(true);
 
                     yield return new WaitForSeconds(_winShowPeriod);
 
-                    SetShowFrameLine(num - 1, false);
+                    SetShowFrameLine(step - 1, false);
                     line.gameObject.SetActive(false);
 
-                    num++;
+                    step++;
                     
                     // Wrapping to 0 brings back the combined step.
-                    if (num > size)
+                    if (step > size)
                     {
-                        num = 0;
+                        step = 0;
                     }
                 }
             }
@@ -596,16 +596,12 @@ namespace BE
 
         public static Symbol GetSymbol(int idx)
         {
-            var instance = Instance;
-            var symbolList = instance.SlotMachine.SymbolList;
-            return symbolList[idx];
+            return Instance.SlotMachine.SymbolList[idx];
         }
 
         public static Line GetLineController(int idx)
         {
-            var instance = Instance;
-            var lineList = instance.SlotMachine.LineList;
-            return lineList[idx];
+            return Instance.SlotMachine.LineList[idx];
         }
 
         /// <summary>

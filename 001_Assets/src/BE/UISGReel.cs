@@ -153,25 +153,25 @@ namespace BE
             // the prefab exists, the slot keeps its old, now hidden object.
             if (Symbols[y] != null) Symbols[y].SetActive(false);
             List<GameObject> gameObjects;
-            GameObject book = null;
+            GameObject freeSymbol = null;
             if (_symbolPool.TryGetValue(SlotGame.GetSymbol(value).prfab, out gameObjects))
             {
                 foreach (var o in gameObjects)
                 {
                     if (!o.activeSelf)
                     {
-                        book = o;
+                        freeSymbol = o;
                         break;
                     }
                 }
             }
 
-            if (book != null)
+            if (freeSymbol != null)
             {
-                book.GetComponent<SymbolManager>().SetState(state);
-                book.SetActive(true);
-                book.transform.localPosition = SymbolPos[y];
-                Symbols[y] = book;
+                freeSymbol.GetComponent<SymbolManager>().SetState(state);
+                freeSymbol.SetActive(true);
+                freeSymbol.transform.localPosition = SymbolPos[y];
+                Symbols[y] = freeSymbol;
             }
             else
             {
@@ -230,10 +230,10 @@ namespace BE
                     Symbols[i] = Symbols[i + 1];
                 }
 
-                var obj = Symbols[i];
+                var symbol = Symbols[i];
 
-                if (obj != null)
-                    obj.transform.localPosition = SymbolPos[i];
+                if (symbol != null)
+                    symbol.transform.localPosition = SymbolPos[i];
             }
         }
 

@@ -162,7 +162,7 @@ namespace Assets.Scripts.Jackpot {
                         // values[0]; Free has no entry. The start date moves forward to the win
                         // date, so JackpotView's growing amount restarts from startValue at that
                         // moment. An older win never moves it back.
-                        if ((byte) newsFeedContentDto.jackpotType != (byte) JackpotTypes.Free) {
+                        if (newsFeedContentDto.jackpotType != JackpotTypes.Free) {
                             JackpotDataDTO tempJackpotData = GetJackpotData(newsFeedContentDto.slotId);
                             if (tempJackpotData.values[(byte) newsFeedContentDto.jackpotType-1].startDate < newsFeedContentDto.winDate) {
                                 tempJackpotData.values[(byte) newsFeedContentDto.jackpotType-1].startDate = newsFeedContentDto.winDate;

@@ -11,7 +11,7 @@ namespace Assets.Scripts.Jackpot {
         public int SlotId = -1;
 
         private JackpotValueDTO _jackpotValue;
-        private long _jackpotChangeAmount;
+        private long _jackpotAmount;
 
         /// <summary>
         /// The value object is fetched only on enable. Because this view keeps that same object,
@@ -25,8 +25,8 @@ namespace Assets.Scripts.Jackpot {
             if (_jackpotValue == null) return;
             // The amount grows from startDate at increaseAmountPerSecond. For example, startValue
             // 1,000,000 after 120 s at 50 per second gives 1,006,000.
-            _jackpotChangeAmount = (long)(_jackpotValue.startValue + GameController.SlotDateTimeNow.Subtract(_jackpotValue.startDate).TotalSeconds * _jackpotValue.increaseAmountPerSecond);
-            JackpotValueText.text = _jackpotChangeAmount.ToString("n0");
+            _jackpotAmount = (long)(_jackpotValue.startValue + GameController.SlotDateTimeNow.Subtract(_jackpotValue.startDate).TotalSeconds * _jackpotValue.increaseAmountPerSecond);
+            JackpotValueText.text = _jackpotAmount.ToString("n0");
         }
     }
 }

@@ -93,23 +93,23 @@ namespace Assets.Scripts.Jackpot.JackpotWof
 
 			// The target index is picked by the controller's CurrentSpinningWof, not by this
 			// view's JackpotWofType, so the controller must set it before calling SpinWof.
-			var currentSpinningWof = 0;
+			var rewardIndex = 0;
 			CurrentSlot = 0;
 
 			switch (_gameController.JackpotWofController.CurrentSpinningWof)
 			{
 				case JackpotWofTypes.MinorWof:
-					currentSpinningWof = _jackpotWofController.JackpotResponse.firstJackpotWofRewardIndex;
+					rewardIndex = _jackpotWofController.JackpotResponse.firstJackpotWofRewardIndex;
 					break;
 				case JackpotWofTypes.MajorWof:
-					currentSpinningWof = _jackpotWofController.JackpotResponse.secondJackpotWofRewardIndex;
+					rewardIndex = _jackpotWofController.JackpotResponse.secondJackpotWofRewardIndex;
 					break;
 				case JackpotWofTypes.GrandWof:
-					currentSpinningWof = _jackpotWofController.JackpotResponse.thirdJackpotWofRewardIndex;
+					rewardIndex = _jackpotWofController.JackpotResponse.thirdJackpotWofRewardIndex;
 					break;
 			}
 
-			var diff = currentSpinningWof - CurrentSlot;
+			var diff = rewardIndex - CurrentSlot;
 			// The 32 slots add two full turns. For example, index 3 gives MoveCount 35 and a
 			// rotation of 22.5 × 35 + 2 = 789.5 degrees. The extra 2 degrees offsets the stop
 			// point within the slot.
