@@ -78,7 +78,7 @@ public class HTMLScreen : MonoBehaviour
         CloseButton.GetComponent<Button>().onClick.AddListener(CloseButtonClicked);
         TopBar.gameObject.transform.localPosition =
             new Vector3(0, 245f - TopBarBackgroundSprite.flexibleHeight / 2f);
-        DebugPrint();
+        UpdateWebViewMargins();
     }
 
     private void OnDisable()
@@ -233,7 +233,7 @@ public class HTMLScreen : MonoBehaviour
             245f - TopBarBackgroundSprite.flexibleHeight / 2f -
             720 * (int)(UniWebViewHelper.screenWidth / _topMarginWidthDivisor) /
             UniWebViewHelper.screenHeight);
-        DebugPrint();
+        UpdateWebViewMargins();
         TopBar.gameObject.SetActive(true);                  //Wait init Webview to enable close button
     }
 
@@ -270,7 +270,7 @@ public class HTMLScreen : MonoBehaviour
     /// Recomputes the cached margins the same way InsetsForScreenOreitation does, so the properties
     /// are valid before the web view first asks for insets.
     /// </summary>
-    public void DebugPrint()
+    public void UpdateWebViewMargins()
     {
         var screenWidth = UniWebViewHelper.screenWidth;
         var screenHeight = UniWebViewHelper.screenHeight;

@@ -76,7 +76,7 @@ namespace Assets.Dranolio.PanQuestSystem
         /// True only when a special quest exists and every regular quest is completed; with no
         /// regular quests it is available at once.
         /// </summary>
-        public bool IsSpecialQuestAvaliable()
+        public bool IsSpecialQuestAvailable()
         {
             var isSpecialQuestAvailable = true;
             if (SpecialQuestProgress == null)

@@ -100,8 +100,8 @@ public class AdjustController : MonoBehaviour {
         PaymentSceneController.PaymentSceneOpened += PaymentSceneController_PaymentSceneOpened;
         Nav.Popup.Opened += PopupController_ActivePopupChanged;
 
-        _gameController.RegisterSucceded += GameControllerOnRegisterSucceded;
-        _gameController.LoginSucceded += GameControllerOnLoginSucceded;
+        _gameController.RegisterSucceeded += GameControllerOnRegisterSucceeded;
+        _gameController.LoginSucceeded += GameControllerOnLoginSucceeded;
         FacebookController.ConvertAccountToFacebookCompleted += GameControllerOnConvertAccountToFacebookCompleted;
     }
 
@@ -156,18 +156,18 @@ public class AdjustController : MonoBehaviour {
             ));
 
         // Before login the attribution is held and a one-shot handler waits for the next
-        // LoginSucceded. Several changes while logged out keep one handler, which posts the latest.
+        // LoginSucceeded. Several changes while logged out keep one handler, which posts the latest.
         if (_isLoggedIn) {
             SetAttribution(attribution);
         }
         else {
             // Removed first, so the handler is attached once however many changes come.
-            _gameController.LoginSucceded -= SetAttributionAfterLogin;
-            _gameController.LoginSucceded += SetAttributionAfterLogin;
+            _gameController.LoginSucceeded -= SetAttributionAfterLogin;
+            _gameController.LoginSucceeded += SetAttributionAfterLogin;
         }
     }
 
-    private void GameControllerOnLoginSucceded(string userId) {
+    private void GameControllerOnLoginSucceeded(string userId) {
         _isLoggedIn = true;
 
         // Login reads the attribution straight from the SDK and posts it, so a change that arrived
@@ -181,7 +181,7 @@ public class AdjustController : MonoBehaviour {
     private void SetAttributionAfterLogin(string userId) {
         // This unsubscribes first so the handler runs once per subscription and later logins do
         // not post again.
-        _gameController.LoginSucceded -= SetAttributionAfterLogin;
+        _gameController.LoginSucceeded -= SetAttributionAfterLogin;
         // This sends the latest attribution stored by AttributionChanged, not the one current when
         // the handler was subscribed.
         SetAttribution(_attribution);
@@ -242,7 +242,7 @@ public class AdjustController : MonoBehaviour {
         TrackEvent(AdjustEventType.ConvertedToFacebook);
     }
 
-    private void GameControllerOnRegisterSucceded(string userId) {
+    private void GameControllerOnRegisterSucceeded(string userId) {
         TrackEvent(AdjustEventType.UserRegistered);
     }
 

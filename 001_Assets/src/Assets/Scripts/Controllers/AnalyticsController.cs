@@ -54,7 +54,7 @@ namespace Assets.Scripts.Controllers {
 			if (ClientEnvironmentController.Instance.ClientEnvironment != Scripts.Model.ClientEnvironment.Release)
 				return;
 
-			this._gameController.LoginSucceded += this._gameController_LoginSucceded;
+			this._gameController.LoginSucceeded += this._gameController_LoginSucceeded;
 			LobbyController.LobbyReady += this.LobbyController_LobbyReady;
 
 			SlotLoader.Instance.SlotLoadHasStarted += this.SlotLoaderSlotLoadHasStarted;
@@ -300,7 +300,7 @@ namespace Assets.Scripts.Controllers {
 			this.CheckLuckCat();
 		}
 
-		private void _gameController_LoginSucceded(string userId) {
+		private void _gameController_LoginSucceeded(string userId) {
 			this._log.Write("Login succeeded -> UserId: " + userId);
 			FirebaseAnalytics.SetUserId(userId);
 			Analytics.SetUserId(userId);

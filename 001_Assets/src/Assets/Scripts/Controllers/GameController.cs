@@ -157,8 +157,8 @@ namespace Assets.Scripts.Controllers
 
         #region Events
 
-        public event Action<string> RegisterSucceded;
-        public event Action<string> LoginSucceded;
+        public event Action<string> RegisterSucceeded;
+        public event Action<string> LoginSucceeded;
         public event Action<long, float> GoldChanged;
         public event Action<RankBenefits> RankChanged;
         public event Action GeneralDataReceived;
@@ -336,8 +336,8 @@ namespace Assets.Scripts.Controllers
             }
 
             SetUserData(response.DataAsText);
-            if (LoginSucceded != null)
-                LoginSucceded(ActiveUser.UserID);
+            if (LoginSucceeded != null)
+                LoginSucceeded(ActiveUser.UserID);
             AskForPushNotifications();
             OpenLobby();
         }
@@ -354,11 +354,11 @@ namespace Assets.Scripts.Controllers
             IsFirstTime = true;
             WillLoadEgyptAtStart = true;
             SetUserData(response.DataAsText);
-            if (RegisterSucceded != null)
-                RegisterSucceded(ActiveUser.UserID);
+            if (RegisterSucceeded != null)
+                RegisterSucceeded(ActiveUser.UserID);
             // The new player is logged in as well.
-            if (LoginSucceded != null)
-                LoginSucceded(ActiveUser.UserID);
+            if (LoginSucceeded != null)
+                LoginSucceeded(ActiveUser.UserID);
             AskForPushNotifications();
             OpenLobby();
         }

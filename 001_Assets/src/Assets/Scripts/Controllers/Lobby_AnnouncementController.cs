@@ -347,7 +347,7 @@ namespace Assets.Scripts.Controllers
         private void SetSpinCountObject()
         {
             WofSpinCountObject.SetActive(true);
-            WofSpinCountText.text = _gameController.WofController.GetRemaininWofSpin().ToString();
+            WofSpinCountText.text = _gameController.WofController.GetRemainingWofSpin().ToString();
             WofCountDownObject.SetActive(false);
         }
 

@@ -515,7 +515,7 @@ namespace Assets.Scripts.Controllers
                 TrackQuest(quest, questChainId, chainIndex, questIndex++);
             }
 
-            if (chain.IsSpecialQuestAvaliable())
+            if (chain.IsSpecialQuestAvailable())
             {
                 AddSpecialQuestToChainRing(chain, GetQuestChainProgress(questChainId));
             }
@@ -607,7 +607,7 @@ namespace Assets.Scripts.Controllers
             {
                 FinishChainRing(chainRing, questChain);
             }
-            else if (chainRing.IsSpecialQuestAvaliable())
+            else if (chainRing.IsSpecialQuestAvailable())
             {
                 AddSpecialQuestToChainRing(chainRing, questChain);
             }
@@ -667,7 +667,7 @@ namespace Assets.Scripts.Controllers
             }
 
             // The special quest becomes a regular quest of the ring. The slot is cleared, so
-            // IsSpecialQuestAvaliable is checked against the new state next time.
+            // IsSpecialQuestAvailable is checked against the new state next time.
             chainRing.QuestProgresses.Add(specialQuest);
             chainRing.SpecialQuestProgress = null;
 

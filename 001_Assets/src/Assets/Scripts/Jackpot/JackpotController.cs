@@ -39,11 +39,11 @@ namespace Assets.Scripts.Jackpot {
         /// login. Until then the queue stays empty.
         /// </summary>
         private void Awake() {
-            _gameController.LoginSucceded += OnLoginSucceded;
-            JackpotWinnerNotification.StartCoroutine();
+            _gameController.LoginSucceeded += OnLoginSucceeded;
+            JackpotWinnerNotification.StartWinnerNotificationCoroutine();
         }
 
-        private void OnLoginSucceded(string uId) {
+        private void OnLoginSucceeded(string uId) {
             StartCoroutine(nameof(GetWinnersCoroutine));
         }
 
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Jackpot {
 
         private void OnGetNewsFeedItemsRequestFinished(HTTPRequest originalRequest, HTTPResponse response) {
             // No answer, or any status other than 200, stops polling for good. It restarts only
-            // when LoginSucceded fires again.
+            // when LoginSucceeded fires again.
             if (response == null || response.StatusCode != 200) {
                 _log.Error("OnGetNewsFeedItemsRequestFinished -> Status: " + (response == null ? 0 : response.StatusCode),
                     string.Empty

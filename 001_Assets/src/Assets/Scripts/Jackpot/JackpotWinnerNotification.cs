@@ -32,7 +32,7 @@ namespace Assets.Scripts.Jackpot {
 		
 		}
 
-	    public void StartCoroutine() {
+	    public void StartWinnerNotificationCoroutine() {
 	        CoroutineController.Instance.StartChildCoroutine(WinnerNotificationCoroutine());
 	    }
 

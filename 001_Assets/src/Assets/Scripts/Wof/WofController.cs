@@ -462,7 +462,7 @@ namespace Assets.Scripts.Wof
             RemainingWofSpinText.text = IsThereDailySpin() ? (WofSpinCount + 1).ToString() : WofSpinCount.ToString();
         }
 
-        public int GetRemaininWofSpin()
+        public int GetRemainingWofSpin()
         {
             return IsThereDailySpin() ? (WofSpinCount + 1) : WofSpinCount;
         }
