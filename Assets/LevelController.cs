@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Assets.Scripts;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Model;
 using BE;
@@ -117,8 +118,12 @@ public class LevelController
         {
             // During a spin the popup waits for the spin to end, so it does not cover the spin
             // result.
+            // Out of a spin (a claimed quest), the popup waits only while the last spin's splash,
+            // jackpot wheel, bonus game or free spins still go; once they are over it shows now.
             if (_gameController.CurrentSlotGame.SpinController.InSpin)
                 SpinController.SpinEnd += SpinController_SpinEnd;
+            else if (_gameController.WindowFlowController.IsSemaphoreDown((int)(WindowSemaphoreFlags.Splash | WindowSemaphoreFlags.Jackpot | WindowSemaphoreFlags.BonusGame | WindowSemaphoreFlags.FreeSpin)))
+                ShowLevelUpPopup();
             else
                 CheckPopupConditions();
         }

@@ -269,6 +269,23 @@ namespace Tests
             }
         }
 
+        /// <summary>A player at the second level, 1,000 XP short of the third, whose spend quest (2,000 XP) is done.</summary>
+        static void AtTheSecondLevelWithTheSpendQuestDone(GameServer.Player p)
+        {
+            p.QuestChain.ChainProgresses[0].QuestProgresses[1].TaskProgresses[0].Progress = 20000;
+            p.Level = 2;
+            p.Xp = 19000;
+        }
+
+        /// <summary>Claims the spend quest's XP with the quests open, to the third level, and closes the quests.</summary>
+        static void ClaimTheSpendQuestsXp(TestGame game)
+        {
+            game.Tap("ClaimButtonHolder/ClaimButton");
+            game.RunUntil(() => TestGame.Controller.ActiveUser.Level == 3, "the third level");
+            game.Run(1f);
+            game.Tap("DailyQuestPopup/PopupCloseButton");
+        }
+
         /// <summary>The XP of a claimed quest takes the player to the third level with the quests open, before
         /// any spin in the slot, which completes the level quest; the quests closed, the level-up popup
         /// follows, and the quests opened again list the three quests once.</summary>
@@ -277,28 +294,52 @@ namespace Tests
         {
             using (var game = new TestGame())
             {
-                game.KnownPlayer(p =>
-                {
-                    p.QuestChain.ChainProgresses[0].QuestProgresses[1].TaskProgresses[0].Progress = 20000;
-                    p.Level = 2;
-                    p.Xp = 19000;
-                });
+                game.KnownPlayer(AtTheSecondLevelWithTheSpendQuestDone);
                 // No spin yet in the slot: the level-up has no spin result to wait on.
                 game.SkipWheelIntoLobbyAndFirstSlot();
                 OpenDailyQuests(game);
                 Assert.Matches(@"QuestText: Reach 3rd level\.\s+QuestProgressCount: 2 / 3", game.Screen());
 
-                // The 2,000 XP of the spend quest.
-                game.Tap("ClaimButtonHolder/ClaimButton");
-                game.RunUntil(() => TestGame.Controller.ActiveUser.Level == 3, "the third level");
-                game.Run(1f);
-                game.Tap("DailyQuestPopup/PopupCloseButton");
+                ClaimTheSpendQuestsXp(game);
                 game.RunUntil(() => game.IsShown("LevelUpPopup/CollectButton"), "the level-up popup");
                 game.CloseAllPopups();
                 OpenDailyQuests(game);
 
                 Assert.Equal(3, Regex.Matches(game.Screen(), @"QuestItem\(Clone\)").Count);
                 Assert.Single(Regex.Matches(game.Screen(), @"QuestText: Reach 3rd level\.\s+QuestProgressCount: 3 / 3"));
+            }
+        }
+
+        /// <summary>Three Bonuses on the top line, the bonus game's three picks, and its end splash over.</summary>
+        static void PlayABonusGame(TestGame game)
+        {
+            game.Spin(7, 1, 2, 2, 0, 3, 7, 0, 4, 7, 5, 6, 5, 6, 1);
+            for (var step = 1; step <= 3; step++)
+                game.Tap("Pick" + step);
+            game.RunUntil(() => !TestGame.Controller.CurrentSlotGame.InBonusGame && TestGame.Controller.WindowFlowController.IsSemaphoreDown((int)Assets.Scripts.WindowSemaphoreFlags.Splash), "the bonus game's end");
+        }
+
+        /// <summary>The same quest's XP claimed after a spin whose bonus game has ended: the level-up popup
+        /// follows the claim and its Collect brings the budget to the server's; the next bonus game shows
+        /// no level-up popup again.</summary>
+        [Fact]
+        public void AQuestLevelUpAfterABonusGameShowsItsPopupOnce()
+        {
+            using (var game = new TestGame())
+            {
+                game.KnownPlayer(AtTheSecondLevelWithTheSpendQuestDone);
+                game.SkipWheelIntoLobbyAndFirstSlot();
+                PlayABonusGame(game);
+                OpenDailyQuests(game);
+
+                ClaimTheSpendQuestsXp(game);
+                game.Tap("LevelUpPopup/CollectButton");
+                game.RunUntil(() => TestGame.Controller.GetGold() == game.ServerPlayer.Budget, "the level gift");
+
+                PlayABonusGame(game);
+                game.Run(3f);
+                Assert.False(game.IsShown("LevelUpPopup/CollectButton"));
+                Assert.Equal(game.ServerPlayer.Budget, TestGame.Controller.GetGold());
             }
         }
 
