@@ -154,9 +154,11 @@ public class TopPanelController : MonoBehaviour
 
     private void OnLevelUp(int level, int oldLevel)
     {
-        // Read by XpChanged and OnPigBankChanged. It is reset to 0 only when the pig bank tween
-        // completes.
+        // Read by XpChanged, which sets it back to 0 as it takes the count, so a level-up out of a
+        // spin (a claimed quest, which changes no pig bank) is counted once.
         _deltaLevelUp = level - oldLevel;
+        // Reloaded here, since a claimed quest's level-up is followed by no pig bank change.
+        _currentPigBankCap = _levelController.GetCurrentPigBankCap();
         // The handler removes itself, so each level-up keeps this subscription only until the next
         // lobby open.
         LobbyController.LobbyOpened += LobbyControllerOnLobbyOpened;
@@ -184,9 +186,9 @@ public class TopPanelController : MonoBehaviour
     {
         LeanTween.cancel(LevelFill.gameObject); // STOP ALL LEVEL FILL TWEENS!
 
-        // Copied because the pig bank tween's completion sets _deltaLevelUp back to 0 while this
-        // loop is still running.
+        // Taken once: the next xp change counts only the level-ups after this one.
         var levelCount = _deltaLevelUp;
+        _deltaLevelUp = 0;
 
         // Each gained level fills to full in 0.5 s, bumps the shown level, reloads the cap, then
         // drains to empty over 0.5 s. For 2 levels that is about 2 s before the final fill.
@@ -218,16 +220,15 @@ public class TopPanelController : MonoBehaviour
     {
         LeanTween.cancel(PigBankFill.gameObject); // STOP ALL PIG FILL TWEENS 
 
-        // After a level-up the pig bank first fills to full. Only then is the cap reloaded and the
-        // real amount shown.
-        if (_deltaLevelUp > 0)
+        // After a spin's level-up the pig bank first fills to full. Only then is the real amount
+        // shown.
+        if (_levelController.IsLevelUp)
         {
             LeanTween.value(PigBankFill.gameObject, PigBankFill.fillAmount, 1f, 0.5f).setOnUpdate(value =>
             {
                 PigBankFill.fillAmount = value;
             }).setOnComplete(() =>
             {
-                _deltaLevelUp = 0;
                 _currentPigBankCap = _levelController.GetCurrentPigBankCap();
                 ChangePigBankFill(_gameController.ActiveUser.PiggyBank); // since pig bank will always change when we call an xp change, update this accordingly.
             });

@@ -321,7 +321,7 @@ namespace Tests
 
         /// <summary>The same quest's XP claimed after a spin whose bonus game has ended: the level-up popup
         /// follows the claim and its Collect brings the budget to the server's; the next bonus game shows
-        /// no level-up popup again.</summary>
+        /// no level-up popup again, and the top panel the player's level.</summary>
         [Fact]
         public void AQuestLevelUpAfterABonusGameShowsItsPopupOnce()
         {
@@ -340,6 +340,7 @@ namespace Tests
                 game.Run(3f);
                 Assert.False(game.IsShown("LevelUpPopup/CollectButton"));
                 Assert.Equal(game.ServerPlayer.Budget, TestGame.Controller.GetGold());
+                Assert.Contains("LevelSummaryText: Lv. 3", game.Screen());
             }
         }
 
