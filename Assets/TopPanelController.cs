@@ -157,7 +157,7 @@ public class TopPanelController : MonoBehaviour
         // Read by XpChanged, which sets it back to 0 as it takes the count, so a level-up out of a
         // spin (a claimed quest, which changes no pig bank) is counted once.
         _deltaLevelUp = level - oldLevel;
-        // Reloaded here, since a claimed quest's level-up is followed by no pig bank change.
+        // Reloaded at every level-up, since a claimed quest's is followed by no pig bank change.
         _currentPigBankCap = _levelController.GetCurrentPigBankCap();
         // The handler removes itself, so each level-up keeps this subscription only until the next
         // lobby open.
@@ -229,7 +229,6 @@ public class TopPanelController : MonoBehaviour
                 PigBankFill.fillAmount = value;
             }).setOnComplete(() =>
             {
-                _currentPigBankCap = _levelController.GetCurrentPigBankCap();
                 ChangePigBankFill(_gameController.ActiveUser.PiggyBank); // since pig bank will always change when we call an xp change, update this accordingly.
             });
         }
